@@ -1,0 +1,9 @@
+public enum FinanceTicketBonusType
+{
+    /// <summary>
+    /// This covers only three competitions, fewer than CompetitiveType.
+    /// </summary>
+    League,
+    ChampionsLeague,
+    Friendly
+}

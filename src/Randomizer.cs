@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Randomizer : ScriptableObject
+{
+    public Randomizer()
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+
+/// <summary>
+/// PlayMaker action that moves an object found by name or tag to a sibling index, which sets its
+/// draw order among siblings.
+/// </summary>
+public class SetSequence : FsmStateAction {
+    public FsmString nameOrTag;
+    public FsmBool findByTag;
+    public FsmInt index;
+
+    public override void Reset() {
+        nameOrTag = string.Empty;
+        findByTag = false;
+    }
+
+    public override void OnEnter() {
+        GameObject testObject;
+        if (findByTag.Value) {
+            testObject = GameObject.FindWithTag(nameOrTag.Value);
+        } else {
+            testObject = GameObject.Find(nameOrTag.Value);
+        }
+        // Throws if no object matches the name or tag.
+        testObject.transform.SetSiblingIndex(index.Value);
+        Finish();
+    }
+}

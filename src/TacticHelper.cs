@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public static class TacticHelper
+{
+    public const string StrForCreatingTacticOption = "_";
+    public static string GetTacticOptionName(string tacticName, string optionName)
+    {
+        return tacticName + StrForCreatingTacticOption + optionName; 
+    }
+}
