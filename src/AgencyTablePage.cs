@@ -314,7 +314,7 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
         // call this again and send a second server request while the first is pending.
         if (timeLeft.TotalSeconds < 0)
         {
-            promotePlayerTable.SetPromotingData(1);
+            promotePlayerTable.SetPromotingData(1, TimeSpan.Zero);
             print("Finished promoting");
             isWorking = false;
 
@@ -1002,9 +1002,9 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
         SquadRole xrole = Singleton<UserManager>.Instance.SquadData.GetLineUp(x.PlayerData.ID).Role;
         SquadRole yrole = Singleton<UserManager>.Instance.SquadData.GetLineUp(y.PlayerData.ID).Role;
 
-        if (xrole != SquadRole.StartingEleven && yrole != SquadRole.StartingEleven) return xrole.CompareTo(yrole);
-        if (xrole == SquadRole.StartingEleven && yrole != SquadRole.StartingEleven) return -1;
-        if (xrole != SquadRole.StartingEleven && yrole == SquadRole.StartingEleven) return 1;
+        if (xrole != SquadRole.Lineup && yrole != SquadRole.Lineup) return xrole.CompareTo(yrole);
+        if (xrole == SquadRole.Lineup && yrole != SquadRole.Lineup) return -1;
+        if (xrole != SquadRole.Lineup && yrole == SquadRole.Lineup) return 1;
 
         string xPosKey = x.PlayerData.CurrentLineupPosition;
         string yPosKey = y.PlayerData.CurrentLineupPosition;

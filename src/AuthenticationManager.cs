@@ -392,7 +392,7 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
 
             var lineups = squadData.LineUp;
             foreach (var unit in lineups) {
-                if (unit.Role != SquadRole.Bowler) {
+                if (unit.Role != SquadRole.Lineup) {
                     continue;
                 }
 
@@ -444,7 +444,7 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
 
             if (bowlerList.Count == 0) {
                 foreach (var unit in lineups) {
-                    if (unit.Role != SquadRole.Bowler || unit.PlayerID == wicketKeeperID) {
+                    if (unit.Role != SquadRole.Lineup || unit.PlayerID == wicketKeeperID) {
                         continue;
                     }
 
@@ -487,7 +487,7 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
         while (bowlerList.Count < 5) {
             // Excludes the stored CurrentWicketKeeper, which stays Guid.Empty when the keeper was
             // repaired above.
-            var lineup = squadData.LineUp.Find(item => !bowlerList.Contains(item.PlayerID) && item.Role == SquadRole.Bowler && item.PlayerID != squadData.CurrentWicketKeeper);
+            var lineup = squadData.LineUp.Find(item => !bowlerList.Contains(item.PlayerID) && item.Role == SquadRole.Lineup && item.PlayerID != squadData.CurrentWicketKeeper);
             bowlerList.Add(lineup.PlayerID);
             isCorrupt = true;
         }

@@ -184,7 +184,7 @@ public class BallController : MonoBehaviour {
     /// A null duration becomes float.MaxValue, i.e. shake until stopped. The rest position is
     /// captured only when no shake is active, so restarting mid-shake keeps the first origin.
     /// </summary>
-    public void StartShake(float? duration, float intensity = 1, float speed = 1)
+    public void StartShake(float? duration = null, float intensity = 1, float speed = 1)
     {
 		if(duration == null) {
 			duration = float.MaxValue;

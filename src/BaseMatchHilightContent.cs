@@ -210,9 +210,9 @@ public class BaseMatchHilightContent : MonoBehaviour
             ReportHilightsNode hilight = AddHilightReport(homeBatFirst, !homeBatFirst);
             string teamName = Singleton<MatchDataManager>.Instance.GetNameFromID(hilightData.mainActor, hilightProvider);
             hilight.SetHomeHilightNodeData(hilightData.inning, hilightData.over, hilightData.ball, teamName,
-                state: (homeBatFirst ? ReportHilightsNode.HilightState.TeamBattingFirst : ReportHilightsNode.HilightState.TeamBowlingFirst));
+                state: (homeBatFirst ? ReportHilightsNode.HilightState.StartCoinHead : ReportHilightsNode.HilightState.StartCoinTail));
             hilight.SetAwayHilightNodeData(hilightData.inning, hilightData.over, hilightData.ball, teamName,
-                state: (homeBatFirst ? ReportHilightsNode.HilightState.TeamBattingFirst : ReportHilightsNode.HilightState.TeamBowlingFirst));
+                state: (homeBatFirst ? ReportHilightsNode.HilightState.StartCoinHead : ReportHilightsNode.HilightState.StartCoinTail));
             SetShowForHilight(hilight);
 
             TeamData teamThatWonCoinTossing;
@@ -279,7 +279,7 @@ public class BaseMatchHilightContent : MonoBehaviour
             PlayerData homeOut = isHomeTeamBatting ? batsmanOut : otherOutMaker;
             PlayerData awayOut = isHomeTeamBatting ? otherOutMaker : batsmanOut;
             ReportHilightsNode.HilightState homeState = isHomeTeamBatting
-                ? ReportHilightsNode.HilightState.FreeHit
+                ? ReportHilightsNode.HilightState.WicketOut
                 : homeOutState;
             ReportHilightsNode.HilightState awayState = isHomeTeamBatting ? homeOutState : ReportHilightsNode.HilightState.WicketOut;
             // The name is shortened to an initial and surname, so "John" "Smith" becomes "J.
@@ -318,7 +318,7 @@ public class BaseMatchHilightContent : MonoBehaviour
                 string name = player.FirstName[0] + ". " + player.LastName;
                 // A score of 6 or more gives Six, and anything lower gives Four, so 6 maps to Six
                 // and 4 to Four.
-                ReportHilightsNode.HilightState state = hilightData.score >= 6 ? ReportHilightsNode.HilightState.Six : ReportHilightsNode.HilightState.Four;
+                ReportHilightsNode.HilightState state = hilightData.score >= 6 ? ReportHilightsNode.HilightState.BallSix : ReportHilightsNode.HilightState.BallFour;
                 if (isHomeTeamBatting)
                 {
                     // Boundary rows always go on the batting side.
@@ -449,9 +449,9 @@ public class BaseMatchHilightContent : MonoBehaviour
         // comes from the provider.
         string teamName = Singleton<MatchDataManager>.Instance.GetNameFromID(action.GetIDParam("{actor}"), hilightProvider);
         hilight.SetHomeHilightNodeData(ballData.Timeline.Inning, ballData.Timeline.Over, ballData.Timeline.Ball, teamName,
-            state: (homeBatFirst ? ReportHilightsNode.HilightState.TeamBattingFirst : ReportHilightsNode.HilightState.TeamBowlingFirst));
+            state: (homeBatFirst ? ReportHilightsNode.HilightState.StartCoinHead : ReportHilightsNode.HilightState.StartCoinTail));
         hilight.SetAwayHilightNodeData(ballData.Timeline.Inning, ballData.Timeline.Over, ballData.Timeline.Ball, teamName,
-            state: (homeBatFirst ? ReportHilightsNode.HilightState.TeamBattingFirst : ReportHilightsNode.HilightState.TeamBowlingFirst));
+            state: (homeBatFirst ? ReportHilightsNode.HilightState.StartCoinHead : ReportHilightsNode.HilightState.StartCoinTail));
         SetShowForHilight(hilight);
 
         TeamData teamThatWonCoinTossing;
@@ -531,7 +531,7 @@ public class BaseMatchHilightContent : MonoBehaviour
             PlayerData homeOut = isHomeTeamBatting ? batsmanOut : otherOutMaker;
             PlayerData awayOut = isHomeTeamBatting ? otherOutMaker : batsmanOut;
             ReportHilightsNode.HilightState homeState = isHomeTeamBatting
-                ? ReportHilightsNode.HilightState.FreeHit
+                ? ReportHilightsNode.HilightState.WicketOut
                 : homeOutState;
             ReportHilightsNode.HilightState awayState = isHomeTeamBatting ? homeOutState : ReportHilightsNode.HilightState.WicketOut;
             string homeName = homeOut != null ? homeOut.FirstName[0] + ". " + homeOut.LastName : string.Empty;
@@ -568,7 +568,7 @@ public class BaseMatchHilightContent : MonoBehaviour
             {
                 string name = player.FirstName[0] + ". " + player.LastName;
                 // Uses the ball's runs: 6 or more gives Six, and anything lower gives Four.
-                ReportHilightsNode.HilightState state = ballData.Runs >= 6 ? ReportHilightsNode.HilightState.Six : ReportHilightsNode.HilightState.Four;
+                ReportHilightsNode.HilightState state = ballData.Runs >= 6 ? ReportHilightsNode.HilightState.BallSix : ReportHilightsNode.HilightState.BallFour;
                 if (isHomeTeamBatting)
                 {
                     ReportHilightsNode hilight = AddHilightReport(true, false);

@@ -1,4 +1,4 @@
-using LiveStats;
+using static LiveStats;
 using UnityEngine;
 using UnityEngine.UI;
 

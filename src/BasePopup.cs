@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TutoSetting;
 
 /// <summary>
 /// Base popup. Activate and Deactivate flip popupActive, and each logs an error and returns when

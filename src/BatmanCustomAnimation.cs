@@ -128,12 +128,12 @@ public class BatmanCustomAnimation : MonoBehaviour
         }
         
         ClearAllActiveBalls();
-        mainBallParent.Reset(instaDespawnAnimations: true, keepScale: true);
-        batsmanParent.Reset(instaDespawnAnimations: true, keepScale: true);
-        winkParent.Reset(instaDespawnAnimations: false, keepScale: false);
-        starSmallParent.Reset(instaDespawnAnimations: true, keepScale: true);
-        auraParent.Reset(instaDespawnAnimations: true, keepScale: true);
-        shatterParent.Reset(instaDespawnAnimations: true, keepScale: true);
+        mainBallParent.Reset(true, true);
+        batsmanParent.Reset(true, true);
+        winkParent.Reset(false, false);
+        starSmallParent.Reset(true, true);
+        auraParent.Reset(true, true);
+        shatterParent.Reset(true, true);
 
         //initial position
         mainBallParent.transform.position = mainBallOffScreenPos.position;
@@ -155,7 +155,7 @@ public class BatmanCustomAnimation : MonoBehaviour
     {
         foreach (BallController ball in activeBallsPool)
         {
-            ball.Reset(instaDespawnAnimations: true, keepScale: true);
+            ball.Reset(true, true);
             ball.gameObject.SetActive(false);
             inactiveBallsPool.Enqueue(ball);
         }
@@ -209,7 +209,7 @@ public class BatmanCustomAnimation : MonoBehaviour
     public void EnqueueBall(BallController ballController)
     {
         activeBallsPool.Remove(ballController);
-        ballController.Reset(instaDespawnAnimations: true, keepScale: true);
+        ballController.Reset(true, true);
         ballController.gameObject.SetActive(false);
         inactiveBallsPool.Enqueue(ballController);
     }
@@ -604,8 +604,8 @@ public class BatmanCustomAnimation : MonoBehaviour
         }
         #endregion Slow Down phase
 
-        mainBallParent.StartRotateDamping(xStartVelocity: 110.0f, xAccelerationDecrement: 10.0f);
-        mainBallParent.StartScaleDamping(accelerationDecrement: 3.0f);
+        mainBallParent.StartRotateDamping(110.0f, 10.0f);
+        mainBallParent.StartScaleDamping(3.0f);
         mainBallParent.StartShake(intensity: 4.5f, speed: 3.0f);
 
         //Start Scale effects

@@ -2,6 +2,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using App02;
 
 /// <summary>
 /// A popup for a single facility. It shows the current level, next level and construction state,

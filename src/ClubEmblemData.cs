@@ -42,38 +42,38 @@ public class ClubEmblemData {
 
     [JsonIgnore]
     public string Pattern {
-        get { return EmblemParts[(int)EmblemPartType.PATTERN]; }
-        set { EmblemParts[(int)EmblemPartType.PATTERN] = value; }
+        get { return EmblemParts[(int)EmblemPartType.Pattern]; }
+        set { EmblemParts[(int)EmblemPartType.Pattern] = value; }
     }
 
     [JsonIgnore]
     public string Shape {
-        get { return EmblemParts[(int)EmblemPartType.SHAPE]; }
-        set { EmblemParts[(int)EmblemPartType.SHAPE] = value; }
+        get { return EmblemParts[(int)EmblemPartType.Shape]; }
+        set { EmblemParts[(int)EmblemPartType.Shape] = value; }
     }
 
     [JsonIgnore]
     public string Symbol {
-        get { return EmblemParts[(int)EmblemPartType.SYMBOL]; }
-        set { EmblemParts[(int)EmblemPartType.SYMBOL] = value; }
+        get { return EmblemParts[(int)EmblemPartType.Symbol]; }
+        set { EmblemParts[(int)EmblemPartType.Symbol] = value; }
     }
 
     [JsonIgnore]
     public string SymbolColour {
-        get { return EmblemParts[(int)EmblemPartType.SYMBOL_COLOR]; }
-        set { EmblemParts[(int)EmblemPartType.SYMBOL_COLOR] = value; }
+        get { return EmblemParts[(int)EmblemPartType.SymbolColour]; }
+        set { EmblemParts[(int)EmblemPartType.SymbolColour] = value; }
     }
 
     [JsonIgnore]
     public string PrimaryColor {
-        get { return EmblemParts[(int)EmblemPartType.PRIMARY_COLOR]; }
-        set { EmblemParts[(int)EmblemPartType.PRIMARY_COLOR] = value; }
+        get { return EmblemParts[(int)EmblemPartType.PrimaryColor]; }
+        set { EmblemParts[(int)EmblemPartType.PrimaryColor] = value; }
     }
 
     [JsonIgnore]
     public string SecondaryColor {
-        get { return EmblemParts[(int)EmblemPartType.SECONDARY_COLOR]; }
-        set { EmblemParts[(int)EmblemPartType.SECONDARY_COLOR] = value; }
+        get { return EmblemParts[(int)EmblemPartType.SecondaryColor]; }
+        set { EmblemParts[(int)EmblemPartType.SecondaryColor] = value; }
     }
 
     [JsonIgnore]

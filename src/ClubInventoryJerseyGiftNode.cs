@@ -1,4 +1,3 @@
-using CielaSpike;
 using Firebase.Analytics;
 using Newtonsoft.Json.Linq;
 using System;

@@ -44,26 +44,26 @@ public class ClubJerseyData {
 
     [JsonIgnore]
     public string Pattern {
-        get { return JerseyParts[(int)JerseyPartType.PATTERN]; }
-        set { JerseyParts[(int)JerseyPartType.PATTERN] = value; }
+        get { return JerseyParts[(int)JerseyPartType.Pattern]; }
+        set { JerseyParts[(int)JerseyPartType.Pattern] = value; }
     }
 
     [JsonIgnore]
     public string Shape {
-        get { return JerseyParts[(int)JerseyPartType.SHAPE]; }
-        set { JerseyParts[(int)JerseyPartType.SHAPE] = value; }
+        get { return JerseyParts[(int)JerseyPartType.Shape]; }
+        set { JerseyParts[(int)JerseyPartType.Shape] = value; }
     }
 
     [JsonIgnore]
     public string PrimaryColor {
-        get { return JerseyParts[(int)JerseyPartType.PRIMARY_COLOR]; }
-        set { JerseyParts[(int)JerseyPartType.PRIMARY_COLOR] = value; }
+        get { return JerseyParts[(int)JerseyPartType.PrimaryColor]; }
+        set { JerseyParts[(int)JerseyPartType.PrimaryColor] = value; }
     }
 
     [JsonIgnore]
     public string SecondaryColor {
-        get { return JerseyParts[(int)JerseyPartType.SECONDARY_COLOR]; }
-        set { JerseyParts[(int)JerseyPartType.SECONDARY_COLOR] = value; }
+        get { return JerseyParts[(int)JerseyPartType.SecondaryColor]; }
+        set { JerseyParts[(int)JerseyPartType.SecondaryColor] = value; }
     }
 
     [JsonIgnore]

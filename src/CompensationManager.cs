@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BestHTTP;
-using Facebook.MiniJSON;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,5 +1,4 @@
 using System.Collections;
-using DG.Tweening;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;

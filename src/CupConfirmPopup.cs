@@ -1,4 +1,3 @@
-using LocalPush;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -87,9 +86,9 @@ internal class CupConfirmPopup : BasePopup
         bool isSkipTiredPlayer = CupTiredPlayerPopup.skipTiredPlayer;
 
         AnalyticManager.Instance.PlayCup(
-            cupMatchType: cup,
-            isSkipLiveMatch: skipLiveMatch,
-            isSkipTiredPlayer: isSkipTiredPlayer
+            cupType: cup,
+            liveSkip: skipLiveMatch,
+            skipTiredPlayer: isSkipTiredPlayer
             );
     }
 
@@ -115,9 +114,9 @@ internal class CupConfirmPopup : BasePopup
         bool skipLiveMatch = true;
         bool isSkipTiredPlayer = CupTiredPlayerPopup.skipTiredPlayer;
         AnalyticManager.Instance.PlayCup(
-            cupMatchType: cup,
-            isSkipLiveMatch: skipLiveMatch,
-            isSkipTiredPlayer: isSkipTiredPlayer
+            cupType: cup,
+            liveSkip: skipLiveMatch,
+            skipTiredPlayer: isSkipTiredPlayer
             ) ;
     }
     #endregion

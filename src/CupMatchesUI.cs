@@ -620,7 +620,7 @@ public class CupMatchesUI : MonoBehaviour
                     text = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_lobby_status_locking);
                 }
                 break;
-            case MatchDataManager.CupLockedTimeStatus.HaveNoLockedTime:
+            case MatchDataManager.CupLockedTimeStatus.NoLockedTime:
             default:
                 break;
         }

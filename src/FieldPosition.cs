@@ -54,7 +54,7 @@ public class FieldPosition : MonoBehaviour , IPointerDownHandler , IPointerEnter
         this.transform.Find("hit").GetComponent<Image>().enabled = isShow;
     }
 
-    public void SetPositionVisual(bool glow, bool visibleFieldPos, bool forbidPos , bool hit)
+    public void SetPositionVisual(bool glow, bool visibleFieldPos, bool forbidPos = false, bool hit = false)
     {
 		this.SetGlow(glow);
 		this.SetVisibleFieldPosition(visibleFieldPos);

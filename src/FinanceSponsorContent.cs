@@ -47,7 +47,7 @@ public class FinanceSponsorContent : MonoBehaviour
         {
             foreach (SponsorContentNode node in nodes)
             {
-                node.SetContent(node.Option == signedOption ? FinanceContentNode.FinanceMode.Active : FinanceContentNode.FinanceMode.NoChoose);
+                node.SetContent(node.Option == signedOption ? FinanceContentNode.FinanceMode.SignedNormal : FinanceContentNode.FinanceMode.Lock);
             }
         }
     }
@@ -72,7 +72,7 @@ public class FinanceSponsorContent : MonoBehaviour
 
             foreach (SponsorContentNode node in nodes)
             {
-                node.SetContent(node.Option == signedNode.Option ? FinanceContentNode.FinanceMode.Active : FinanceContentNode.FinanceMode.NoChoose);
+                node.SetContent(node.Option == signedNode.Option ? FinanceContentNode.FinanceMode.SignedNormal : FinanceContentNode.FinanceMode.Lock);
                 node.Init();
             }
 

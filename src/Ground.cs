@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using App02;
 
 /// <summary>
 /// Club grounds page, shown either as 2D sprites or as a 3D landscape.

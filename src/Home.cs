@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Stores;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using Lean.Localization;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -74,7 +73,7 @@ public class HomeGroundHelper
             Debug.Log(data);
 
             // Update in app items amount
-            Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, updateItemType: true);
+            Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, true);
 
             var clubData = Singleton<UserManager>.Instance.ClubData;
 
@@ -161,7 +160,7 @@ public class HomeGroundHelper
             Debug.Log(data);
 
             // Update user coins
-            Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, updateItemType: true);
+            Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, true);
 
             // Update FacilityReward (Because it stops over)
             Singleton<DataManager>.Instance.FacilityReward = NetworkResponseHelper.GetData<Dictionary<string, DateTime>>(NetworkKeys.facilityReward, data);
@@ -186,7 +185,7 @@ public class HomeGroundHelper
             clubData.StadiumCapacity = NetworkResponseHelper.GetData<int>(NetworkKeys.stadiumCapacility, data);
 
             // Achievements
-            Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, updateItemType: true);
+            Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, true);
             AchievementManager.Instance.UpdateAchievements(data);
 
             onComplete();

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using EVTARO.Data;
-using EVTARO.Data.Record;
 
 public class Live : BaseContentCanvas
 {
@@ -439,7 +437,7 @@ public class Live : BaseContentCanvas
                 }
 
                 LiveMatch.SetScoreText(ballData.Timeline, currentMatch.Stats.Runs, currentMatch.Stats.WicketsTaken);
-                if (ballData.Out != BatterOut.None)
+                if (ballData.Out != LiveBallData.OutReason.None)
                 {
                     LiveMatch.playBatterOutAnimation();
                 }
@@ -724,7 +722,7 @@ public class Live : BaseContentCanvas
                 }
 
                 LiveMatch.SetScoreText(ballData.Timeline, currentMatch.Stats.Runs, currentMatch.Stats.WicketsTaken);
-                if (ballData.Out != BatterOut.None)
+                if (ballData.Out != LiveBallData.OutReason.None)
                 {
                     LiveMatch.playBatterOutAnimation();
                 }

@@ -1,7 +1,6 @@
 using Assets.SimpleAndroidNotifications;
 using Assets.SimpleAndroidNotifications.Data;
 using Assets.SimpleAndroidNotifications.Enums;
-using Assets.SimpleAndroidNotifications.Helpers;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -920,7 +919,7 @@ public class LocalNotificationManager : MonoBehaviour
 			return;
 		}
 
-		ClubCompetitiveModel competitiveClubs = Singleton<UserManager>.Instance.ClubData.Competitives;
+		var competitiveClubs = Singleton<UserManager>.Instance.ClubData.Competitives;
 
 		bool leagueIdExist = competitiveClubs.TryGetValue(CompetitiveType.League, out var leagueId);
 		int id = PrivateScheduleLeagueEnded(timeSpanUntilLeagueEnded, leagueId, true);

@@ -401,7 +401,7 @@ public class MainMenu : MonoBehaviour, IEndDragHandler, IBeginDragHandler
                 if (duration > TimeSpan.Zero)
                 {
                     UnitLineUp unit = originalLineUp.Find(item => item.PlayerID == player.ID);
-                    if (unit.Role == SquadRole.Main ||
+                    if (unit.Role == SquadRole.Lineup ||
                         unit.Role == SquadRole.Substitute1 ||
                         unit.Role == SquadRole.Substitute2 ||
                         unit.Role == SquadRole.Substitute3 ||

@@ -6,8 +6,6 @@ using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using BreakForceFrontEndGame;
-using ZalraFen.Soma;
 
 public class MatchDataManager : Singleton<MatchDataManager>
 {
@@ -206,7 +204,7 @@ public class MatchDataManager : Singleton<MatchDataManager>
             {
                 continue;
             }
-            if (data.LeagueType != LeagueType.LEAGUE)
+            if (data.LeagueType != CompetitiveType.League)
             {
                 continue;
             }

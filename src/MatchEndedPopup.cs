@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
-using card.Protocol;
 
 /// <summary>
 /// Popup shown after a live match ends, with Overview, Rewards and Ratings tabs filled from

@@ -1,11 +1,9 @@
-using IG.Match.Evaluate;
 using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using IG.Stores.Data;
 using UnityEngine.UI;
 
 /// <summary>

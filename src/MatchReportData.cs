@@ -350,8 +350,8 @@ public class MatchReportData : IMatchReportDataProvider
             LiveStats.PlayerStats playerStats = teamStats.PlayersStats[playerData.ID];
 
             // Injury overrides tiredness, and a Condition below 30 marks the player as tired.
-            ReportPerformanceNode.STATUS playerStatus = (playerData.Condition < 30) ? ReportPerformanceNode.STATUS.TIRED : ReportPerformanceNode.STATUS.NORMAL;
-            playerStatus = (playerStats.IsInjured) ? ReportPerformanceNode.STATUS.INJURED : playerStatus;
+            ReportPerformanceNode.STATUS playerStatus = (playerData.Condition < 30) ? ReportPerformanceNode.STATUS.EXHAUST : ReportPerformanceNode.STATUS.NONE;
+            playerStatus = (playerStats.IsInjured) ? ReportPerformanceNode.STATUS.INJURY : playerStatus;
 
             ReportPlayerCardData card = new ReportPlayerCardData
             {
@@ -475,7 +475,7 @@ public class MatchReportData : IMatchReportDataProvider
             }
 
             // The survival note needs batting order 0 or 1 with no out event.
-            if (IsFirstOrSecondBatsmen(playerID, isHome) && player.OutReason.OutEvent == MatchRecordEvent.Event.None)
+            if (IsFirstOrSecondBatsmen(playerID, isHome) && player.OutReason.OutEvent == MatchRecordEvent.Event.UNDEFIND)
             {
                 ReportComment c = new ReportComment
                 {

@@ -199,7 +199,7 @@ public class MatchReportNewPopup : BasePopup {
         // WinBye and WinTie also count as wins for the rate-us prompt.
         RateUsPopupUtil.OnMatchReportPopupShown(
             matchData.LeagueType,
-            result == MatchResult.Win || result == MatchResult.WinBye || result == MatchResult.WinTie
+            result == MatchResult.WinNormal || result == MatchResult.WinBye || result == MatchResult.WinTie
         );
     }
 

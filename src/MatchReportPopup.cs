@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using System.Collections.Generic;
 using System;
 using System.Collections;
-using card.Protocol;
 
 /// <summary>
 /// Popup for a finished match's full report. SetMatchData starts an async load; the tabs are filled

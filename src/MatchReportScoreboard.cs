@@ -113,12 +113,12 @@ public class MatchReportScoreboard : MonoBehaviour
         // fielder both come from the opponent.
         if (id1 != Guid.Empty)
         {
-            bowler = opponentTeam.Squad.GetPlayerData(pid: id1);
+            bowler = opponentTeam.Squad.GetPlayerData(id1);
         }
 
         if (id2 != Guid.Empty)
         {
-            outMaker = opponentTeam.Squad.GetPlayerData(pid: id2);
+            outMaker = opponentTeam.Squad.GetPlayerData(id2);
         }
     }
 
@@ -250,7 +250,7 @@ public class MatchReportScoreboard : MonoBehaviour
         for (int i = 0; i < n; i++)
         {
             Guid pid = batterIds[i];
-            PlayerData playerData = playerTeam.Squad.GetPlayerData(pid: pid);
+            PlayerData playerData = playerTeam.Squad.GetPlayerData(pid);
 
             // The lookup result is overwritten and not checked. If pid is missing from
             // PlayersStats, playerStats is the type's default value, and if that type is a class,
@@ -274,7 +274,7 @@ public class MatchReportScoreboard : MonoBehaviour
             else
             {
                 // not out
-                if (playerStats.OutReason.OutEvent == MatchRecordEvent.Event.INVALID_EVENT)
+                if (playerStats.OutReason.OutEvent == MatchRecordEvent.Event.UNDEFIND)
                 {
                     CreatePlayerNode_SetStatusNotOut(
                     firstName: playerData.FirstName,

@@ -1,4 +1,3 @@
-using System.Net.NetworkInformation;
 using System.Linq;
 using UnityEngine.UI;
 using UnityEngine;

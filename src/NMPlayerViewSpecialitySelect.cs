@@ -92,9 +92,9 @@ public class NMPlayerViewSpecialitySelect : MonoBehaviour
 
         for (int i = 0; i < specialityToggles.Count; i++)
         {
-            // ROLES.ALL toggles can always be used; BT toggles need an AR or BT player, BL toggles
+            // ROLES.NONE toggles can always be used; BT toggles need an AR or BT player, BL toggles
             // an AR or BL player; any other toggle is disabled.
-            if (specialityToggles[i].role == ROLES.ALL)
+            if (specialityToggles[i].role == ROLES.NONE)
             {
                 specialityToggles[i].toggle.interactable = true;
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BestHTTP.WebSocket;
-using GameDataEditor;
 using UnityEngine;
 using UnityEngine.Events;
 using Newtonsoft.Json.Linq;

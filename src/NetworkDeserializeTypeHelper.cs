@@ -1,5 +1,5 @@
 using System;
-using Home;
+using static Home;
 using System.Collections.Generic;
 
 public class NetworkDeserializeTypeHelper

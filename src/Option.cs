@@ -301,7 +301,7 @@ public class Option : BaseContentCanvas
 		popup.ShowMessage(LocalizationManager.Instance.GetText("notice_logout_fb_title"), 
 			              LocalizationManager.Instance.GetText("notice_logout_fb_info"),
 			delegate(ConfirmPopup.Result result) {
-				if (result == ConfirmPopup.Result.YES) {
+				if (result == ConfirmPopup.Result.Confirm) {
                     this.LogoutFromFacebook();
 				}
 			}

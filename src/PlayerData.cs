@@ -181,7 +181,7 @@ public class PlayerData
         var role = SquadManager.ManipulateSquadData.GetLineUp(ID).Role;
 
 
-        if (role == SquadRole.Invalid)
+        if (role == SquadRole.Lineup)
         {
             return 0;
         }

@@ -224,7 +224,7 @@ public class PlayerViewContractContent : MonoBehaviour {
 			            confirmPopup.ShowMessage(title, message, (ConfirmPopup.Result result) =>
 			            {
 				            bool exit = false;
-				            if (result == ConfirmPopup.Result.Ok)
+				            if (result == ConfirmPopup.Result.Confirm)
 				            {
 					            SquadContent.SavePanel.SaveSquad();
 				            }

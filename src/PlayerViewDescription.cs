@@ -125,7 +125,7 @@ public class PlayerViewDescription : MonoBehaviour
     //------------------------------------New Specfic-------------------------------------
     [Space(10)]
 
-    [SerializeField] private NMPlayerViewPopup.SPEC spec;
+    [SerializeField] private SPEC spec;
     [SerializeField] private RectTransform nm_specialitySelectPopup;
     [SerializeField] private Sprite icon_catcher;
     [SerializeField] private Sprite icon_fast_bowler;
@@ -604,7 +604,7 @@ public class PlayerViewDescription : MonoBehaviour
 
         // The "none" label shows only when the player has no speciality and none is being trained
         // or paused.
-        if (spec == NMPlayerViewPopup.SPEC.NONE && currentSpecialityTraining == System.Guid.Empty)
+        if (spec == SPEC.NONE && currentSpecialityTraining == System.Guid.Empty)
         {
             noneSpecialabilityText.gameObject.SetActive(true);
         }else{
@@ -627,7 +627,7 @@ public class PlayerViewDescription : MonoBehaviour
             SpecialityData speciality = Singleton<DataManager>.Instance.GetSpecialityByID(currentSpecialityTraining);
             DataManager.PositionData positionData = Singleton<DataManager>.Instance.GetPositionDataByName(speciality.Name);
 
-            NMPlayerViewPopup.SPEC spec = UIHelper.GetSPECFromSpecialtyString(speciality.Name);
+            SPEC spec = UIHelper.GetSPECFromSpecialtyString(speciality.Name);
             
             SetSpecialtyProgressBar(spec, specialityTrainingProgress,
                 Singleton<DataManager>.Instance.TrainingSettings.MaximumSpeciality,
@@ -733,7 +733,7 @@ public class PlayerViewDescription : MonoBehaviour
             string.Format(questionTextStr, boldText);
     }
 
-    [System.Obsolete("This method for setting old data. Call SetPlayerSpecialAbility(NMPlayerViewPopup.SPEC abilityName) instead.")]
+    [System.Obsolete("This method for setting old data. Call SetPlayerSpecialAbility(SPEC abilityName) instead.")]
     public void SetPlayerSpecialAbility(string abilityName, bool isInfield, bool wasTrained)
     {
         // Null or empty hides the legacy badge entirely.
@@ -756,7 +756,7 @@ public class PlayerViewDescription : MonoBehaviour
         old_spec = abilityName; 
     }
 
-    [System.Obsolete("This method for setting old data. Call SetSpecialtyProgressBar(NMPlayerViewPopup.SPEC spec, int progress...) instead.")] 
+    [System.Obsolete("This method for setting old data. Call SetSpecialtyProgressBar(SPEC spec, int progress...) instead.")] 
     public void SetSpecialtyProgressBar(int progress, int fullProgress, string name = "", bool isShowPause = true)
     {
         specialityNameProgressText.gameObject.SetActive(!isShowPause);
@@ -771,44 +771,44 @@ public class PlayerViewDescription : MonoBehaviour
     /*
       For new UIDesign (O3-369) --------------------------------
     */
-    public void SetPlayerSpecialAbility(NMPlayerViewPopup.SPEC abilityName)
+    public void SetPlayerSpecialAbility(SPEC abilityName)
     {
         // NONE has no case, so the previous sprites and tooltip stay assigned. They are hidden
         // below instead.
         switch(abilityName){
-            case NMPlayerViewPopup.SPEC.CATCHER:
+            case SPEC.CATCHER:
                 playerSpecialabilityImage.sprite = icon_catcher;
                 playerSpecialabilityTrainingImage.sprite = icon_catcher_dis;
                 tooltipSpecText.text = Singleton<LocalizationManager>.Instance.GetText("catcher");
                 break;
-            case NMPlayerViewPopup.SPEC.FAST_BOWLER:
+            case SPEC.FAST_BOWLER:
                 playerSpecialabilityImage.sprite = icon_fast_bowler;
                 playerSpecialabilityTrainingImage.sprite = icon_fast_bowler_dis;
                 tooltipSpecText.text = Singleton<LocalizationManager>.Instance.GetText("fast_bowler");
                 break;
-            case NMPlayerViewPopup.SPEC.POWER_BATSMAN:
+            case SPEC.POWER_BATSMAN:
                 playerSpecialabilityImage.sprite = icon_power_batsman;
                 playerSpecialabilityTrainingImage.sprite = icon_power_batsman_dis;
                 tooltipSpecText.text = Singleton<LocalizationManager>.Instance.GetText("power_batsman");
                 break;
-            case NMPlayerViewPopup.SPEC.PRECISION_BATSMAN:
+            case SPEC.PRECISION_BATSMAN:
                 playerSpecialabilityImage.sprite = icon_precision_batsman;
                 playerSpecialabilityTrainingImage.sprite = icon_precision_batsman_dis;
                 tooltipSpecText.text = Singleton<LocalizationManager>.Instance.GetText("precision_batsman");
                 break;
-            case NMPlayerViewPopup.SPEC.SPIN_BOWLER:
+            case SPEC.SPIN_BOWLER:
                 playerSpecialabilityImage.sprite = icon_spin_bowler;
                 playerSpecialabilityTrainingImage.sprite = icon_spin_bowler_dis;
                 tooltipSpecText.text = Singleton<LocalizationManager>.Instance.GetText("spin_bowler");
                 break;
-            case NMPlayerViewPopup.SPEC.WICKETKEEPER:
+            case SPEC.WICKETKEEPER:
                 playerSpecialabilityImage.sprite = icon_wicket_keeper;
                 playerSpecialabilityTrainingImage.sprite = icon_wicket_keeper_dis;
                 tooltipSpecText.text = Singleton<LocalizationManager>.Instance.GetText("wicket_keeper_s");
                 break;
         }
 
-        if (abilityName == NMPlayerViewPopup.SPEC.NONE)
+        if (abilityName == SPEC.NONE)
         {
             playerSpecialabilityImage.gameObject.SetActive(false);
             noneSpecialabilityText.gameObject.SetActive(true);
@@ -827,7 +827,7 @@ public class PlayerViewDescription : MonoBehaviour
     /*
       For new UIDesign (O3-369) --------------------------------
     */
-    public void SetSpecialtyProgressBar(NMPlayerViewPopup.SPEC spec, int progress, int fullProgress, string name = "", bool isShowPause = true)
+    public void SetSpecialtyProgressBar(SPEC spec, int progress, int fullProgress, string name = "", bool isShowPause = true)
     {
         nm_specialityProgressPauseButton.gameObject.SetActive(isShowPause);
         // The greyed training icon shows only when the pause button is hidden, that is, while
@@ -841,27 +841,27 @@ public class PlayerViewDescription : MonoBehaviour
         // Stores the localization key for the speciality under training. The speciality pause and
         // add buttons read it later.
         switch(spec){
-            case NMPlayerViewPopup.SPEC.CATCHER:
+            case SPEC.CATCHER:
                 playerSpecialabilityTrainingImage.sprite = icon_catcher_dis;
                 str_specialityNameProgress = "catcher";
                 break;
-            case NMPlayerViewPopup.SPEC.FAST_BOWLER:
+            case SPEC.FAST_BOWLER:
                 playerSpecialabilityTrainingImage.sprite = icon_fast_bowler_dis;
                 str_specialityNameProgress = "fast_bowler";
                 break;
-            case NMPlayerViewPopup.SPEC.POWER_BATSMAN:
+            case SPEC.POWER_BATSMAN:
                 playerSpecialabilityTrainingImage.sprite = icon_power_batsman_dis;
                 str_specialityNameProgress = "power_batsman";
                 break;
-            case NMPlayerViewPopup.SPEC.PRECISION_BATSMAN:
+            case SPEC.PRECISION_BATSMAN:
                 playerSpecialabilityTrainingImage.sprite = icon_precision_batsman_dis;
                 str_specialityNameProgress = "precision_batsman";
                 break;
-            case NMPlayerViewPopup.SPEC.SPIN_BOWLER:
+            case SPEC.SPIN_BOWLER:
                 playerSpecialabilityTrainingImage.sprite = icon_spin_bowler_dis;
                 str_specialityNameProgress = "spin_bowler";
                 break;
-            case NMPlayerViewPopup.SPEC.WICKETKEEPER:
+            case SPEC.WICKETKEEPER:
                 playerSpecialabilityTrainingImage.sprite = icon_wicket_keeper_dis;
                 str_specialityNameProgress = "wicket_keeper_s";
                 break;

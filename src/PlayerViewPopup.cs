@@ -224,7 +224,7 @@ public class PlayerViewPopup : BasePopup
                 // the cost. Without it, the field would be cleaned recursively and the cost could
                 // be computed twice.
                 ignoreRemoveSpecialCharacters = true;
-                string result = Util.StringUtilHelper.RemoveSpecialCharacters(this.EditFirstNameInputField.text);
+                string result = StringUtilHelper.RemoveSpecialCharacters(this.EditFirstNameInputField.text);
                 if (result != this.EditFirstNameInputField.text)
                 {
                     EditFirstNameInputField.text = result;
@@ -244,7 +244,7 @@ public class PlayerViewPopup : BasePopup
                 // Same re-entry guard as the first-name field. Both fields share one flag, which
                 // works because each nested call finishes before the handler returns.
                 ignoreRemoveSpecialCharacters = true;
-                string result = Util.StringUtilHelper.RemoveSpecialCharacters(this.EditLastNameInputField.text);
+                string result = StringUtilHelper.RemoveSpecialCharacters(this.EditLastNameInputField.text);
                 if (result != this.EditLastNameInputField.text)
                 {
                     EditLastNameInputField.text = result;
@@ -726,10 +726,10 @@ public class PlayerViewPopup : BasePopup
         playerViewDescription.SetTrainingStatus(
             isTrainingRole: player.IsTrainingRole,
             roleTrainingProgress: player.RoleTrainingProgress,
-            currentlyTrainingRole: player.CurrentRoleTraining,
+            currentRoleTraining: player.CurrentRoleTraining,
             isTrainingSpeciality: player.IsTrainingSpeciality,
-            specTrainingProgress: player.SpecialityTrainingProgress,
-            currentlyTrainingSpec: player.CurrentSpecialityTraining
+            specialityTrainingProgress: player.SpecialityTrainingProgress,
+            currentSpecialityTraining: player.CurrentSpecialityTraining
             );
     }
     void SetSkills()
@@ -843,7 +843,7 @@ public class PlayerViewPopup : BasePopup
             Debug.Log(data);
             PlayerData oPlayerData = JObject.FromObject(data["CricketPlayerData"]).ToObject<PlayerData>();
             UserManager.Instance.SquadData.UpdatePlayerData(oPlayerData);
-            UserManager.Instance.UpdateInAppItemsAmount(data, delayToNextFrame: true);
+            UserManager.Instance.UpdateInAppItemsAmount(data, true);
 
             UpdatePlayerData();
             TopMenu.Instance.Menu.UpdateNotifications();
@@ -1010,7 +1010,7 @@ public class PlayerViewPopup : BasePopup
             Debug.Log(data);
             PlayerData updatedPlayerData = JObject.FromObject(data["CricketPlayerData"]).ToObject<PlayerData>();
             UserManager.Instance.SquadData.UpdatePlayerData(updatedPlayerData);
-            UserManager.Instance.UpdateInAppItemsAmount(data, delayToNextFrame: true);
+            UserManager.Instance.UpdateInAppItemsAmount(data, true);
 
             this.UpdatePlayerData();
 

@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 // Receipt Vaidation
-using UnityEngine.Purchasing.Security;
 // NOTE:
 /**
  * Purchasing iAP processing for new products and restore purchase
@@ -232,7 +231,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 			productId = "com.dalvavo.crickettycoon.token.14",
 			packageName = "com.DalvaVo.CricketTycoon",
 			purchaseTime = 1531898327489L,
-			purchaseState = AndroidPurchaseState.Purchased,
+			purchaseState = 0, // Google Play: 0 = purchased
 			developerPayload = "{\"developerPayload\":\"\",\"is_free_trial\":false,\"has_introductory_price_trial\":false}",
 			purchaseToken = "PURCHASE_TOKEN_PLACEHOLDER",
 		};

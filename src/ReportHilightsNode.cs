@@ -52,16 +52,16 @@ public class ReportHilightsNode : MonoBehaviour
         this.awayHilightNode.gameObject.SetActive(isEnable);
     }
 
-    public void SetHomeHilightNodeData(int inning, int over, int ball, string firstName, string secondName,
-        string substituteName, HilightState state)
+    public void SetHomeHilightNodeData(int inning, int over, int ball, string firstName, string secondName = null,
+        string vs = null, HilightState state = HilightState.BallFour)
     {
-        SetHilightNode(this.homeHilightNode, inning, over, ball, firstName, secondName, substituteName, state);
+        SetHilightNode(this.homeHilightNode, inning, over, ball, firstName, secondName, vs, state);
     }
 
-    public void SetAwayHilightNodeData(int inning, int over, int ball, string firstName, string secondName,
-        string substituteName, HilightState state)
+    public void SetAwayHilightNodeData(int inning, int over, int ball, string firstName, string secondName = null,
+        string vs = null, HilightState state = HilightState.BallFour)
     {
-        SetHilightNode(this.awayHilightNode, inning, over, ball, firstName, secondName, substituteName, state);
+        SetHilightNode(this.awayHilightNode, inning, over, ball, firstName, secondName, vs, state);
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Core;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

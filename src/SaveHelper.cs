@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Reflection.Emit;
 using System;
 using System.IO;
 using System.Security.Cryptography;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.Actions;
 
 /// <summary>
 /// PlayMaker action that moves an object found by name or tag to a sibling index, which sets its

@@ -1,5 +1,4 @@
 using HutongGames.PlayMaker;
-using UITween;
 using UnityEngine;
 
 /// <summary>

@@ -156,7 +156,7 @@ public class SquadClubCompareContent : MonoBehaviour
         {
             // Only entries with the Squad role make up the starting lineup; all other entries are
             // skipped.
-            if (lineUpUnit.Role != MemberRole.Squad)
+            if (lineUpUnit.Role != SquadRole.Lineup)
             {
                 continue;
             }

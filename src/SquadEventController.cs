@@ -33,7 +33,7 @@ public static class SquadEventController
         desObj = null;
         desPage = SquadLineUpTable.PAGE.UNDEFINED;
         desRole = SquadSubsTable.ROLE.UNDEFINED;
-        AutoScrollArea.SetEnable(AutoScrollArea.Direction.HORIZONTAL_AND_VERTICAL, false);
+        AutoScrollArea.SetEnable(-1, false);
 
         HideMovingIcon();
         SetEnableScrollViews(true);
@@ -198,7 +198,7 @@ public static class SquadEventController
             DoStartDragPlayerInField((FieldPosition)obj);
         }
 
-        AutoScrollArea.SetEnable(AutoScrollArea.Direction.HORIZONTAL_AND_VERTICAL, true);
+        AutoScrollArea.SetEnable(-1, true);
 
         switch (page)
         {

@@ -281,7 +281,7 @@ public class SquadFieldContent : MonoBehaviour
                 special = pos.GetComponentInChildren<PlayerEntity>();
                 if (special)
                 {
-                    special.SetEnableGlow(enable: true, instant: true);
+                    special.SetEnableGlow(true, true);
                 }
             }
         }
@@ -312,7 +312,7 @@ public class SquadFieldContent : MonoBehaviour
 
         if (special)
         {
-            special.SetEnableGlow(enable: true);
+            special.SetEnableGlow(true);
             special = null;
         }
 

@@ -28,7 +28,7 @@ public class SquadSubsTable : MonoBehaviour {
     private bool isCreateAllPlayer = false;
 
     void Start() {
-        AutoScrollArea.SetEnable((int)ESquadPosition.Subs, false);
+        AutoScrollArea.SetEnable(AutoScrollID.Reserves, false);
         AutoScrollArea.Enable = true;
     }
 

@@ -10,6 +10,9 @@ using System.Collections.Generic;
 /// </summary>
 public class SubSquadContent : MonoBehaviour
 {
+    // Squad's sub pages, in Squad.OpenPage's order: expanded table, collapsed table, powerplay.
+    public enum SQUADCONTENT_SUBPAGE { LIST, LINEUP, POWERPLAY }
+
     [SerializeField] ScrollRect battingScrollRect = null;
     [SerializeField] RectTransform fielderGroup = null;
     [SerializeField] RectTransform batmenGroup = null;
@@ -88,7 +91,7 @@ public class SubSquadContent : MonoBehaviour
         SquadData squadData = Singleton<UserManager>.Instance.SquadData;
 
         // if playerData is in the field, skip. cannot swap!
-        if (squadData.GetLineUp(playerData.ID).Role != PlayerRole.Substitute)
+        if (!SquadData.IsSubstitute(squadData.GetLineUp(playerData.ID).Role))
             return;
 
         // cannot swap wicketkeeper
@@ -137,13 +140,13 @@ public class SubSquadContent : MonoBehaviour
         // Vertical scrolling is turned off while dragging so the drag does not scroll the list.
         // Auto-scroll near the edges takes over instead.
         battingScrollRect.vertical = false;
-        AutoScrollArea.SetEnable(AutoScrollType.DownList, true);
+        AutoScrollArea.SetEnable(AutoScrollID.BatterList, true);
     }
 
     void SetNormalState()
     {
         battingScrollRect.vertical = true;
-        AutoScrollArea.SetEnable(AutoScrollType.DownList, false);
+        AutoScrollArea.SetEnable(AutoScrollID.BatterList, false);
 
         if (currentHoverBG)
         {
@@ -292,7 +295,7 @@ public class SubSquadContent : MonoBehaviour
                 return;
 
             // show highlight
-            if (tablePage.SelectedPlayer != null && Singleton<UserManager>.Instance.SquadData.GetLineUp(tablePage.SelectedPlayer.ID).Role != PlayerRole.Substitute)
+            if (tablePage.SelectedPlayer != null && !SquadData.IsSubstitute(Singleton<UserManager>.Instance.SquadData.GetLineUp(tablePage.SelectedPlayer.ID).Role))
             {
                 item.SetCanSwap(false);
                 return;
@@ -334,7 +337,7 @@ public class SubSquadContent : MonoBehaviour
 
             // when "selected" item is in the lineup. DO NOT ALLOW SWAP
             if (tablePage.SelectedPlayer != null && 
-                Singleton<UserManager>.Instance.SquadData.GetLineUp(tablePage.SelectedPlayer.ID).Role != PlayerRole.Substitute)
+                !SquadData.IsSubstitute(Singleton<UserManager>.Instance.SquadData.GetLineUp(tablePage.SelectedPlayer.ID).Role))
             {
                 TopMenu.Instance.Menu.SetBackDropPopupText(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Sqaud.cannot_swap));
                 TopMenu.Instance.Menu.PlayShowBackDropPopup();
@@ -757,7 +760,7 @@ public class SubSquadContent : MonoBehaviour
         // toggles as they are.
         if (SquadFieldContent.StartingMode == SquadFieldContent.StartMode.SetBatmen)
             ShowBatmenList();
-        else if (SquadFieldContent.StartingMode == SquadFieldContent.StartMode.SetBowlers || SquadFieldContent.StartingMode == SquadFieldContent.StartMode.None)
+        else if (SquadFieldContent.StartingMode == SquadFieldContent.StartMode.SetBowlers || SquadFieldContent.StartingMode == SquadFieldContent.StartMode.Default)
             ShowBowlersList();
     }
 

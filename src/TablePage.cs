@@ -398,7 +398,7 @@ public class TablePage : MonoBehaviour
             return;
 
         var squadPage = Squad.Instance;
-        if (squadPage.CurrentPage == Squad.nodeType.Team1)
+        if (squadPage.CurrentPage == 1)
             return;
 
         var tableExpandPage = squadPage.TableExpandPage;
@@ -1039,9 +1039,7 @@ public class TablePage : MonoBehaviour
 
         SetShirtTemplate();
 
-        AutoScrollArea.SetEnable(AutoScrollArea.Direction.Up, false);
-        AutoScrollArea.SetEnable(AutoScrollArea.Direction.Down, false);
-        AutoScrollArea.SetEnable(AutoScrollArea.Direction.Right, false);
+        AutoScrollArea.SetEnable(AutoScrollID.TablePage, false);
         AutoScrollArea.Enable = true;
 
         SetupSorting();
@@ -1301,7 +1299,7 @@ public class TablePage : MonoBehaviour
 
     private void EnableTableScroll(bool enable)
     {
-        AutoScrollArea.SetEnable(AutoScrollArea.Direction.Up, !enable);
+        AutoScrollArea.SetEnable(AutoScrollID.TablePage, !enable);
     }
 
     private void UnselectPlayer()

@@ -184,7 +184,7 @@ public class TacticsReportContent : MonoBehaviour
         {
             // Only starters get a row and a field position. The two formation lists stay in the
             // same order as the node list.
-            if(unit.Role != LineUpRole.Starter) { continue; }
+            if(unit.Role != SquadRole.Lineup) { continue; }
 
             homeFormationRegular.Add(unit.RegularLineUp);
             homeFormationPowerplay.Add(unit.PowerPlayLineUp);
@@ -202,7 +202,7 @@ public class TacticsReportContent : MonoBehaviour
         
         foreach (var unit in awayRoster)
         {
-            if (unit.Role != LineUpRole.Starter) { continue; }
+            if (unit.Role != SquadRole.Lineup) { continue; }
 
             awayFormationRegular.Add(unit.RegularLineUp);
             awayFormationPowerplay.Add(unit.PowerPlayLineUp);

@@ -128,7 +128,7 @@ public class TrainingBonusesContent : MonoBehaviour
 
         yield return new WaitWhile(() => TrainingManager.Instance.IsBusy);
         
-        TrainingManager.Instance.GetTrainingBonus();
+        TrainingManager.Instance.GetTrainingBonus(null);
 
         yield return new WaitWhile(() => TrainingManager.Instance.IsBusy);
         percentValues.Clear();

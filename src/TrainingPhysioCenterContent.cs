@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Stores;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -543,7 +542,7 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 		{
 			playerList.Add(playerNode.Player);
 		}
-		PlayerData.SortUserPlayers(playerList, buttontype, descending: false);
+		PlayerData.SortUserPlayers(playerList, buttontype, desending: false);
 		for (int i = 0; i < playerList.Count; i++)
 		{
 			foreach (TrainingPhysioCenterNode playerNode2 in playerNodes)

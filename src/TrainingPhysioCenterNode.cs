@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Stores;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -190,7 +189,7 @@ public class TrainingPhysioCenterNode : MonoBehaviour
 		component.onClick.AddListener(delegate
 		{
 			PlayerViewPopup component2 = UIManager.inst.SpawnPopup("PlayerViewPopup").GetComponent<PlayerViewPopup>();
-			component2.LoadPlayerData(Player, Singleton<UserManager>.Instance.ClubData.ID, showClubBadge: false, showPrice: false, showContractExplanation: false, showMotivationAndConfidence: true, null);
+			component2.LoadPlayerData(Player, Singleton<UserManager>.Instance.ClubData.ID, false, false, false, true, null);
 			component2.SetOnClosedCallback(delegate
 			{
 				TrainingPhysioCenterContent.Instance.OnPlayerOverviewClosed(Player);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Stores;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -102,7 +101,7 @@ public class TrainingReportNode : MonoBehaviour
 		component.onClick.AddListener(delegate
 		{
 			PlayerViewPopup component2 = UIManager.inst.SpawnPopup("PlayerViewPopup").GetComponent<PlayerViewPopup>();
-			component2.LoadPlayerData(Player, Singleton<UserManager>.Instance.ClubData.ID, showClubBadge: false, showPrice: false, showContractExplanation: false, showMotivationAndConfidence: true, null);
+			component2.LoadPlayerData(Player, Singleton<UserManager>.Instance.ClubData.ID, false, false, false, true, null);
 			component2.SetOnClosedCallback(delegate
 			{
 				// The caller may be null, in which case closing the popup notifies nobody.

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using TMPro;
-using NorbeVan.HomeScreen;
-using Database;
 using System.Collections.Generic;
 
 /// <summary>

@@ -145,7 +145,7 @@ public class TrainingSelectPlayerNode : MonoBehaviour {
         button.onClick.AddListener(() => {
             
             var playerViewPopup = UIManager.inst.SpawnPopup("PlayerViewPopup").GetComponent<PlayerViewPopup>();
-            playerViewPopup.LoadPlayerData(Player, UserManager.Instance.ClubData.ID, false, false, false, showTrainingInfo:true);
+            playerViewPopup.LoadPlayerData(Player, UserManager.Instance.ClubData.ID, false, false, false, true);
         });
     }
     #endregion

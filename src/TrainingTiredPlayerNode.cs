@@ -101,7 +101,7 @@ public class TrainingTiredPlayerNode : MonoBehaviour {
         button.onClick.AddListener(() => {
 
             var playerViewPopup = UIManager.inst.SpawnPopup("PlayerViewPopup").GetComponent<PlayerViewPopup>();
-            playerViewPopup.LoadPlayerData(Player, UserManager.Instance.ClubData.ID, false, false, false, showTrainingInfo:true);
+            playerViewPopup.LoadPlayerData(Player, UserManager.Instance.ClubData.ID, false, false, false, true);
             // Runs after the popup closes, so the caller can refresh the player's state.
             playerViewPopup.SetOnClosedCallback(() => {
                 caller.OnPlayerOverviewClosed(Player);

@@ -97,16 +97,16 @@ public class TransferScoutNode : MonoBehaviour
         Button button = GetComponent<Button>();
         button.onClick.RemoveAllListeners();
         // Reads Player, teamOwner and jersey at click time, so later SetPlayerData calls change
-        // what opens; the transfer tab is hidden for sold players.
+        // what opens; sold players open as not for sale, under their owner.
         button.onClick.AddListener(() =>
         {
             PlayerViewPopup playerView = UIManager.inst.SpawnPopup("PlayerViewPopup").GetComponent<PlayerViewPopup>();
             playerView.LoadPlayerData(
                 Player,
-                teamOwner:teamOwner,
-                showButton:true,
-                showTransferTab: !this.Sold,
-                jersey:jersey);
+                UserManager.Instance.ClubData.ID,
+                transferView:true,
+                canBuy: !this.Sold,
+                jerseyData:jersey, teamName:teamOwner);
         });
     }
 }

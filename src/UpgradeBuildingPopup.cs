@@ -188,7 +188,7 @@ public class UpgradeBuildingPopup : BasePopup {
             bool isInGame = MatchDataManager.Instance.IsUserDuringMatchLocked(fixtureData);
             if (isInGame)
             {
-                ShowBackdropPopup(Data.LocalizationKeys.Match.live_starting);
+                ShowBackdropPopup(LocalizationKeys.Match.live_starting);
                 LoaderPopup.Hide();
                 return;
             }
@@ -229,7 +229,7 @@ public class UpgradeBuildingPopup : BasePopup {
             bool isInGame = MatchDataManager.Instance.IsUserDuringMatchLocked(fixtureData);
             if (isInGame)
             {
-                ShowBackdropPopup(Data.LocalizationKeys.Match.live_starting);
+                ShowBackdropPopup(LocalizationKeys.Match.live_starting);
                 LoaderPopup.Hide();
                 return;
             }
@@ -367,7 +367,7 @@ public class UpgradeBuildingPopup : BasePopup {
 	}
 
 	public void ShowBackdropPopup(string text) {
-		TopMenu.Instance.Menu.SetBackDropPopupText(Data.LocalizationManager.Instance.GetText(string.Format(text)));
+		TopMenu.Instance.Menu.SetBackDropPopupText(LocalizationManager.Instance.GetText(string.Format(text)));
 
 		TopMenu.Instance.Menu.PlayShowBackDropPopup();
 	}
@@ -389,7 +389,7 @@ public class UpgradeBuildingPopup : BasePopup {
 		HomeGroundConfig.FacilityModel groundModel = new HomeGroundConfig.FacilityModel();
 
 		//####### CurrentLV Variable Declaration
-		string title = Data.LocalizationManager.Instance.GetText(facilityType.ToString());
+		string title = LocalizationManager.Instance.GetText(facilityType.ToString());
 		string currentFacilityLVName = "Name";
 		string currentFacilityDetail = "Detail";
 
@@ -407,12 +407,12 @@ public class UpgradeBuildingPopup : BasePopup {
 		facilityLevel = HomeGroundHelper.GetFacilityLevel(facilityType);
 		groundConfig = DataManager.Instance.GroundConfig;
 		groundModel = groundConfig.GetFacilityConfig(facilityType, facilityLevel);
-		currentFacilityLVName = Data.LocalizationManager.Instance.GetText(string.Format("{0}{1}", facilityType, facilityLevel));
-		currentFacilityDetail = Data.LocalizationManager.Instance.GetText(string.Format("{0}{1}_Details", facilityType, facilityLevel));
+		currentFacilityLVName = LocalizationManager.Instance.GetText(string.Format("{0}{1}", facilityType, facilityLevel));
+		currentFacilityDetail = LocalizationManager.Instance.GetText(string.Format("{0}{1}_Details", facilityType, facilityLevel));
 		nextFacilityLVID = groundModel.NextLevel;
-		nextFacilityLVName = Data.LocalizationManager.Instance.GetText(string.Format("{0}{1}", facilityType, nextFacilityLVID));
-		nextFacilityDetail = Data.LocalizationManager.Instance.GetText(string.Format("{0}{1}_NextLevelDetails", facilityType, nextFacilityLVID));
-		nextFacilityDetail_Title = Data.LocalizationManager.Instance.GetText(string.Format("{0}{1}_Details", facilityType, nextFacilityLVID));
+		nextFacilityLVName = LocalizationManager.Instance.GetText(string.Format("{0}{1}", facilityType, nextFacilityLVID));
+		nextFacilityDetail = LocalizationManager.Instance.GetText(string.Format("{0}{1}_NextLevelDetails", facilityType, nextFacilityLVID));
+		nextFacilityDetail_Title = LocalizationManager.Instance.GetText(string.Format("{0}{1}_Details", facilityType, nextFacilityLVID));
 		isUnderConstruction = UserManager.Instance.ClubData.CurrentFacilityUpgrade == facilityType;
 		maxLV = HomeGroundHelper.GetMaxLevel(facilityType);
 		minLV = HomeGroundHelper.GetGroundLevel();
@@ -702,7 +702,7 @@ public class UpgradeBuildingPopup : BasePopup {
 		if(priceUpgrade > new decimal(0)){
 			tx_nextLv_price.text = priceUpgrade.FormatNumberToMillions(false);
 		}else{
-			tx_nextLv_price.text = Data.LocalizationManager.Instance.GetText(Data.LocalizationKeys.Menu.free);
+			tx_nextLv_price.text = LocalizationManager.Instance.GetText(LocalizationKeys.Menu.free);
 		}
 
 		if(buildingImage != null) {

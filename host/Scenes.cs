@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The three scenes the game loads, as the root objects each holds and the values the code reads
+    /// from the scene (jobs.md, START). Everything else a scene would hold is filled blank by the engine.
+    /// </summary>
+    public static class Scenes
+    {
+        /// <summary>Page keys of the menu buttons (Page) and the page class each button's prefab carries.</summary>
+        static readonly (string page, Type type)[] Pages =
+        {
+            (Page.Home, typeof(Home)), (Page.Squad, typeof(Squad)), (Page.Training, typeof(Training)),
+            (Page.Transfer, typeof(Transfer)), (Page.Fixtures, typeof(Fixtures)), (Page.League, typeof(League)),
+            (Page.ChampionLeague, typeof(ChampionLeague)), (Page.Cup, typeof(CupContent)),
+            (Page.Associations, typeof(Associations)), (Page.Club, typeof(Club)), (Page.Manager, typeof(Manager)),
+            (Page.Finance, typeof(Finance)), (Page.Ground, typeof(Ground)), (Page.ClubShop, typeof(ClubShop)),
+            (Page.Live, typeof(Live)), (Page.Option, typeof(Option)), (Page.Help, typeof(Help)),
+        };
+
+        public static void Register()
+        {
+            Engine.RegisterScene("Splash", Splash);
+            Engine.RegisterScene("Loading", Loading);
+            Engine.RegisterScene("MainScene", MainScene);
+        }
+
+        static T Root<T>(string name = null) where T : Component
+        {
+            return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+        }
+
+        static void Splash()
+        {
+            Root<NetworkController>();
+            Root<AnalyticManager>();
+            Root<SoundManager>();
+            Root<FacebookHelper>();
+            Root<VideoAdsManager>();
+            Root<Purchaser>();
+            var popup = Root<LoadingAssetPopup>("LoadingPopup");
+            var controller = Root<DownloadingAssetController>("DownloadingAssetsController");
+            controller.loadingAssetPopup = popup;
+            Root<GameStart>().loadingAssetPopup = popup;
+        }
+
+        static void Loading()
+        {
+            var version = new GameObject(LoadingSceneController.versionCanvasName);
+            new GameObject(LoadingSceneController.versionTextName).AddComponent<Text>().transform.SetParent(version.transform);
+            Root<UIManager>();
+            Root<AuthenticationManager>();
+            var register = Root<RegisterPanel>();
+            register.gameObject.SetActive(false);
+            Root<LoadingSceneController>().RegisterPanel = register;
+        }
+
+        static void MainScene()
+        {
+            Root<UIManager>();
+            var menu = Root<MainMenu>();
+            var buttons = new List<MainMenuButton>();
+            foreach (var (page, type) in Pages)
+            {
+                var button = new GameObject(page);
+                button.transform.SetParent(menu.transform);
+                button.AddComponent<Toggle>();
+                var mainButton = button.AddComponent<MainMenuButton>();
+                Engine.SetField(mainButton, "pageName", page);
+                Engine.SetField(mainButton, "prefab", Resources.Load(type.Name, type));
+                buttons.Add(mainButton);
+                if (page == Page.Home) Engine.SetField(menu, "startingPage", mainButton);
+                if (page == Page.Live) Engine.SetField(menu, "liveButton", mainButton);
+            }
+            Engine.SetField(menu, "mainButtonList", buttons);
+            var top = Root<TopMenu>();
+            Engine.SetField(top, "mainMenu", menu);
+            Root<PaginationPanel>();
+            Root<DynamicCanvas>();
+            Root<BlockScreen>();
+            Root<TutorialManager>();
+            Root<AchievementManager>();
+            Root<ClubFameBadgeManager>();
+            Root<JerseyManager>();
+            Root<EmblemManager>();
+            Root<SpriteManager>();
+            Root<FlagManager>();
+            Root<StickerManager>();
+            Root<SponsorManager>();
+            Root<GroundBuildingManager>();
+            Root<CompensationManager>();
+            Root<LocalNotificationManager>();
+        }
+    }
+}

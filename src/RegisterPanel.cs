@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The register pages shown by LoadingSceneController when login fails. One page is shown at a time;
+/// OnNextPage tells the pages which one became current. GuestRegister registers the guest with the
+/// data the pages filled in and then goes on as a successful login does.
+/// </summary>
+public class RegisterPanel : MonoBehaviour
+{
+    public static RegisterPanel Instance { get; private set; }
+
+    // The pages in order; left empty, the panel's direct children are taken.
+    [SerializeField] private List<RectTransform> pages = new List<RectTransform>();
+    private int pageIndex;
+
+    public event Action<RectTransform> OnNextPage;
+
+    public RectTransform CurrentPage { get { return pages[pageIndex]; } }
+
+    public UserGuestData Data { get; private set; } = new UserGuestData();
+
+    void Awake()
+    {
+        Instance = this;
+        if (pages.Count == 0)
+        {
+            foreach (Transform child in transform)
+            {
+                pages.Add(child as RectTransform);
+            }
+        }
+        ShowPage(0);
+    }
+
+    void OnDestroy()
+    {
+        if (Instance == this)
+        {
+            Instance = null;
+        }
+    }
+
+    /// <summary>
+    /// The pages' forward buttons (wired in the scene). Does nothing on the last page.
+    /// </summary>
+    public void NextPage()
+    {
+        if (pageIndex < pages.Count - 1)
+        {
+            ShowPage(pageIndex + 1);
+        }
+    }
+
+    /// <summary>
+    /// Does nothing on the first page.
+    /// </summary>
+    public void PreviousPage()
+    {
+        if (pageIndex > 0)
+        {
+            ShowPage(pageIndex - 1);
+        }
+    }
+
+    void ShowPage(int index)
+    {
+        pageIndex = index;
+        for (int i = 0; i < pages.Count; i++)
+        {
+            pages[i].gameObject.SetActive(i == index);
+        }
+        if (OnNextPage != null)
+        {
+            OnNextPage(CurrentPage);
+        }
+    }
+
+    /// <summary>
+    /// Registers through AuthenticationManager.Register (RegisterAndLogin); its reply is mapped like
+    /// a login's. Success loads MainScene; failure starts the current page over so the player can
+    /// try again.
+    /// </summary>
+    public void GuestRegister()
+    {
+        AuthenticationManager.Instance.Register(Data, (bool isSuccess) =>
+        {
+            Debug.Log("Register: " + isSuccess);
+            UserManager.Instance.IsLogin = isSuccess;
+            if (isSuccess)
+            {
+                SceneManager.LoadScene("MainScene");
+                return;
+            }
+
+            Debug.LogError("RegisterPanel: registering the guest failed.");
+            ShowPage(pageIndex);
+        });
+    }
+}
