@@ -39,12 +39,30 @@ namespace Host
             Directory.CreateDirectory(Engine.DataDir);
         }
 
-        /// <summary>Frames keep running while the host waits for the next command.</summary>
+        static readonly System.Collections.Concurrent.BlockingCollection<string> lines = StartReading();
+
+        static System.Collections.Concurrent.BlockingCollection<string> StartReading()
+        {
+            var queue = new System.Collections.Concurrent.BlockingCollection<string>();
+            new System.Threading.Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null) queue.Add(line);
+                queue.CompleteAdding();
+            }) { IsBackground = true }.Start();
+            return queue;
+        }
+
+        /// <summary>Frames keep running, one a step of real time, while the host waits for the next command.</summary>
         static string ReadLine()
         {
-            var task = Console.In.ReadLineAsync();
-            while (!task.Wait(0)) Engine.Frame();
-            return task.Result;
+            string line;
+            while (!lines.TryTake(out line, (int)(Engine.Step * 1000)))
+            {
+                if (lines.IsCompleted) return null;
+                Engine.Frame();
+            }
+            return line;
         }
     }
 
@@ -68,7 +86,7 @@ namespace Host
                     case "call": Find(parts[1]).SendMessage(parts[2]); break;
                     case "show": output.Write(Show()); break;
                     case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); Engine.Frame(); break;
-                    case "pause": Engine.SendPause(true); Wait(float.Parse(parts[1]), realTime: true); Engine.SendPause(false); break;
+                    case "pause": Engine.SendPause(true); Wait(float.Parse(parts[1]), paused: true); Engine.SendPause(false); break;
                     case "wait": Wait(float.Parse(parts[1])); break;
                     case "quit": return false;
                     default: output.WriteLine("unknown command: " + parts[0]); break;
@@ -82,11 +100,15 @@ namespace Host
             return true;
         }
 
-        /// <summary>Waits in game time; a pause waits in real time too, as the clock goes on while the app is away.</summary>
-        static void Wait(float seconds, bool realTime = false)
+        /// <summary>Runs frames in real time, as the player does; while paused the app gets no frames.</summary>
+        static void Wait(float seconds, bool paused = false)
         {
-            if (realTime) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds));
-            else Engine.Run(seconds);
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                if (!paused) Engine.Frame();
+                System.Threading.Thread.Sleep((int)(Engine.Step * 1000));
+            }
         }
 
         /// <summary>A path as Transform.Find takes it, from a root.</summary>

@@ -187,7 +187,7 @@ public class PlayerData
         }
 
         // Substitute1..Substitute4 are treated as one contiguous range of enum values. Any role
-        // outside that range other than Invalid ranks 2.
+        // outside that range other than Lineup ranks 2.
         if (SquadRole.Substitute1 <= role && role <= SquadRole.Substitute4)
         {
             return 1;

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -266,33 +267,18 @@ public class UIManager : MonoBehaviour
             return;
 
         topMenu.StartUpdatingItemsAmount();
-        RectTransform target = null;
-        switch (type)
+        Button[] counters = { topMenu.tokenButton, topMenu.moneyButton, topMenu.healthButton, topMenu.moraleButton, topMenu.restButton };
+        // Iterators run nothing until started, so only the chosen counter counts up.
+        IEnumerator[] countUps =
         {
-            case IconType.Token:
-                target = (RectTransform)topMenu.tokenButton.transform;
-                topMenu.StartCoroutine(topMenu.UpdateToken(amount, flyAmount, isAnimCountDown));
-                break;
-            case IconType.Money:
-                target = (RectTransform)topMenu.moneyButton.transform;
-                topMenu.StartCoroutine(topMenu.UpdateMoney(amount, flyAmount, isAnimCountDown));
-                break;
-            case IconType.Health:
-                target = (RectTransform)topMenu.healthButton.transform;
-                topMenu.StartCoroutine(topMenu.UpdateHealth(amount, flyAmount, isAnimCountDown));
-                break;
-            case IconType.Morale:
-                target = (RectTransform)topMenu.moraleButton.transform;
-                topMenu.StartCoroutine(topMenu.UpdateMorale(amount, flyAmount, isAnimCountDown));
-                break;
-            case IconType.Rest:
-                target = (RectTransform)topMenu.restButton.transform;
-                topMenu.StartCoroutine(topMenu.UpdateRest(amount, flyAmount, isAnimCountDown));
-                break;
-        }
+            topMenu.UpdateToken(amount, flyAmount, isAnimCountDown), topMenu.UpdateMoney(amount, flyAmount, isAnimCountDown),
+            topMenu.UpdateHealth(amount, flyAmount, isAnimCountDown), topMenu.UpdateMorale(amount, flyAmount, isAnimCountDown),
+            topMenu.UpdateRest(amount, flyAmount, isAnimCountDown)
+        };
+        topMenu.StartCoroutine(countUps[(int)type]);
 
         floatFlying.SetType(type);
-        floatFlying.FlyToTarget(target, (RectTransform)source, flyAmount);
+        floatFlying.FlyToTarget((RectTransform)counters[(int)type].transform, (RectTransform)source, flyAmount);
     }
 
     /// <summary>
@@ -301,18 +287,22 @@ public class UIManager : MonoBehaviour
     public void SetFlyObjects(Transform source, int token, int cash, int health, int morale, int rest)
     {
         int[] amounts = { token, cash, health, morale, rest };
-        IconType[] types = { IconType.Token, IconType.Money, IconType.Health, IconType.Morale, IconType.Rest };
         for (int i = 0; i < amounts.Length; i++)
         {
             if (amounts[i] > 0)
-                SetFlyObject(types[i], source, amounts[i], GetProperFlyingObjectAmount(amounts[i]));
+                SetFlyObject((IconType)i, source, amounts[i], GetProperFlyingObjectAmount(amounts[i]));
         }
     }
 
+    /// <summary>
+    /// Gives a flying icon the sprite of its type.
+    /// </summary>
     public void SetImageIcon(IconType type, RectTransform flyingObject)
     {
         Sprite[] icons = { tokenIcon, moneyIcon, healthIcon, moraleIcon, restIcon };
-        flyingObject.GetComponent<Image>().sprite = icons[(int)type];
+        Image image = flyingObject.GetComponentInChildren<Image>();
+        if (image != null)
+            image.sprite = icons[(int)type];
     }
 
     /// <summary>

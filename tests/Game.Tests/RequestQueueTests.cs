@@ -23,6 +23,7 @@ namespace Game.Tests
     /// game's own NetworkController over the BestHTTP WebSocket stand-in, against a websocket listener
     /// on a free loopback port.
     /// </summary>
+    [Collection("Engine")]   // the engine stand-in is one static world: tests that drive it run one at a time
     public class RequestQueueTests
     {
         [Fact]

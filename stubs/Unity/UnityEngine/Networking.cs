@@ -98,7 +98,12 @@ namespace UnityEngine.Networking
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be altered");
             operation = new UnityWebRequestAsyncOperation { webRequest = this };
-            var target = HostMap.Rewrite(new Uri(url));
+            if (!Uri.TryCreate(url, UriKind.Absolute, out var uri))
+            {
+                Engine.Post(() => Finish(0, null, null, null, "Malformed URL"));
+                return operation;
+            }
+            var target = HostMap.Rewrite(uri);
             var message = new HttpRequestMessage(new HttpMethod(method), target) { Content = content };
             foreach (var h in requestHeaders) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
             var cts = timeout > 0 ? new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new System.Threading.CancellationTokenSource();

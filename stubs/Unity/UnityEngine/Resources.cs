@@ -5,7 +5,7 @@
 //   asked component); its serialized fields get the blank fill. Instantiate makes live copies.
 // - TextAsset: the file under GAME_RESOURCES (Engine.ResourcesDir), the path as given or with .txt, .json,
 //   .csv, .bytes; null if there is none. An untyped Load gives the TextAsset if the file exists, else the
-//   GameObject.
+//   GameObject if the game has a component type of that name, else null.
 // - Sprite, Texture, AudioClip, Material, Font, ScriptableObjects...: blank placeholders with the name.
 // LoadAll: one asset per file in the folder at the path, or one per non-empty line of the text file at the
 // path (a sprite sheet's sprite names), else none. Resources.Load returns the same object for the same asset.
@@ -101,6 +101,7 @@ namespace UnityEngine.StandIn
                 if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = name };
                 if (type != typeof(Object)) return fromResources ? null : new TextAsset("") { name = name };
             }
+            if (type == typeof(Object) && ComponentType(name) == null) return null;
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var go = Template(name, typeof(Component).IsAssignableFrom(type) ? type : null);

@@ -15,7 +15,7 @@ namespace UnityEngine.StandIn
 {
     internal static class Filler
     {
-        public static int MaxDepth = 2;
+        public static int MaxDepth = 3;
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static bool Framework(Type t) => t.Namespace != null && (t.Namespace == "System" || t.Namespace.StartsWith("System."));
