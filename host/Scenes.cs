@@ -25,6 +25,7 @@ namespace Host
 
         public static void Register()
         {
+            GlobalSettingsData();
             Engine.RegisterScene("Splash", Splash);
             Engine.RegisterScene("Loading", Loading);
             Engine.RegisterScene("MainScene", MainScene);
@@ -49,20 +50,42 @@ namespace Host
             Root<GameStart>().loadingAssetPopup = popup;
         }
 
+        /// <summary>The UI root with its fly-icon animation curves, which are scene data.</summary>
+        static void UIRoot()
+        {
+            var ui = Root<UIManager>();
+            var fly = new GameObject("floatFlying").AddComponent<FloatFlying>();
+            fly.transform.SetParent(ui.transform);
+            var linear = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+            Engine.SetField(fly, "animspeedCurve", new List<AnimationCurve> { linear });
+            Engine.SetField(fly, "animoffsetCurve", linear);
+            Engine.SetField(ui, "floatFlying", fly);
+        }
+
+        /// <summary>The font of each language, which the GlobalSettings prefab holds.</summary>
+        public static void GlobalSettingsData()
+        {
+            var fonts = new List<GlobalSettings.FontData>();
+            foreach (var lang in LocalizationManager.LanguageList.Keys)
+                fonts.Add(new GlobalSettings.FontData { LangID = lang, Font = new Font { name = lang } });
+            Engine.SetField(GlobalSettings.Instance, "FontList", fonts);
+        }
+
         static void Loading()
         {
             var version = new GameObject(LoadingSceneController.versionCanvasName);
             new GameObject(LoadingSceneController.versionTextName).AddComponent<Text>().transform.SetParent(version.transform);
-            Root<UIManager>();
+            UIRoot();
             Root<AuthenticationManager>();
             var register = Root<RegisterPanel>();
+            new GameObject("RegisterLocationPanel").AddComponent<RegisterLocationPanel>().transform.SetParent(register.transform);
             register.gameObject.SetActive(false);
             Root<LoadingSceneController>().RegisterPanel = register;
         }
 
         static void MainScene()
         {
-            Root<UIManager>();
+            UIRoot();
             var menu = Root<MainMenu>();
             var buttons = new List<MainMenuButton>();
             foreach (var (page, type) in Pages)
@@ -95,6 +118,7 @@ namespace Host
             Root<GroundBuildingManager>();
             Root<CompensationManager>();
             Root<LocalNotificationManager>();
+            SceneData.MainScene();
         }
     }
 }

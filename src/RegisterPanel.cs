@@ -44,17 +44,6 @@ public class RegisterPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// The pages' forward buttons (wired in the scene). Does nothing on the last page.
-    /// </summary>
-    public void NextPage()
-    {
-        if (pageIndex < pages.Count - 1)
-        {
-            ShowPage(pageIndex + 1);
-        }
-    }
-
-    /// <summary>
     /// Does nothing on the first page.
     /// </summary>
     public void PreviousPage()

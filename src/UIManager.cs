@@ -167,6 +167,9 @@ public class UIManager : MonoBehaviour
             DespawnPopup(popup.name);
     }
 
+    /// <summary>
+    /// Takes the popup off the open stack (the only stack kept), as for a popup that closes itself.
+    /// </summary>
     public void RemovePopupFromAllStacks(RectTransform popup)
     {
         openStack.Remove(popup);

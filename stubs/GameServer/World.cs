@@ -18,6 +18,7 @@ namespace GameServer
         public Guid SeasonID;
         public string Name;
         public int Level = 1;
+        public int Season;
         public List<Guid> Clubs = new List<Guid>();
         public List<MatchData> Matches = new List<MatchData>();
     }
@@ -58,6 +59,8 @@ namespace GameServer
         public DateTime LedgerDay;
         public List<object> Feed = new List<object>();
         public int TutorialBuys;
+        public int TutorialMatches;
+        public HashSet<Guid> PaidCups = new HashSet<Guid>();
     }
 
     /// <summary>A played match: the ball-by-ball events and the scorecard drawn from them.</summary>
@@ -119,6 +122,8 @@ namespace GameServer
         public readonly Dictionary<Guid, Account> Accounts = new Dictionary<Guid, Account>();
         public readonly Dictionary<Guid, Played> Records = new Dictionary<Guid, Played>();
         public readonly Dictionary<Guid, Dictionary<Guid, int[]>> CupPoints = new Dictionary<Guid, Dictionary<Guid, int[]>>();
+        public readonly Dictionary<Guid, (string Name, DateTime End)> CupWindows = new Dictionary<Guid, (string Name, DateTime End)>();
+        public static readonly DateTime Boot = DateTime.UtcNow.Date;
 
         public World(JsonObject seed)
         {
@@ -129,13 +134,14 @@ namespace GameServer
 
         public static DateTime Now => Floor(DateTime.UtcNow, TimeSpan.FromSeconds(1));
 
+        /// <summary>A day counted from the day the server started.</summary>
+        public static DateTime Day(int offset) => DateTime.SpecifyKind(Boot.AddDays(offset), DateTimeKind.Utc);
+
         public static DateTime Floor(DateTime t, TimeSpan step) => new DateTime(t.Ticks - t.Ticks % step.Ticks, DateTimeKind.Utc);
 
         public static Guid Id(string text) => new Guid(MD5.HashData(Encoding.UTF8.GetBytes(text)));
 
         public static Random Rng(Guid id, string salt = "") => new Random(BitConverter.ToInt32(MD5.HashData(Encoding.UTF8.GetBytes(id + salt)), 0));
-
-        public T Cfg<T>(string key) => Config[key].Deserialize<T>(Json);
 
         public JsonNode CfgNode(string key) => Config[key].DeepClone();
 
@@ -151,23 +157,19 @@ namespace GameServer
             var account = NewAccount(
                 Guid.Parse((string)a["UserID"]), Guid.Parse((string)c["ID"]), Guid.Parse((string)a["SquadID"]),
                 (string)a["ManagerName"], (string)a["Nationality"], (string)c["Name"], (string)c["City"],
-                (string)c["Stadium"], (string)c["NationISO"], Guid.Parse((string)league["ID"]));
+                (string)c["Stadium"], (string)c["NationISO"], Guid.Parse((string)league["ID"]), c["Jersey"].AsObject(), c["Emblem"].AsObject(), (int)league["FirstRoundHours"]);
             var team = account.Team;
-            team.User.money = (decimal)a["Money"];
-            team.User.goldCoin = (int)a["Tokens"];
-            team.User.healthPacks = (int)a["HealthPacks"];
-            team.User.moralePacks = (int)a["MoralePacks"];
-            team.User.recoveryPacks = (int)a["RestPacks"];
-            team.User.TutorialCheckPoint = (string)a["TutorialCheckPoint"];
+            // Founded before its season began, so the matches already played count as the club's own.
+            team.Club.FoundedDate = Now.AddDays(-30);
             team.Club.FanClub = (string)c["FanClub"];
             team.Club.StadiumCapacity = (int)c["StadiumCapacity"];
-            SetKit(team.Club, c["Jersey"].AsObject(), c["Emblem"].AsObject());
             account.Devices.Add((string)a["DeviceID"]);
 
             // The seeded squad, as listed.
             var squad = team.Squad;
             squad.Players.Clear();
             squad.LineUp.Clear();
+            squad.WicketKeepers.Clear();
             var byShirt = new Dictionary<int, Guid>();
             var rng = Rng(squad.ID);
             foreach (var p in a["Players"].AsArray())
@@ -191,15 +193,40 @@ namespace GameServer
             UpdateSquad(team);
         }
 
-        /// <summary>A new account: user, club, a generated squad, and a league of its own.</summary>
+        /// <summary>Starts the world again for this account, as the seed or as a fresh registration.</summary>
+        public void Reset(Account a)
+        {
+            var team = a.Team;
+            foreach (var c in a.League.Clubs) Teams.Remove(c);
+            foreach (var m in a.League.Matches) Records.Remove(m.ID);
+            Accounts.Remove(team.User.ID);
+            if (team.User.ID == Guid.Parse((string)Seed["Account"]["UserID"]))
+            {
+                CreateSeededAccount();
+                return;
+            }
+            var fresh = NewAccount(team.User.ID, team.Club.ID, team.Squad.ID, team.Club.ManagerName, team.User.Nationality, team.Club.Name,
+                team.Club.City, team.Club.StadiumName, team.Club.Country, a.League.ID);
+            fresh.Devices.AddRange(a.Devices);
+            fresh.FBID = a.FBID;
+            fresh.Team.User.BindFBID = a.FBID != null;
+        }
+
+        /// <summary>A new account: user, club, a generated squad, and a league of its own whose season starts in two
+        /// hours (the seeded account's started days ago). Its starting items are the seeded account's.</summary>
         public Account NewAccount(Guid userId, Guid clubId, Guid squadId, string manager, string nation, string clubName,
-            string city, string stadium, string country, Guid leagueId)
+            string city, string stadium, string country, Guid leagueId, JsonObject jersey = null, JsonObject emblem = null, int firstRoundHours = 2)
         {
             var now = Now;
             var team = new Team
             {
                 IsHuman = true,
-                User = new UserData { ID = userId, Nationality = nation, JoinDate = now, TutorialCheckPoint = "" },
+                User = new UserData
+                {
+                    ID = userId, Nationality = nation, JoinDate = now, TutorialCheckPoint = (string)Seed["Account"]["TutorialCheckPoint"],
+                    money = (decimal)Seed["Account"]["Money"], goldCoin = (int)Seed["Account"]["Tokens"], healthPacks = (int)Seed["Account"]["HealthPacks"],
+                    moralePacks = (int)Seed["Account"]["MoralePacks"], recoveryPacks = (int)Seed["Account"]["RestPacks"],
+                },
                 Club = new ClubData
                 {
                     ID = clubId, Name = clubName, StadiumName = stadium, City = city, Country = country, ManagerName = manager,
@@ -213,7 +240,7 @@ namespace GameServer
             team.Club.WinBonus[CompetitiveType.League] = 1;
             team.Club.FreeJersey.AddRange(Seed["Jersey"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
             team.Club.FreeEmblem.AddRange(Seed["Emblem"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
-            SetKit(team.Club, null, null);
+            SetKit(team.Club, jersey, emblem);
             foreach (var ach in Config["AchievementDetails"].AsArray())
                 team.User.Achievements[(int)ach["ID"]] = AchievementStatus.Locked;
 
@@ -236,7 +263,7 @@ namespace GameServer
                 Teams[aiId] = GenerateTeam(aiId, (string)c["Name"], (string)c["Manager"], (string)c["NationISO"], (float)c["CA"]);
                 account.League.Clubs.Add(aiId);
             }
-            NewSeason(account, (int)seedLeague["FirstRoundHours"]);
+            NewSeason(account, firstRoundHours);
             RefreshMarket(account, true);
             UpdateSquad(team);
             return account;
@@ -278,9 +305,13 @@ namespace GameServer
             return team;
         }
 
+        /// <summary>Every tactic the game lists gets a choice, or its tactic page has nothing to show.</summary>
+        Dictionary<Guid, string> DefaultTactics() => Config["TacticData"].AsArray().ToDictionary(
+            t => Guid.Parse((string)t["id"]), t => (string)Config["DefaultTactics"][(string)t["Name"]] ?? t["Choice"].AsObject().First().Key);
+
         SquadData GenerateSquad(Guid squadId, float ca)
         {
-            var squad = new SquadData { ID = squadId };
+            var squad = new SquadData { ID = squadId, NewTactics = DefaultTactics() };
             var rng = Rng(squadId);
             for (int i = 0; i < TemplateRoles.Length; i++)
             {
@@ -398,7 +429,7 @@ namespace GameServer
         public void NewSeason(Account account, int firstRoundHours)
         {
             var league = account.League;
-            league.SeasonID = Id(league.ID + "/season/" + Now.Ticks);
+            league.SeasonID = Id(league.ID + "/season/" + ++league.Season);
             league.Matches.Clear();
             account.Team.Club.Competitives[CompetitiveType.League] = league.SeasonID;
             account.Team.Club.LeagueID = league.ID;
@@ -518,8 +549,9 @@ namespace GameServer
                     string detail = order[striker] + "|" + bowler;
                     if (roll < pOut)
                     {
-                        bool caught = rng.Next(10) < 6 && fielders.Count > 1;
-                        var catcher = fielders.Where(f => f != bowler).ElementAt(rng.Next(fielders.Count - 1));
+                        var others = fielders.Where(f => f != bowler).ToList();
+                        bool caught = rng.Next(10) < 6 && others.Count > 0;
+                        var catcher = caught ? others[rng.Next(others.Count)] : bowler;
                         s.OutEvent = caught ? "BATSMAN_OUT_CAUGHT" : "BATSMAN_OUT_BOWL";
                         s.OutBy = (caught ? catcher : bowler).ToString();
                         b.WicketsTaken++;
@@ -592,8 +624,9 @@ namespace GameServer
                     pl.Stats.Form = (pl.Stats.Form + (Won(m, team.Club.ID) ? "W" : "L")).Substring(Math.Max(0, pl.Stats.Form.Length - 4));
                     pl.PlayerForm = pl.Stats.Form;
                 }
+                // League matches pay; cup games count only toward the cup's points and daily quests.
                 var account = Accounts.Values.FirstOrDefault(a => a.Team == team);
-                if (account == null) continue;
+                if (account == null || m.LeagueType != CompetitiveType.League) continue;
                 var reward = Reward(m, team);
                 team.User.money += reward.Money;
                 team.User.goldCoin += reward.TokenForHomeTeam + reward.TokenForPlayedMatch + reward.TokenForWinMatch;
@@ -617,12 +650,12 @@ namespace GameServer
 
         double BaseMoney(int level) => (double)(Config["BaseMoneyPerLeagueLevel"][level.ToString()] ?? Config["BaseMoneyPerLeagueLevel"]["1"]);
 
-        public class Reward_ { public Guid ID, ClubID; public decimal Money; public int HealthPack, RestPack, MoralePack, TokenForWinMatch, TokenForHomeTeam, TokenForPlayedMatch, Fans; }
+        public class MatchReward { public Guid ID, ClubID; public decimal Money; public int HealthPack, RestPack, MoralePack, TokenForWinMatch, TokenForHomeTeam, TokenForPlayedMatch, Fans; }
 
-        public Reward_ Reward(MatchData m, Team team)
+        public MatchReward Reward(MatchData m, Team team)
         {
             bool won = Won(m, team.Club.ID), home = m.HomeClub.ID == team.Club.ID;
-            return new Reward_
+            return new MatchReward
             {
                 ID = Id(m.ID + "/reward/" + team.Club.ID), ClubID = team.Club.ID,
                 Money = (decimal)Math.Round(BaseMoney(team.Club.ClubLevel) * (won ? 1 : 0.4)) + (home ? team.Club.StadiumCapacity * team.Club.TicketPrice.GetValueOrDefault(CompetitiveType.League) / 10 : 0),

@@ -1,0 +1,111 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// J1 (start-up checks and asset download) and J2 (connect, language check, log in) through the host's
+    /// own scene setup against the stand-in game server, and the start-up's error paths.
+    /// </summary>
+    public class StartTests : IDisposable
+    {
+        Process server;
+
+        void Start(string deviceId, string version = "1.0", params string[] serverArgs)
+        {
+            var root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourceFile()), "../.."));
+            var dll = Path.Combine(root, "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
+            server = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + string.Join(" ", serverArgs))
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            server.OutputDataReceived += (s, e) => { };
+            server.BeginOutputReadLine();
+            server.BeginErrorReadLine();
+            for (int i = 0; i < 100 && !Listening(8276); i++) System.Threading.Thread.Sleep(100);
+
+            Engine.Reset();
+            Engine.DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Engine.DeviceId = deviceId;
+            Engine.Version = version;
+            Host.Program.Configure();
+            Host.Scenes.Register();
+            SceneManager.LoadScene("Splash");
+        }
+
+        static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = null) => path;
+
+        static bool Listening(int port)
+        {
+            try { using (new TcpClient("127.0.0.1", port)) return true; }
+            catch (SocketException) { return false; }
+        }
+
+        static string Screen() => Host.Commands.Show();
+
+        /// <summary>Runs frames in real time, as the player does, until cond holds.</summary>
+        static bool Until(Func<bool> cond, float seconds)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                if (cond()) return true;
+                Engine.Frame();
+                System.Threading.Thread.Sleep(5);
+            }
+            return cond();
+        }
+
+        static bool InScene(string name) => SceneManager.GetActiveScene().name == name;
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            if (server != null && !server.HasExited) server.Kill();
+            server?.WaitForExit();
+        }
+
+        [Fact]
+        public void KnownDeviceGoesThroughTheChecksAndLogsInToTheMainScene()
+        {
+            Start("standin-device");
+
+            Assert.True(Until(() => InScene("Loading"), 60), "J1: the splash did not reach Loading");
+            Assert.True(Until(() => InScene("MainScene"), 60), "J2: the log-in did not reach MainScene");
+            Assert.True(Until(() => Screen().Contains("TopMenu/moneyValueText \"285,000\""), 10), Screen());
+        }
+
+        [Fact]
+        public void UnknownDeviceFailsToLogInAndIsShownTheRegisterPage()
+        {
+            Start("device-nobody-knows");
+
+            Assert.True(Until(() => RegisterPanel.Instance != null && RegisterPanel.Instance.isActiveAndEnabled, 90));
+            Assert.True(InScene("Loading"));
+        }
+
+        [Fact]
+        public void UnsupportedVersionAsksForAnUpdate()
+        {
+            Start("standin-device", version: "0.9");
+
+            Assert.True(Until(() => Screen().Contains("Update Required"), 30), Screen());
+            Until(() => false, 2);
+            Assert.True(InScene("Splash"));
+        }
+
+        [Fact]
+        public void OfflineSwitchShowsMaintenance()
+        {
+            Start("standin-device", "1.0", "--status", "Offline");
+
+            Assert.True(Until(() => Screen().Contains("Maintenance"), 30), Screen());
+            Until(() => false, 2);
+            Assert.True(InScene("Splash"));
+        }
+    }
+}
