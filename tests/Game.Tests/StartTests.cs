@@ -21,6 +21,7 @@ namespace Game.Tests
         {
             var root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourceFile()), "../.."));
             var dll = Path.Combine(root, "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
+            if (!File.Exists(dll)) Process.Start("dotnet", "build \"" + Path.Combine(root, "stubs/GameServer") + "\" -v q").WaitForExit();
             server = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + string.Join(" ", serverArgs))
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             server.OutputDataReceived += (s, e) => { };
