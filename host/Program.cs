@@ -34,8 +34,7 @@ namespace Host
         /// <summary>Settings: the environment of the README; the sheets' host reaches the stand-in server.</summary>
         public static void Configure()
         {
-            var server = Environment.GetEnvironmentVariable("GAME_SERVER_HTTP");
-            HostMap.Parse("docs.google.com=" + (string.IsNullOrEmpty(server) ? "127.0.0.1:8276" : server));
+            HostMap.Parse("docs.google.com=127.0.0.1:8276");
             Directory.CreateDirectory(Engine.DataDir);
         }
 

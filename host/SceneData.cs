@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -7,49 +9,155 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// The MainScene data that the scene's managers hold (lookup lists of art by id), as blank placeholders,
-    /// and the parts the Home page prefab carries besides Home itself.
+    /// The data the scenes' objects hold that the blank fill can't give: lookup lists of art by id (blank
+    /// placeholders), and the parts a prefab carries on itself or as children that the code looks for.
     /// </summary>
     public static class SceneData
     {
+        /// <summary>
+        /// Preset kits and crests (a jersey or emblem without parts is drawn from art kept by id): the ids the
+        /// stand-in server's world gives its clubs ("kit_"/"crest_" + club) and sells as premium (stubs/GameServer/seed.json).
+        /// </summary>
+        static readonly string[] PresetKits = { "rovers", "harbour_hawks", "valley_vipers", "northgate_knights" };
+        static readonly string[] PremiumJerseys = { "kit_premium_gold" }, PremiumEmblems = { "crest_premium_star" };
+
+        /// <summary>Custom kit parts by id, as the server's part lists name them.</summary>
+        static readonly string[] JerseyShapes = { "shape_classic", "shape_vneck" }, JerseyPatterns = { "pattern_plain", "pattern_stripes" };
+        static readonly string[] EmblemShapes = { "eshape_shield", "eshape_round" }, EmblemPatterns = { "epattern_plain", "epattern_split" };
+        static readonly string[] Symbols = { "symbol_bat", "symbol_lion" }, SymbolColours = { "scolor_white", "scolor_black" };
+
+        /// <summary>The sounds the code plays by name; the BGM ones loop.</summary>
+        static readonly string[] Music = { "bgm", "bgm_live" };
+        static readonly string[] Effects = { "click", "toggle", "fade", "congrat", "trumpet", "training_cheer", "training_whistle_short", "training_batting" };
+
+        /// <summary>Splash: the DontDestroyOnLoad SoundManager's sound list and its pool of audio sources.</summary>
+        public static void Splash()
+        {
+            var sound = Find<SoundManager>();
+            sound.sourcesPool = new List<AudioSource> { sound.gameObject.AddComponent<AudioSource>() };
+            sound.sounds = Music.Select(n => new SoundManager.Sound { name = n, clip = Art<AudioClip>(n), type = SoundManager.SoundType.BGM, loopForever = true })
+                .Concat(Effects.Select(n => new SoundManager.Sound { name = n, clip = Art<AudioClip>(n) })).ToList();
+        }
+
         public static void MainScene()
         {
             HomePrefab();
 
-            // The menu icons, keyed by the page names (Page).
+            // The menu icons, keyed by the page names (Page); each menu button's notification badge is an Image.
             var pages = typeof(Page).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (string)f.GetValue(null));
             Engine.SetField(Find<SpriteManager>(), "iconSprites",
-                pages.Select(p => new SpriteManager.SpriteData { key = p, sprite = Art(p) }).ToArray());
+                pages.Select(p => new SpriteManager.SpriteData { key = p, sprite = Art<Sprite>(p) }).ToArray());
+            foreach (var button in Find<MainMenu>().GetComponentsInChildren<MainMenuButton>(true))
+                Engine.SetField(button, "notificationGroup", Child<Image>(button, "notificationGroup").transform);
 
             // One badge per club tier, "1".."9" (tier 8 inside the world top 100 shows badge "9").
             Engine.SetField(Find<ClubFameBadgeManager>(), "clubFameLevelList", Enumerable.Range(1, 9).Select(i =>
-                new ClubFameBadgeManager.ClubFameBadgeLevelList { id = i.ToString(), fameBadgeLowres = Art("badge" + i), fameBadgeHighres = Art("badge" + i) }).ToList());
+                new ClubFameBadgeManager.ClubFameBadgeLevelList { id = i.ToString(), fameBadgeLowres = Art<Sprite>("badge" + i), fameBadgeHighres = Art<Sprite>("badge" + i) }).ToList());
 
-            Engine.SetField(Find<FlagManager>(), "defaultFlag", Art("defaultFlag"));
-            Find<TutorialManager>().gameObject.AddComponent<HutongGames.PlayMaker.PlayMakerFSM>();
+            // The top bar's menu badge shows its count in a text inside it.
+            var top = Find<TopMenu>();
+            var badge = Node(top, "menuIconNotificationGroup");
+            Child<Text>(badge.transform, "Text");
+            Engine.SetField(top, "menuIconNotificationGroup", badge);
+
+            // The jersey capture rig (a Camera field would get the main camera from the blank fill).
+            var jerseys = Find<JerseyManager>();
+            jerseys.jerseyCaptureCamera = Child<Camera>(jerseys, "jerseyCaptureCamera");
+            jerseys.JerseyCustomList = JerseyShapes.Select(s => new JerseyManager.JerseyShapeList
+            {
+                ShapeId = s, Shape = new JerseyShape { ShapeHighlight = Art<Sprite>(s), ShapeShadow = Art<Sprite>(s) },
+                ShapePatternList = JerseyPatterns.Select(p => new JerseyManager.JerseyPatternList
+                    { PatternId = p, Pattern = new JerseyPattern { PrimaryPattern = Art<Sprite>(p), SecondaryPattern = Art<Sprite>(p) } }).ToList(),
+            }).ToList();
+            // Preset art: the ids above, and the kit and crest the user's club wears at login (a club registered here gets its own).
+            var club = UserManager.Instance.ClubData;
+            Engine.SetField(jerseys, "JerseyNonCustomList", PresetKits.Select(k => "kit_" + k).Concat(PremiumJerseys).Union(club.Jerseys.Keys)
+                .Select(id => new JerseyManager.JerseyNonCustom { Id = id, ShirtPattern = Art<Sprite>(id) }).ToList());
+
+            var emblems = Find<EmblemManager>();
+            emblems.EmblemCustomList = EmblemShapes.Select(s => new EmblemManager.EmblemShapeList
+            {
+                ShapeId = s, Shape = new EmblemShape { ShapeHighlight = Art<Sprite>(s), ShapeShadow = Art<Sprite>(s), ShapeFrame = Art<Sprite>(s) },
+                ShapePatternList = EmblemPatterns.Select(p => new EmblemManager.EmblemPatternList
+                    { PatternId = p, Pattern = new EmblemPattern { PrimaryPattern = Art<Sprite>(p), SecondaryPattern = Art<Sprite>(p) } }).ToList(),
+            }).ToList();
+            emblems.Symbol = Symbols.Select(s => new EmblemManager.EmblemSymbolList
+            {
+                SymbolId = s,
+                SymbolColor = SymbolColours.Select(c => new EmblemManager.SymbolList { PartId = c, SymbolSprite = Art<Sprite>(s + "_" + c) }).ToList(),
+            }).ToList();
+            Engine.SetField(emblems, "EmblemUniqueList", PresetKits.Select(k => "crest_" + k).Concat(PremiumEmblems).Union(club.Emblems.Keys)
+                .Select(id => new EmblemManager.EmblemUnique { Id = id, UniquePattern = Art<Sprite>(id) }).ToList());
+
+            // A sticker per achievement the game was told of at login.
+            Find<StickerManager>().achievement = DataManager.Instance.Achievements.Select(a => new StickerManager.AchievemntList
+                { achievementId = a.ID, achievementStickerSprite = Art<Sprite>("sticker" + a.ID), shelfStickerSprite = Art<Sprite>("shelf" + a.ID) }).ToList();
+
+            Engine.SetField(Find<SponsorManager>(), "sponsorList", Enumerable.Range(1, 3).Select(i =>
+                new SponsorManager.SponsorList { id = i.ToString(), name = "Sponsor " + i, sponsorLogo = Art<Sprite>("sponsor" + i) }).ToList());
+
+            Engine.SetField(Find<FlagManager>(), "defaultFlag", Art<Sprite>("defaultFlag"));
+            Find<TutorialManager>().gameObject.AddComponent<PlayMakerFSM>();
+
+            // Popups come from the ui_prefabs bundle, a new copy at each load, so those whose data the code reads
+            // are made here, while the scene loads (before any wakes), under UIManager's popup canvas, and shaped.
+            var ui = Find<UIManager>();
+            ui.canvas = Node(ui, "canvas");
+            DailyRewardPopup((DailyRewardPopup)ui.CreatePopup(nameof(DailyRewardPopup)));
+            var facebook = ui.CreatePopup(nameof(ConnectFacebookCompletePopup));
+            Engine.SetField(facebook, "messageText", Enumerable.Range(1, 2).Select(i => Child<TextMeshProUGUI>(facebook, "messageText" + i)).ToArray());
         }
 
-        /// <summary>The Home prefab: a ScrollRect on itself and its sub-views as children (Resources.Load gives the same template each time).</summary>
+        /// <summary>A node (with its animator) and a reward sprite per day of the daily reward, and the animated claim panel.</summary>
+        static void DailyRewardPopup(DailyRewardPopup popup)
+        {
+            var days = Enumerable.Range(0, DataManager.Instance.DailyRewardData.RewardConfig.Count);
+            Engine.SetField(popup, "rewardList", days.Select(d =>
+            {
+                var node = Child<DailyRewardNode>(popup, "day" + (d + 1));
+                node.gameObject.AddComponent<Animator>();
+                return node;
+            }).ToList());
+            Engine.SetField(popup, "rewardSpriteList", days.Select(d => Art<Sprite>("dailyReward" + (d + 1))).ToList());
+            Engine.SetField(popup, "claimRewardPanel", Child<Animator>(popup, "claimRewardPanel").gameObject);
+        }
+
+        /// <summary>
+        /// The Home prefab: a ScrollRect on itself, its sub-views as children, a label in each button
+        /// (Resources.Load gives the same template each time, so this is done once, before any Instantiate).
+        /// </summary>
         static void HomePrefab()
         {
             var home = Resources.Load<Home>(nameof(Home));
             if (home.GetComponent<ScrollRect>() != null) return;
             Engine.SetField(home, "scrollRect", home.gameObject.AddComponent<ScrollRect>());
             Child<HomeMatchPreviewContent>(home);
-            Child<HomeMatchReportContent>(home);
+            var report = Child<HomeMatchReportContent>(home);
+            Engine.SetField(report, "itemMatchIcons", new[] { "cash", "health", "morale", "rest", "token" }.Select(n => Node(report, n + "Icon")).ToArray());
             Child<HomeSeasonContent>(home);
             Child<HomeCup>(home);
+            Labels(home.gameObject);
         }
 
-        static void Child<T>(Component parent) where T : Component
+        /// <summary>A text label under each button that has none (code sets a button's first text).</summary>
+        static void Labels(GameObject root)
         {
-            var go = new GameObject(typeof(T).Name);
-            go.transform.SetParent(parent.transform, false);
-            go.AddComponent<T>();
+            foreach (var button in root.GetComponentsInChildren<Button>(true))
+                if (button.GetComponentInChildren<TMP_Text>(true) == null) Child<TextMeshProUGUI>(button, "Text");
         }
 
-        static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+        static T Child<T>(Component parent, string name = null) where T : Component => Node(parent, name ?? typeof(T).Name).AddComponent<T>();
 
-        static Sprite Art(string name) => Resources.Load<Sprite>(name);
+        static GameObject Node(Component parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        /// <summary>The newest in the scene (an older one kept across scene loads comes first).</summary>
+        static T Find<T>() where T : Object => Object.FindObjectsOfType<T>().Last();
+
+        static T Art<T>(string name) where T : Object => Resources.Load<T>(name);
     }
 }

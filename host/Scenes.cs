@@ -48,6 +48,7 @@ namespace Host
             var controller = Root<DownloadingAssetController>("DownloadingAssetsController");
             controller.loadingAssetPopup = popup;
             Root<GameStart>().loadingAssetPopup = popup;
+            SceneData.Splash();
         }
 
         /// <summary>The UI root with its fly-icon animation curves, which are scene data.</summary>
@@ -78,13 +79,25 @@ namespace Host
             UIRoot();
             Root<AuthenticationManager>();
             var register = Root<RegisterPanel>();
-            new GameObject("RegisterLocationPanel").AddComponent<RegisterLocationPanel>().transform.SetParent(register.transform);
+            var location = new GameObject("RegisterLocationPanel").AddComponent<RegisterLocationPanel>();
+            location.transform.SetParent(register.transform);
+            // The country dropdowns and the name and city fields carry the outline that marks a missing value.
+            foreach (var (field, type) in new[] { ("playerCountryDropdown", typeof(Dropdown)), ("clubCountryDropdown", typeof(Dropdown)),
+                ("nameInputField", typeof(InputField)), ("cityInputField", typeof(InputField)), ("clubCityInputfield", typeof(InputField)) })
+            {
+                var child = new GameObject(field);
+                child.transform.SetParent(location.transform);
+                child.AddComponent<Outline>();
+                Engine.SetField(location, field, child.AddComponent(type));
+            }
             register.gameObject.SetActive(false);
             Root<LoadingSceneController>().RegisterPanel = register;
         }
 
         static void MainScene()
         {
+            // First, so its Start (which sets Instance) runs before MainMenu.Start opens Home, which uses it.
+            Root<CompensationManager>();
             UIRoot();
             var menu = Root<MainMenu>();
             var buttons = new List<MainMenuButton>();
@@ -116,7 +129,6 @@ namespace Host
             Root<StickerManager>();
             Root<SponsorManager>();
             Root<GroundBuildingManager>();
-            Root<CompensationManager>();
             Root<LocalNotificationManager>();
             SceneData.MainScene();
         }

@@ -81,12 +81,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UnknownDeviceFailsToLogInAndIsShownTheRegisterPage()
+        public void UnknownDeviceIsShownTheRegisterPageAndRegistersAClub()
         {
-            Start("device-nobody-knows");
+            Start("device-" + Guid.NewGuid().ToString("N"));
 
             Assert.True(Until(() => RegisterPanel.Instance != null && RegisterPanel.Instance.isActiveAndEnabled, 90));
             Assert.True(InScene("Loading"));
+
+            var touch = new Host.Commands(TextWriter.Null);
+            Until(() => false, 2);
+            touch.Execute("type RegisterPanel/RegisterLocationPanel/nameInputField Test Eleven");
+            Until(() => false, 1);
+            touch.Execute("click RegisterPanel/RegisterLocationPanel/registerButton");
+            Assert.True(Until(() => InScene("MainScene"), 30), "J3: registering did not reach MainScene");
+            Assert.Equal("Test Eleven", UserManager.Instance.ClubData.Name);
         }
 
         [Fact]
