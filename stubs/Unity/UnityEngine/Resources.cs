@@ -154,7 +154,9 @@ namespace UnityEngine.StandIn
                 {
                     Type[] types;
                     try { types = asm.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
-                    t = types.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+                    var candidates = types.Where(x => typeof(Component).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition).ToArray();
+                    // A prefab's name may differ from its component's class in case alone (ConnectToFacebookPopup).
+                    t = candidates.FirstOrDefault(x => x.Name == name) ?? candidates.FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
                     if (t != null) break;
                 }
                 return componentTypes[name] = t;
