@@ -12,7 +12,7 @@ namespace Host
     /// The data the scenes' objects hold that the blank fill can't give: lookup lists of art by id (blank
     /// placeholders), and the parts a prefab carries on itself or as children that the code looks for.
     /// </summary>
-    public static class SceneData
+    public static partial class SceneData
     {
         /// <summary>
         /// Preset kits and crests (a jersey or emblem without parts is drawn from art kept by id): the ids the
@@ -39,9 +39,21 @@ namespace Host
                 .Concat(Effects.Select(n => new SoundManager.Sound { name = n, clip = Art<AudioClip>(n) })).ToList();
         }
 
+        // The scene data of each area of the game, each in a file of its own (SceneData.<Area>.cs).
+        static partial void SquadScenes();
+        static partial void MarketScenes();
+        static partial void MatchScenes();
+        static partial void ClubScenes();
+        static partial void ServiceScenes();
+
         public static void MainScene()
         {
             HomePrefab();
+            SquadScenes();
+            MarketScenes();
+            MatchScenes();
+            ClubScenes();
+            ServiceScenes();
 
             // The menu icons, keyed by the page names (Page); each menu button's notification badge is an Image.
             var pages = typeof(Page).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (string)f.GetValue(null));

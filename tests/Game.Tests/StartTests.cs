@@ -10,14 +10,14 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// J1 (start-up checks and asset download) and J2 (connect, language check, log in) through the host's
-    /// own scene setup against the stand-in game server, and the start-up's error paths.
+    /// A run of the game from its start, as the README's command does it: the stand-in game server, and the
+    /// host's own scenes and touch commands.
     /// </summary>
-    public class StartTests : IDisposable
+    public abstract class HostSession : IDisposable
     {
         Process server;
 
-        void Start(string deviceId, string version = "1.0", params string[] serverArgs)
+        protected void Start(string deviceId, string version = "1.0", params string[] serverArgs)
         {
             var root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourceFile()), "../.."));
             var dll = Path.Combine(root, "stubs/GameServer/bin/Debug/net10.0/GameServer.dll");
@@ -46,10 +46,10 @@ namespace Game.Tests
             catch (SocketException) { return false; }
         }
 
-        static string Screen() => Host.Commands.Show();
+        protected static string Screen() => Host.Commands.Show();
 
         /// <summary>Runs frames in real time, as the player does, until cond holds.</summary>
-        static bool Until(Func<bool> cond, float seconds)
+        protected static bool Until(Func<bool> cond, float seconds)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < end)
@@ -61,7 +61,23 @@ namespace Game.Tests
             return cond();
         }
 
-        static bool InScene(string name) => SceneManager.GetActiveScene().name == name;
+        protected static bool InScene(string name) => SceneManager.GetActiveScene().name == name;
+
+        /// <summary>The seeded account logs in and the home page settles.</summary>
+        protected void LogIn()
+        {
+            Start("standin-device");
+            Assert.True(Until(() => InScene("MainScene"), 90), "the log-in did not reach MainScene");
+            Until(() => false, 3);
+        }
+
+        /// <summary>A command of the touch screen (README); its output, or "error: ..." when it could not be done.</summary>
+        protected static string Touch(string command)
+        {
+            var output = new StringWriter();
+            new Host.Commands(output).Execute(command);
+            return output.ToString();
+        }
 
         public void Dispose()
         {
@@ -70,6 +86,14 @@ namespace Game.Tests
             server?.WaitForExit();
         }
 
+    }
+
+    /// <summary>
+    /// J1 (start-up checks and asset download) and J2 (connect, language check, log in) through the host's
+    /// own scene setup against the stand-in game server, and the start-up's error paths.
+    /// </summary>
+    public class StartTests : HostSession
+    {
         [Fact]
         public void KnownDeviceGoesThroughTheChecksAndLogsInToTheMainScene()
         {
@@ -88,11 +112,10 @@ namespace Game.Tests
             Assert.True(Until(() => RegisterPanel.Instance != null && RegisterPanel.Instance.isActiveAndEnabled, 90));
             Assert.True(InScene("Loading"));
 
-            var touch = new Host.Commands(TextWriter.Null);
             Until(() => false, 2);
-            touch.Execute("type RegisterPanel/RegisterLocationPanel/nameInputField Test Eleven");
+            Touch("type RegisterPanel/RegisterLocationPanel/nameInputField Test Eleven");
             Until(() => false, 1);
-            touch.Execute("click RegisterPanel/RegisterLocationPanel/registerButton");
+            Touch("click RegisterPanel/RegisterLocationPanel/registerButton");
             Assert.True(Until(() => InScene("MainScene"), 30), "J3: registering did not reach MainScene");
             Assert.Equal("Test Eleven", UserManager.Instance.ClubData.Name);
         }

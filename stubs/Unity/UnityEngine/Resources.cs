@@ -86,9 +86,11 @@ namespace UnityEngine.StandIn
 
         internal static Object Load(string path, Type type, bool fromResources)
         {
-            if (fromResources && cache.TryGetValue((path, type), out var hit) && hit) return hit;
+            // A prefab named N is one asset, from Resources or from a bundle; a bundle's text is its own.
+            bool shared = fromResources || !typeof(TextAsset).IsAssignableFrom(type) && type != typeof(Object);
+            if (shared && cache.TryGetValue((path, type), out var hit) && hit) return hit;
             var asset = Make(path, type, fromResources);
-            if (fromResources && asset != null) cache[(path, type)] = asset;
+            if (shared && asset != null) cache[(path, type)] = asset;
             return asset;
         }
 
