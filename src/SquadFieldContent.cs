@@ -115,10 +115,10 @@ public class SquadFieldContent : MonoBehaviour
 		regularButton.gameObject.SetActive(!Squad.Instance.ShowPowerplayLineup);
 
 		LocalizationManager mgr = Singleton<LocalizationManager>.Instance;
-		var powerPlaytext = powerPlayButton.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+		var powerPlaytext = powerPlayButton.GetComponentInChildren<TMPro.TextMeshProUGUI>(true);
 		powerPlaytext.text = mgr.GetText(LocalizationKeys.Match.powerplay);
 
-		var regularPlaytext = regularButton.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+		var regularPlaytext = regularButton.GetComponentInChildren<TMPro.TextMeshProUGUI>(true);
         regularPlaytext.text = mgr.GetText(LocalizationKeys.Match.regular_play);
 
 		ShowAutoSelectButton(isShowAutoSelectionButton);

@@ -812,6 +812,7 @@ public class SubSquadContent : MonoBehaviour
 
     private void UpdatePlayersHilight()
     {
+        if (tablePage == null) return; // enabled before Init has found the table
         tablePage.UnhilightPlayers();
         if (IsShowingBatmenList())
             tablePage.HilightPlayersBatmenList();

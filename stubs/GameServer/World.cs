@@ -553,11 +553,11 @@ namespace GameServer
                         bool caught = rng.Next(10) < 6 && others.Count > 0;
                         var catcher = caught ? others[rng.Next(others.Count)] : bowler;
                         s.OutEvent = caught ? "BATSMAN_OUT_CAUGHT" : "BATSMAN_OUT_BOWL";
-                        s.OutBy = (caught ? catcher : bowler).ToString();
+                        s.OutBy = string.Join("|", order[striker], caught ? catcher : bowler, bowler);
                         b.WicketsTaken++;
                         if (caught) StatOf(p, catcher, bowl.Club.ID).CatchBallMidAir++; else b.Bowled++;
                         p.Events.Add(Event(order[striker], s.OutEvent, i + 1, over, ball, caught ? order[striker] + "|" + catcher + "|" + bowler : detail));
-                        p.Highlights.Add(new { inning = i + 1, over, ball, score = p.Runs[i], mainActor = order[striker], eventType = s.OutEvent, additionalActors = new Dictionary<string, string> { ["bowler"] = bowler.ToString() } });
+                        p.Highlights.Add(new { inning = i + 1, over, ball, score = p.Runs[i], mainActor = order[striker], eventType = s.OutEvent, additionalActors = new Dictionary<string, string> { ["{outMaker}"] = (caught ? catcher : bowler).ToString(), ["{bowler}"] = bowler.ToString() } });
                         p.Selected.Add(new { Inning = i + 1, Over = over, Ball = ball });
                         if (++p.Wickets[i] >= 10 || next >= order.Count) return;
                         striker = next++;

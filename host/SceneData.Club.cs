@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class SceneData
+    {
+        /// <summary>The club area: the Club page's three sub-pages (profile, inventory, achievements) on a snap scroll.</summary>
+        static partial void ClubScenes()
+        {
+            var club = Resources.Load<Club>(nameof(Club));
+            if (club.GetComponent<ScrollRect>() != null) return;
+            var scroll = club.gameObject.AddComponent<ScrollRect>();
+            scroll.content = (RectTransform)Node(club, "pages").transform;
+            Node(scroll.content, "profile");
+            var inventory = Child<ClubInventoryContent>(scroll.content);
+            // Each tab toggle carries its label; the node templates are kept hidden.
+            foreach (var tab in new[] { "giftToggle", "jerseyToggle", "emblemToggle" })
+                Labelled(FilledField<Toggle>(inventory, tab));
+            foreach (var template in new[] { "jerseyItemNode", "emblemItemNode", "jerseyGiftItemNode", "emblemGiftItemNode" })
+                FilledField<Component>(inventory, template).gameObject.SetActive(false);
+            FilledField<Component>(Child<AchievementContent>(scroll.content), "achievementObject").gameObject.SetActive(false);
+            club.gameObject.AddComponent<ScrollRectSnap>();
+            Engine.SetField(club, "pageNames", new List<string> { Page.Club, "club_inventory", "achievement" });
+            ClubShopPrefabs();
+        }
+
+        /// <summary>
+        /// The club shop: its jersey/emblem/deals tabs are the toggles of the item content under it (one toggle group);
+        /// the editors' tabs carry labels and their part and colour nodes are hidden templates.
+        /// </summary>
+        static void ClubShopPrefabs()
+        {
+            var shop = Resources.Load<ClubShop>("ClubShop");
+            var content = Child<ClubShopRegularItemContent>(shop);
+            var group = content.gameObject.AddComponent<ToggleGroup>();
+            foreach (var (tab, contentTab) in new[] { ("jerseyToggle", "jerseyToggle"), ("emblemToggle", "emblemToggle"), ("dealsToggle", "shopToggle") })
+            {
+                Object.DestroyImmediate(FilledField<Component>(content, contentTab).gameObject);
+                var toggle = Labelled(FilledField<Toggle>(shop, tab));
+                toggle.group = group;
+                Engine.SetField(content, contentTab, toggle);
+            }
+            FilledField<Component>(content, "ItemNode").gameObject.SetActive(false);
+
+            Find<JerseyManager>().JerseyColorList = new List<Color> { Color.white, new Color32(0x35, 0x35, 0x35, 0xff), Color.red, Color.blue };
+            Find<EmblemManager>().EmblemColorList = Find<JerseyManager>().JerseyColorList;
+            // The editors start from shape and pattern "001" and preview every shape with the chosen pattern: once
+            // MainScene() has set the part art, each shape gets every pattern, "001" included.
+            Engine.Post(() =>
+            {
+                var jerseys = Find<JerseyManager>();
+                var shapes = jerseys.JerseyCustomList.Select(s => s.ShapeId).Append("001").ToList();
+                var patterns = jerseys.JerseyCustomList.SelectMany(s => s.ShapePatternList).Select(p => p.PatternId).Append("001").Distinct().ToList();
+                jerseys.JerseyCustomList = shapes.Select(s => new JerseyManager.JerseyShapeList
+                {
+                    ShapeId = s, Shape = new JerseyShape { ShapeHighlight = Art<Sprite>(s), ShapeShadow = Art<Sprite>(s) },
+                    ShapePatternList = patterns.Select(p => new JerseyManager.JerseyPatternList
+                        { PatternId = p, Pattern = new JerseyPattern { PrimaryPattern = Art<Sprite>(p), SecondaryPattern = Art<Sprite>(p) } }).ToList(),
+                }).ToList();
+                var emblems = Find<EmblemManager>();
+                shapes = emblems.EmblemCustomList.Select(s => s.ShapeId).Append("001").ToList();
+                patterns = emblems.EmblemCustomList.SelectMany(s => s.ShapePatternList).Select(p => p.PatternId).Append("001").Distinct().ToList();
+                emblems.EmblemCustomList = shapes.Select(s => new EmblemManager.EmblemShapeList
+                {
+                    ShapeId = s, Shape = new EmblemShape { ShapeHighlight = Art<Sprite>(s), ShapeShadow = Art<Sprite>(s), ShapeFrame = Art<Sprite>(s) },
+                    ShapePatternList = patterns.Select(p => new EmblemManager.EmblemPatternList
+                        { PatternId = p, Pattern = new EmblemPattern { PrimaryPattern = Art<Sprite>(p), SecondaryPattern = Art<Sprite>(p) } }).ToList(),
+                }).ToList();
+            });
+            var jersey = Resources.Load<JerseyEditorPopup>(nameof(JerseyEditorPopup));
+            foreach (var tab in new[] { "typeToggle", "patternToggle", "colourToggle" }) Labelled(FilledField<Toggle>(jersey, tab));
+            foreach (var template in new[] { "CustomNode", "ColorNode" }) FilledField<Component>(jersey, template).gameObject.SetActive(false);
+        }
+
+        static Toggle Labelled(Toggle toggle)
+        {
+            Child<TMPro.TextMeshProUGUI>(toggle, "Label");
+            return toggle;
+        }
+
+        /// <summary>The value of a (serialized, possibly private) field: the blank object the engine gave it.</summary>
+        static T FilledField<T>(object owner, string field) where T : class =>
+            (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
+    }
+}

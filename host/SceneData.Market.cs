@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class SceneData
+    {
+        /// <summary>The market area: the Transfer page, finance, ground and agency.</summary>
+        static partial void MarketScenes()
+        {
+            TransferPrefab();
+            PlayerCardPrefab();
+        }
+
+        /// <summary>
+        /// The Transfer page: its scout table (a scroll view holding the rows, a token-price sort header and the
+        /// row prefab, a Button itself).
+        /// </summary>
+        static void TransferPrefab()
+        {
+            var transfer = Resources.Load<Transfer>(nameof(Transfer));
+            if (transfer.GetComponentInChildren<TransferScoutContent>(true) != null) return;
+            var scout = Child<TransferScoutContent>(transfer);
+            var scroll = Field<ScrollRect>(scout, "tableScroll");
+            scroll.content = Field<RectTransform>(scout, "tableContent");
+            scroll.content.SetParent(scroll.transform, false);
+            Field<Component>(scout, "preSeasonContent_text").transform.SetParent(Field<RectTransform>(scout, "preSeasonContent"), false);
+            var sort = Child<SortingButton>(scout, "priceSortButton");
+            sort.gameObject.AddComponent<Button>();
+            sort.buttontype = SortButtonType.TokenPrice;
+            Engine.SetField(scout, "sortButtonList", new List<SortingButton> { sort });
+            var node = Resources.Load<TransferScoutNode>(nameof(TransferScoutNode));
+            node.gameObject.AddComponent<Button>();
+            Object.DestroyImmediate(Field<Component>(scout, "node").gameObject);
+            Engine.SetField(scout, "node", node);
+        }
+
+        /// <summary>
+        /// The player card (shared with the squad's card, J6; shaped once by whichever area comes first): its tab
+        /// contents as children, the tab toggles' labels, a text label in each button.
+        /// </summary>
+        static void PlayerCardPrefab()
+        {
+            var popup = Popup<PlayerViewPopup>();
+            if (popup.GetComponentInChildren<PlayerViewDescription>(true) != null) return;
+            var overview = Field<RectTransform>(popup, "overviewContent");
+            overview.gameObject.AddComponent<PlayerViewOverviewContent>();
+            var cardDefault = Child<PlayerViewOverviewDefault>(overview);
+            foreach (var button in new[] { "cancelButton", "videoButton" }) Child<Text>(Field<Button>(cardDefault, button), "Text");
+            // The condition bar's colour per fifth, best first.
+            Engine.SetField(cardDefault, "conditionColor", new List<Color> { Color.green, Color.green, Color.yellow, Color.yellow, Color.red });
+            // Morale 1..5: an icon and a label key each.
+            var morale = new List<string> { "low", "average", "good", "high", "ace" };
+            Engine.SetField(cardDefault, "moraleText", morale);
+            Engine.SetField(cardDefault, "moraleSprite", morale.Select(m => Art<Sprite>("morale_" + m)).ToList());
+            Child<PlayerViewOverviewOfferContent>(overview);
+            Child<PlayerViewSkillContent>(Field<RectTransform>(popup, "skillsContent"));
+            var parts = new Component[]
+            {
+                cardDefault, Child<PlayerViewOverviewContractContent>(overview), Child<PlayerViewDescription>(Field<RectTransform>(popup, "detailGroup")),
+                Child<PlayerViewContractContent>(Field<RectTransform>(popup, "contractContent")),
+            };
+            foreach (var part in parts) Set(part, "playerViewPopup", popup);
+            var stats = Child<PlayerViewStatContent>(Field<RectTransform>(popup, "statsContent"));
+            foreach (var group in new[] { "championLeagueGroup", "cupGroup" }) Field<Component>(stats, group).gameObject.AddComponent<CanvasGroup>();
+            // Each competition's row: man of the match, played, runs, centuries, wickets, form, club runs, club matches.
+            var statNames = new[] { "mvp", "played", "runs", "centuries", "wickets", "form", "clubRuns", "clubMatches" };
+            foreach (var row in new[] { "league", "championLeague", "cup" })
+                Engine.SetField(stats, row + "TextList", statNames.Select(n => Child<Text>(Field<Component>(stats, row + "Group"), n)).ToList());
+            foreach (var tab in new[] { "overviewToggle", "skillsToggle", "statsToggle", "trainerToggle", "contractToggle", "offerToggle" })
+                Child<Text>(Field<Toggle>(popup, tab), "Label");
+            Engine.SetField(popup, "starImages", Enumerable.Range(1, 5).Select(i => Child<Image>(popup, "star" + i)).ToList());
+            Labels(popup.gameObject);
+        }
+
+        /// <summary>A popup's template, as UIManager loads it (by name, as a GameObject).</summary>
+        static T Popup<T>() where T : Component => Resources.Load<GameObject>(typeof(T).Name).GetComponent<T>();
+
+        /// <summary>Points a component's field at an object of the prefab, in place of the blank the fill made.</summary>
+        static void Set(Component target, string field, Object value)
+        {
+            var blank = Field<Object>(target, field);
+            if (blank is Component c && c) Object.DestroyImmediate(c.gameObject);
+            else if (blank is GameObject g && g) Object.DestroyImmediate(g);
+            Engine.SetField(target, field, value);
+        }
+
+        /// <summary>A field of a component as the blank fill left it (a [SerializeField] the code keeps private).</summary>
+        static T Field<T>(object target, string name) where T : class =>
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target) as T;
+    }
+}

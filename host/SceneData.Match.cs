@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>The match area's scene data: league, fixtures, cup, live match and match reports (J12–J15).</summary>
+    public static partial class SceneData
+    {
+        static partial void MatchScenes()
+        {
+            // The report popups: a label in each tab toggle, and the parts their nested views hold that the blank
+            // fill leaves out below its depth (kit and crest images, the tab pages' own parts).
+            foreach (var name in new[] { nameof(MatchReportNewPopup) })
+            {
+                var popup = Resources.Load<GameObject>(name);
+                var toggles = popup.GetComponentsInChildren<Toggle>(true);
+                if (toggles.Any(t => t.GetComponentInChildren<TMP_Text>(true) != null)) continue;
+                Deepen(popup);
+                foreach (var toggle in toggles) Child<TextMeshProUGUI>(toggle, "Label");
+                Labels(popup);
+            }
+
+            // The report's stadium tab draws each facility at its level (the ground's art; kept if the ground's own data came first).
+            var ground = Find<GroundBuildingManager>();
+            if (ground.building == null || ground.building.Count == 0)
+                ground.building = System.Enum.GetValues(typeof(FacilityType)).Cast<FacilityType>().Select(f => new GroundBuildingManager.BuildingList
+                {
+                    buildingId = f.ToString(), facilityType = f,
+                    buildingLevel = Enumerable.Range(0, GroundBuildingManager.BuildingCapLevel + 1).Select(l => new GroundBuildingManager.BuildingLevelList
+                        { level = l, buildingSprite = Art<Sprite>(f + "" + l), buildingIconSprite = Art<Sprite>(f + "Icon" + l) }).ToList(),
+                }).ToList();
+        }
+
+        /// <summary>
+        /// Each component under root whose serialized object fields were left null (below the blank fill's depth)
+        /// gets them as the prefab would hold them: a child named after the field carrying the component.
+        /// </summary>
+        static void Deepen(GameObject root)
+        {
+            foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true).ToArray())
+                for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(c) == null && !f.FieldType.IsAbstract
+                            && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).All(s => s.FieldType != f.FieldType)))
+                        {
+                            var node = Node(c, f.Name);
+                            f.SetValue(c, f.FieldType == typeof(GameObject) ? node : typeof(Transform).IsAssignableFrom(f.FieldType) ? (object)node.transform : node.AddComponent(f.FieldType));
+                        }
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using static TacticOption;
+
+namespace Host
+{
+    public static partial class SceneData
+    {
+        /// <summary>
+        /// The Squad page prefab: its scroll views on itself, and the table, tactic, sub-squad, expand, dropdown
+        /// and save-panel parts it carries as children (single instances the code reaches by field or Instance).
+        /// </summary>
+        static partial void SquadScenes()
+        {
+            // The jersey canvas holds the main canvas, where a dragged player's shirt is drawn.
+            var ui = Find<UIManager>();
+            if (ui.JerseyCanvas == null) Node((ui.JerseyCanvas = Node(ui, "JerseyCanvas")).transform, "mainCanvas");
+
+            var squad = Resources.Load<Squad>(nameof(Squad));
+            if (squad.GetComponent<ScrollViewNested>() != null) return;
+            squad.gameObject.AddComponent<ScrollViewNested>();
+            squad.gameObject.AddComponent<ScrollRectSnap>();
+            Engine.SetField(squad, "pageNames", new List<string> { "squad", "prepare_squad", "tactics" });
+            var table = squad.TablePage = Child<TablePage>(squad);
+            table.tableViewport.gameObject.AddComponent<ScrollViewNested>();
+            Engine.SetField(table.GetComponentInChildren<SquadFieldContent>(true), "zoomIconList", new List<Sprite> { Art<Sprite>("zoomOut"), Art<Sprite>("zoomIn") });
+
+            var tactics = squad.TacticPage = Child<TacticPage>(squad);
+            var mentality = new List<TacticOptions> { TacticOptions.VeryOffensive, TacticOptions.Offensive, TacticOptions.Normal, TacticOptions.Defensive, TacticOptions.VeryDefensive };
+            Tactic(tactics.Toss_Decision, TacticList.TossDecision, new List<TacticOptions> { TacticOptions.Random, TacticOptions.Bat, TacticOptions.Bowl });
+            Tactic(tactics.Batting_Mentality, TacticList.BattingMentality, mentality.Append(TacticOptions.Running).ToList());
+            Tactic(tactics.Bowling_Mentality, TacticList.BowlingMentality, mentality.ToList());
+            Tactic(tactics.Fielding_Mentality, TacticList.FieldingMentality, mentality.ToList());
+
+            // The substitutes: a slot per batting place and per bowler.
+            var subs = squad.SubSquad = Child<SubSquadContent>(squad, "SubSquad");
+            Engine.SetField(subs, "batmenList", Enumerable.Range(1, 11).Select(i => Child<SubSquadItem>(subs, "batter" + i)).ToList());
+            Engine.SetField(subs, "bowlerList", Enumerable.Range(1, 5).Select(i => Child<SubSquadItem>(subs, "bowler" + i)).ToList());
+
+            // The table's columns: one dropdown row per kind of node.
+            var columns = Child<SquadTableDropdown>(squad);
+            columns.Mapping = new List<TablePage.NodeType> { TablePage.NodeType.General, TablePage.NodeType.Contract, TablePage.NodeType.Fame, TablePage.NodeType.Stats };
+            columns.Dropdown.AddOptions(columns.Mapping.Select(m => m.ToString()).ToList());
+            Child<SaveSquadPanel>(squad);
+            foreach (var popup in new[] { "StatusPopup", "successfulPopup" })
+                Child<TextMeshProUGUI>(squad.transform.Find(popup), "Text");
+            foreach (var toggle in squad.GetComponentsInChildren<Toggle>(true))
+                if (toggle.GetComponentInChildren<TMP_Text>(true) == null) Child<TextMeshProUGUI>(toggle, "Text");
+            Labels(squad.gameObject);
+        }
+
+        /// <summary>A tactic's dropdown and the choices it lists, in order.</summary>
+        static void Tactic(TacticOption option, TacticList tactic, List<TacticOptions> options)
+        {
+            Engine.SetField(option, "tacticName", tactic);
+            Engine.SetField(option, "optionsList", options);
+        }
+    }
+}
