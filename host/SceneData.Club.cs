@@ -27,6 +27,40 @@ namespace Host
             club.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(club, "pageNames", new List<string> { Page.Club, "club_inventory", "achievement" });
             ClubShopPrefabs();
+            Engine.Post(TokenPacks);
+        }
+
+        /// <summary>The token packs on sale (store SKU, tokens), as the store lists them.</summary>
+        static readonly (string sku, int tokens)[] Packs = { ("token.14", 14), ("token.50", 50) };
+
+        /// <summary>
+        /// The token shop popup (made once UIManager's canvas is set): its tabs carry labels, and each pack is a button
+        /// with its SKU and amount whose tap buys it (AddToken, as the prefab wires it). The Splash's Purchaser lists
+        /// the same SKUs; it is set here and its store set up again with them.
+        /// </summary>
+        static void TokenPacks()
+        {
+            var template = Popup<TokenPackPopup>();
+            foreach (var tab in new[] { "buyTokenToggle", "officialToggle", "freeTokenToggle" })
+                Child<Text>(FilledField<Toggle>(template, tab), "Label");
+            foreach (var tab in new[] { "jerseyToggle", "emblemToggle" }) Labelled(FilledField<Toggle>(template, tab));
+            var popup = (TokenPackPopup)Find<UIManager>().CreatePopup(nameof(TokenPackPopup));
+            var content = FilledField<RectTransform>(popup, "buyTokenContent");
+            var buttons = new List<Button>();
+            foreach (var (sku, tokens) in Packs)
+            {
+                var button = Child<Button>(content, "pack" + tokens);
+                var detail = button.gameObject.AddComponent<TokenPackageDetail>();
+                (detail.SKU, detail.TokenAmount, detail.PriceText) = (sku, tokens, Child<Text>(button, "PriceText"));
+                button.onClick.AddListener(() => popup.AddToken(detail));
+                buttons.Add(button);
+            }
+            Engine.SetField(popup, "nodeButton", buttons);
+
+            var purchaser = Find<Purchaser>();
+            purchaser.SKUs = Packs.Select(p => p.sku).ToList();
+            typeof(Purchaser).GetField("m_StoreController", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            purchaser.InitializePurchasing();
         }
 
         /// <summary>
@@ -72,10 +106,13 @@ namespace Host
                         { PatternId = p, Pattern = new EmblemPattern { PrimaryPattern = Art<Sprite>(p), SecondaryPattern = Art<Sprite>(p) } }).ToList(),
                 }).ToList();
             });
-            var jersey = Resources.Load<JerseyEditorPopup>(nameof(JerseyEditorPopup));
+            var jersey = Popup<JerseyEditorPopup>();
             foreach (var tab in new[] { "typeToggle", "patternToggle", "colourToggle" }) Labelled(FilledField<Toggle>(jersey, tab));
             foreach (var template in new[] { "CustomNode", "ColorNode" }) FilledField<Component>(jersey, template).gameObject.SetActive(false);
         }
+
+        /// <summary>A popup's template, as UIManager gets it from the ui_prefabs bundle.</summary>
+        static T Popup<T>() where T : Component => Resources.Load<GameObject>(typeof(T).Name).GetComponent<T>();
 
         static Toggle Labelled(Toggle toggle)
         {

@@ -50,7 +50,7 @@ namespace Host
             var overview = Field<RectTransform>(popup, "overviewContent");
             overview.gameObject.AddComponent<PlayerViewOverviewContent>();
             var cardDefault = Child<PlayerViewOverviewDefault>(overview);
-            foreach (var button in new[] { "cancelButton", "videoButton" }) Child<Text>(Field<Button>(cardDefault, button), "Text");
+            foreach (var button in new[] { "cancelButton", "videoButton", "hireShortButton", "hireLongButton" }) Child<Text>(Field<Button>(cardDefault, button), "Text");
             // The condition bar's colour per fifth, best first.
             Engine.SetField(cardDefault, "conditionColor", new List<Color> { Color.green, Color.green, Color.yellow, Color.yellow, Color.red });
             // Morale 1..5: an icon and a label key each.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TMPro;
@@ -24,6 +25,8 @@ namespace Host
                 Labels(popup);
             }
 
+            LeaguePrefab();
+
             // The report's stadium tab draws each facility at its level (the ground's art; kept if the ground's own data came first).
             var ground = Find<GroundBuildingManager>();
             if (ground.building == null || ground.building.Count == 0)
@@ -33,6 +36,30 @@ namespace Host
                     buildingLevel = Enumerable.Range(0, GroundBuildingManager.BuildingCapLevel + 1).Select(l => new GroundBuildingManager.BuildingLevelList
                         { level = l, buildingSprite = Art<Sprite>(f + "" + l), buildingIconSprite = Art<Sprite>(f + "Icon" + l) }).ToList(),
                 }).ToList();
+        }
+
+        /// <summary>
+        /// The League page: two pages in a snap scroll (fixtures, standings), the fixture list's day header and row,
+        /// the standings' row with its five form slots (a tinted image and a letter each).
+        /// </summary>
+        static void LeaguePrefab()
+        {
+            var league = Resources.Load<League>(nameof(League));
+            if (league.GetComponent<ScrollRectSnap>() != null) return;
+            league.gameObject.AddComponent<ScrollRectSnap>();
+            Engine.SetField(league, "pageNames", new List<string> { "fixture", "league" });
+            var matches = Child<LeagueMatchContent>(league);
+            Engine.SetField(matches, "weekRow", Child<TextMeshProUGUI>(matches, "weekRow").gameObject);
+            var standings = Child<LeagueStandingContent>(league);
+            var row = Child<LeagueStandingNode>(standings, "standingNode");
+            Engine.SetField(standings, "standingNode", row.transform);
+            var form = Node(row, "formGroup");
+            for (int i = 0; i < 5; i++) Child<TextMeshProUGUI>(Child<Image>(form.transform, "form" + i), "Text");
+            Engine.SetField(row, "formGroup", form.transform);
+            Engine.SetField(row, "formString", new List<string> { "W", "D", "L", "-" });
+            Engine.SetField(row, "formColor", new List<Color> { Color.green, Color.gray, Color.red, Color.white });
+            Deepen(league.gameObject);
+            Labels(league.gameObject);
         }
 
         /// <summary>

@@ -27,7 +27,17 @@ namespace Host
             Engine.SetField(squad, "pageNames", new List<string> { "squad", "prepare_squad", "tactics" });
             var table = squad.TablePage = Child<TablePage>(squad);
             table.tableViewport.gameObject.AddComponent<ScrollViewNested>();
-            Engine.SetField(table.GetComponentInChildren<SquadFieldContent>(true), "zoomIconList", new List<Sprite> { Art<Sprite>("zoomOut"), Art<Sprite>("zoomIn") });
+            var field = table.GetComponentInChildren<SquadFieldContent>(true);
+            Engine.SetField(field, "zoomIconList", new List<Sprite> { Art<Sprite>("zoomOut"), Art<Sprite>("zoomIn") });
+            // A spot on the field per position, named as the position data names it: inner ring, outer ring, the rest.
+            var area = field.FieldArea;
+            var spots = DataManager.Instance.Positions.ToLookup(p => p.PositionKey[0] == 'I' ? "innerFieldList" : p.PositionKey[0] == 'O' ? "outerFieldList" : "specialPositionList",
+                p => Child<FieldPosition>(area, p.Name));
+            foreach (var list in new[] { "innerFieldList", "outerFieldList", "specialPositionList" })
+                Engine.SetField(area, list, spots[list].ToList());
+            // A row's condition bar colours, from full (0) to spent (4).
+            Engine.SetField(table.transform.Find("squadPlayerNode").GetComponent<SquadPlayerNode>(), "conditionColor",
+                new List<Color> { Color.green, Color.Lerp(Color.green, Color.yellow, 0.5f), Color.yellow, Color.Lerp(Color.yellow, Color.red, 0.5f), Color.red });
 
             var tactics = squad.TacticPage = Child<TacticPage>(squad);
             var mentality = new List<TacticOptions> { TacticOptions.VeryOffensive, TacticOptions.Offensive, TacticOptions.Normal, TacticOptions.Defensive, TacticOptions.VeryDefensive };

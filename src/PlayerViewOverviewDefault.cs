@@ -190,18 +190,18 @@ public class PlayerViewOverviewDefault : MonoBehaviour
 		this.moraleDescription.text = service.GetText(LocalizationKeys.Menu.you_improve_player_morale);
 		this.conditionDescription.text = service.GetText(LocalizationKeys.Menu.you_improve_player_condition);
 
-		Text cancelText = this.cancelButton.GetComponentInChildren<Text>();
+		Text cancelText = this.cancelButton.GetComponentInChildren<Text>(true);
 		cancelText.text = service.GetText(LocalizationKeys.Menu.cancel);
 
-		Text videoText = this.videoButton.GetComponentInChildren<Text>();
+		Text videoText = this.videoButton.GetComponentInChildren<Text>(true);
 		videoText.text = service.GetText(LocalizationKeys.Menu.get_free_button);
 
 		this.buttonDescription.text = service.GetText(LocalizationKeys.Menu.hireText);
 
-		Text shortHireText = this.hireShortButton.GetComponentInChildren<Text>();
+		Text shortHireText = this.hireShortButton.GetComponentInChildren<Text>(true);
 		shortHireText.text = service.GetText(LocalizationKeys.Menu.hire);
 
-		Text longHireText = this.hireLongButton.GetComponentInChildren<Text>();
+		Text longHireText = this.hireLongButton.GetComponentInChildren<Text>(true);
 		longHireText.text = service.GetText(LocalizationKeys.Menu.hire);
 
 		this.injurySubTitle.text = service.GetText(LocalizationKeys.Menu.injury);

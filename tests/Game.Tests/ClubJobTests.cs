@@ -20,5 +20,49 @@ namespace Game.Tests
             Assert.True(Until(() => Screen().Contains(ClubPage + "sheldClubNameText \"Harbour Nine\""), 15), Screen());
             Assert.Equal("Harbour Nine", UserManager.Instance.ClubData.Name);
         }
+    
+        [Fact]
+        public void J19CustomJerseyIsBoughtThenWornFromTheInventory()
+        {
+            LogIn();
+            Touch("click MainMenu/club_shop");
+            Touch("click MainMenu/contentGroup/ClubShop/ClubShopRegularItemContent/jerseyCustomiseButton");
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click UIManager/canvas/JerseyEditorPopup/FreeButton"));
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click UIManager/canvas/BuyJerseyPopup/FreeButton"));
+            Assert.True(Until(() => Screen().Contains("\"Item purchased successfully\""), 15), Screen());
+
+            var club = UserManager.Instance.ClubData;
+            Assert.Equal("Custom Jersey", club.Jerseys[club.ActiveJersey].Name);
+
+            // A bought jersey is worn at once; the inventory puts the old one back on.
+            Touch("click MainMenu/club");
+            Touch("click " + ClubPage + "homeJerseyButton");
+            Assert.True(Until(() => Screen().Contains("itemNameText \"Custom Jersey\""), 10), Screen());
+            Assert.Equal("", Touch("click " + ClubPage + "pages/ClubInventoryContent/jerseyContent/jerseyItemNode(Clone)/nodeButton"));
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click UIManager/canvas/SelectJerseyPopup/useButton"));
+
+            Assert.True(Until(() => Screen().Contains("\"This jersey has been selected\""), 15), Screen());
+            club = UserManager.Instance.ClubData;
+            Assert.Equal("Rovers Home", club.Jerseys[club.ActiveJersey].Name);
+        }
+    
+        [Fact]
+        public void J20TokenPurchaseFailsAsUnpaidAndAddsNoTokens()
+        {
+            LogIn();
+            int tokens = UserManager.Instance.UserData.goldCoin;
+            Assert.Equal("", Touch("click TopMenu/tokenButton"));
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click UIManager/canvas/TokenPackPopup/buyTokenContent/pack14"));
+
+            // The billing stand-in declines it: the shop closes, no receipt reaches the server, the count stays.
+            Assert.True(Until(() => !UIManager.inst.IsPopupActive("TokenPackPopup"), 10), Screen());
+            Until(() => false, 2);
+            Assert.Equal(tokens, UserManager.Instance.UserData.goldCoin);
+            Assert.Contains("TopMenu/tokenValueText \"" + tokens + "\"", Screen());
+        }
     }
 }

@@ -1,0 +1,47 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The market jobs (J8-J11) from the start, through the host's touch commands.</summary>
+    public class MarketJobTests : HostSession
+    {
+        /// <summary>A number the top bar shows ("285,000").</summary>
+        static decimal TopBar(string field)
+        {
+            var m = Regex.Match(Screen(), "TopMenu/" + field + " \"([^\"]*)\"");
+            return decimal.Parse(m.Groups[1].Value, NumberStyles.Number, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Logs in and closes the welcome (compensation) popup, whose reward animates the top bar.</summary>
+        void LogInAndSettle()
+        {
+            LogIn();
+            if (Until(() => Screen().Contains("CompensatePopup/doneButton"), 10)) Touch("click UIManager/canvas/CompensatePopup/doneButton");
+            Until(() => false, 3);
+        }
+
+        [Fact]
+        public void J8BoughtPlayerJoinsTheSquadAndHisPriceLeavesTheCash()
+        {
+            const string row = "MainMenu/contentGroup/Transfer/TransferScoutContent/tableScroll/tableContent/TransferScoutNode(Clone)";
+            const string sign = "UIManager/canvas/PlayerViewPopup/overviewContent/PlayerViewOverviewContractContent/signButton";
+            LogInAndSettle();
+            Touch("click MainMenu/transfer");
+            Assert.True(Until(() => Screen().Contains(row + " [button]"), 20), Screen());
+            Assert.Equal("", Touch("click " + row));
+            Assert.True(Until(() => Screen().Contains(sign), 20), Screen());
+            var player = Host.Commands.Find("UIManager/canvas/PlayerViewPopup").GetComponent<PlayerViewPopup>().GetPlayerData();
+            decimal cash = TopBar("moneyValueText"), tokens = TopBar("tokenValueText");
+            Assert.DoesNotContain(UserManager.Instance.SquadData.Players, p => p.ID == player.ID);
+
+            Assert.Equal("", Touch("click " + sign));
+
+            Assert.True(Until(() => Screen().Contains("PlayerSignedPopup/playerName"), 20), Screen());
+            Assert.Contains(UserManager.Instance.SquadData.Players, p => p.ID == player.ID);
+            Assert.True(Until(() => TopBar("moneyValueText") == cash - player.MarketValue, 5), Screen());
+            Assert.Equal(tokens - player.TokenPrice, TopBar("tokenValueText"));
+        }
+    }
+}
