@@ -28,6 +28,37 @@ namespace Host
             Engine.SetField(club, "pageNames", new List<string> { Page.Club, "club_inventory", "achievement" });
             ClubShopPrefabs();
             Engine.Post(TokenPacks);
+            ClubCompare();
+        }
+
+        /// <summary>
+        /// The club compare popup: labelled tabs; the squad table's player row (kept hidden) and the field's shirt pawn
+        /// nest deeper than the blank fill reaches, so their role badge and pawn get their parts here.
+        /// </summary>
+        static void ClubCompare()
+        {
+            var compare = Popup<ClubComparePopup>();
+            foreach (var tab in new[] { "overviewTab", "shelfTab", "squadTab" }) Labelled(FilledField<Toggle>(compare, tab));
+            var squad = FilledField<SquadClubCompareContent>(compare, "squadContent");
+            var row = FilledField<ClubComparePlayerNode>(squad, "playerNode");
+            Parts(FilledField<UINodeRole>(row, "uiRole"));
+            Parts(FilledField<UINodeSpec>(row, "uiSpec"));
+            row.gameObject.SetActive(false);
+            var pawn = FilledField<JerseyPlayerPositionPawn>(FilledField<ClubCompareCricketField>(squad, "fieldArea"), "playerPosition");
+            Parts(pawn);
+            Parts(FilledField<SetJerseyTemplate>(pawn, "homeJersey"));
+        }
+
+        /// <summary>A child part for each of the component's serialized object fields that is still empty (one level).</summary>
+        static void Parts(Component owner)
+        {
+            foreach (var f in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.GetValue(owner) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                if (f.FieldType == typeof(GameObject)) f.SetValue(owner, Node(owner, f.Name));
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+                    f.SetValue(owner, f.FieldType == typeof(RectTransform) ? Node(owner, f.Name).transform : Node(owner, f.Name).AddComponent(f.FieldType));
+            }
         }
 
         /// <summary>The token packs on sale (store SKU, tokens), as the store lists them.</summary>

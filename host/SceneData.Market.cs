@@ -14,6 +14,37 @@ namespace Host
         {
             TransferPrefab();
             PlayerCardPrefab();
+            FinancePrefab();
+        }
+
+        /// <summary>
+        /// The Finance page: four sub-pages on a snap scroll (overview, TV rights, sponsor, ticket and bonus), the
+        /// sponsor page holding a card (with its flip animator) per sponsorship option.
+        /// </summary>
+        static void FinancePrefab()
+        {
+            var finance = Resources.Load<Finance>(nameof(Finance));
+            if (finance.GetComponent<ScrollRectSnap>() != null) return;
+            finance.gameObject.AddComponent<ScrollViewNested>();
+            var scroll = finance.gameObject.AddComponent<ScrollRect>();
+            scroll.content = (RectTransform)Node(finance, "pages").transform;
+            // The overview keeps its own instance, so the blank fill leaves the pages to be made here.
+            var overview = Child<FinanceOverviewContent>(scroll.content);
+            var sponsor = Child<FinanceSponsorContent>(scroll.content);
+            Engine.SetField(finance, "financeOverviewContent", overview);
+            Set(finance, "financeTVRightContent", Child<FinanceTVRightContent>(scroll.content));
+            Set(finance, "financeSponsorContent", sponsor);
+            Set(finance, "financeTicketBonusContent", Child<FinanceTicketBonusContent>(scroll.content));
+            finance.gameObject.AddComponent<ScrollRectSnap>();
+            Engine.SetField(finance, "pageNames", new List<string> { "overview", "tv_rights", "sponsorship", "ticket_price" });
+            Set(sponsor, "overviewContent", overview);
+            foreach (var option in new[] { SponsorshipOption.Seasonal, SponsorshipOption.Biweekly, SponsorshipOption.Weekly })
+            {
+                var card = Child<SponsorContentNode>(sponsor, option.ToString());
+                card.Option = option;
+                card.gameObject.AddComponent<Animator>();
+            }
+            Labels(finance.gameObject);
         }
 
         /// <summary>

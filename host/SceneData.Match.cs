@@ -46,18 +46,22 @@ namespace Host
         {
             var league = Resources.Load<League>(nameof(League));
             if (league.GetComponent<ScrollRectSnap>() != null) return;
+            var scroll = league.gameObject.AddComponent<ScrollViewNested>();
+            Engine.SetField(league, "scrollViewNested", scroll);
             league.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(league, "pageNames", new List<string> { "fixture", "league" });
-            var matches = Child<LeagueMatchContent>(league);
+            var pages = (RectTransform)Node(league, "content").transform;
+            scroll.content = pages;
+            var matches = Child<LeagueMatchContent>(pages);
             Engine.SetField(matches, "weekRow", Child<TextMeshProUGUI>(matches, "weekRow").gameObject);
-            var standings = Child<LeagueStandingContent>(league);
+            var standings = Child<LeagueStandingContent>(pages);
             var row = Child<LeagueStandingNode>(standings, "standingNode");
             Engine.SetField(standings, "standingNode", row.transform);
             var form = Node(row, "formGroup");
             for (int i = 0; i < 5; i++) Child<TextMeshProUGUI>(Child<Image>(form.transform, "form" + i), "Text");
             Engine.SetField(row, "formGroup", form.transform);
             Engine.SetField(row, "formString", new List<string> { "W", "D", "L", "-" });
-            Engine.SetField(row, "formColor", new List<Color> { Color.green, Color.gray, Color.red, Color.white });
+            Engine.SetField(row, "formColor", new List<Color> { new Color(0, 1, 0), new Color(.5f, .5f, .5f), new Color(1, 0, 0), new Color(1, 1, 1) });
             Deepen(league.gameObject);
             Labels(league.gameObject);
         }

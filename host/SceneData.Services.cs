@@ -31,6 +31,21 @@ namespace Host
                 foreach (var toggle in editor.GetComponentsInChildren<Toggle>(true)) toggle.group = group;
             }
 
+            // Rate us: the three improvement choices are toggles of one group, named as the code reads them back.
+            var improve = Resources.Load<GameObject>("RateUsImprovementPopup").transform;
+            var choices = improve.Find("choiceToggleGroup").GetComponent<ToggleGroup>();
+            for (int i = 1; i <= 3; i++)
+            {
+                var choice = improve.Find("choice" + i + "Toggle") ?? choices.transform.Find("Toggle" + i);
+                choice.SetParent(choices.transform, false);
+                choice.name = "Toggle" + i;
+                choice.GetComponent<Toggle>().group = choices;
+            }
+            // The comment field shows what is typed in its comment text.
+            var comment = improve.Find("commentInputField").GetComponent<InputField>();
+            comment.textComponent = (improve.Find("commentText") ?? comment.transform.Find("commentText")).GetComponent<Text>();
+            comment.textComponent.transform.SetParent(comment.transform, false);
+
             // The back button's quit dialog, a scene object: its texts and buttons inside the faded content, in a hidden container.
             var quit = new GameObject(nameof(QuitConfirmationPopup)).AddComponent<QuitConfirmationPopup>();
             quit.container = Node(quit, "container");

@@ -32,9 +32,12 @@ namespace Host
             // A spot on the field per position, named as the position data names it: inner ring, outer ring, the rest.
             var area = field.FieldArea;
             var spots = DataManager.Instance.Positions.ToLookup(p => p.PositionKey[0] == 'I' ? "innerFieldList" : p.PositionKey[0] == 'O' ? "outerFieldList" : "specialPositionList",
-                p => Child<FieldPosition>(area, p.Name));
+                p => Spot(area, p.Name));
             foreach (var list in new[] { "innerFieldList", "outerFieldList", "specialPositionList" })
                 Engine.SetField(area, list, spots[list].ToList());
+            // The shirt drawn for each player on the field and for the dragged one.
+            foreach (var shirt in new[] { "playerEntityPrefab", "shirtTemplatePrefab" })
+                table.transform.Find(shirt).gameObject.AddComponent<SetJerseyTemplate>();
             // A row's condition bar colours, from full (0) to spent (4).
             Engine.SetField(table.transform.Find("squadPlayerNode").GetComponent<SquadPlayerNode>(), "conditionColor",
                 new List<Color> { Color.green, Color.Lerp(Color.green, Color.yellow, 0.5f), Color.yellow, Color.Lerp(Color.yellow, Color.red, 0.5f), Color.red });
@@ -50,6 +53,7 @@ namespace Host
             var subs = squad.SubSquad = Child<SubSquadContent>(squad, "SubSquad");
             Engine.SetField(subs, "batmenList", Enumerable.Range(1, 11).Select(i => Child<SubSquadItem>(subs, "batter" + i)).ToList());
             Engine.SetField(subs, "bowlerList", Enumerable.Range(1, 5).Select(i => Child<SubSquadItem>(subs, "bowler" + i)).ToList());
+            Engine.SetField(subs, "bgList", subs.GetComponentsInChildren<SubSquadItem>(true).Select(item => item.gameObject.AddComponent<Image>()).ToList());
 
             // The table's columns: one dropdown row per kind of node.
             var columns = Child<SquadTableDropdown>(squad);
@@ -61,6 +65,17 @@ namespace Host
             foreach (var toggle in squad.GetComponentsInChildren<Toggle>(true))
                 if (toggle.GetComponentInChildren<TMP_Text>(true) == null) Child<TextMeshProUGUI>(toggle, "Text");
             Labels(squad.gameObject);
+        }
+
+        /// <summary>A spot on the field: its image and group, its label, and its glow, hit and no-place marks.</summary>
+        static FieldPosition Spot(FieldArea area, string name)
+        {
+            var spot = Child<FieldPosition>(area, name);
+            spot.gameObject.AddComponent<Image>();
+            spot.gameObject.AddComponent<CanvasGroup>();
+            Child<Text>(spot, "Text");
+            foreach (var mark in new[] { "glow", "hit", "NoPlace" }) Child<Image>(spot, mark);
+            return spot;
         }
 
         /// <summary>A tactic's dropdown and the choices it lists, in order.</summary>

@@ -64,5 +64,30 @@ namespace Game.Tests
             Assert.Equal(tokens, UserManager.Instance.UserData.goldCoin);
             Assert.Contains("TopMenu/tokenValueText \"" + tokens + "\"", Screen());
         }
+    
+        [Fact]
+        public void J16LeaderboardListsTheServersClubsWithOursRanked()
+        {
+            LogIn();
+            Assert.Equal("", Touch("click TopMenu/clubFameTopMenu/leaderboardButton"));
+
+            const string board = "UIManager/canvas/LeaderBoardPopup/";
+            Assert.True(Until(() => Screen().Contains(board + "content/leaderBoardNode(Clone)/teamNameText \"Harbour Hawks\""), 15), Screen());
+            Assert.Contains(board + "leaderBoardUpNode/teamNameText \"Riverside Rovers\"", Screen());
+            Assert.Contains(board + "leaderBoardUpNode/clubFameText \"" + UserManager.Instance.ClubData.ClubFame + "\"", Screen());
+        }
+
+        [Fact]
+        public void J17HomePreviewComparesOurClubWithTheOpponent()
+        {
+            LogIn();
+            const string preview = "click MainMenu/contentGroup/Home/HomeMatchPreviewContent/";
+            if (Touch(preview + "awayTeamBadgeButton") != "") Assert.Equal("", Touch(preview + "homeTeamBadgeButton"));
+
+            const string overview = "UIManager/canvas/ClubComparePopup/overviewContent/";
+            Assert.True(Until(() => Screen().Contains(overview + "homeClubNameText \"Riverside Rovers\""), 15), Screen());
+            Assert.Matches("awayClubNameText \"[^\"]+\"", Screen());
+            Assert.DoesNotContain(overview + "awayClubNameText \"Riverside Rovers\"", Screen());
+        }
     }
 }

@@ -43,5 +43,21 @@ namespace Game.Tests
             Assert.True(Until(() => TopBar("moneyValueText") == cash - player.MarketValue, 5), Screen());
             Assert.Equal(tokens - player.TokenPrice, TopBar("tokenValueText"));
         }
+
+        [Fact]
+        public void J10SignedSponsorIsShownSignedWithItsIncomeInTheOverview()
+        {
+            const string pages = "MainMenu/contentGroup/Finance/pages/";
+            LogInAndSettle();
+            Touch("click MainMenu/finance");
+            Assert.True(Until(() => Screen().Contains(pages + "FinanceOverviewContent/sponsorshipTodayText \"0\""), 20), Screen());
+            Assert.Equal("", Touch("click " + pages + "FinanceSponsorContent/Seasonal/signButton"));
+
+            Assert.True(Until(() => Screen().Contains(pages + "FinanceSponsorContent/Seasonal/signText \"signed\""), 20), Screen());
+            Assert.Equal(SponsorshipOption.Seasonal, UserManager.Instance.ClubData.SponsorshipSigned);
+            var details = DataManager.Instance.SponsorshipDetails;
+            var income = (details.Money[1] * details.LeadDay[1]).FormatNumberToMillions();
+            Assert.True(Until(() => Screen().Contains(pages + "FinanceOverviewContent/sponsorshipTodayText \"" + income + "\""), 20), Screen());
+        }
     }
 }

@@ -99,7 +99,8 @@ namespace Game.Tests
             Engine.SendPause(false);
             Assert.True(Until(() => Screen().Contains("NetworkErrorPopup/TitleText \"Session has timed out\""), 5), Screen());
 
-            Touch("click " + Popups + "NetworkErrorPopup/RetryConnectBtn");
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click " + Popups + "NetworkErrorPopup/RetryConnectBtn"));
             Assert.True(Until(() => !InScene("MainScene"), 5), "the restart did not leave MainScene");
             Assert.True(Until(() => InScene("MainScene"), 60), "the restart did not log in again");
         }

@@ -1,0 +1,30 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The match area from the start through the host: league standings (J12) and match reports (J15).</summary>
+    public class MatchJobTests : HostSession
+    {
+        [Fact]
+        public void J15_LastReportShowsTheScoreTheServerHolds()
+        {
+            LogIn();
+            var match = UnityEngine.Object.FindObjectOfType<HomeMatchReportContent>().matchData;
+            Assert.True(match?.MatchDone == true, "no finished match on the home page");
+
+            Touch("click MainMenu/contentGroup/Home/HomeMatchReportContent/matchReportButton");
+            Assert.True(Until(() => Screen().Contains("MatchReportNewPopup/matchReportOverview/score_Home_Text \"" + match.HomeScore + "/"), 15), Screen());
+            Assert.Contains("MatchReportNewPopup/matchReportOverview/score_Away_Text \"" + match.AwayScore + "/", Screen());
+        }
+
+        [Fact]
+        public void J12_StandingsShowTheSeededLeaguesClubs()
+        {
+            LogIn();
+            Touch("click MainMenu/contentGroup/Home/HomeSeasonContent/GoToLeagueButton");
+            var clubs = new[] { "Riverside Rovers", "Harbour Hawks", "Valley Vipers", "Northgate Knights" };
+            Assert.True(Until(() => clubs.All(c => Screen().Contains("standingNode(Clone)/teamNameText \"" + c + "\"")), 20), Screen());
+        }
+    }
+}
