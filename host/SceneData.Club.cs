@@ -9,26 +9,42 @@ namespace Host
 {
     public static partial class SceneData
     {
-        /// <summary>The club area: the Club page's three sub-pages (profile, inventory, achievements) on a snap scroll.</summary>
+        /// <summary>
+        /// The club area: the prefabs are shaped once (Resources keeps them); the shop's art and the token shop
+        /// belong to each load of the scene.
+        /// </summary>
         static partial void ClubScenes()
         {
             var club = Resources.Load<Club>(nameof(Club));
-            if (club.GetComponent<ScrollRect>() != null) return;
+            if (club.GetComponent<ScrollRect>() == null)
+            {
+                ClubPage(club);
+                ClubShopPrefabs();
+                ClubCompare();
+                var template = ClubPopupTemplate<TokenPackPopup>();
+                foreach (var tab in new[] { "buyTokenToggle", "officialToggle", "freeTokenToggle" })
+                    Child<Text>(ClubFilledField<Toggle>(template, tab), "Label");
+                foreach (var tab in new[] { "jerseyToggle", "emblemToggle" }) ClubLabelled(ClubFilledField<Toggle>(template, tab));
+            }
+            ClubShopArt();
+            Engine.Post(TokenPackShop);
+        }
+
+        /// <summary>The Club page's three sub-pages (profile, inventory, achievements) on a snap scroll.</summary>
+        static void ClubPage(Club club)
+        {
             var scroll = club.gameObject.AddComponent<ScrollRect>();
             scroll.content = (RectTransform)Node(club, "pages").transform;
             Node(scroll.content, "profile");
             var inventory = Child<ClubInventoryContent>(scroll.content);
             // Each tab toggle carries its label; the node templates are kept hidden.
             foreach (var tab in new[] { "giftToggle", "jerseyToggle", "emblemToggle" })
-                Labelled(FilledField<Toggle>(inventory, tab));
+                ClubLabelled(ClubFilledField<Toggle>(inventory, tab));
             foreach (var template in new[] { "jerseyItemNode", "emblemItemNode", "jerseyGiftItemNode", "emblemGiftItemNode" })
-                FilledField<Component>(inventory, template).gameObject.SetActive(false);
-            FilledField<Component>(Child<AchievementContent>(scroll.content), "achievementObject").gameObject.SetActive(false);
+                ClubFilledField<Component>(inventory, template).gameObject.SetActive(false);
+            ClubFilledField<Component>(Child<AchievementContent>(scroll.content), "achievementObject").gameObject.SetActive(false);
             club.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(club, "pageNames", new List<string> { Page.Club, "club_inventory", "achievement" });
-            ClubShopPrefabs();
-            Engine.Post(TokenPacks);
-            ClubCompare();
         }
 
         /// <summary>
@@ -37,20 +53,20 @@ namespace Host
         /// </summary>
         static void ClubCompare()
         {
-            var compare = Popup<ClubComparePopup>();
-            foreach (var tab in new[] { "overviewTab", "shelfTab", "squadTab" }) Labelled(FilledField<Toggle>(compare, tab));
-            var squad = FilledField<SquadClubCompareContent>(compare, "squadContent");
-            var row = FilledField<ClubComparePlayerNode>(squad, "playerNode");
-            Parts(FilledField<UINodeRole>(row, "uiRole"));
-            Parts(FilledField<UINodeSpec>(row, "uiSpec"));
+            var compare = ClubPopupTemplate<ClubComparePopup>();
+            foreach (var tab in new[] { "overviewTab", "shelfTab", "squadTab" }) ClubLabelled(ClubFilledField<Toggle>(compare, tab));
+            var squad = ClubFilledField<SquadClubCompareContent>(compare, "squadContent");
+            var row = ClubFilledField<ClubComparePlayerNode>(squad, "playerNode");
+            ClubParts(ClubFilledField<UINodeRole>(row, "uiRole"));
+            ClubParts(ClubFilledField<UINodeSpec>(row, "uiSpec"));
             row.gameObject.SetActive(false);
-            var pawn = FilledField<JerseyPlayerPositionPawn>(FilledField<ClubCompareCricketField>(squad, "fieldArea"), "playerPosition");
-            Parts(pawn);
-            Parts(FilledField<SetJerseyTemplate>(pawn, "homeJersey"));
+            var pawn = ClubFilledField<JerseyPlayerPositionPawn>(ClubFilledField<ClubCompareCricketField>(squad, "fieldArea"), "playerPosition");
+            ClubParts(pawn);
+            ClubParts(ClubFilledField<SetJerseyTemplate>(pawn, "homeJersey"));
         }
 
         /// <summary>A child part for each of the component's serialized object fields that is still empty (one level).</summary>
-        static void Parts(Component owner)
+        static void ClubParts(Component owner)
         {
             foreach (var f in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
@@ -62,23 +78,19 @@ namespace Host
         }
 
         /// <summary>The token packs on sale (store SKU, tokens), as the store lists them.</summary>
-        static readonly (string sku, int tokens)[] Packs = { ("token.14", 14), ("token.50", 50) };
+        static readonly (string sku, int tokens)[] TokenPackSkus = { ("token.14", 14), ("token.50", 50) };
 
         /// <summary>
-        /// The token shop popup (made once UIManager's canvas is set): its tabs carry labels, and each pack is a button
+        /// The token shop popup (made once UIManager's canvas is set; its template's tabs carry labels): each pack is a button
         /// with its SKU and amount whose tap buys it (AddToken, as the prefab wires it). The Splash's Purchaser lists
         /// the same SKUs; it is set here and its store set up again with them.
         /// </summary>
-        static void TokenPacks()
+        static void TokenPackShop()
         {
-            var template = Popup<TokenPackPopup>();
-            foreach (var tab in new[] { "buyTokenToggle", "officialToggle", "freeTokenToggle" })
-                Child<Text>(FilledField<Toggle>(template, tab), "Label");
-            foreach (var tab in new[] { "jerseyToggle", "emblemToggle" }) Labelled(FilledField<Toggle>(template, tab));
             var popup = (TokenPackPopup)Find<UIManager>().CreatePopup(nameof(TokenPackPopup));
-            var content = FilledField<RectTransform>(popup, "buyTokenContent");
+            var content = ClubFilledField<RectTransform>(popup, "buyTokenContent");
             var buttons = new List<Button>();
-            foreach (var (sku, tokens) in Packs)
+            foreach (var (sku, tokens) in TokenPackSkus)
             {
                 var button = Child<Button>(content, "pack" + tokens);
                 var detail = button.gameObject.AddComponent<TokenPackageDetail>();
@@ -89,14 +101,14 @@ namespace Host
             Engine.SetField(popup, "nodeButton", buttons);
 
             var purchaser = Find<Purchaser>();
-            purchaser.SKUs = Packs.Select(p => p.sku).ToList();
+            purchaser.SKUs = TokenPackSkus.Select(p => p.sku).ToList();
             typeof(Purchaser).GetField("m_StoreController", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             purchaser.InitializePurchasing();
         }
 
         /// <summary>
         /// The club shop: its jersey/emblem/deals tabs are the toggles of the item content under it (one toggle group);
-        /// the editors' tabs carry labels and their part and colour nodes are hidden templates.
+        /// the jersey editor's tabs carry labels and its part and colour nodes are hidden templates.
         /// </summary>
         static void ClubShopPrefabs()
         {
@@ -105,13 +117,21 @@ namespace Host
             var group = content.gameObject.AddComponent<ToggleGroup>();
             foreach (var (tab, contentTab) in new[] { ("jerseyToggle", "jerseyToggle"), ("emblemToggle", "emblemToggle"), ("dealsToggle", "shopToggle") })
             {
-                Object.DestroyImmediate(FilledField<Component>(content, contentTab).gameObject);
-                var toggle = Labelled(FilledField<Toggle>(shop, tab));
+                Object.DestroyImmediate(ClubFilledField<Component>(content, contentTab).gameObject);
+                var toggle = ClubLabelled(ClubFilledField<Toggle>(shop, tab));
                 toggle.group = group;
                 Engine.SetField(content, contentTab, toggle);
             }
-            FilledField<Component>(content, "ItemNode").gameObject.SetActive(false);
+            ClubFilledField<Component>(content, "ItemNode").gameObject.SetActive(false);
 
+            var jersey = ClubPopupTemplate<JerseyEditorPopup>();
+            foreach (var tab in new[] { "typeToggle", "patternToggle", "colourToggle" }) ClubLabelled(ClubFilledField<Toggle>(jersey, tab));
+            foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubFilledField<Component>(jersey, template).gameObject.SetActive(false);
+        }
+
+        /// <summary>The editors' colours, and the art of their parts.</summary>
+        static void ClubShopArt()
+        {
             Find<JerseyManager>().JerseyColorList = new List<Color> { Color.white, new Color32(0x35, 0x35, 0x35, 0xff), Color.red, Color.blue };
             Find<EmblemManager>().EmblemColorList = Find<JerseyManager>().JerseyColorList;
             // The editors start from shape and pattern "001" and preview every shape with the chosen pattern: once
@@ -137,22 +157,19 @@ namespace Host
                         { PatternId = p, Pattern = new EmblemPattern { PrimaryPattern = Art<Sprite>(p), SecondaryPattern = Art<Sprite>(p) } }).ToList(),
                 }).ToList();
             });
-            var jersey = Popup<JerseyEditorPopup>();
-            foreach (var tab in new[] { "typeToggle", "patternToggle", "colourToggle" }) Labelled(FilledField<Toggle>(jersey, tab));
-            foreach (var template in new[] { "CustomNode", "ColorNode" }) FilledField<Component>(jersey, template).gameObject.SetActive(false);
         }
 
         /// <summary>A popup's template, as UIManager gets it from the ui_prefabs bundle.</summary>
-        static T Popup<T>() where T : Component => Resources.Load<GameObject>(typeof(T).Name).GetComponent<T>();
+        static T ClubPopupTemplate<T>() where T : Component => Resources.Load<GameObject>(typeof(T).Name).GetComponent<T>();
 
-        static Toggle Labelled(Toggle toggle)
+        static Toggle ClubLabelled(Toggle toggle)
         {
             Child<TMPro.TextMeshProUGUI>(toggle, "Label");
             return toggle;
         }
 
         /// <summary>The value of a (serialized, possibly private) field: the blank object the engine gave it.</summary>
-        static T FilledField<T>(object owner, string field) where T : class =>
+        static T ClubFilledField<T>(object owner, string field) where T : class =>
             (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
     }
 }

@@ -15,6 +15,38 @@ namespace Host
             TransferPrefab();
             PlayerCardPrefab();
             FinancePrefab();
+            GroundPrefab();
+        }
+
+        /// <summary>
+        /// The Ground page's 2D view: the stadium, the buildings around it and the facilities inside it, each with
+        /// its facility type and its own tab (made here, as the blank fill stops short of a tab's parts).
+        /// </summary>
+        static void GroundPrefab()
+        {
+            // The art of each facility at each level (the scene's GroundBuildingManager).
+            Find<GroundBuildingManager>().building = ((FacilityType[])System.Enum.GetValues(typeof(FacilityType))).Select(f => new GroundBuildingManager.BuildingList
+            {
+                buildingId = f.ToString(), facilityType = f,
+                buildingLevel = Enumerable.Range(1, GroundBuildingManager.BuildingCapLevel).Select(l => new GroundBuildingManager.BuildingLevelList
+                    { level = l, buildingSprite = Art<Sprite>(f + "_" + l), buildingIconSprite = Art<Sprite>(f + "_icon_" + l) }).ToList(),
+            }).ToList();
+            var ground = Field<App02.GroundBuilding>(Resources.Load<Ground>(nameof(Ground)), "groundBuilding");
+            if (ground == null || Field<App02.BuildingArea2D>(ground, "stadiam").buildingTab.GetComponent<Animator>() != null) return;
+            App02.BuildingArea2D Area(FacilityType type)
+            {
+                var area = Child<App02.BuildingArea2D>(ground, type.ToString());
+                area.SetFacilityData(type);
+                Set(area, "buildingTab", Child<BuildingTab>(area, "buildingTab"));
+                area.buildingTab.gameObject.AddComponent<Animator>();
+                return area;
+            }
+            var stadium = Area(FacilityType.Stadium);
+            Set(ground, "stadiam", stadium);
+            Set(ground, "currentBuildingArea", stadium);
+            Engine.SetField(ground, "buildings", new[] { FacilityType.ClubUtilities, FacilityType.HealthCare,
+                FacilityType.Therapy, FacilityType.ParkingLot }.Select(Area).ToArray());
+            Engine.SetField(ground, "ObjectinStadiam", new[] { FacilityType.Field, FacilityType.Broadcasting }.Select(Area).ToArray());
         }
 
         /// <summary>

@@ -27,6 +27,22 @@ namespace Host
 
             LeaguePrefab();
 
+            // The match preview: its nested parts (the pawns' animators), and each stat bar's two-tone bar and its two texts.
+            var preview = Resources.Load<GameObject>(nameof(MatchPreviewPopup));
+            var overview = preview.GetComponentInChildren<OverviewPreviewContent>(true);
+            if (overview != null && overview.transform.Find("NRRStatBar/Bar") == null)
+            {
+                Deepen(preview);
+                foreach (var bar in new[] { "NRRStatBar", "BatsmenStatBar", "FieldersStatBar" }.Select(n => overview.transform.Find(n)))
+                {
+                    Child<Image>(Child<Image>(bar, "Bar"), "HomeBar");
+                    Child<Text>(bar, "AwayText");
+                    Child<Text>(bar, "HomeText");
+                }
+                foreach (var tab in preview.GetComponentsInChildren<Toggle>(true)) Child<Text>(tab, "Label");
+                Labels(preview);
+            }
+
             // The report's stadium tab draws each facility at its level (the ground's art; kept if the ground's own data came first).
             var ground = Find<GroundBuildingManager>();
             if (ground.building == null || ground.building.Count == 0)

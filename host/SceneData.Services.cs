@@ -8,7 +8,7 @@ namespace Host
 {
     public static partial class SceneData
     {
-        /// <summary>The service popups' and the option page's parts the code reads (Facebook, options).</summary>
+        /// <summary>The parts the service jobs' popups and pages carry that the code reads (Facebook, options, rate us, the quit dialog).</summary>
         static partial void ServiceScenes()
         {
             // The Facebook invitation fills five message lines.

@@ -35,6 +35,8 @@ namespace Host
                 p => Spot(area, p.Name));
             foreach (var list in new[] { "innerFieldList", "outerFieldList", "specialPositionList" })
                 Engine.SetField(area, list, spots[list].ToList());
+            // The gap in the table between the line-up's rows and the reserves'.
+            Engine.SetField(table, "Spacing", new[] { Node(table.transform.Find("tableContent"), "spacing").transform });
             // The shirt drawn for each player on the field and for the dragged one.
             foreach (var shirt in new[] { "playerEntityPrefab", "shirtTemplatePrefab" })
                 table.transform.Find(shirt).gameObject.AddComponent<SetJerseyTemplate>();
@@ -53,7 +55,7 @@ namespace Host
             var subs = squad.SubSquad = Child<SubSquadContent>(squad, "SubSquad");
             Engine.SetField(subs, "batmenList", Enumerable.Range(1, 11).Select(i => Child<SubSquadItem>(subs, "batter" + i)).ToList());
             Engine.SetField(subs, "bowlerList", Enumerable.Range(1, 5).Select(i => Child<SubSquadItem>(subs, "bowler" + i)).ToList());
-            Engine.SetField(subs, "bgList", subs.GetComponentsInChildren<SubSquadItem>(true).Select(item => item.gameObject.AddComponent<Image>()).ToList());
+            Engine.SetField(subs, "bgList", subs.GetComponentsInChildren<SubSquadItem>(true).Select(item => { item.gameObject.AddComponent<CanvasGroup>(); return item.gameObject.AddComponent<Image>(); }).ToList());
 
             // The table's columns: one dropdown row per kind of node.
             var columns = Child<SquadTableDropdown>(squad);

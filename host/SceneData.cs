@@ -60,7 +60,11 @@ namespace Host
             Engine.SetField(Find<SpriteManager>(), "iconSprites",
                 pages.Select(p => new SpriteManager.SpriteData { key = p, sprite = Art<Sprite>(p) }).ToArray());
             foreach (var button in Find<MainMenu>().GetComponentsInChildren<MainMenuButton>(true))
-                Engine.SetField(button, "notificationGroup", Child<Image>(button, "notificationGroup").transform);
+            {
+                var group = Child<Image>(button, "notificationGroup");
+                Engine.SetField(button, "notificationGroup", group.transform);
+                Engine.SetField(button, "notificationText", Child<Text>(group, "notificationText"));
+            }
 
             // One badge per club tier, "1".."9" (tier 8 inside the world top 100 shows badge "9").
             Engine.SetField(Find<ClubFameBadgeManager>(), "clubFameLevelList", Enumerable.Range(1, 9).Select(i =>

@@ -37,10 +37,10 @@ public class ClubFameBadgeManager : MonoBehaviour {
 	/// Instance is cleared even if another manager has since replaced it.
 	/// </summary>
 	private void OnDestroy() {
-		ClubFameBadgeManager.Instance = null;
 		if (this.clubTierRecorder != null) {
 			this.clubTierRecorder.Dispose ();
 		}
+		ClubFameBadgeManager.Instance = null;
 	}
 
 	/// <summary>

@@ -11,11 +11,12 @@ namespace Game.Tests
         {
             LogIn();
             var match = UnityEngine.Object.FindObjectOfType<HomeMatchReportContent>().matchData;
-            Assert.True(match?.MatchDone == true, "no finished match on the home page");
+            Assert.True(match.MatchDone, "no finished match on the home page");
 
-            Touch("click MainMenu/contentGroup/Home/HomeMatchReportContent/matchReportButton");
+            Assert.DoesNotContain("error", Touch("click MainMenu/contentGroup/Home/HomeMatchReportContent/matchReportButton"));
             Assert.True(Until(() => Screen().Contains("MatchReportNewPopup/matchReportOverview/score_Home_Text \"" + match.HomeScore + "/"), 15), Screen());
             Assert.Contains("MatchReportNewPopup/matchReportOverview/score_Away_Text \"" + match.AwayScore + "/", Screen());
+            Assert.Contains("MatchReportNewPopup/matchReportScoreboard/content/scoreboardPlayerNode(Clone)/runsText", Screen());
         }
 
         [Fact]

@@ -139,5 +139,34 @@ namespace Game.Tests
             Engine.SendPause(false);
             Assert.DoesNotContain(NotificationManager.Scheduled, n => n.Title == quitReminder);
         }
+
+        [Fact]
+        public void J26RateUsLaterTakesFeedbackAndThanks()
+        {
+            PastDailyReward();
+            Touch("click MainMenu/option");
+            Until(() => false, 1);
+            Touch("click " + Options + "rateUsButton");
+            Assert.True(Until(() => Screen().Contains(Popups + "RateUsPopup/laterButton"), 5), Screen());
+            Touch("click " + Popups + "RateUsPopup/laterButton");
+            Until(() => false, 1);
+            Assert.Contains(Popups + "RateUsImprovementPopup/", Screen());
+            Assert.Equal("", Touch("click " + Popups + "RateUsImprovementPopup/choiceToggleGroup/Toggle2"));
+            Touch("type " + Popups + "RateUsImprovementPopup/commentInputField More cups please");
+            Assert.Equal("", Touch("click " + Popups + "RateUsImprovementPopup/sendButton"));
+
+            Assert.True(Until(() => Screen().Contains(Popups + "RateUsResultPopup/thankyouText"), 5), Screen());
+            Assert.DoesNotContain(Popups + "RateUsImprovementPopup/", Screen());
+        }
+
+        [Fact]
+        public void J28FinishedTutorialIsSkippedAndTheHomeFlowRuns()
+        {
+            PastDailyReward();
+            Assert.Equal("Tutorial Done", UserManager.Instance.UserData.TutorialCheckPoint);
+            Assert.True(TutorialManager.Instance.IsTutorialCompleted);
+            Assert.False(TutorialManager.Instance.ShowTutorialMatch);
+            Assert.True(Home.isCompensateProcessDone);
+        }
     }
 }
