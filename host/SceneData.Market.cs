@@ -47,6 +47,12 @@ namespace Host
             Engine.SetField(ground, "buildings", new[] { FacilityType.ClubUtilities, FacilityType.HealthCare,
                 FacilityType.Therapy, FacilityType.ParkingLot }.Select(Area).ToArray());
             Engine.SetField(ground, "ObjectinStadiam", new[] { FacilityType.Field, FacilityType.Broadcasting }.Select(Area).ToArray());
+
+            // The upgrade popup sizes itself from the layout element of each of its groups.
+            var popup = Popup<UpgradeBuildingPopup>();
+            foreach (var f in typeof(UpgradeBuildingPopup).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                if (f.FieldType == typeof(GameObject) && f.Name.EndsWith("Group") && f.GetValue(popup) is GameObject group && group.GetComponent<LayoutElement>() == null)
+                    group.AddComponent<LayoutElement>();
         }
 
         /// <summary>

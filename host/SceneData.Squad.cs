@@ -55,6 +55,7 @@ namespace Host
             var subs = squad.SubSquad = Child<SubSquadContent>(squad, "SubSquad");
             Engine.SetField(subs, "batmenList", Enumerable.Range(1, 11).Select(i => Child<SubSquadItem>(subs, "batter" + i)).ToList());
             Engine.SetField(subs, "bowlerList", Enumerable.Range(1, 5).Select(i => Child<SubSquadItem>(subs, "bowler" + i)).ToList());
+            subs.gameObject.SetActive(false); // shown with its sub-page, after Squad.Init has set it up
             Engine.SetField(subs, "bgList", subs.GetComponentsInChildren<SubSquadItem>(true).Select(item => { item.gameObject.AddComponent<CanvasGroup>(); return item.gameObject.AddComponent<Image>(); }).ToList());
 
             // The table's columns: one dropdown row per kind of node.

@@ -812,7 +812,6 @@ public class SubSquadContent : MonoBehaviour
 
     private void UpdatePlayersHilight()
     {
-        if (tablePage == null) return; // enabled before Init has found the table
         tablePage.UnhilightPlayers();
         if (IsShowingBatmenList())
             tablePage.HilightPlayersBatmenList();

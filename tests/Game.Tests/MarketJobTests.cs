@@ -59,5 +59,24 @@ namespace Game.Tests
             var income = (details.Money[1] * details.LeadDay[1]).FormatNumberToMillions();
             Assert.True(Until(() => Screen().Contains(pages + "FinanceOverviewContent/sponsorshipTodayText \"" + income + "\""), 20), Screen());
         }
+
+        [Fact]
+        public void J11FacilityUpgradeStartsBuildingAndTakesItsCost()
+        {
+            const string popup = "UIManager/canvas/UpgradeBuildingPopup/";
+            LogInAndSettle();
+            Touch("click MainMenu/ground");
+            Until(() => false, 2);
+            Assert.Equal("", Touch("click MainMenu/contentGroup/Ground/groundBuilding/ClubUtilities/buildingTab/ButtonTab"));
+            Assert.True(Until(() => Screen().Contains(popup + "bt_currentLv_upgrade"), 10), Screen());
+            Assert.Equal("", Touch("click " + popup + "bt_currentLv_upgrade"));
+            Until(() => false, 1);
+            var cash = TopBar("moneyValueText");
+            var cost = DataManager.Instance.GroundConfig.GetFacilityConfig(FacilityType.ClubUtilities, 1).NextUpgradeCost;
+            Assert.Equal("", Touch("click " + popup + "bt_nextLv_buy"));
+
+            Assert.True(Until(() => UserManager.Instance.ClubData.CurrentFacilityUpgrade == FacilityType.ClubUtilities, 15), Screen());
+            Assert.True(Until(() => TopBar("moneyValueText") == cash - cost, 5), Screen());
+        }
     }
 }

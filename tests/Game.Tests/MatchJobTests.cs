@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The match area from the start through the host: league standings (J12) and match reports (J15).</summary>
+    /// <summary>The match area from the start through the host: league standings and match preview (J12) and match reports (J15).</summary>
     public class MatchJobTests : HostSession
     {
         [Fact]
@@ -23,6 +23,12 @@ namespace Game.Tests
         public void J12_StandingsShowTheSeededLeaguesClubs()
         {
             LogIn();
+            var home = System.Text.RegularExpressions.Regex.Match(Screen(), "HomeMatchPreviewContent/homeTeamName (\".*\")").Groups[1].Value;
+            Assert.NotEmpty(home);
+            Touch("click MainMenu/contentGroup/Home/HomeMatchPreviewContent/matchPreviewButton");
+            Assert.True(Until(() => Screen().Contains("MatchPreviewPopup/overviewContent/BatsmenStatBar/HomeText"), 15), Screen());
+            Assert.Contains("MatchPreviewPopup/overviewContent/homeClubNameText " + home, Screen());
+
             Touch("click MainMenu/contentGroup/Home/HomeSeasonContent/GoToLeagueButton");
             var clubs = new[] { "Riverside Rovers", "Harbour Hawks", "Valley Vipers", "Northgate Knights" };
             Assert.True(Until(() => clubs.All(c => Screen().Contains("standingNode(Clone)/teamNameText \"" + c + "\"")), 20), Screen());
