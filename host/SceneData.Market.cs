@@ -9,7 +9,7 @@ namespace Host
 {
     public static partial class SceneData
     {
-        /// <summary>The market area: the Transfer page, finance, ground and agency.</summary>
+        /// <summary>The market area: the Transfer page and the player card it opens, Finance, Ground.</summary>
         static partial void MarketScenes()
         {
             TransferPrefab();
