@@ -130,7 +130,7 @@ namespace Game.Tests
         {
             PastDailyReward();
             int train = DataManager.Instance.TrainingSettings.MinimumTrainPerDay - UserManager.Instance.SquadData.TrainingCount;
-            Assert.Contains("MainMenu/training/notificationText \"" + train + "\"", Screen());
+            Assert.Contains("MainMenu/training/notificationGroup/notificationText \"" + train + "\"", Screen());
             Assert.Contains(NotificationManager.Scheduled, n => n.Title == "Daily reward title");
 
             const string quitReminder = "Cup quit before play title";
