@@ -21,10 +21,10 @@ namespace Host
                 ClubPage(club);
                 ClubShopPrefabs();
                 ClubCompare();
-                var template = ClubPopupTemplate<TokenPackPopup>();
+                var template = Popup<TokenPackPopup>();
                 foreach (var tab in new[] { "buyTokenToggle", "officialToggle", "freeTokenToggle" })
-                    Child<Text>(ClubFilledField<Toggle>(template, tab), "Label");
-                foreach (var tab in new[] { "jerseyToggle", "emblemToggle" }) ClubLabelled(ClubFilledField<Toggle>(template, tab));
+                    Child<Text>(Field<Toggle>(template, tab), "Label");
+                foreach (var tab in new[] { "jerseyToggle", "emblemToggle" }) ClubLabelled(Field<Toggle>(template, tab));
             }
             ClubShopArt();
             Engine.Post(TokenPackShop);
@@ -39,10 +39,10 @@ namespace Host
             var inventory = Child<ClubInventoryContent>(scroll.content);
             // Each tab toggle carries its label; the node templates are kept hidden.
             foreach (var tab in new[] { "giftToggle", "jerseyToggle", "emblemToggle" })
-                ClubLabelled(ClubFilledField<Toggle>(inventory, tab));
+                ClubLabelled(Field<Toggle>(inventory, tab));
             foreach (var template in new[] { "jerseyItemNode", "emblemItemNode", "jerseyGiftItemNode", "emblemGiftItemNode" })
-                ClubFilledField<Component>(inventory, template).gameObject.SetActive(false);
-            ClubFilledField<Component>(Child<AchievementContent>(scroll.content), "achievementObject").gameObject.SetActive(false);
+                Field<Component>(inventory, template).gameObject.SetActive(false);
+            Field<Component>(Child<AchievementContent>(scroll.content), "achievementObject").gameObject.SetActive(false);
             club.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(club, "pageNames", new List<string> { Page.Club, "club_inventory", "achievement" });
         }
@@ -53,16 +53,16 @@ namespace Host
         /// </summary>
         static void ClubCompare()
         {
-            var compare = ClubPopupTemplate<ClubComparePopup>();
-            foreach (var tab in new[] { "overviewTab", "shelfTab", "squadTab" }) ClubLabelled(ClubFilledField<Toggle>(compare, tab));
-            var squad = ClubFilledField<SquadClubCompareContent>(compare, "squadContent");
-            var row = ClubFilledField<ClubComparePlayerNode>(squad, "playerNode");
-            ClubParts(ClubFilledField<UINodeRole>(row, "uiRole"));
-            ClubParts(ClubFilledField<UINodeSpec>(row, "uiSpec"));
+            var compare = Popup<ClubComparePopup>();
+            foreach (var tab in new[] { "overviewTab", "shelfTab", "squadTab" }) ClubLabelled(Field<Toggle>(compare, tab));
+            var squad = Field<SquadClubCompareContent>(compare, "squadContent");
+            var row = Field<ClubComparePlayerNode>(squad, "playerNode");
+            ClubParts(Field<UINodeRole>(row, "uiRole"));
+            ClubParts(Field<UINodeSpec>(row, "uiSpec"));
             row.gameObject.SetActive(false);
-            var pawn = ClubFilledField<JerseyPlayerPositionPawn>(ClubFilledField<ClubCompareCricketField>(squad, "fieldArea"), "playerPosition");
+            var pawn = Field<JerseyPlayerPositionPawn>(Field<ClubCompareCricketField>(squad, "fieldArea"), "playerPosition");
             ClubParts(pawn);
-            ClubParts(ClubFilledField<SetJerseyTemplate>(pawn, "homeJersey"));
+            ClubParts(Field<SetJerseyTemplate>(pawn, "homeJersey"));
         }
 
         /// <summary>A child part for each of the component's serialized object fields that is still empty (one level).</summary>
@@ -88,7 +88,7 @@ namespace Host
         static void TokenPackShop()
         {
             var popup = (TokenPackPopup)Find<UIManager>().CreatePopup(nameof(TokenPackPopup));
-            var content = ClubFilledField<RectTransform>(popup, "buyTokenContent");
+            var content = Field<RectTransform>(popup, "buyTokenContent");
             var buttons = new List<Button>();
             foreach (var (sku, tokens) in TokenPackSkus)
             {
@@ -117,16 +117,16 @@ namespace Host
             var group = content.gameObject.AddComponent<ToggleGroup>();
             foreach (var (tab, contentTab) in new[] { ("jerseyToggle", "jerseyToggle"), ("emblemToggle", "emblemToggle"), ("dealsToggle", "shopToggle") })
             {
-                Object.DestroyImmediate(ClubFilledField<Component>(content, contentTab).gameObject);
-                var toggle = ClubLabelled(ClubFilledField<Toggle>(shop, tab));
+                Object.DestroyImmediate(Field<Component>(content, contentTab).gameObject);
+                var toggle = ClubLabelled(Field<Toggle>(shop, tab));
                 toggle.group = group;
                 Engine.SetField(content, contentTab, toggle);
             }
-            ClubFilledField<Component>(content, "ItemNode").gameObject.SetActive(false);
+            Field<Component>(content, "ItemNode").gameObject.SetActive(false);
 
-            var jersey = ClubPopupTemplate<JerseyEditorPopup>();
-            foreach (var tab in new[] { "typeToggle", "patternToggle", "colourToggle" }) ClubLabelled(ClubFilledField<Toggle>(jersey, tab));
-            foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubFilledField<Component>(jersey, template).gameObject.SetActive(false);
+            var jersey = Popup<JerseyEditorPopup>();
+            foreach (var tab in new[] { "typeToggle", "patternToggle", "colourToggle" }) ClubLabelled(Field<Toggle>(jersey, tab));
+            foreach (var template in new[] { "CustomNode", "ColorNode" }) Field<Component>(jersey, template).gameObject.SetActive(false);
         }
 
         /// <summary>The editors' colours, and the art of their parts.</summary>
@@ -159,17 +159,10 @@ namespace Host
             });
         }
 
-        /// <summary>A popup's template, as UIManager gets it from the ui_prefabs bundle.</summary>
-        static T ClubPopupTemplate<T>() where T : Component => Resources.Load<GameObject>(typeof(T).Name).GetComponent<T>();
-
         static Toggle ClubLabelled(Toggle toggle)
         {
             Child<TMPro.TextMeshProUGUI>(toggle, "Label");
             return toggle;
         }
-
-        /// <summary>The value of a (serialized, possibly private) field: the blank object the engine gave it.</summary>
-        static T ClubFilledField<T>(object owner, string field) where T : class =>
-            (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
     }
 }
