@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -83,6 +84,8 @@ namespace Host
                     case "click": Click(Find(parts[1])); break;
                     case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
                     case "call": Find(parts[1]).SendMessage(parts[2]); break;
+                    case "select": Select(Find(parts[1]), int.Parse(parts[2])); break;
+                    case "drag": var ends = parts[2].Split(' '); Drag(Find(parts[1]), Find(ends[0])); break;
                     case "show": output.Write(Show()); break;
                     case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); Engine.Frame(); break;
                     case "pause": Engine.SendPause(true); Wait(float.Parse(parts[1]), paused: true); Engine.SendPause(false); break;
@@ -110,18 +113,29 @@ namespace Host
             }
         }
 
-        /// <summary>A path as Transform.Find takes it, from a root.</summary>
+        /// <summary>
+        /// A path as Transform.Find takes it, from a root; a step "name#n" is the n-th (from 1) of the active
+        /// siblings of that name, as `show` numbers them.
+        /// </summary>
         public static GameObject Find(string path)
         {
-            var slash = path.IndexOf('/');
-            var rootName = slash < 0 ? path : path.Substring(0, slash);
-            foreach (var root in Engine.Roots.Where(r => r.name == rootName).Reverse())
+            var steps = path.Split('/');
+            foreach (var root in Engine.Roots.Where(r => r.name == steps[0]).Reverse())
             {
-                var t = slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
+                var t = root.transform;
+                for (int i = 1; i < steps.Length && t != null; i++)
+                {
+                    var hash = steps[i].LastIndexOf('#');
+                    if (hash < 0) { t = t.Find(steps[i]); continue; }
+                    var name = steps[i].Substring(0, hash);
+                    t = Children(t).Where(c => c.name == name && c.gameObject.activeSelf).Skip(int.Parse(steps[i].Substring(hash + 1)) - 1).FirstOrDefault();
+                }
                 if (t != null) return t.gameObject;
             }
             throw new ArgumentException("no object at " + path);
         }
+
+        static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
 
         static void Click(GameObject target)
         {
@@ -131,6 +145,48 @@ namespace Host
             else if (toggle != null && toggle.IsInteractable() && target.activeInHierarchy) toggle.isOn = !toggle.isOn || toggle.group != null;
             else throw new InvalidOperationException(target.name + " can't be tapped");
         }
+
+        /// <summary>A tap on the option at index (from 0) of a Dropdown's or TMP_Dropdown's list.</summary>
+        static void Select(GameObject target, int index)
+        {
+            var dropdown = target.GetComponent<Dropdown>();
+            var tmp = target.GetComponent<TMPro.TMP_Dropdown>();
+            var count = dropdown != null ? dropdown.options.Count : tmp != null ? tmp.options.Count : -1;
+            if (count < 0 || !target.activeInHierarchy || !((Selectable)dropdown ?? tmp).IsInteractable())
+                throw new InvalidOperationException(target.name + " is not a dropdown that can be tapped");
+            if (index < 0 || index >= count) throw new ArgumentException(target.name + " has " + count + " options");
+            if (dropdown != null) dropdown.value = index; else tmp.value = index;
+        }
+
+        /// <summary>
+        /// A finger pressed on one object, held there (a long press), moved onto another and lifted: the pointer
+        /// state that Input reports, and the pointer, drag and drop events sent as the event system sends them.
+        /// </summary>
+        static void Drag(GameObject from, GameObject to)
+        {
+            var data = new PointerEventData(EventSystem.current) { position = from.transform.position };
+            Engine.Pointer(true, from.transform.position);
+            Send<IPointerEnterHandler>(from, h => h.OnPointerEnter(data));
+            var pressed = Send<IPointerDownHandler>(from, h => h.OnPointerDown(data));
+            Wait(0.5f);
+            var dragged = Send<IBeginDragHandler>(from, h => h.OnBeginDrag(data));
+            Send<IPointerExitHandler>(from, h => h.OnPointerExit(data));
+            data.delta = to.transform.position - from.transform.position;
+            data.position = to.transform.position;
+            Engine.Pointer(true, to.transform.position);
+            if (dragged != null) Send<IDragHandler>(dragged, h => h.OnDrag(data));
+            Send<IPointerEnterHandler>(to, h => h.OnPointerEnter(data));
+            Wait(0.2f);
+            Engine.Pointer(false, to.transform.position);
+            if (pressed != null) Send<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
+            Send<IDropHandler>(to, h => h.OnDrop(data));
+            if (dragged != null) Send<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
+            Send<IPointerExitHandler>(to, h => h.OnPointerExit(data));
+            Wait(0.2f);
+        }
+
+        static GameObject Send<T>(GameObject target, Action<T> call) where T : class =>
+            ExecuteEvents.ExecuteHierarchy<T>(target, null, (h, e) => call(h));
 
         static void Type(GameObject target, string text)
         {
@@ -162,10 +218,11 @@ namespace Host
             var toggle = go.GetComponent<Toggle>();
             if (toggle != null) what.Add(toggle.isOn ? "[toggle on]" : "[toggle off]");
             if (what.Count > 0) sb.Append(path).Append(' ').AppendLine(string.Join(" ", what));
-            for (int i = 0; i < t.childCount; i++)
+            var seen = new Dictionary<string, int>();
+            foreach (var child in Children(t).Where(c => c.gameObject.activeSelf))
             {
-                var child = t.GetChild(i);
-                if (child.gameObject.activeSelf) Show(child, path + "/" + child.name, sb);
+                seen[child.name] = seen.TryGetValue(child.name, out var n) ? n + 1 : 1;
+                Show(child, path + "/" + child.name + (seen[child.name] > 1 ? "#" + seen[child.name] : ""), sb);
             }
         }
     }

@@ -100,12 +100,15 @@ namespace Host
             Root<CompensationManager>();
             UIRoot();
             var menu = Root<MainMenu>();
+            // The menu's list of buttons scrolls inside the menu's pager; its buttons are one group of tabs.
+            new GameObject("menuScrollView").AddComponent<ScrollViewNested>().transform.SetParent(menu.transform);
+            var group = menu.gameObject.AddComponent<ToggleGroup>();
             var buttons = new List<MainMenuButton>();
             foreach (var (page, type) in Pages)
             {
                 var button = new GameObject(page);
                 button.transform.SetParent(menu.transform);
-                button.AddComponent<Toggle>();
+                button.AddComponent<Toggle>().group = group;
                 var mainButton = button.AddComponent<MainMenuButton>();
                 Engine.SetField(mainButton, "pageName", page);
                 Engine.SetField(mainButton, "prefab", Resources.Load(type.Name, type));

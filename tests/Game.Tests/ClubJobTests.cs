@@ -72,7 +72,7 @@ namespace Game.Tests
             Assert.Equal("", Touch("click TopMenu/clubFameTopMenu/leaderboardButton"));
 
             const string board = "UIManager/canvas/LeaderBoardPopup/";
-            Assert.True(Until(() => Screen().Contains(board + "content/leaderBoardNode(Clone)/teamNameText \"Harbour Hawks\""), 15), Screen());
+            Assert.True(Until(() => System.Text.RegularExpressions.Regex.IsMatch(Screen(), @"content/leaderBoardNode\(Clone\)(#\d+)?/teamNameText ""Harbour Hawks"""), 15), Screen());
             Assert.Contains(board + "leaderBoardUpNode/teamNameText \"Riverside Rovers\"", Screen());
             Assert.Contains(board + "leaderBoardUpNode/clubFameText \"" + UserManager.Instance.ClubData.ClubFame + "\"", Screen());
         }

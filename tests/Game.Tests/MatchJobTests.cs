@@ -31,7 +31,7 @@ namespace Game.Tests
 
             Touch("click MainMenu/contentGroup/Home/HomeSeasonContent/GoToLeagueButton");
             var clubs = new[] { "Riverside Rovers", "Harbour Hawks", "Valley Vipers", "Northgate Knights" };
-            Assert.True(Until(() => clubs.All(c => Screen().Contains("standingNode(Clone)/teamNameText \"" + c + "\"")), 20), Screen());
+            Assert.True(Until(() => clubs.All(c => System.Text.RegularExpressions.Regex.IsMatch(Screen(), @"standingNode\(Clone\)(#\d+)?/teamNameText """ + c + "\"")), 20), Screen());
         }
     }
 }

@@ -134,13 +134,14 @@ namespace UnityEngine
 
     public static class Input
     {
-        // The host has no touch screen: no touches, no mouse; keys come from Engine.PressKey.
+        // The host has no touch screen: no touches; its finger is the mouse's left button (Engine.Pointer),
+        // keys come from Engine.PressKey.
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static Vector3 mousePosition => Vector3.zero;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static Vector3 mousePosition => Engine.mousePosition;
+        public static bool GetMouseButton(int button) => button == 0 && Engine.mouseHeld;
+        public static bool GetMouseButtonDown(int button) => button == 0 && Engine.mouseDown;
+        public static bool GetMouseButtonUp(int button) => button == 0 && Engine.mouseUp;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.LandscapeLeft;
         public static bool anyKeyDown => Engine.keysDown.Count > 0;
         public static bool anyKey => Engine.keysDown.Count > 0;

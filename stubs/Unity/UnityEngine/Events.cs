@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent lists of listeners,
-// invoked in the order they were added.
+// invoked in the order they were added. Persistent calls (a target object and its method, as the editor
+// wires them; scene data adds them with Engine.Wire) come first, and Instantiate carries them to the copy.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -19,7 +21,17 @@ namespace UnityEngine.Events
         // A copy, so that a listener may add or remove listeners while the event runs.
         protected Delegate[] Snapshot() => listeners.ToArray();
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => 0;
+        public int GetPersistentEventCount() => persistent.Count;
+
+        internal readonly List<(Object target, MethodInfo method)> persistent = new List<(Object, MethodInfo)>();
+        // The event's argument goes to a method that takes one (a dynamic call); others are called without.
+        protected void InvokePersistent(params object[] args)
+        {
+            foreach (var (target, method) in persistent.ToArray())
+                if (target)
+                    try { method.Invoke(target, method.GetParameters().Length == args.Length ? args : new object[0]); }
+                    catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        }
     }
 
     [Serializable]
@@ -27,7 +39,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => Add(call);
         public void RemoveListener(UnityAction call) => Remove(call);
-        public void Invoke() { foreach (UnityAction d in Snapshot()) d(); }
+        public void Invoke() { InvokePersistent(); foreach (UnityAction d in Snapshot()) d(); }
     }
 
     [Serializable]
@@ -35,7 +47,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in Snapshot()) d(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (UnityAction<T0> d in Snapshot()) d(arg0); }
     }
 
     [Serializable]
@@ -43,7 +55,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
         public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> d in Snapshot()) d(arg0, arg1); }
+        public void Invoke(T0 arg0, T1 arg1) { InvokePersistent(arg0, arg1); foreach (UnityAction<T0, T1> d in Snapshot()) d(arg0, arg1); }
     }
 
     [Serializable]
@@ -51,6 +63,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
         public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> d in Snapshot()) d(arg0, arg1, arg2); }
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { InvokePersistent(arg0, arg1, arg2); foreach (UnityAction<T0, T1, T2> d in Snapshot()) d(arg0, arg1, arg2); }
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for Unity's Instantiate (Unity engine): clones a GameObject hierarchy (names, active flags, tags,
 // transforms, components) and copies the components' serialized field values (public or [SerializeField];
-// every field for the engine's own component types), deep for arrays, lists and [Serializable] classes.
+// every field for the engine's own component types), deep for arrays, lists and [Serializable] classes and structs.
 // References to objects inside the cloned hierarchy point at the clones. Awake/OnEnable run once the whole
-// clone exists. Other objects (assets) are copied member for member.
+// clone exists. Other objects (assets) are copied member for member. A UnityEvent's persistent calls (wired
+// in the editor) are carried, aimed at the clones; listeners added by code are not.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -97,9 +98,20 @@ namespace UnityEngine.StandIn
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             var t = v.GetType();
+            if (t.IsValueType && t.IsSerializable && !t.IsPrimitive && !t.IsEnum && !EngineType(t) && !Filler.Framework(t))
+            {
+                CopyFields(v, v, map, depth + 1); // v is a boxed copy of the struct: its references are mapped in it
+                return v;
+            }
             if (t.IsPrimitive || t.IsEnum || v is string || v is decimal || t.IsValueType) return v;
             if (v is Delegate) return Skip;
-            if (v is UnityEventBase) return Activator.CreateInstance(t, true);
+            if (v is UnityEventBase ev)
+            {
+                var copy = (UnityEventBase)Activator.CreateInstance(t, true);
+                foreach (var (target, method) in ev.persistent)
+                    copy.persistent.Add((target != null && map.TryGetValue(target, out var mapped) ? (Object)mapped : target, method));
+                return copy;
+            }
             if (depth >= 7) return Skip;
             if (v is Array a)
             {
