@@ -68,14 +68,21 @@ namespace Host
             scroll.content = (RectTransform)Node(finance, "pages").transform;
             // The overview keeps its own instance, so the blank fill leaves the pages to be made here.
             var overview = Child<FinanceOverviewContent>(scroll.content);
+            var tvRight = Child<FinanceTVRightContent>(scroll.content);
             var sponsor = Child<FinanceSponsorContent>(scroll.content);
             Engine.SetField(finance, "financeOverviewContent", overview);
-            Set(finance, "financeTVRightContent", Child<FinanceTVRightContent>(scroll.content));
+            Set(finance, "financeTVRightContent", tvRight);
             Set(finance, "financeSponsorContent", sponsor);
             Set(finance, "financeTicketBonusContent", Child<FinanceTicketBonusContent>(scroll.content));
             finance.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(finance, "pageNames", new List<string> { "overview", "tv_rights", "sponsorship", "ticket_price" });
             Set(sponsor, "overviewContent", overview);
+            foreach (var option in ((TVRightOption[])System.Enum.GetValues(typeof(TVRightOption))).Where(o => o != TVRightOption.None))
+            {
+                var card = Child<TVRightContentNode>(tvRight, option.ToString());
+                card.Option = option;
+                card.gameObject.AddComponent<Animator>();
+            }
             foreach (var option in new[] { SponsorshipOption.Seasonal, SponsorshipOption.Biweekly, SponsorshipOption.Weekly })
             {
                 var card = Child<SponsorContentNode>(sponsor, option.ToString());

@@ -37,7 +37,7 @@ public class FinanceTVRightContent : MonoBehaviour
         {
             foreach (TVRightContentNode node in nodes)
             {
-                node.SetContent(node.Option == signedOption ? FinanceContentNode.FinanceMode.Signed : FinanceContentNode.FinanceMode.Lock);
+                node.SetContent(node.Option == signedOption ? FinanceContentNode.FinanceMode.SignedWithUnsignButton : FinanceContentNode.FinanceMode.Lock);
             }
         }
     }
@@ -59,7 +59,7 @@ public class FinanceTVRightContent : MonoBehaviour
         {
             foreach (TVRightContentNode node in nodes)
             {
-                node.SetContent(node.Option == signedNode.Option ? FinanceContentNode.FinanceMode.Signed : FinanceContentNode.FinanceMode.Lock);
+                node.SetContent(node.Option == signedNode.Option ? FinanceContentNode.FinanceMode.SignedWithUnsignButton : FinanceContentNode.FinanceMode.Lock);
                 node.Init();
             }
             LoaderPopup.Hide();

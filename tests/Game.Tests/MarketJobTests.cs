@@ -61,6 +61,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J10RegisteredTVRightTakesItsTokensAndCancellingOffersTheOptionsAgain()
+        {
+            const string card = "MainMenu/contentGroup/Finance/pages/FinanceTVRightContent/Dedication/";
+            LogInAndSettle();
+            Touch("click MainMenu/finance");
+            Assert.True(Until(() => Screen().Contains(card + "signButton [button]"), 20), Screen());
+            var tokens = TopBar("tokenValueText");
+            var settings = DataManager.Instance.TVRightsSettings;
+            Assert.Equal("", Touch("click " + card + "signButton"));
+
+            Assert.True(Until(() => Screen().Contains(card + "unsignButton [button]"), 20), Screen());
+            Assert.Equal(TVRightOption.Dedication, UserManager.Instance.ClubData.CurrentTVRightOption);
+            Assert.True(Until(() => TopBar("tokenValueText") == tokens - settings.Dedication["DefaultToken"], 5), Screen());
+            Assert.Equal("", Touch("click " + card + "unsignButton"));
+
+            Assert.True(Until(() => Screen().Contains(card + "signButton [button]"), 20), Screen());
+            Assert.Equal(TVRightOption.None, UserManager.Instance.ClubData.CurrentTVRightOption);
+            Assert.Equal(tokens - settings.Dedication["DefaultToken"] - settings.TokenForUnregister, TopBar("tokenValueText"));
+        }
+
+        [Fact]
         public void J11FacilityUpgradeStartsBuildingAndTakesItsCost()
         {
             const string popup = "UIManager/canvas/UpgradeBuildingPopup/";
