@@ -89,12 +89,14 @@ namespace Game.Tests
             Touch("click MainMenu/ground");
             Until(() => false, 2);
             Assert.Equal("", Touch("click MainMenu/contentGroup/Ground/groundBuilding/ClubUtilities/buildingTab/ButtonTab"));
-            Assert.True(Until(() => Screen().Contains(popup + "bt_currentLv_upgrade"), 10), Screen());
-            Assert.Equal("", Touch("click " + popup + "bt_currentLv_upgrade"));
+            Assert.True(Until(() => Screen().Contains(popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"), 10), Screen());
             Until(() => false, 1);
+            Assert.Equal("", Touch("click " + popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"));
+            Assert.True(Until(() => Screen().Contains(popup + "nextLvGroup/bt_nextLv_buy"), 5), Screen());
+            Assert.DoesNotContain(popup + "currentLvGroup", Screen());
             var cash = TopBar("moneyValueText");
             var cost = DataManager.Instance.GroundConfig.GetFacilityConfig(FacilityType.ClubUtilities, 1).NextUpgradeCost;
-            Assert.Equal("", Touch("click " + popup + "bt_nextLv_buy"));
+            Assert.Equal("", Touch("click " + popup + "nextLvGroup/bt_nextLv_buy"));
 
             Assert.True(Until(() => UserManager.Instance.ClubData.CurrentFacilityUpgrade == FacilityType.ClubUtilities, 15), Screen());
             Assert.True(Until(() => TopBar("moneyValueText") == cash - cost, 5), Screen());
