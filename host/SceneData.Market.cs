@@ -16,6 +16,22 @@ namespace Host
             PlayerCardPrefab();
             FinancePrefab();
             GroundPrefab();
+            ItemPackPopupPrefab();
+        }
+
+        /// <summary>
+        /// The item pack popup: its four tabs in one toggle group, and the package row (its amount, cost and buy
+        /// button) kept as a template under a hidden holder.
+        /// </summary>
+        static void ItemPackPopupPrefab()
+        {
+            var popup = Popup<ItemPackPopup>();
+            if (popup.GetComponent<ToggleGroup>() != null) return;
+            var group = popup.gameObject.AddComponent<ToggleGroup>();
+            foreach (var tab in new[] { "cashToggle", "healthPackToggle", "moraleToggle", "restPackToggle" }) Field<Toggle>(popup, tab).group = group;
+            var templates = Node(popup, "templates");
+            templates.SetActive(false);
+            Field<ItemPackNode>(popup, "packageNode").transform.SetParent(templates.transform, false);
         }
 
         /// <summary>

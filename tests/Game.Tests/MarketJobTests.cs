@@ -1,10 +1,11 @@
 using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The market jobs (J8-J11) from the start, through the host's touch commands.</summary>
+    /// <summary>The market jobs (J8-J11, J20) from the start, through the host's touch commands.</summary>
     public class MarketJobTests : HostSession
     {
         /// <summary>A number the top bar shows ("285,000").</summary>
@@ -100,6 +101,40 @@ namespace Game.Tests
 
             Assert.True(Until(() => UserManager.Instance.ClubData.CurrentFacilityUpgrade == FacilityType.ClubUtilities, 15), Screen());
             Assert.True(Until(() => TopBar("moneyValueText") == cash - cost, 5), Screen());
+        }
+
+        [Fact]
+        public void J20BoughtItemPackAddsItsItemsForItsTokens()
+        {
+            const string row = "UIManager/canvas/ItemPackPopup/healthPackContent/packageNode(Clone)#2/";
+            LogInAndSettle();
+            Assert.Equal("", Touch("click TopMenu/healthButton"));
+            Assert.True(Until(() => Screen().Contains(row + "BuyButton [button]"), 10), Screen());
+            var pack = DataManager.Instance.InAppItemSettings.InAppItemPackage.Values.Where(p => p.ItemType == DataManager.InAppItemType.HealthPack).ElementAt(1);
+            decimal tokens = TopBar("tokenValueText"), health = TopBar("healthValueText");
+            Assert.Contains(row + "CostText \"" + pack.Cost + "\"", Screen());
+            Assert.Equal("", Touch("click " + row + "BuyButton"));
+
+            Assert.True(Until(() => TopBar("healthValueText") == health + pack.Amount, 10), Screen());
+            Assert.Equal(tokens - pack.Cost, TopBar("tokenValueText"));
+        }
+
+        [Fact]
+        public void J20PackDearerThanTheTokensOpensTheTokenPacksAndBuysNothing()
+        {
+            const string health = "UIManager/canvas/ItemPackPopup/healthPackContent/packageNode(Clone)";
+            LogInAndSettle();
+            Assert.Equal("", Touch("click TopMenu/healthButton"));
+            Assert.True(Until(() => Screen().Contains(health + "/BuyButton [button]"), 10), Screen());
+            var packs = DataManager.Instance.InAppItemSettings.InAppItemPackage.Values.Where(p => p.ItemType == DataManager.InAppItemType.HealthPack).ToList();
+            var dear = packs.FindIndex(p => p.Cost > UserManager.Instance.UserData.goldCoin);
+            Assert.True(dear >= 0, "the seed has no health pack dearer than the tokens");
+            var packsBefore = UserManager.Instance.UserData.healthPacks;
+            Assert.Equal("", Touch("click " + health + "#" + (dear + 1) + "/BuyButton"));
+
+            Assert.True(Until(() => Screen().Contains("UIManager/canvas/TokenPackPopup/"), 5), Screen());
+            Until(() => false, 2);
+            Assert.Equal(packsBefore, UserManager.Instance.UserData.healthPacks);
         }
     }
 }
