@@ -16,6 +16,22 @@ namespace Host
             PlayerCardPrefab();
             FinancePrefab();
             GroundPrefab();
+            ItemPackPopupPrefab();
+        }
+
+        /// <summary>
+        /// The item pack popup: its four tabs in one toggle group, and the package row (its amount, cost and buy
+        /// button) kept as a template under a hidden holder.
+        /// </summary>
+        static void ItemPackPopupPrefab()
+        {
+            var popup = Popup<ItemPackPopup>();
+            if (popup.GetComponent<ToggleGroup>() != null) return;
+            var group = popup.gameObject.AddComponent<ToggleGroup>();
+            foreach (var tab in new[] { "cashToggle", "healthPackToggle", "moraleToggle", "restPackToggle" }) Field<Toggle>(popup, tab).group = group;
+            var templates = Node(popup, "templates");
+            templates.SetActive(false);
+            Field<ItemPackNode>(popup, "packageNode").transform.SetParent(templates.transform, false);
         }
 
         /// <summary>
@@ -53,6 +69,24 @@ namespace Host
             foreach (var f in typeof(UpgradeBuildingPopup).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
                 if (f.FieldType == typeof(GameObject) && f.Name.EndsWith("Group") && f.GetValue(popup) is GameObject group && group.GetComponent<LayoutElement>() == null)
                     group.AddComponent<LayoutElement>();
+            // Each state's parts sit in the group that the code shows for that state; the speed-up confirm shows when asked.
+            Transform Part(string field) => Field<Object>(popup, field) is GameObject g ? g.transform : Field<Component>(popup, field).transform;
+            void Into(string group, params string[] parts) { foreach (var part in parts) Part(part).SetParent(Part(group), false); }
+            Into("subtitle_currentLvGroup", "tx_currentLv", "tx_currentLv_name");
+            Into("subtitle_nextLvGroup", "tx_nextLv", "tx_nextLv_name");
+            Into("currentLv_itemsGroup", "tx_currentLv_giveitems");
+            Into("currentLv_itemsBarGroup", "bar_currentLv_giveitems");
+            Into("currentLv_buttonGroup", "bt_currentLv_upgrade");
+            Into("currentLv_buildingDetailGroup", "tx_currentLv_detail");
+            Into("currentLv_buildingDetailPictureGroup", "tx_currentLv_detailPicture", "img_currentLv");
+            Into("currentLvRect", "currentLv_itemsGroup", "currentLv_itemsBarGroup", "currentLv_buttonGroup", "currentLv_nobuttonGroup",
+                "currentLv_buildingDetailGroup", "currentLv_buildingDetailPictureGroup");
+            Into("currentLvGroup", "currentLvRect");
+            Into("nextLvGroup", "tx_nextLv_detail", "tx_nextLv_building", "tx_nextLv_timebuilding", "tx_nextLv_requireLv", "tx_nextLv_price",
+                "img_nextLv", "bt_nextLv_cancel", "bt_nextLv_buy", "bt_nextLv_back");
+            Into("underConstructionGroup", "tx_construct_detail", "tx_construct_timebuilding", "tx_construct_speedupPrice", "bar_construct_time", "bt_construct_speedup");
+            Into("confirmSpeedUp_PopupGroup", "canvas_confirmSpeedUpPopup", "tx_confirmSpeedUpPopup", "bt_confirmSpeedUpPopup_cancel", "bt_confirmSpeedUpPopup_confirm");
+            Part("confirmSpeedUp_PopupGroup").gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -68,14 +102,21 @@ namespace Host
             scroll.content = (RectTransform)Node(finance, "pages").transform;
             // The overview keeps its own instance, so the blank fill leaves the pages to be made here.
             var overview = Child<FinanceOverviewContent>(scroll.content);
+            var tvRight = Child<FinanceTVRightContent>(scroll.content);
             var sponsor = Child<FinanceSponsorContent>(scroll.content);
             Engine.SetField(finance, "financeOverviewContent", overview);
-            Set(finance, "financeTVRightContent", Child<FinanceTVRightContent>(scroll.content));
+            Set(finance, "financeTVRightContent", tvRight);
             Set(finance, "financeSponsorContent", sponsor);
             Set(finance, "financeTicketBonusContent", Child<FinanceTicketBonusContent>(scroll.content));
             finance.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(finance, "pageNames", new List<string> { "overview", "tv_rights", "sponsorship", "ticket_price" });
             Set(sponsor, "overviewContent", overview);
+            foreach (var option in ((TVRightOption[])System.Enum.GetValues(typeof(TVRightOption))).Where(o => o != TVRightOption.None))
+            {
+                var card = Child<TVRightContentNode>(tvRight, option.ToString());
+                card.Option = option;
+                card.gameObject.AddComponent<Animator>();
+            }
             foreach (var option in new[] { SponsorshipOption.Seasonal, SponsorshipOption.Biweekly, SponsorshipOption.Weekly })
             {
                 var card = Child<SponsorContentNode>(sponsor, option.ToString());

@@ -1,10 +1,11 @@
 using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The market jobs (J8-J11) from the start, through the host's touch commands.</summary>
+    /// <summary>The market jobs (J8-J11, J20) from the start, through the host's touch commands.</summary>
     public class MarketJobTests : HostSession
     {
         /// <summary>A number the top bar shows ("285,000").</summary>
@@ -61,6 +62,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J10RegisteredTVRightTakesItsTokensAndCancellingOffersTheOptionsAgain()
+        {
+            const string card = "MainMenu/contentGroup/Finance/pages/FinanceTVRightContent/Dedication/";
+            LogInAndSettle();
+            Touch("click MainMenu/finance");
+            Assert.True(Until(() => Screen().Contains(card + "signButton [button]"), 20), Screen());
+            var tokens = TopBar("tokenValueText");
+            var settings = DataManager.Instance.TVRightsSettings;
+            Assert.Equal("", Touch("click " + card + "signButton"));
+
+            Assert.True(Until(() => Screen().Contains(card + "unsignButton [button]"), 20), Screen());
+            Assert.Equal(TVRightOption.Dedication, UserManager.Instance.ClubData.CurrentTVRightOption);
+            Assert.True(Until(() => TopBar("tokenValueText") == tokens - settings.Dedication["DefaultToken"], 5), Screen());
+            Assert.Equal("", Touch("click " + card + "unsignButton"));
+
+            Assert.True(Until(() => Screen().Contains(card + "signButton [button]"), 20), Screen());
+            Assert.Equal(TVRightOption.None, UserManager.Instance.ClubData.CurrentTVRightOption);
+            Assert.Equal(tokens - settings.Dedication["DefaultToken"] - settings.TokenForUnregister, TopBar("tokenValueText"));
+        }
+
+        [Fact]
         public void J11FacilityUpgradeStartsBuildingAndTakesItsCost()
         {
             const string popup = "UIManager/canvas/UpgradeBuildingPopup/";
@@ -68,15 +90,51 @@ namespace Game.Tests
             Touch("click MainMenu/ground");
             Until(() => false, 2);
             Assert.Equal("", Touch("click MainMenu/contentGroup/Ground/groundBuilding/ClubUtilities/buildingTab/ButtonTab"));
-            Assert.True(Until(() => Screen().Contains(popup + "bt_currentLv_upgrade"), 10), Screen());
-            Assert.Equal("", Touch("click " + popup + "bt_currentLv_upgrade"));
+            Assert.True(Until(() => Screen().Contains(popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"), 10), Screen());
             Until(() => false, 1);
+            Assert.Equal("", Touch("click " + popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"));
+            Assert.True(Until(() => Screen().Contains(popup + "nextLvGroup/bt_nextLv_buy"), 5), Screen());
+            Assert.DoesNotContain(popup + "currentLvGroup", Screen());
             var cash = TopBar("moneyValueText");
             var cost = DataManager.Instance.GroundConfig.GetFacilityConfig(FacilityType.ClubUtilities, 1).NextUpgradeCost;
-            Assert.Equal("", Touch("click " + popup + "bt_nextLv_buy"));
+            Assert.Equal("", Touch("click " + popup + "nextLvGroup/bt_nextLv_buy"));
 
             Assert.True(Until(() => UserManager.Instance.ClubData.CurrentFacilityUpgrade == FacilityType.ClubUtilities, 15), Screen());
             Assert.True(Until(() => TopBar("moneyValueText") == cash - cost, 5), Screen());
+        }
+
+        [Fact]
+        public void J20BoughtItemPackAddsItsItemsForItsTokens()
+        {
+            const string row = "UIManager/canvas/ItemPackPopup/healthPackContent/packageNode(Clone)#2/";
+            LogInAndSettle();
+            Assert.Equal("", Touch("click TopMenu/healthButton"));
+            Assert.True(Until(() => Screen().Contains(row + "BuyButton [button]"), 10), Screen());
+            var pack = DataManager.Instance.InAppItemSettings.InAppItemPackage.Values.Where(p => p.ItemType == DataManager.InAppItemType.HealthPack).ElementAt(1);
+            decimal tokens = TopBar("tokenValueText"), health = TopBar("healthValueText");
+            Assert.Contains(row + "CostText \"" + pack.Cost + "\"", Screen());
+            Assert.Equal("", Touch("click " + row + "BuyButton"));
+
+            Assert.True(Until(() => TopBar("healthValueText") == health + pack.Amount, 10), Screen());
+            Assert.Equal(tokens - pack.Cost, TopBar("tokenValueText"));
+        }
+
+        [Fact]
+        public void J20PackDearerThanTheTokensOpensTheTokenPacksAndBuysNothing()
+        {
+            const string health = "UIManager/canvas/ItemPackPopup/healthPackContent/packageNode(Clone)";
+            LogInAndSettle();
+            Assert.Equal("", Touch("click TopMenu/healthButton"));
+            Assert.True(Until(() => Screen().Contains(health + "/BuyButton [button]"), 10), Screen());
+            var packs = DataManager.Instance.InAppItemSettings.InAppItemPackage.Values.Where(p => p.ItemType == DataManager.InAppItemType.HealthPack).ToList();
+            var dear = packs.FindIndex(p => p.Cost > UserManager.Instance.UserData.goldCoin);
+            Assert.True(dear >= 0, "the seed has no health pack dearer than the tokens");
+            var packsBefore = UserManager.Instance.UserData.healthPacks;
+            Assert.Equal("", Touch("click " + health + "#" + (dear + 1) + "/BuyButton"));
+
+            Assert.True(Until(() => Screen().Contains("UIManager/canvas/TokenPackPopup/"), 5), Screen());
+            Until(() => false, 2);
+            Assert.Equal(packsBefore, UserManager.Instance.UserData.healthPacks);
         }
     }
 }
