@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent lists of listeners,
-// invoked in the order they were added. Persistent calls (a target object and its method, as the editor
-// wires them; scene data adds them with Engine.Wire) come first, and Instantiate carries them to the copy.
+// invoked in the order they were added. Persistent calls (a target object and its method, and the object
+// argument the editor may give it, as the editor wires them; scene data adds them with Engine.Wire) come
+// first, and Instantiate carries them to the copy.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -23,13 +24,14 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => listeners.Clear();
         public int GetPersistentEventCount() => persistent.Count;
 
-        internal readonly List<(Object target, MethodInfo method)> persistent = new List<(Object, MethodInfo)>();
-        // The event's argument goes to a method that takes one (a dynamic call); others are called without.
+        internal readonly List<(Object target, MethodInfo method, Object argument)> persistent = new List<(Object, MethodInfo, Object)>();
+        // A method wired with an object gets that object (a static call); else the event's argument goes to a
+        // method that takes one (a dynamic call), and others are called without.
         protected void InvokePersistent(params object[] args)
         {
-            foreach (var (target, method) in persistent.ToArray())
+            foreach (var (target, method, argument) in persistent.ToArray())
                 if (target)
-                    try { method.Invoke(target, method.GetParameters().Length == args.Length ? args : new object[0]); }
+                    try { method.Invoke(target, argument != null ? new object[] { argument } : method.GetParameters().Length == args.Length ? args : new object[0]); }
                     catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         }
     }

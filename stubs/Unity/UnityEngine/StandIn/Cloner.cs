@@ -3,7 +3,7 @@
 // every field for the engine's own component types), deep for arrays, lists and [Serializable] classes and structs.
 // References to objects inside the cloned hierarchy point at the clones. Awake/OnEnable run once the whole
 // clone exists. Other objects (assets) are copied member for member. A UnityEvent's persistent calls (wired
-// in the editor) are carried, aimed at the clones; listeners added by code are not.
+// in the editor) are carried, aimed at the clones (their object arguments too); listeners added by code are not.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -108,8 +108,8 @@ namespace UnityEngine.StandIn
             if (v is UnityEventBase ev)
             {
                 var copy = (UnityEventBase)Activator.CreateInstance(t, true);
-                foreach (var (target, method) in ev.persistent)
-                    copy.persistent.Add((target != null && map.TryGetValue(target, out var mapped) ? (Object)mapped : target, method));
+                foreach (var (target, method, argument) in ev.persistent)
+                    copy.persistent.Add(((Object)Copy(target, map, depth), method, (Object)Copy(argument, map, depth)));
                 return copy;
             }
             if (depth >= 7) return Skip;
