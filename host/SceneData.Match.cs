@@ -13,18 +13,8 @@ namespace Host
     {
         static partial void MatchScenes()
         {
-            // The report popups: a label in each tab toggle, and the parts their nested views hold that the blank
-            // fill leaves out below its depth (kit and crest images, the tab pages' own parts).
-            foreach (var name in new[] { nameof(MatchReportNewPopup) })
-            {
-                var popup = Resources.Load<GameObject>(name);
-                var toggles = popup.GetComponentsInChildren<Toggle>(true);
-                if (toggles.Any(t => t.GetComponentInChildren<TMP_Text>(true) != null)) continue;
-                Deepen(popup);
-                foreach (var toggle in toggles) Child<TextMeshProUGUI>(toggle, "Label");
-                Labels(popup);
-            }
-
+            MatchReportPrefab();
+            FixturesPrefab();
             LeaguePrefab();
 
             // The match preview: its nested parts (the pawns' animators), and each stat bar's two-tone bar and its two texts.
@@ -41,6 +31,24 @@ namespace Host
                 }
                 foreach (var tab in preview.GetComponentsInChildren<Toggle>(true)) Child<Text>(tab, "Label");
                 Labels(preview);
+                MatchTemplates(Field<CricketField>(overview, "fieldArea"), "playerPosition");
+                // Its two tabs, in the tab bar, are one group and switch the views.
+                var popup = preview.GetComponent<MatchPreviewPopup>();
+                var tabs = Field<Component>(popup, "TabBar").gameObject.AddComponent<ToggleGroup>();
+                foreach (var tab in new[] { "overviewTab", "opponentTab" }.Select(n => Field<Toggle>(popup, n)))
+                {
+                    tab.transform.SetParent(tabs.transform, false);
+                    tab.group = tabs;
+                    Engine.Wire(tab.onValueChanged, popup, "SetSwitchContent");
+                }
+            }
+
+            // The tournament reward: an image group per result (first, qualified, disqualified place); the prize texts in the prize group.
+            var reward = Popup<TournamentRewardPopup>();
+            if (Field<List<RectTransform>>(reward, "ImageGroup").Count == 0)
+            {
+                Engine.SetField(reward, "ImageGroup", new[] { "firstPlace", "qualifiedPlace", "disqualifiedPlace" }.Select(n => (RectTransform)Node(reward, n).transform).ToList());
+                MatchMove(Field<RectTransform>(reward, "prizeGroup"), reward, "cashText", "tokenText");
             }
 
             // The report's stadium tab draws each facility at its level (the ground's art; kept if the ground's own data came first).
@@ -55,8 +63,126 @@ namespace Host
         }
 
         /// <summary>
-        /// The League page: two pages in a snap scroll (fixtures, standings), the fixture list's day header and row,
-        /// the standings' row with its five form slots (a tinted image and a letter each).
+        /// The report popup: its five tabs in its toggle group, each labelled by its tab's title and switching the views
+        /// (SetSwitchContent, SetTabContentStatus, as the prefab wires them), each view under its tab's content node; the
+        /// views' row templates kept as assets; and the parts the nested views hold that the blank fill leaves out below
+        /// its depth (kit and crest images, the tab pages' own parts).
+        /// </summary>
+        static void MatchReportPrefab()
+        {
+            var popup = Popup<MatchReportNewPopup>();
+            var group = Field<ToggleGroup>(popup, "toggleGroup");
+            if (Field<Toggle>(popup, "overviewToggle").group == group) return;
+            Deepen(popup.gameObject);
+            foreach (var (tab, view) in new[] { ("overview", "matchReportOverview"), ("scoreboard", "matchReportScoreboard"),
+                ("performance", "matchReportPerformance"), ("highlights", "matchHighlightsContent"), ("stadium", "matchStadium") })
+            {
+                var toggle = Field<Toggle>(popup, tab + "Toggle");
+                toggle.group = group;
+                Field<Component>(popup, tab + "Text").transform.SetParent(toggle.transform, false);
+                Engine.Wire(toggle.onValueChanged, popup, "SetSwitchContent");
+                Engine.Wire(toggle.onValueChanged, popup, "SetTabContentStatus");
+                Field<Component>(popup, view).transform.SetParent(Field<RectTransform>(popup, tab + "Content"), false);
+            }
+            MatchTemplates(Field<MatchReportOverview>(popup, "matchReportOverview"), "reportStickerPregressNode");
+            MatchTemplates(Field<MatchReportScoreboard>(popup, "matchReportScoreboard"), "scoreboardInningNode", "scoreboardPlayerNode", "scoreboardSummaryNode");
+            MatchTemplates(Field<MatchReportPerformance>(popup, "matchReportPerformance"), "reportPerformanceNode");
+            var highlights = Field<MatchHighlightsContent>(popup, "matchHighlightsContent");
+            MatchTemplates(Field<ReportHighlightsNode>(highlights, "reportHighlightsNode"),
+                "highlightWicketDownEventNode", "highlightGetScoreEventNode", "highlightSubstitutionEventNode", "highlightInjuryEventNode");
+            MatchTemplates(highlights, "reportHighlightsNode");
+            Labels(popup.gameObject);
+        }
+
+        /// <summary>
+        /// The Fixtures page: each fixture list (the club's, a friend's, the matches now playing) a nested scroll view
+        /// whose viewport holds its rows; the week header (a text) and the match row as templates. A row's date (a
+        /// button: the time edit) with its edit icon, and its result (a text) or live mark, are the parts its states switch.
+        /// </summary>
+        static void FixturesPrefab()
+        {
+            var fixtures = Resources.Load<Fixtures>(nameof(Fixtures));
+            if (fixtures.MyFixtureView.GetComponent<ScrollViewNested>() != null) return;
+            foreach (var (view, type) in new[] { (fixtures.MyFixtureView, FixtureView.FixtureType.MyFixture),
+                (fixtures.FriendFixtureView, FixtureView.FixtureType.FriendFixture), (fixtures.NowPlayingView, FixtureView.FixtureType.NowPlaying) })
+            {
+                view.Type = type;
+                var scroll = view.gameObject.AddComponent<ScrollViewNested>();
+                Object.DestroyImmediate(scroll.content.gameObject);
+                scroll.content = view.Container;
+                view.Container.SetParent(scroll.viewport, false);
+            }
+            Child<TextMeshProUGUI>(fixtures.WeekRowPrefab.transform, "weekText");
+            var row = fixtures.MatchRowPrefab;
+            row.dateNormalGroup.gameObject.AddComponent<Button>();
+            foreach (var part in new Component[] { row.matchDateText, row.matchTimeText, row.iconEdit }) part.transform.SetParent(row.dateNormalGroup, false);
+            row.editIcon.transform.SetParent(row.iconEdit, false);
+            row.result.gameObject.AddComponent<TextMeshProUGUI>();
+            MatchTemplates(fixtures, "WeekRowPrefab", "MatchRowPrefab");
+            Deepen(fixtures.gameObject);
+        }
+
+        /// <summary>
+        /// The Home prefab's cards: each card's parts under the state objects its code switches (the match, no-match and
+        /// loading contents; the season's league and day groups), their titles outside them. The next match's preparation
+        /// popup (hidden until its information button is tapped) holds its title and a group per need, each with its line,
+        /// its button and count, and the button's confirm part with its text, count, confirm and cancel, hidden until the
+        /// button is tapped (ShowPopup and HidePopup, as the prefab wires them).
+        /// </summary>
+        static void HomeStates(HomeMatchPreviewContent preview, HomeMatchReportContent report, HomeSeasonContent season)
+        {
+            HomeCard(preview, new[] { "titleText" }, "matchNotExistBadge", "preseasonDescriptionText");
+            HomeCard(report, new[] { "titleText", "titleCompetitiveText" }, "matchReportUnavailableText");
+            MatchMove(Field<RectTransform>(season, "dayGroup"), season, "currentDay");
+            MatchMove(Field<RectTransform>(season, "leagueGroup"), season, "dayGroup", "currentPositionText", "currentThText", "currentTitleText", "GoToLeagueButton", "leagueTitleText");
+
+            var popup = Field<RectTransform>(preview, "preparationPopup");
+            MatchMove(popup, preview, "preparationTitleText", "restPreparationGroup", "squadPreparationGroup", "moralePreparationGroup", "healthPreparationGroup");
+            MatchMove(Field<RectTransform>(preview, "squadPreparationGroup"), preview, "squadText", "ordersButton");
+            foreach (var need in new[] { "rest", "morale", "health" })
+            {
+                var group = Field<RectTransform>(preview, need + "PreparationGroup");
+                MatchMove(group, preview, need + "Text", need + "Button", need + "ButtonText");
+                var confirm = (RectTransform)Node(group, need + "Confirm").transform;
+                MatchMove(confirm, preview, need + "ConfirmText", need + "PopupText", need + "ConfirmButton", need + "CancelButton");
+                confirm.gameObject.SetActive(false);
+                Engine.Wire(Field<Button>(preview, need + "Button").onClick, preview, "ShowPopup", confirm);
+                foreach (var close in new[] { "ConfirmButton", "CancelButton" }) Engine.Wire(Field<Button>(preview, need + close).onClick, preview, "HidePopup", confirm);
+            }
+            popup.gameObject.SetActive(false);
+        }
+
+        /// <summary>A home card: the no-match parts under matchNotExistContent, the rest (but its titles and state objects) under matchExistContent.</summary>
+        static void HomeCard(Component card, string[] titles, params string[] noMatch)
+        {
+            MatchMove(Field<RectTransform>(card, "matchNotExistContent"), card, noMatch);
+            var exist = Field<RectTransform>(card, "matchExistContent");
+            foreach (var part in Enumerable.Range(0, card.transform.childCount).Select(card.transform.GetChild).ToArray())
+                if (!titles.Concat(new[] { "matchExistContent", "matchNotExistContent", "loadingContent" }).Contains(part.name)) part.SetParent(exist, false);
+        }
+
+        /// <summary>The objects of owner's fields, moved under parent.</summary>
+        static void MatchMove(Transform parent, Component owner, params string[] fields)
+        {
+            foreach (var field in fields)
+            {
+                var part = Field<Object>(owner, field);
+                (part as GameObject ?? ((Component)part).gameObject).transform.SetParent(parent, false);
+            }
+        }
+
+        /// <summary>The row and part templates that owner's code copies, kept as prefab assets are: active, under an inactive holder.</summary>
+        static void MatchTemplates(Component owner, params string[] fields)
+        {
+            var holder = owner.transform.Find("templates") ?? Node(owner, "templates").transform;
+            holder.gameObject.SetActive(false);
+            MatchMove(holder, owner, fields);
+        }
+
+        /// <summary>
+        /// The League page: two pages in a snap scroll (fixtures, standings), the fixture list's day header (its day
+        /// text) and row (its result and winner texts in its normal state), the standings' row with its five form slots
+        /// (a tinted image and a letter each), the rows as templates.
         /// </summary>
         static void LeaguePrefab()
         {
@@ -69,13 +195,15 @@ namespace Host
             var pages = (RectTransform)Node(league, "content").transform;
             scroll.content = pages;
             var matches = Child<LeagueMatchContent>(pages);
-            Engine.SetField(matches, "weekRow", Child<TextMeshProUGUI>(matches, "weekRow").gameObject);
+            Child<TextMeshProUGUI>(Field<GameObject>(matches, "weekRow").transform, "Text");
+            var matchRow = Field<LeagueMatchRowNode>(matches, "matchRow");
+            MatchMove(Field<RectTransform>(matchRow, "normalGroup"), matchRow, "resultText", "homeTeamStatus", "awayTeamStatus");
+            MatchTemplates(matches, "weekRow", "matchRow");
             var standings = Child<LeagueStandingContent>(pages);
-            var row = Child<LeagueStandingNode>(standings, "standingNode");
-            Engine.SetField(standings, "standingNode", row.transform);
-            var form = Node(row, "formGroup");
-            for (int i = 0; i < 5; i++) Child<TextMeshProUGUI>(Child<Image>(form.transform, "form" + i), "Text");
-            Engine.SetField(row, "formGroup", form.transform);
+            var row = Field<RectTransform>(standings, "standingNode").gameObject.AddComponent<LeagueStandingNode>();
+            MatchTemplates(standings, "standingNode");
+            var form = Field<RectTransform>(row, "formGroup");
+            for (int i = 0; i < 5; i++) Child<TextMeshProUGUI>(Child<Image>(form, "form" + i), "Text");
             Engine.SetField(row, "formString", new List<string> { "W", "D", "L", "-" });
             Engine.SetField(row, "formColor", new List<Color> { new Color(0, 1, 0), new Color(.5f, .5f, .5f), new Color(1, 0, 0), new Color(1, 1, 1) });
             Deepen(league.gameObject);

@@ -139,19 +139,21 @@ namespace Host
         }
 
         /// <summary>
-        /// The Home prefab: a ScrollRect on itself, its sub-views as children, a label in each button
-        /// (Resources.Load gives the same template each time, so this is done once, before any Instantiate).
+        /// The Home prefab: a ScrollRect on itself, its sub-views as children (each one's parts under the states it
+        /// switches: HomeStates), a label in each button (Resources.Load gives the same template each time, so this
+        /// is done once, before any Instantiate).
         /// </summary>
         static void HomePrefab()
         {
             var home = Resources.Load<Home>(nameof(Home));
             if (home.GetComponent<ScrollRect>() != null) return;
             Engine.SetField(home, "scrollRect", home.gameObject.AddComponent<ScrollRect>());
-            Child<HomeMatchPreviewContent>(home);
+            var preview = Child<HomeMatchPreviewContent>(home);
             var report = Child<HomeMatchReportContent>(home);
             Engine.SetField(report, "itemMatchIcons", new[] { "cash", "health", "morale", "rest", "token" }.Select(n => Node(report, n + "Icon")).ToArray());
-            Child<HomeSeasonContent>(home);
+            var season = Child<HomeSeasonContent>(home);
             Child<HomeCup>(home);
+            HomeStates(preview, report, season);
             Labels(home.gameObject);
         }
 

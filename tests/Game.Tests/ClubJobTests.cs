@@ -81,7 +81,7 @@ namespace Game.Tests
         public void J17HomePreviewComparesOurClubWithTheOpponent()
         {
             LogIn();
-            const string preview = "click MainMenu/contentGroup/Home/HomeMatchPreviewContent/";
+            const string preview = "click MainMenu/contentGroup/Home/HomeMatchPreviewContent/matchExistContent/";
             if (Touch(preview + "awayTeamBadgeButton") != "") Assert.Equal("", Touch(preview + "homeTeamBadgeButton"));
 
             const string overview = "UIManager/canvas/ClubComparePopup/overviewContent/";
