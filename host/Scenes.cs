@@ -79,6 +79,20 @@ namespace Host
             UIRoot();
             Root<AuthenticationManager>();
             var register = Root<RegisterPanel>();
+            // The first page: the manager's name (with the outline that marks it missing), its warning and the next button.
+            var namePage = new GameObject("RegisterNamePanel");
+            namePage.transform.SetParent(register.transform);
+            var managerName = new GameObject("managerNameInputField");
+            managerName.transform.SetParent(namePage.transform);
+            managerName.AddComponent<Outline>();
+            Engine.SetField(register, "managerNameInputField", managerName.AddComponent<InputField>());
+            var nameWarning = new GameObject("managerNameWarningText").AddComponent<Text>();
+            nameWarning.transform.SetParent(namePage.transform);
+            nameWarning.gameObject.SetActive(false);
+            Engine.SetField(register, "managerNameWarningText", nameWarning);
+            var next = new GameObject("nextButton");
+            next.transform.SetParent(namePage.transform);
+            Engine.Wire(next.AddComponent<Button>().onClick, register, nameof(RegisterPanel.NextPage));
             var location = new GameObject("RegisterLocationPanel").AddComponent<RegisterLocationPanel>();
             location.transform.SetParent(register.transform);
             // The country dropdowns and the name and city fields carry the outline that marks a missing value.
@@ -90,6 +104,19 @@ namespace Host
                 child.AddComponent<Outline>();
                 Engine.SetField(location, field, child.AddComponent(type));
             }
+            // The warnings' messages, by language key: a missing field, and a club name already in use.
+            var warning = new GameObject("warningText").AddComponent<Text>();
+            warning.transform.SetParent(location.transform);
+            Engine.SetField(location, "warningText", warning);
+            var nameTaken = new GameObject("clubNameWarningText").AddComponent<Text>();
+            nameTaken.transform.SetParent(location.transform);
+            Engine.SetField(location, "clubNameWarningText", nameTaken);
+            register.gameObject.AddComponent<LocalizeTextHelper>().textList = new List<LocalizeTextHelper.LocalizeTextData>
+            {
+                new LocalizeTextHelper.LocalizeTextData { text = nameWarning, key = "register_warning" },
+                new LocalizeTextHelper.LocalizeTextData { text = warning, key = "register_warning" },
+                new LocalizeTextHelper.LocalizeTextData { text = nameTaken, key = LocalizationKeys.Menu.same_name_warning },
+            };
             register.gameObject.SetActive(false);
             Root<LoadingSceneController>().RegisterPanel = register;
         }

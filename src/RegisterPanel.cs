@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// The register pages shown by LoadingSceneController when login fails. One page is shown at a time;
-/// OnNextPage tells the pages which one became current. GuestRegister registers the guest with the
-/// data the pages filled in and then goes on as a successful login does.
+/// the first asks the manager's name (NextPage). OnNextPage tells the pages which one became current.
+/// GuestRegister registers the guest with the data the pages filled in and then goes on as a
+/// successful login does.
 /// </summary>
 public class RegisterPanel : MonoBehaviour
 {
@@ -15,6 +17,10 @@ public class RegisterPanel : MonoBehaviour
     // The pages in order; left empty, the panel's direct children are taken.
     [SerializeField] private List<RectTransform> pages = new List<RectTransform>();
     private int pageIndex;
+
+    // The first page: the manager's name, and the warning shown when it is left empty.
+    [SerializeField] private InputField managerNameInputField;
+    [SerializeField] private Text managerNameWarningText;
 
     public event Action<RectTransform> OnNextPage;
 
@@ -52,6 +58,26 @@ public class RegisterPanel : MonoBehaviour
         {
             ShowPage(pageIndex - 1);
         }
+    }
+
+    /// <summary>
+    /// The first page's next button (wired in the editor): the manager's name goes into Data.Name and
+    /// the next page shows. An empty name is refused, its field outlined and the warning shown, as the
+    /// location page refuses an empty club name.
+    /// </summary>
+    public void NextPage()
+    {
+        managerNameInputField.text = managerNameInputField.text.TrimEnd();
+        bool isEmpty = string.IsNullOrEmpty(managerNameInputField.text);
+        managerNameInputField.GetComponent<Outline>().enabled = isEmpty;
+        managerNameWarningText.gameObject.SetActive(isEmpty);
+        if (isEmpty)
+        {
+            return;
+        }
+
+        Data.Name = managerNameInputField.text;
+        ShowPage(pageIndex + 1);
     }
 
     void ShowPage(int index)

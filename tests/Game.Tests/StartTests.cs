@@ -114,11 +114,17 @@ namespace Game.Tests
             Assert.True(InScene("Loading"));
 
             Until(() => false, 2);
+            Touch("click RegisterPanel/RegisterNamePanel/nextButton");
+            Assert.DoesNotContain("RegisterLocationPanel", Screen());
+            Touch("type RegisterPanel/RegisterNamePanel/managerNameInputField Test Manager");
+            Touch("click RegisterPanel/RegisterNamePanel/nextButton");
+            Until(() => false, 1);
             Touch("type RegisterPanel/RegisterLocationPanel/nameInputField Test Eleven");
             Until(() => false, 1);
             Touch("click RegisterPanel/RegisterLocationPanel/registerButton");
             Assert.True(Until(() => InScene("MainScene"), 30), "J3: registering did not reach MainScene");
             Assert.Equal("Test Eleven", UserManager.Instance.ClubData.Name);
+            Assert.Equal("Test Manager", UserManager.Instance.ClubData.ManagerName);
         }
 
         [Fact]
