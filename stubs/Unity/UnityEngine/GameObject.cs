@@ -167,6 +167,7 @@ namespace UnityEngine
     {
         GameObject owner;
         internal bool awoken;
+        internal HashSet<string> leftNone; // serialized fields that the scene data left None (Engine.SetField with null)
         public GameObject gameObject { get => owner; internal set => owner = value; }
         public Transform transform => owner?.transform;
         public override string name { get => owner != null ? owner.name : base.name; set { if (owner != null) owner.name = value; else base.name = value; } }

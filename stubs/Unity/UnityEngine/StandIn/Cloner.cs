@@ -65,6 +65,7 @@ namespace UnityEngine.StandIn
                 n.gameObject = dst;
                 dst.components.Add(n);
                 if (c is Behaviour b) ((Behaviour)n).enabled = b.enabled;
+                if (c.leftNone != null) n.leftNone = new HashSet<string>(c.leftNone);
                 map[c] = n;
                 pairs.Add((c, n));
             }

@@ -2,7 +2,8 @@
 // template), each null field that Unity would serialize gets a blank value: a Component type a new child
 // GameObject named after the field carrying it (a Transform the child's own), a GameObject a new child, an asset
 // type (Sprite, Texture, Material, Font, AudioClip, ...) a blank asset; arrays and lists empty, strings "",
-// [Serializable] classes and UnityEvents new instances. Fields already set are left alone. A component type
+// [Serializable] classes and UnityEvents new instances. Fields already set are left alone, and so are those that the
+// scene data left None (Engine.SetField with null). A component type
 // that keeps its own instance in a static field (a singleton) gets that instance (or stays null) instead of a
 // second copy. Blank objects nest at most MaxDepth deep, so cycles end.
 using System;
@@ -36,7 +37,7 @@ namespace UnityEngine.StandIn
             if (c is Transform) return;
             var go = c.gameObject;
             foreach (var f in Fields(c.GetType()))
-                if (IsSerialized(f) && f.GetValue(c) == null)
+                if (IsSerialized(f) && f.GetValue(c) == null && !(c.leftNone?.Contains(f.Name) ?? false))
                 {
                     try
                     {
