@@ -45,6 +45,7 @@ namespace Host
         static partial void MatchScenes();
         static partial void ClubScenes();
         static partial void ServiceScenes();
+        static partial void AgencyScenes();
 
         public static void MainScene()
         {
@@ -54,9 +55,11 @@ namespace Host
             MatchScenes();
             ClubScenes();
             ServiceScenes();
+            AgencyScenes();
 
-            // The menu icons, keyed by the page names (Page); each menu button's notification badge is an Image.
-            var pages = typeof(Page).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (string)f.GetValue(null));
+            // The menu icons, keyed by the page names (Page, and the agency page that MainMenu names); each menu button's
+            // notification badge is an Image.
+            var pages = typeof(Page).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (string)f.GetValue(null)).Append(Find<MainMenu>().agencyPageName);
             Engine.SetField(Find<SpriteManager>(), "iconSprites",
                 pages.Select(p => new SpriteManager.SpriteData { key = p, sprite = Art<Sprite>(p) }).ToArray());
             foreach (var button in Find<MainMenu>().GetComponentsInChildren<MainMenuButton>(true))

@@ -12,14 +12,14 @@ namespace Host
     /// </summary>
     public static class Scenes
     {
-        /// <summary>Page keys of the menu buttons (Page) and the page class each button's prefab carries.</summary>
+        /// <summary>Page keys of the menu buttons (Page; "agency" is named by MainMenu.agencyPageName) and the page class each button's prefab carries.</summary>
         static readonly (string page, Type type)[] Pages =
         {
             (Page.Home, typeof(Home)), (Page.Squad, typeof(Squad)), (Page.Training, typeof(Training)),
             (Page.Transfer, typeof(Transfer)), (Page.Fixtures, typeof(Fixtures)), (Page.League, typeof(League)),
             (Page.ChampionLeague, typeof(ChampionLeague)), (Page.Cup, typeof(CupContent)),
             (Page.Associations, typeof(Associations)), (Page.Club, typeof(Club)), (Page.Manager, typeof(Manager)),
-            (Page.Finance, typeof(Finance)), (Page.Ground, typeof(Ground)), (Page.ClubShop, typeof(ClubShop)),
+            ("agency", typeof(Agency)), (Page.Finance, typeof(Finance)), (Page.Ground, typeof(Ground)), (Page.ClubShop, typeof(ClubShop)),
             (Page.Live, typeof(Live)), (Page.Option, typeof(Option)), (Page.Help, typeof(Help)),
         };
 
