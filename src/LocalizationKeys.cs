@@ -148,13 +148,9 @@ public class LocalizationKeys  {
         public static string right = "right"; //Right
         public static string left = "left"; //Left
         public static string your_player_fit = "your_player_fit"; //You're player is fit.
-        /// <summary>
-        /// Formatted through GetText(key, args), so {0} is filled by the first argument and the
-        /// &lt;b&gt; tags are left for the text component to render as bold.
-        /// </summary>
-        public static string you_improve_player_health = "you_improve_player_health"; //You will improve player health by <b>{0}</b>
-        public static string you_improve_player_morale = "you_improve_player_morale"; //You will improve player morale by <b>{0}</b>
-        public static string you_improve_player_condition = "you_improve_player_condition"; //You will improve player condition by <b>{0}</b>
+        public static string you_improve_player_health = "you_improve_player_health"; //Use health packs to improve the player's health.
+        public static string you_improve_player_morale = "you_improve_player_morale"; //Use morale boosters to improve the player's morale.
+        public static string you_improve_player_condition = "you_improve_player_condition"; //Use rest packs to improve the player's condition.
         //Tranfer Window
         public static string free = "free";
         public static string hire = "hire";
@@ -202,7 +198,7 @@ public class LocalizationKeys  {
         public static string sell_agent = "sell_agent"; //SELL TO AGENT
         public static string sell_now = "sell_now"; //SELL NOW
         public static string get_one_share = "get_one_share"; //GET ONE SHARE
-        public static string you_will_earn = "you_will_earn"; //You’ll get <b>{0}</b> from selling this player
+        public static string you_will_earn = "you_will_earn"; //You’ll get from selling this player
         /// <summary>
         /// {0} takes the player's name or another identifying value, and must be supplied through
         /// the args overload.
@@ -361,15 +357,15 @@ public class LocalizationKeys  {
     public class Match
     {
         //Match Feed Panel
-        public static string match_rescheduled = "match_rescheduled"; //MATCH RESCHEDULED - {0}
-        public static string live_starting = "live_starting"; //LIVE_STARTING - {0}
-        public static string match_game_progress = "match_game_progress"; //MATCH_GAME_PROGRESS - {0}
+        public static string match_rescheduled = "match_rescheduled"; //Match rescheduled
+        public static string live_starting = "live_starting"; //Your match is about to start. Try again after it.
+        public static string match_game_progress = "match_game_progress"; //Your match is in progress. Try again after it.
         /// <summary>
         /// A C# identifier cannot start with a digit, so the field name spells out the number while
         /// the key keeps "2nd".
         /// </summary>
         public static string second_inning_begun = "2nd_inning_begun"; //2ND_INNING_BEGUN
-        public static string powerplay_overs_ended = "powerplay_overs_ended"; // POWERPLAY_OVERS_ENDED - {0}
+        public static string powerplay_overs_ended = "powerplay_overs_ended"; // Powerplay overs ended
         /// <summary>
         /// Expects two arguments, {0} and {1}, in that order. Fewer arguments make string.Format
         /// throw.
@@ -384,7 +380,7 @@ public class LocalizationKeys  {
         public static string bat = "bat"; // BAT
         public static string bowl = "bowl"; // BOWL
         public static string winner = "winner"; // Winner
-        public static string runs_to_win = "runs_to_win"; // RUNS_TO_WIN - {0}
+        public static string runs_to_win = "runs_to_win"; // RUNS TO WIN
 
         //MatchUpProgressPanel
         public static string started = "started";//Started
@@ -440,11 +436,7 @@ public class LocalizationKeys  {
         public static string both = "both";//Both
 
         public static string live_prepare = "live_prepare";//PREPARE
-        /// <summary>
-        /// Pure format key showing two numbers as {0}/{1}. Example: args 3 and 10 give "3/10" if
-        /// the file keeps that form.
-        /// </summary>
-        public static string parking_cap = "parking_cap";//{0}/{1}
+        public static string parking_cap = "parking_cap";//Not enough parking for all your fans
     }
 
 
@@ -545,9 +537,9 @@ public class LocalizationKeys  {
 
         public static string today  = "today";
         public static string mins_ago = "mins_ago";
-        public static string mins_left = "mins_left"; //{0} mins remaining
+        public static string mins_left = "mins_left"; //mins remaining
 
-        public static string season_day = "season_day"; //Season Day {0}
+        public static string season_day = "season_day"; //Season Day
         public static string off_season = "off_season"; //Off season
         public static string days_count = "days_count"; //{0} Days
     }
