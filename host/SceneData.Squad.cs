@@ -25,6 +25,10 @@ namespace Host
             squad.gameObject.AddComponent<ScrollViewNested>();
             squad.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(squad, "pageNames", new List<string> { "squad", "prepare_squad", "tactics" });
+            // The table's width: narrow beside the field (as the page opens) or the whole screen wide, where the field hides.
+            squad.TableExpandPage.MinWidth = 640;
+            squad.TableExpandPage.MaxWidth = Screen.width;
+            ((RectTransform)squad.TableExpandPage.transform).sizeDelta = new Vector2(squad.TableExpandPage.MinWidth, 0);
             var table = squad.TablePage = Child<TablePage>(squad);
             table.tableViewport.gameObject.AddComponent<ScrollViewNested>();
             var field = table.GetComponentInChildren<SquadFieldContent>(true);
@@ -37,12 +41,20 @@ namespace Host
                 Engine.SetField(area, list, spots[list].ToList());
             // The gap in the table between the line-up's rows and the reserves'.
             Engine.SetField(table, "Spacing", new[] { Node(table.transform.Find("tableContent"), "spacing").transform });
-            // The shirt drawn for each player on the field and for the dragged one.
+            // The shirt drawn for each player on the field and for the dragged one (whose player object is its own).
             foreach (var shirt in new[] { "playerEntityPrefab", "shirtTemplatePrefab" })
                 table.transform.Find(shirt).gameObject.AddComponent<SetJerseyTemplate>();
+            var dragged = table.transform.Find("shirtTemplatePrefab").GetComponent<ShirtTemplate>();
+            Object.DestroyImmediate(dragged.PlayerEntity.gameObject);
+            Engine.SetField(dragged, "_playerEntity", dragged.GetComponent<PlayerEntity>());
             // A row's condition bar colours, from full (0) to spent (4).
             Engine.SetField(table.transform.Find("squadPlayerNode").GetComponent<SquadPlayerNode>(), "conditionColor",
                 new List<Color> { Color.green, Color.Lerp(Color.green, Color.yellow, 0.5f), Color.yellow, Color.Lerp(Color.yellow, Color.red, 0.5f), Color.red });
+            // The row and shirt templates are kept in an inactive holder, as prefab assets are.
+            var templates = Node(table, "templates");
+            templates.SetActive(false);
+            foreach (var template in new[] { "squadPlayerNode", "playerEntityPrefab", "shirtTemplatePrefab" })
+                table.transform.Find(template).SetParent(templates.transform, false);
 
             var tactics = squad.TacticPage = Child<TacticPage>(squad);
             var mentality = new List<TacticOptions> { TacticOptions.VeryOffensive, TacticOptions.Offensive, TacticOptions.Normal, TacticOptions.Defensive, TacticOptions.VeryDefensive };
@@ -51,20 +63,43 @@ namespace Host
             Tactic(tactics.Bowling_Mentality, TacticList.BowlingMentality, mentality.ToList());
             Tactic(tactics.Fielding_Mentality, TacticList.FieldingMentality, mentality.ToList());
 
-            // The substitutes: a slot per batting place and per bowler.
-            var subs = squad.SubSquad = Child<SubSquadContent>(squad, "SubSquad");
-            Engine.SetField(subs, "batmenList", Enumerable.Range(1, 11).Select(i => Child<SubSquadItem>(subs, "batter" + i)).ToList());
-            Engine.SetField(subs, "bowlerList", Enumerable.Range(1, 5).Select(i => Child<SubSquadItem>(subs, "bowler" + i)).ToList());
-            subs.gameObject.SetActive(false); // shown with its sub-page, after Squad.Init has set it up
+            // The batting and bowling lists: the field's other side (its switcher's second content, hidden until switched to,
+            // by its button or by the page's starting mode), a slot per batting place and per bowler, each list in the group
+            // that its tab (one toggle group) shows.
+            var switcher = Field<ContentSwitch>(field, "switcher");
+            Object.DestroyImmediate(switcher.content2.gameObject);
+            switcher.content1 = (RectTransform)area.transform;
+            var subs = squad.SubSquad = Child<SubSquadContent>(switcher, "SubSquad");
+            subs.gameObject.SetActive(false);
+            switcher.content2 = (RectTransform)subs.transform;
+            Engine.Wire(Child<Button>(switcher, "switchButton").onClick, switcher, nameof(ContentSwitch.switchContent));
+            var batting = Field<ScrollRect>(subs, "battingScrollRect");
+            batting.transform.SetParent(Field<Transform>(subs, "batmenGroup"), false);
+            var battingList = Field<Transform>(subs, "batmenContent");
+            battingList.SetParent(batting.transform, false);
+            Engine.SetField(subs, "batmenList", Enumerable.Range(1, 11).Select(i => Child<SubSquadItem>(battingList, "batter" + i)).ToList());
+            Engine.SetField(subs, "bowlerList", Enumerable.Range(1, 5).Select(i => Child<SubSquadItem>(Field<Transform>(subs, "fielderGroup"), "bowler" + i)).ToList());
             Engine.SetField(subs, "bgList", subs.GetComponentsInChildren<SubSquadItem>(true).Select(item => { item.gameObject.AddComponent<CanvasGroup>(); return item.gameObject.AddComponent<Image>(); }).ToList());
+            var tabs = subs.gameObject.AddComponent<ToggleGroup>();
+            foreach (var tab in new[] { "bowlersToggle", "batsmenToggle" })
+            {
+                var toggle = Field<Toggle>(subs, tab);
+                toggle.group = tabs;
+                Engine.Wire(toggle.onValueChanged, subs, nameof(SubSquadContent.SwitchSubSquadContent));
+            }
 
             // The table's columns: one dropdown row per kind of node.
             var columns = Child<SquadTableDropdown>(squad);
             columns.Mapping = new List<TablePage.NodeType> { TablePage.NodeType.General, TablePage.NodeType.Contract, TablePage.NodeType.Fame, TablePage.NodeType.Stats };
             columns.Dropdown.AddOptions(columns.Mapping.Select(m => m.ToString()).ToList());
+            var columnRows = Field<SquadTableContent>(columns, "squadContent");
+            var columnTemplates = Node(columnRows, "templates");
+            columnTemplates.SetActive(false);
+            Field<Component>(columnRows, "playerNode").transform.SetParent(columnTemplates.transform, false);
             Child<SaveSquadPanel>(squad);
             foreach (var popup in new[] { "StatusPopup", "successfulPopup" })
                 Child<TextMeshProUGUI>(squad.transform.Find(popup), "Text");
+            squad.transform.Find("successfulPopup").gameObject.SetActive(false); // shown by the code for a moment
             foreach (var toggle in squad.GetComponentsInChildren<Toggle>(true))
                 if (toggle.GetComponentInChildren<TMP_Text>(true) == null) Child<TextMeshProUGUI>(toggle, "Text");
             Labels(squad.gameObject);

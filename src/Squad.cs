@@ -164,7 +164,7 @@ public class Squad : BaseContentCanvas
         scrollView = GetComponent<ScrollViewNested>();
 
         AutoScrollArea.Enable = TutorialManager.Instance.IsTutorialCompleted;
-        TextMeshProUGUI text = successfulPopup.GetComponentInChildren<TextMeshProUGUI>();
+        TextMeshProUGUI text = successfulPopup.GetComponentInChildren<TextMeshProUGUI>(true);
         text.text = LocalizationManager.Instance.GetText(LocalizationKeys.Sqaud.saved_changes);
     }
 
