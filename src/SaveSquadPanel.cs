@@ -64,7 +64,8 @@ public class SaveSquadPanel : MonoBehaviour
                 return;
             }
 
-            UpdateSquadDataRequestObjectNew.Params param = new UpdateSquadDataRequestObjectNew.Params() { Formation = SquadManager.ManipulateSquadData.LineUp, SubSquad = SquadManager.GetCurrentSubSquadSetting(), Tactics = SquadManager.ManipulateSquadData.NewTactics };
+            // The Squad layout edits the live squad's line-up and keeps its sub-squad in its own lists.
+            UpdateSquadDataRequestObjectNew.Params param = new UpdateSquadDataRequestObjectNew.Params() { Formation = (Squad.Instance != null ? SquadManager.SquadData : SquadManager.ManipulateSquadData).LineUp, SubSquad = Squad.Instance != null ? Squad.GetCurrentSubSquadSetting() : SquadManager.GetCurrentSubSquadSetting(), Tactics = SquadManager.ManipulateSquadData.NewTactics };
             NetworkController.Instance.UpdateSquadDataNew(param, new BaseRequestObject.ResultCallback(UpdateSquadResult));
         });
     }

@@ -400,10 +400,10 @@ public class SquadContent : MonoBehaviour
 			switch (result)
 			{
 			case ConfirmPopup.Result.Confirm:
-				SavePanel.SaveSquad();
+				SaveSquadPanel._instance.SaveSquad();
 				break;
 			case ConfirmPopup.Result.Cancel:
-				SavePanel.Cancel();
+				SaveSquadPanel._instance.Cancel();
 				break;
 			// Closing the popup keeps the squad tab selected and clears the target tab, so no page
 			// switch follows.

@@ -380,6 +380,8 @@ public class SquadManager
 	{
 		// The working copy itself becomes the saved squad, with no copy made. Later edits through
 		// ManipulateSquadData therefore change the saved data too, until the next clone.
+		// The Squad layout saves its line-up and sub-squad into the live squad, which takes the copy's tactics and stays.
+		if (Squad.Instance != null) { Squad.ApplyChanges(); SquadData.NewTactics = ManipulateSquadData.NewTactics; manipulateSquadData = SquadData; }
 		SquadData				= ManipulateSquadData;
 		isDataChanged		= false;
 		MainMenuButton.StayOnPage = null;
@@ -388,7 +390,7 @@ public class SquadManager
 	public static	void	ReverseChange()
 	{
 		//	No instance - happen when destroying squad panel
-		if (SquadContent.inst == null) return;
+		if (SquadContent.inst == null && Squad.Instance == null) return;
 
 		// The working copy is rebuilt before the panel repopulates, so the UI redraws from the
 		// saved state.
@@ -400,8 +402,8 @@ public class SquadManager
 			TacticPage.Instance.ReverseTacticSetting();
 		}
 		
-		//	Just Call populate for the squad to reset it back to its "original" state
-		SquadContent.inst.PopulateData();
+		//	Just Call populate for the squad to reset it back to its "original" state (the Squad layout reverts its own)
+		if (SquadContent.inst != null) SquadContent.inst.PopulateData(); else Squad.RevertChanges();
 		
 		isDataChanged						= false;
 		MainMenuButton.StayOnPage = null;
