@@ -285,9 +285,9 @@ public class SquadPlayerNode : PlayerNode
         
         float batting, fielding, physical;
         QualityUtil.AttributeGrouping(data.Attributes, out batting, out fielding, out physical);
-        textBatting_Form.text = QualityUtil.GetStatPercentPerGroup(batting).FormatRoundedPercent();
-        textFielding_Form.text = QualityUtil.GetStatPercentPerGroup(fielding).FormatRoundedPercent();
-        textPhysical_Form.text = QualityUtil.GetStatPercentPerGroup(physical).FormatRoundedPercent();
+        textBatting_Form.text = (QualityUtil.GetStatPercentPerGroup(batting) / 100f).FormatRoundedPercent();
+        textFielding_Form.text = (QualityUtil.GetStatPercentPerGroup(fielding) / 100f).FormatRoundedPercent();
+        textPhysical_Form.text = (QualityUtil.GetStatPercentPerGroup(physical) / 100f).FormatRoundedPercent();
         textForm_Form.text = data.PlayerForm;
 
         Batting = batting;

@@ -220,9 +220,9 @@ public class SquadPlayerTableNode : MonoBehaviour {
         textMatchedPlay_Stat.text = matchPlayed.ToString();
         textRuns_Stat.text = runs.ToString();
         textWicket_Stat.text = wicket.ToString();
-        textBatting_Form.text = QualityUtil.GetStatPercentPerGroup(playerBattling).FormatRoundedPercent();
-        textFielding_Form.text = QualityUtil.GetStatPercentPerGroup(playerFielding).FormatRoundedPercent();
-        textPhysical_Form.text = QualityUtil.GetStatPercentPerGroup(playerPhysical).FormatRoundedPercent();
+        textBatting_Form.text = (QualityUtil.GetStatPercentPerGroup(playerBattling) / 100f).FormatRoundedPercent();
+        textFielding_Form.text = (QualityUtil.GetStatPercentPerGroup(playerFielding) / 100f).FormatRoundedPercent();
+        textPhysical_Form.text = (QualityUtil.GetStatPercentPerGroup(playerPhysical) / 100f).FormatRoundedPercent();
         textForm_Form.text = playerForm;
         // Kept as raw group values rather than the formatted percentages, so callers read the
         // unrounded figures.
