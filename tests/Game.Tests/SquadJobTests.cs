@@ -1,5 +1,4 @@
 using System.Linq;
-using TMPro;
 using Xunit;
 
 namespace Game.Tests
@@ -8,22 +7,51 @@ namespace Game.Tests
     public class SquadJobTests : HostSession
     {
         const string Page = "MainMenu/contentGroup/Squad";
+        const string Rows = Page + "/TablePage/tableContent/squadPlayerNode(Clone)";
 
         [Fact]
-        public void ChangedTacticIsSavedToTheServer()
+        public void J5SwappedPlayersAndChangedTacticAreSavedToTheServer()
         {
             LogIn();
-            Assert.DoesNotContain("error", Touch("click MainMenu/squad"));
-            Assert.True(Until(() => Screen().Contains(Page + "/TablePage/tableContent/squadPlayerNode(Clone)/textName_Fix"), 10), Screen());
+            Assert.Equal("", Touch("click MainMenu/squad"));
+            Assert.True(Until(() => Screen().Contains(Rows + "#2/textName_Fix"), 10), Screen());
+            var a = Host.Commands.Find(Rows).GetComponent<SquadPlayerNode>().playerdata;
+            var b = Host.Commands.Find(Rows + "#2").GetComponent<SquadPlayerNode>().playerdata;
+            var squad = UserManager.Instance.SquadData;
+            string posA = squad.GetLineUpPosition(a.ID, false), posB = squad.GetLineUpPosition(b.ID, false);
 
-            // The player picks "Very Offensive" (the first row) for batting; the save panel comes up.
-            Host.Commands.Find(Page + "/TacticPage/Batting_Mentality/dropdown").GetComponent<TMP_Dropdown>().value = 0;
-            Until(() => false, 1);
-            Assert.DoesNotContain("error", Touch("click " + Page + "/SaveSquadPanel/SaveBtn"));
-
+            // The player drags the first row onto the second, picks "Very Offensive" (the first row) for batting, and saves.
+            Assert.Equal("", Touch("drag " + Rows + " " + Rows + "#2"));
+            Assert.Equal("", Touch("select " + Page + "/TacticPage/Batting_Mentality/dropdown 0"));
+            Assert.Equal("", Touch("click " + Page + "/SaveSquadPanel/SaveBtn"));
             Assert.True(Until(() => !Screen().Contains(Page + "/SaveSquadPanel/SaveBtn"), 15), "the save got no reply");
+
+            SquadData saved = null;
+            NetworkController.Instance.GetSquadData(squad.ID, (ok, data) => saved = NetworkResponseHelper.GetData<SquadData>(NetworkKeys.squadData, data));
+            Assert.True(Until(() => saved != null, 10), "the server sent no squad");
+            Assert.Equal(posB, saved.GetLineUpPosition(a.ID, false));
+            Assert.Equal(posA, saved.GetLineUpPosition(b.ID, false));
             var batting = DataManager.Instance.NewTacticData.First(t => t.Name == "Batting Mentalilty").id;
-            Assert.Equal("Very Offensive", UserManager.Instance.SquadData.NewTactics[batting]);
+            Assert.Equal("Very Offensive", saved.NewTactics[batting]);
+        }
+
+        [Fact]
+        public void LeavingWithoutSavingPutsTheSavedTacticBack()
+        {
+            LogIn();
+            Touch("click MainMenu/squad");
+            Assert.True(Until(() => Screen().Contains(Rows + "/textName_Fix"), 10), Screen());
+            var batting = DataManager.Instance.NewTacticData.First(t => t.Name == "Batting Mentalilty").id;
+            var before = UserManager.Instance.SquadData.NewTactics[batting];
+            Assert.Equal("", Touch("select " + Page + "/TacticPage/Batting_Mentality/dropdown 0"));
+
+            Assert.Equal("", Touch("click MainMenu/home"));
+            Assert.True(Until(() => Screen().Contains("ConfirmPopup/cancelButton"), 5), Screen());
+            Assert.Equal("", Touch("click UIManager/canvas/ConfirmPopup/cancelButton"));
+
+            Assert.True(Until(() => Screen().Contains("TopMenu/titleText \"HOME\""), 5), Screen());
+            Assert.Equal(before, SquadManager.ManipulateSquadData.NewTactics[batting]);
+            Assert.False(SquadManager.IsDataChanged);
         }
     }
 }
