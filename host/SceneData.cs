@@ -69,6 +69,12 @@ namespace Host
                 Engine.SetField(button, "notificationText", Child<Text>(group, "notificationText"));
             }
 
+            // The menu's backdrop message: its text inside it, hidden until the code shows it.
+            var backdrop = Node(Find<MainMenu>(), "backdropPopup");
+            Engine.SetField(Find<MainMenu>(), "backdropPopupText", Child<Text>(backdrop.transform, "backdropPopupText"));
+            Engine.SetField(Find<MainMenu>(), "backdropPopup", backdrop.transform);
+            backdrop.SetActive(false);
+
             // One badge per club tier, "1".."9" (tier 8 inside the world top 100 shows badge "9").
             Engine.SetField(Find<ClubFameBadgeManager>(), "clubFameLevelList", Enumerable.Range(1, 9).Select(i =>
                 new ClubFameBadgeManager.ClubFameBadgeLevelList { id = i.ToString(), fameBadgeLowres = Art<Sprite>("badge" + i), fameBadgeHighres = Art<Sprite>("badge" + i) }).ToList());
