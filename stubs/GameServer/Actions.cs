@@ -95,13 +95,14 @@ namespace GameServer
             }
         }
 
-        /// <summary>What time has done since the last request: matches, condition, upgrades, the market, cup quests.</summary>
+        /// <summary>What time has done since the last request: matches, condition, upgrades, the market, the day's training count, cup quests.</summary>
         void Tick(Account a)
         {
             w.Settle(a);
             w.CheckUpgrade(a.Team);
             w.UpdateSquad(a.Team);
             w.RefreshMarket(a);
+            if (a.TrainingDay != World.Now.Date) { a.Team.Squad.TrainingCount = 0; a.TrainingDay = World.Now.Date; }
             var club = a.Team.Club;
             if (club.DailyCupRewardData.Count == 0 || club.DailyCupRewardData[0].ValidDate <= World.Now)
             {
@@ -801,7 +802,7 @@ namespace GameServer
                     {
                         bonus.XP += 10 * players.Count;
                         while (bonus.XP >= bonus.RequireXP) { bonus.XP -= bonus.RequireXP; bonus.Level++; bonus.Bonus = (bonus.Level - 1) * 5; bonus.RequireXP = 100 * bonus.Level; }
-                        bonus.PercentXP = bonus.XP / bonus.RequireXP;
+                        bonus.PercentXP = 100 * bonus.XP / bonus.RequireXP;
                     }
                     drillResults.Add(new { DrillName = drill, AttributeGained = attributes });
                 }
@@ -821,7 +822,7 @@ namespace GameServer
                 var squad = a.Team.Squad;
                 squad.TrainingCount++;
                 w.Count(a, "Trainer");
-                if (squad.TrainingCount % (int)w.Seed["TrainingReward"]["EverySessions"] == 0) squad.TrainingRewardReadyToClaimed = true;
+                if (squad.TrainingCount == Cfg("TrainingConfig", "MinimumTrainPerDay")) squad.TrainingRewardReadyToClaimed = true;
                 w.UpdateSquad(a.Team);
                 return R(("TrainingResult", new
                 {
@@ -1238,7 +1239,8 @@ namespace GameServer
             });
             On("WatchVideoAds", (a, r, s) =>
             {
-                var reward = w.Seed["AdReward"];
+                var reward = w.Seed["AdPlacements"][S(r, "PlacementName") ?? ""];
+                if (reward == null) return Fail("No such placement: " + S(r, "PlacementName"));
                 double amount = (double)reward["Amount"] * ((string)reward["Reward"] == "Cash" ? Math.Max(1, I(r, "LeagueLevel")) : 1);
                 w.Grant(a, (string)reward["Reward"], amount);
                 return R(("CurrentInAppItem", IIA(a)));

@@ -57,6 +57,7 @@ namespace GameServer
         public Dictionary<string, decimal> Today = new Dictionary<string, decimal>();
         public Dictionary<string, decimal> Season = new Dictionary<string, decimal>();
         public DateTime LedgerDay;
+        public DateTime TrainingDay;
         public List<object> Feed = new List<object>();
         public int TutorialBuys;
         public int TutorialMatches;

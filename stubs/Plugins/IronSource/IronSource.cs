@@ -79,11 +79,19 @@ public static class IronSource
 
     sealed class Player : IronSourceIAgent
     {
-        // The one placement there is (a show without a name uses it) and its reward: the values an ad
-        // network's dashboard would hold.
+        // The placements and the reward of each: the values an ad network's dashboard would hold. The game's
+        // screens name theirs in their scene data; a show without a name uses the default one. The stand-in game
+        // server grants the same rewards (seed.json, AdPlacements).
         const string DefaultPlacement = "DefaultRewardedVideo";
-        const string RewardName = "Reward";
-        const int RewardAmount = 1;
+        static readonly IronSourcePlacement[] Placements =
+        {
+            new IronSourcePlacement(DefaultPlacement, "Cash", 1000),
+            new IronSourcePlacement("PhysioCenter_RestPack", "RestPack", 1),
+            new IronSourcePlacement("TiredPlayers_RestPack", "RestPack", 1),
+            new IronSourcePlacement("PlayerCard_HealthPack", "HealthPack", 1),
+            new IronSourcePlacement("PlayerCard_RestPack", "RestPack", 1),
+            new IronSourcePlacement("PlayerCard_MoralePack", "MoralePack", 1),
+        };
 
         bool initialized;
         string userId;
@@ -102,7 +110,7 @@ public static class IronSource
         public bool isRewardedVideoAvailable() => initialized;
         public bool isRewardedVideoPlacementCapped(string placementName) => false;
         public IronSourcePlacement getPlacementInfo(string placementName) =>
-            placementName != DefaultPlacement ? null : new IronSourcePlacement(placementName, RewardName, RewardAmount);
+            Array.Find(Placements, p => p.getPlacementName() == placementName);
 
         public void showRewardedVideo() => showRewardedVideo(DefaultPlacement);
 
