@@ -45,6 +45,7 @@ namespace Host
         static partial void MatchScenes();
         static partial void ClubScenes();
         static partial void ServiceScenes();
+        static partial void TrainingScenes();
 
         public static void MainScene()
         {
@@ -54,6 +55,7 @@ namespace Host
             MatchScenes();
             ClubScenes();
             ServiceScenes();
+            TrainingScenes();
 
             // The menu icons, keyed by the page names (Page); each menu button's notification badge is an Image.
             var pages = typeof(Page).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (string)f.GetValue(null));

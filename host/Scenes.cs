@@ -133,6 +133,7 @@ namespace Host
             Root<SponsorManager>();
             Root<GroundBuildingManager>();
             Root<LocalNotificationManager>();
+            Root<TrainingManager>();
             SceneData.MainScene();
         }
     }
