@@ -160,6 +160,7 @@ namespace Host
             Root<SponsorManager>();
             Root<GroundBuildingManager>();
             Root<LocalNotificationManager>();
+            Root<TrainingManager>();
             SceneData.MainScene();
         }
     }
