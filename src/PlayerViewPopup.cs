@@ -415,11 +415,11 @@ public class PlayerViewPopup : BasePopup
     {
         if (contentToggle.isOn)
         {
-            contentToggle.GetComponentInChildren<Text>().color = enableFontColor;
+            contentToggle.GetComponentInChildren<Text>(true).color = enableFontColor;
         }
         else
         {
-            contentToggle.GetComponentInChildren<Text>().color = disableFontColor;
+            contentToggle.GetComponentInChildren<Text>(true).color = disableFontColor;
         }
     }
 
@@ -967,7 +967,10 @@ public class PlayerViewPopup : BasePopup
                 PlayerData playerData = JObject.FromObject(data["CricketPlayerData"]).ToObject<PlayerData>();
                 squadData.UpdatePlayerData(playerData);
 
-                Squad.Instance.TablePage.UpdatePlayerData(playerData);
+                if (Squad.Instance != null)
+                {
+                    Squad.Instance.TablePage.UpdatePlayerData(playerData);
+                }
             }
         );
 
@@ -1015,7 +1018,10 @@ public class PlayerViewPopup : BasePopup
             this.UpdatePlayerData();
 
             // The squad's pending unsaved changes are cancelled after the detail change is stored.
-            SaveSquadPanel._instance.Cancel();
+            if (Squad.Instance != null)
+            {
+                SaveSquadPanel._instance.Cancel();
+            }
             LoaderPopup.Hide();
 
             // The sub-squad is refreshed once, on the next Deactivate.

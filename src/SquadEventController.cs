@@ -145,11 +145,15 @@ public static class SquadEventController
         }
         if (data.IsDetailDataChanged(newData))
         {
-            SquadContent.inst.SquadTableContent.UpdatePlayerDetail(newData);
-            SquadContent.inst.SquadLineUpTable.battingOrderTable.UpdatePlayerDetail(newData);
-            SquadContent.inst.SquadLineUpTable.bowlerListTable.UpdatePlayerDetail(newData);
-            SquadContent.inst.SquadLineUpTable.subTable.UpdatePlayerDetail(newData);
-            SquadContent.inst.SquadLineUpField.UpdatePlayerDetail(newData);
+            // The Squad layout has no SquadContent; the popup updates its table itself when it closes.
+            if (SquadContent.inst != null)
+            {
+                SquadContent.inst.SquadTableContent.UpdatePlayerDetail(newData);
+                SquadContent.inst.SquadLineUpTable.battingOrderTable.UpdatePlayerDetail(newData);
+                SquadContent.inst.SquadLineUpTable.bowlerListTable.UpdatePlayerDetail(newData);
+                SquadContent.inst.SquadLineUpTable.subTable.UpdatePlayerDetail(newData);
+                SquadContent.inst.SquadLineUpField.UpdatePlayerDetail(newData);
+            }
             SquadManager.UpdatePlayerData(newData);
         }
     }
