@@ -311,13 +311,13 @@ namespace GameServer
             var view = new Dictionary<string, object>
             {
                 ["ID"] = p.ID, ["FirstName"] = p.FirstName, ["LastName"] = p.LastName, ["ClubName"] = clubName, ["Age"] = p.Age,
-                ["Nationality"] = p.Nationality, ["CAStar"] = World.Stars(pct), ["CAScore"] = p.CA, ["CARating"] = (float)Math.Round(pct, 1),
+                ["Nationality"] = p.Nationality, ["CAStar"] = World.Stars(pct), ["CAScore"] = (float)Math.Round(pct, 1), ["CARating"] = p.CA,
                 ["Speciality"] = p.SpecialityID, ["IsInjured"] = p.IsInjured, ["injuryDate"] = p.injuryDate, ["injuryRecoveryDate"] = p.injuryRecoveryDate,
                 ["injuryDay"] = Math.Max(0, (int)Math.Ceiling((p.injuryRecoveryDate - World.Now).TotalDays)), ["injuryName"] = p.InjuryID == 0 ? "" : "Strain",
-                ["Morale"] = p.Morale, ["Condition"] = (int)Math.Round(p.Condition),
-                ["AttackCAScore"] = Group(0), ["DefenseCAScore"] = Group(5), ["PhysicalCAScore"] = Group(10),
-                ["AttackCARating"] = (float)Math.Round(w.Percent(Group(0) * 3, level), 1), ["DefenseCARating"] = (float)Math.Round(w.Percent(Group(5) * 3, level), 1),
-                ["PhysicalCARating"] = (float)Math.Round(w.Percent(Group(10) * 3, level), 1),
+                ["Morale"] = Math.Clamp((int)Math.Ceiling(p.Morale / 20.0), 1, 5), ["Condition"] = (int)Math.Round(p.Condition),
+                ["AttackCAScore"] = (float)Math.Round(w.Percent(Group(0) * 3, level), 1), ["DefenseCAScore"] = (float)Math.Round(w.Percent(Group(5) * 3, level), 1),
+                ["PhysicalCAScore"] = (float)Math.Round(w.Percent(Group(10) * 3, level), 1),
+                ["AttackCARating"] = Group(0), ["DefenseCARating"] = Group(5), ["PhysicalCARating"] = Group(10),
                 ["Roles"] = p.Roles, ["ContractDuration"] = p.ContractDuration, ["MarketValue"] = p.MarketValue, ["Wage"] = p.Wage,
                 ["SaleNow"] = p.SellingPrice, ["Stats"] = p.Stats,
             };
@@ -641,11 +641,13 @@ namespace GameServer
                 var p = Player(a, G(r, "PlayerID"));
                 if (p == null) return Fail("No such player");
                 int shirt = I(r, "ShirtNumber");
-                if (shirt != p.ShirtNumber && a.Team.Squad.Players.Any(x => x.ShirtNumber == shirt)) return Fail("The shirt number is taken");
-                if (!Pay(a, Cfg("GameConfig", "TokenCostForChangePlayerDetail"))) return Fail("Not enough tokens");
-                p.FirstName = S(r, "FirstName") ?? p.FirstName;
-                p.LastName = S(r, "LastName") ?? p.LastName;
-                p.Nationality = S(r, "Nationality") ?? p.Nationality;
+                // A swap of shirt numbers is two requests (the other player's, then this one's); the number alone is free.
+                string first = S(r, "FirstName") ?? p.FirstName, last = S(r, "LastName") ?? p.LastName, nation = S(r, "Nationality") ?? p.Nationality;
+                bool renamed = first != p.FirstName || last != p.LastName || nation != p.Nationality;
+                if (renamed && !Pay(a, Cfg("GameConfig", "TokenCostForChangePlayerDetail"))) return Fail("Not enough tokens");
+                p.FirstName = first;
+                p.LastName = last;
+                p.Nationality = nation;
                 p.ShirtNumber = shirt;
                 return R(("CricketPlayerData", p), ("CurrentInAppItem", IIA(a)));
             });
@@ -690,10 +692,13 @@ namespace GameServer
             On("UseHealthPack", (a, r, s) =>
             {
                 var players = O<List<Guid>>(r, "PlayerList") ?? new List<Guid>();
-                var days = O<List<int>>(r, "DayList") ?? new List<int>();
+                // Each DayList entry is the health packs spent on that player, as every caller counts them; they heal the
+                // longest injury that the table gives for them, and the most packs heal any injury.
+                var packs = O<List<int>>(r, "DayList") ?? new List<int>();
                 var table = w.Config["InAppItemData"]["HealthPackEffectValue"].AsArray();
-                int Need(int d) => d == 0 ? 0 : table.Where(x => (int)x["Day"] == d).Select(x => (int)x["HealthPackUsed"]).DefaultIfEmpty(table.Max(x => (int)x["HealthPackUsed"])).First();
-                int cost = days.Take(players.Count).Sum(Need);
+                int most = table.Max(x => (int)x["HealthPackUsed"]);
+                int Heals(int n) => table.Where(x => (int)x["HealthPackUsed"] <= n).Select(x => (int)x["Day"]).DefaultIfEmpty(0).Max();
+                int cost = packs.Take(players.Count).Sum();
                 if (a.Team.User.healthPacks < cost) return Fail("Not enough health packs");
                 a.Team.User.healthPacks -= cost;
                 var changed = new List<PlayerData>();
@@ -701,8 +706,10 @@ namespace GameServer
                 {
                     var p = Player(a, players[i]);
                     if (p == null) continue;
-                    if (p.injuryRecoveryDate > World.Now) p.injuryRecoveryDate = p.injuryRecoveryDate.AddDays(-(i < days.Count ? days[i] : 0));
+                    int n = i < packs.Count ? packs[i] : 0;
+                    if (p.injuryRecoveryDate > World.Now) p.injuryRecoveryDate = n >= most ? World.Now : p.injuryRecoveryDate.AddDays(-Heals(n));
                     if (p.injuryRecoveryDate <= World.Now) { p.InjuryID = 0; p.IsInjured = false; p.injuryRecoveryDate = p.injuryDate; }
+                    p.RecoveryRemain = Math.Max(0, (int)Math.Ceiling((p.injuryRecoveryDate - World.Now).TotalDays));
                     changed.Add(p);
                 }
                 return R(("CricketPlayerList", changed), ("CurrentInAppItem", IIA(a)));

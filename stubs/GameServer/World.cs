@@ -177,6 +177,14 @@ namespace GameServer
                 int shirt = (int)p["Shirt"];
                 var player = MakePlayer(p["ID"] != null ? Guid.Parse((string)p["ID"]) : Id(squad.ID + "/" + shirt), rng,
                     (string)p["First"], (string)p["Last"], (string)p["Nat"], (int)p["Age"], shirt, (string)p["Role"], (string)p["Spec"], (float)p["CA"]);
+                if (p["InjuryDays"] != null)
+                {
+                    player.IsInjured = true;
+                    player.InjuryID = 1;
+                    player.injuryDate = Now.AddDays(-1);
+                    player.injuryRecoveryDate = Now.AddDays((int)p["InjuryDays"]);
+                    player.RecoveryRemain = (int)p["InjuryDays"];
+                }
                 squad.Players.Add(player);
                 byShirt[shirt] = player.ID;
                 squad.LineUp.Add(new UnitLineUp
