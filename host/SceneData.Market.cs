@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -110,7 +111,8 @@ namespace Host
 
         /// <summary>
         /// The player card (shared with the squad's card, J6; shaped once by whichever area comes first): its tab
-        /// contents as children, the tab toggles' labels, a text label in each button.
+        /// contents as children, the tab toggles in one group with their labels, the description's and the contract
+        /// tab's parts, a text label in each button; and the stars of the signed and upgraded player popups.
         /// </summary>
         static void PlayerCardPrefab()
         {
@@ -140,10 +142,159 @@ namespace Host
             var statNames = new[] { "mvp", "played", "runs", "centuries", "wickets", "form", "clubRuns", "clubMatches" };
             foreach (var row in new[] { "league", "championLeague", "cup" })
                 Engine.SetField(stats, row + "TextList", statNames.Select(n => Child<Text>(Field<Component>(stats, row + "Group"), n)).ToList());
-            foreach (var tab in new[] { "overviewToggle", "skillsToggle", "statsToggle", "trainerToggle", "contractToggle", "offerToggle" })
-                Child<Text>(Field<Toggle>(popup, tab), "Label");
+            // The tabs are one group; each switches the contents (the stats and offer views, which the code doesn't
+            // switch, are shown by their own toggle).
+            var tabs = popup.gameObject.AddComponent<ToggleGroup>();
+            foreach (var tab in new[] { "overview", "skills", "stats", "trainer", "contract", "offer" })
+            {
+                var toggle = Field<Toggle>(popup, tab + "Toggle");
+                Child<Text>(toggle, "Label");
+                toggle.group = tabs;
+                Engine.Wire(toggle.onValueChanged, popup, "SetSwitchContent");
+                Engine.Wire(toggle.onValueChanged, popup, "SetTabContentStatus");
+            }
+            foreach (var tab in new[] { "stats", "offer" })
+            {
+                var content = Field<RectTransform>(popup, tab + "Content").gameObject;
+                Engine.Wire(Field<Toggle>(popup, tab + "Toggle").onValueChanged, content, "SetActive");
+                content.SetActive(false);
+            }
+            // The skill and contract values the popup fills sit in their tabs.
+            Under(Field<RectTransform>(popup, "skillsContent"), popup, "battingText", "dexterityText", "decisionMakingText", "anticipationText",
+                "battingCreativityText", "battingAveragePercentText", "battingAverageRatingText", "bowlingText", "catchingText", "divingText",
+                "bowlCreativityText", "throwingText", "fieldingAveragePercentText", "fieldingAverageRatingText", "strengthText", "speedText",
+                "staminaText", "reactionText", "communicationText", "physicalAveragePercentText", "physicalAverageRatingText");
+            Under(Field<RectTransform>(popup, "contractContent"), popup, "contractText", "marketValueText", "seasonWageText");
+            Child<PlayerViewTrainerContent>(Field<RectTransform>(popup, "trainerContent"));
+            Child<PlayerViewOffersContent>(Field<RectTransform>(popup, "offerContent"));
             Engine.SetField(popup, "starImages", Enumerable.Range(1, 5).Select(i => Child<Image>(popup, "star" + i)).ToList());
+
+            // Weight and height, and the player's fame with its bar.
+            var overviewContent = overview.GetComponent<PlayerViewOverviewContent>();
+            var physical = Node(overview, "physicalGroup").transform;
+            overviewContent.physicalGroups = new List<PlayerViewOverviewContent.PhysicalGroup> { new PlayerViewOverviewContent.PhysicalGroup
+            {
+                weightText = Child<Text>(physical, "weightText"), weightValueText = Child<Text>(physical, "weightValueText"),
+                heightText = Child<Text>(physical, "heightText"), heightValueText = Child<Text>(physical, "heightValueText"),
+            } };
+            var fame = Node(overview, "playerFameGroup").transform;
+            overviewContent.playerFameGroups = new List<PlayerViewOverviewContent.PlayerFameGroup> { new PlayerViewOverviewContent.PlayerFameGroup
+            {
+                fameText = Child<TextMeshProUGUI>(fame, "fameText"), fameNameText = Child<TextMeshProUGUI>(fame, "fameNameText"),
+                fameValueText = Child<TextMeshProUGUI>(fame, "fameValueText"), fameBar = Child<Image>(fame, "fameBar"),
+            } };
+
+            PlayerCardDescription(popup, (PlayerViewDescription)parts[2]);
+            PlayerCardContract((PlayerViewContractContent)parts[3]);
             Labels(popup.gameObject);
+
+            // The popups of a signed and of an upgraded player: their stars.
+            var signed = Popup<PlayerSignedPopup>();
+            Engine.SetField(signed, "starList", Enumerable.Range(1, 6).Select(i => (RectTransform)Node(signed, "star" + i).transform).ToList());
+            var upgrade = Popup<PlayerUpgradePopup>();
+            Engine.SetField(upgrade, "starAnimation", Enumerable.Range(1, 5).Select(i => Child<Animator>(upgrade, "star" + i)).ToList());
+        }
+
+        /// <summary>
+        /// The card's description: the rename popup holds the popup's edit fields and its confirm and cancel buttons;
+        /// the pause questions their texts; the role and speciality pickers are their popups, their start buttons the
+        /// description's, and the speciality picker has a toggle per speciality; the old role and speciality parts sit
+        /// in the old groups that the description hides.
+        /// </summary>
+        static void PlayerCardDescription(PlayerViewPopup popup, PlayerViewDescription description)
+        {
+            var edit = Field<RectTransform>(description, "editNamePopup");
+            Set(description, "confirmEditNameButton", Field<Button>(popup, "ConfirmEditNameButton"));
+            Set(description, "cancelEditNameButton", Field<Button>(popup, "CancelEditNameButton"));
+            Under(edit, popup, "EditFirstNameInputField", "EditLastNameInputField", "EditPlayerNumberInputField", "EditNationalityDropDown",
+                "ConfirmEditNameButton", "CancelEditNameButton", "numberTextTitle", "nameTextTitle", "lastNameTextTitle", "nationalityTextTitle", "numberWarningText");
+            Under(edit, description, "confirmIconGroup", "confirmTokenAmountText");
+
+            var rolePause = Field<RectTransform>(description, "rolePausePopup");
+            var specialityPause = Field<RectTransform>(description, "specialityPausePopup");
+            Child<TextMeshProUGUI>(Node(rolePause, "TextGroup").transform, "QuestionText");
+            Child<TextMeshProUGUI>(specialityPause, "QuestionText");
+            Under(rolePause, description, "confirmPauseRoleButton", "cancelPauseRoleButton");
+            Under(specialityPause, description, "confirmPauseSpecilityButton", "cancelPauseSpecialityButton");
+
+            var roleSelect = Field<NMPlayerViewRoleSelect>(description, "nm_roleSelect");
+            Set(description, "nm_roleSelectPopup", roleSelect.transform);
+            Set(description, "nm_applySelectRoleButton", Field<Button>(roleSelect, "selectRoleButton"));
+            var specialitySelect = Field<NMPlayerViewSpecialitySelect>(description, "nm_specialitySelect");
+            Set(description, "nm_specialitySelectPopup", specialitySelect.transform);
+            Set(description, "nm_applySelectSpecialityButton", Field<Button>(specialitySelect, "applySpecialityButton"));
+            var group = Field<ToggleGroup>(specialitySelect, "toggleGroup");
+            // Batting specialities need a batsman or all-rounder, bowling ones a bowler or all-rounder; the others anyone.
+            var specialities = new[] { (SPEC.CATCHER, ROLES.NONE, "spec_CatcherText"), (SPEC.FAST_BOWLER, ROLES.BL, "spec_fastBowlerText"),
+                (SPEC.POWER_BATSMAN, ROLES.BT, "spec_powerBatsmanText"), (SPEC.PRECISION_BATSMAN, ROLES.BT, "spec_pecisionBatsmanText"),
+                (SPEC.SPIN_BOWLER, ROLES.BL, "spec_spinBowlerText"), (SPEC.WICKETKEEPER, ROLES.NONE, "spec_wicketKeeperText") };
+            Engine.SetField(specialitySelect, "specialityToggles", specialities.Select(s =>
+            {
+                var toggle = Child<Toggle>(specialitySelect, s.Item1.ToString());
+                toggle.group = group;
+                Engine.Wire(toggle.onValueChanged, specialitySelect, "SetApplyButtonState");
+                Under(toggle, specialitySelect, s.Item3);
+                return new NMPlayerViewSpecialitySelect.SpecialityToggle { toggle = toggle, icon = Art<Sprite>("spec_" + s.Item1), spec = s.Item1, role = s.Item2 };
+            }).ToList());
+
+            // The progress of a role or speciality in training, with its pause button.
+            Under(Field<RectTransform>(description, "nm_pauseRolesGroup"), description, "nm_rolesProgressBar", "nm_rolesProgressText", "nm_rolesNameProgressText",
+                "nm_rolesProgressPauseButton", "nm_pauseRolesButton", "nm_rolePauseGroup");
+            Under(Field<RectTransform>(description, "nm_pauseSpecialityGroup"), description, "nm_specialityProgressBar", "nm_specialityProgressText",
+                "nm_specialityProgressPauseButton", "nm_pauseSpecialityButton", "nm_specialityPauseGroup");
+            Under(Field<GameObject>(description, "old_Role_group").transform, description, "roleSelect", "addRolesButton", "pauseRolesButton", "roleSelectPopup",
+                "applySelectRoleButton", "pauseRolesGroup", "playerRole1", "playerRole1Text", "playerRole2", "playerRole2Text", "rolesProgressBar",
+                "rolesProgressText", "rolesNameProgressText", "rolesProgressPauseButton");
+            Under(Field<GameObject>(description, "old_Spec_group").transform, description, "specialitySelect", "addSpecialityButton", "pauseSpecialityButton",
+                "specialitySelectPopup", "applySelectSpecialityButton", "pauseSpecialityGroup", "playerSpecialability", "specialityProgressBar",
+                "specialityProgressText", "specialityNameProgressText", "specialityProgressPauseButton", "old_noneSpecialabilityText");
+            // The tooltips, in their popups.
+            Under(Field<RectTransform>(description, "tooltipGroup"), description, "tooltipText");
+            Under(Field<GameObject>(description, "tooltipRolePopup").transform, description, "tooltipRoleText");
+            Under(Field<GameObject>(description, "tooltipSpecPopup").transform, description, "tooltipSpecText");
+            // Popups closed until their button is tapped.
+            foreach (var closed in new Component[] { edit, rolePause, specialityPause, roleSelect, specialitySelect, Field<RectTransform>(description, "tooltipGroup"),
+                Field<GameObject>(description, "tooltipRolePopup").transform, Field<GameObject>(description, "tooltipSpecPopup").transform })
+                closed.gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// The card's contract tab: each action's confirm group (with its show/hide animator) holds its buttons and
+        /// texts and is closed until its action is tapped; the action buttons carry text labels.
+        /// </summary>
+        static void PlayerCardContract(PlayerViewContractContent contract)
+        {
+            var groups = new Dictionary<string, string[]>
+            {
+                ["extendContractGroup"] = new[] { "extendContractConfirmButton", "extendContractCancelButton", "extendYearLeftText", "extendWageText",
+                    "extendOneTimeBonusText", "contract_extend_title", "contract_extend_oneTimeTitle", "contract_extend_wageTitle", "contract_extend_durationTitle",
+                    "contract_extend_cancelButton", "contract_extend_confirmButton" },
+                ["sellAtAuctionGroup"] = new[] { "sellAtAuctionConfirmButton", "sellAtAuctionCancelButton", "sellAuctionMarketValueText", "sellAuctionStartPriceText",
+                    "contract_sellAtAuction_title", "contract_sellAtAuction_marketValueTitle", "contract_sellAtAuction_startingPriceTitle",
+                    "contract_sellAtAuction_cancelButton", "contract_sellAtAuction_confirmButton" },
+                ["sellNowGroup"] = new[] { "sellNowConfirmButton", "sellNowCancelButton", "sellNowEarnText", "sellNowConfirmTitleText", "sellConfirmDescriptionText", "youWillEarnTitle" },
+                ["sackPlayerGroup"] = new[] { "sackPlayerConfirmButton", "sackPlayerCancelButton", "sackPlayOffText", "contract_sackPlayer_title",
+                    "contract_sackPlayer_infoTitle", "contract_sackPlayer_payoffTitle", "contract_sackPlayer_cancelButton", "contract_sackPlayer_confirmButton" },
+            };
+            foreach (var group in groups)
+            {
+                var part = Field<RectTransform>(contract, group.Key);
+                part.gameObject.AddComponent<Animator>();
+                Under(part, contract, group.Value);
+                part.gameObject.SetActive(false);
+            }
+            foreach (var button in new[] { "renewButton", "sellAtAuctionButton", "sellNowButton", "sellNowConfirmButton", "sellNowCancelButton" })
+                Child<Text>(Field<Button>(contract, button), "Text");
+        }
+
+        /// <summary>Puts the objects that fields of a component name under a part of the prefab.</summary>
+        static void Under(Component part, Component owner, params string[] fields)
+        {
+            foreach (var field in fields)
+            {
+                var value = Field<Object>(owner, field);
+                (value as GameObject ?? ((Component)value).gameObject).transform.SetParent(part.transform, false);
+            }
         }
 
         /// <summary>A popup's template, as UIManager loads it (by name, as a GameObject).</summary>
