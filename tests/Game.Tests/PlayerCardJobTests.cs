@@ -1,0 +1,71 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J6 (the player card's actions) from the squad's rows, through the host's touch commands.</summary>
+    public class PlayerCardJobTests : HostSession
+    {
+        const string Rows = "MainMenu/contentGroup/Squad/TablePage/tableContent/squadPlayerNode(Clone)";
+        const string Card = "UIManager/canvas/PlayerViewPopup";
+        const string Edit = Card + "/detailGroup/PlayerViewDescription/editNamePopup/";
+
+        /// <summary>Opens the squad and the card of the player on the row given (from 1), and lets it settle once loaded.</summary>
+        static PlayerData OpenCard(int row)
+        {
+            if (!Screen().Contains(Rows + "/playerNodeBtn"))
+            {
+                Touch("click MainMenu/squad");
+                Assert.True(Until(() => Screen().Contains(Rows + "/playerNodeBtn"), 10), Screen());
+            }
+            Assert.Equal("", Touch("click " + Rows + "#" + row + "/playerNodeBtn"));
+            var player = Host.Commands.Find(Card).GetComponent<PlayerViewPopup>().GetPlayerData();
+            Assert.True(Until(() => Screen().Contains(Card + "/nameText \"" + player.FirstName + " " + player.LastName + "\""), 10), Screen());
+            Until(() => false, 1);
+            return player;
+        }
+
+        [Fact]
+        public void J6RenamedPlayerShowsInTheSquadAndASoldPlayerLeavesIt()
+        {
+            LogIn();
+            var renamed = OpenCard(3);
+            Assert.Equal("", Touch("click " + Card + "/detailGroup/PlayerViewDescription/editNameButton"));
+            Touch("type " + Edit + "EditLastNameInputField");
+            Assert.StartsWith("error", Touch("click " + Edit + "ConfirmEditNameButton"));
+            Touch("type " + Edit + "EditLastNameInputField Redd");
+            Assert.Equal("", Touch("click " + Edit + "ConfirmEditNameButton"));
+            Assert.True(Until(() => Screen().Contains(Card + "/nameText \"" + renamed.FirstName + " Redd\""), 10), Screen());
+            Assert.Equal("", Touch("click " + Card + "/closeButton"));
+            Assert.True(Until(() => Screen().Contains(Rows + "#3/textName_Fix \"" + renamed.FirstName[0] + " REDD\""), 5), Screen());
+
+            var sold = OpenCard(15);
+            var cash = UserManager.Instance.UserData.money;
+            Assert.Equal("", Touch("click " + Card + "/contractToggle"));
+            Assert.Equal("", Touch("click " + Card + "/contractContent/PlayerViewContractContent/sellNowButton"));
+            Assert.Equal("", Touch("click " + Card + "/contractContent/PlayerViewContractContent/sellNowGroup/sellNowConfirmButton"));
+            Assert.True(Until(() => UserManager.Instance.SquadData.Players.All(p => p.ID != sold.ID), 10), Screen());
+            Assert.True(Until(() => UserManager.Instance.UserData.money == cash + sold.SellingPrice, 5));
+            Assert.True(Until(() => !Screen().Contains(sold.LastName.ToUpper() + "\""), 5), Screen());
+        }
+
+        [Fact]
+        public void J6ShirtNumbersAreSwappedForNoTokens()
+        {
+            LogIn();
+            // The welcome (compensation) popup's tokens come in when it is closed.
+            if (Until(() => Screen().Contains("CompensatePopup/doneButton"), 10)) Touch("click UIManager/canvas/CompensatePopup/doneButton");
+            Until(() => false, 3);
+            var first = OpenCard(1);
+            var second = UserManager.Instance.SquadData.Players.First(p => p.ShirtNumber == first.ShirtNumber + 1);
+            int tokens = UserManager.Instance.UserData.goldCoin;
+            Assert.Equal("", Touch("click " + Card + "/detailGroup/PlayerViewDescription/editNameButton"));
+            Touch("type " + Edit + "EditPlayerNumberInputField " + second.ShirtNumber);
+            Assert.Equal("", Touch("click " + Edit + "ConfirmEditNameButton"));
+
+            Assert.True(Until(() => UserManager.Instance.SquadData.GetPlayerData(first.ID).ShirtNumber == second.ShirtNumber
+                && UserManager.Instance.SquadData.GetPlayerData(second.ID).ShirtNumber == first.ShirtNumber, 10), Screen());
+            Assert.Equal(tokens, UserManager.Instance.UserData.goldCoin);
+        }
+    }
+}
