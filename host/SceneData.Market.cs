@@ -162,6 +162,7 @@ namespace Host
             var overview = Field<RectTransform>(popup, "overviewContent");
             overview.gameObject.AddComponent<PlayerViewOverviewContent>();
             var cardDefault = Child<PlayerViewOverviewDefault>(overview);
+            foreach (var pack in new[] { "HealthPack", "RestPack", "MoralePack" }) Engine.SetField(cardDefault, "AdPlacementFor" + pack, "PlayerCard_" + pack);
             foreach (var button in new[] { "cancelButton", "videoButton", "hireShortButton", "hireLongButton" }) Child<Text>(Field<Button>(cardDefault, button), "Text");
             // The condition bar's colour per fifth, best first.
             Engine.SetField(cardDefault, "conditionColor", new List<Color> { Color.green, Color.green, Color.yellow, Color.yellow, Color.red });

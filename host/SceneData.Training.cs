@@ -214,11 +214,6 @@ namespace Host
                 return card;
             }).ToList());
             TrainingHidden(Field<SponsorCardNode>(rewardPopup, "cardTemplate")).gameObject.AddComponent<Animator>();
-
-            // A star-up after training: the stars (kept if the player card's data came first).
-            var upgrade = Popup<PlayerUpgradePopup>();
-            if (Field<List<Animator>>(upgrade, "starAnimation").Count == 0)
-                Engine.SetField(upgrade, "starAnimation", Enumerable.Range(1, 5).Select(i => Child<Animator>(upgrade, "star" + i)).ToList());
         }
 
         /// <summary>A table's content inside the ScrollRect the code scrolls.</summary>
