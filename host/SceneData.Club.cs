@@ -37,32 +37,72 @@ namespace Host
             scroll.content = (RectTransform)Node(club, "pages").transform;
             Node(scroll.content, "profile");
             var inventory = Child<ClubInventoryContent>(scroll.content);
-            // Each tab toggle carries its label; the node templates are kept hidden.
-            foreach (var tab in new[] { "giftToggle", "jerseyToggle", "emblemToggle" })
-                ClubLabelled(Field<Toggle>(inventory, tab));
+            // Each tab toggle carries its label and switches the tabs; the node templates are asset templates.
+            ClubTabs(inventory, "SetToggle", "giftToggle", "jerseyToggle", "emblemToggle");
             foreach (var template in new[] { "jerseyItemNode", "emblemItemNode", "jerseyGiftItemNode", "emblemGiftItemNode" })
-                Field<Component>(inventory, template).gameObject.SetActive(false);
-            Field<Component>(Child<AchievementContent>(scroll.content), "achievementObject").gameObject.SetActive(false);
+                ClubTemplate(Field<Component>(inventory, template));
+            ClubTemplate(Field<Component>(Child<AchievementContent>(scroll.content), "achievementObject"));
             club.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(club, "pageNames", new List<string> { Page.Club, "club_inventory", "achievement" });
+
+            // The sticker slots of an achievement switch as tabs do; the unlock popup's button to the list carries its label.
+            var stickers = Popup<AchievementSettingPopup>();
+            var slots = stickers.gameObject.AddComponent<ToggleGroup>();
+            foreach (var slot in new[] { "slotTop", "slotRight", "slotLeft" })
+            {
+                var toggle = Field<Toggle>(stickers, slot);
+                toggle.group = slots;
+                Engine.Wire(toggle.onValueChanged, stickers, "SetStickerToggle");
+            }
+            Child<TMPro.TextMeshProUGUI>(Field<Button>(Popup<AchievementUnlockPopup>(), "toAchievementButton"), "Text");
         }
 
         /// <summary>
-        /// The club compare popup: labelled tabs; the squad table's player row (kept hidden) and the field's shirt pawn
-        /// nest deeper than the blank fill reaches, so their role badge and pawn get their parts here.
+        /// The club compare popup: labelled tabs that switch its contents; the squad table's player row and the field's
+        /// shirt pawn (asset templates) nest deeper than the blank fill reaches, so their role badge and pawn get their
+        /// parts here. The leaderboard's rows (an asset template) are buttons that open the row's club.
         /// </summary>
         static void ClubCompare()
         {
             var compare = Popup<ClubComparePopup>();
-            foreach (var tab in new[] { "overviewTab", "shelfTab", "squadTab" }) ClubLabelled(Field<Toggle>(compare, tab));
+            ClubTabs(compare, "SetSwitchContent", "overviewTab", "shelfTab", "squadTab");
             var squad = Field<SquadClubCompareContent>(compare, "squadContent");
             var row = Field<ClubComparePlayerNode>(squad, "playerNode");
             ClubParts(Field<UINodeRole>(row, "uiRole"));
             ClubParts(Field<UINodeSpec>(row, "uiSpec"));
-            row.gameObject.SetActive(false);
+            ClubTemplate(row);
             var pawn = Field<JerseyPlayerPositionPawn>(Field<ClubCompareCricketField>(squad, "fieldArea"), "playerPosition");
             ClubParts(pawn);
             ClubParts(Field<SetJerseyTemplate>(pawn, "homeJersey"));
+            ClubTemplate(pawn);
+
+            var node = Field<LeaderBoradNode>(Popup<LeaderBoardPopup>(), "leaderBoardNode");
+            Engine.Wire(node.gameObject.AddComponent<Button>().onClick, node, "Open");
+            ClubTemplate(node);
+        }
+
+        /// <summary>
+        /// A row or part template as a prefab asset holds it: active itself, under an inactive holder (Instantiate copies
+        /// the template's own active state).
+        /// </summary>
+        static void ClubTemplate(Component template)
+        {
+            var holder = Node(template.transform.parent, template.name + "Template");
+            holder.SetActive(false);
+            template.transform.SetParent(holder.transform, false);
+            template.gameObject.SetActive(true);
+        }
+
+        /// <summary>A page's or popup's tab toggles: labelled, in one ToggleGroup, each calling its switch method (as the editor wired them).</summary>
+        static void ClubTabs(Component owner, string method, params string[] tabs)
+        {
+            var group = owner.gameObject.AddComponent<ToggleGroup>();
+            foreach (var tab in tabs)
+            {
+                var toggle = ClubLabelled(Field<Toggle>(owner, tab));
+                toggle.group = group;
+                Engine.Wire(toggle.onValueChanged, owner, method);
+            }
         }
 
         /// <summary>A child part for each of the component's serialized object fields that is still empty (one level).</summary>
@@ -107,8 +147,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The club shop: its jersey/emblem/deals tabs are the toggles of the item content under it (one toggle group);
-        /// the jersey editor's tabs carry labels and its part and colour nodes are hidden templates.
+        /// The club shop: its jersey/emblem/deals tabs are the toggles of the item content under it (one toggle group, each
+        /// switching the content); the jersey and emblem editors' tabs are labelled and switch their groups, and their part
+        /// and colour nodes are asset templates.
         /// </summary>
         static void ClubShopPrefabs()
         {
@@ -120,13 +161,18 @@ namespace Host
                 Object.DestroyImmediate(Field<Component>(content, contentTab).gameObject);
                 var toggle = ClubLabelled(Field<Toggle>(shop, tab));
                 toggle.group = group;
+                Engine.Wire(toggle.onValueChanged, content, "SetToggle");
                 Engine.SetField(content, contentTab, toggle);
             }
-            Field<Component>(content, "ItemNode").gameObject.SetActive(false);
+            ClubTemplate(Field<Component>(content, "ItemNode"));
 
             var jersey = Popup<JerseyEditorPopup>();
-            foreach (var tab in new[] { "typeToggle", "patternToggle", "colourToggle" }) ClubLabelled(Field<Toggle>(jersey, tab));
-            foreach (var template in new[] { "CustomNode", "ColorNode" }) Field<Component>(jersey, template).gameObject.SetActive(false);
+            ClubTabs(jersey, "SetContentToggle", "typeToggle", "patternToggle", "colourToggle");
+            foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubTemplate(Field<Component>(jersey, template));
+
+            var emblem = Popup<EmblemEditorPopup>();
+            ClubTabs(emblem, "SetContentToggle", "shapeToggle", "patternToggle", "colourToggle", "symbolToggle", "symbolColourToggle");
+            foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubTemplate(Field<Component>(emblem, template));
         }
 
         /// <summary>The editors' colours, and the art of their parts.</summary>

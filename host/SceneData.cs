@@ -100,8 +100,10 @@ namespace Host
             emblems.Symbol = Symbols.Select(s => new EmblemManager.EmblemSymbolList
             {
                 SymbolId = s,
-                SymbolColor = SymbolColours.Select(c => new EmblemManager.SymbolList { PartId = c, SymbolSprite = Art<Sprite>(s + "_" + c) }).ToList(),
+                SymbolColor = SymbolColours.Append("001").Select(c => new EmblemManager.SymbolList { PartId = c, SymbolSprite = Art<Sprite>(s + "_" + c) }).ToList(),
             }).ToList();
+            // The emblem editor starts from no symbol ("000", its NoSymbolId) in symbol colour "001".
+            Engine.SetField(emblems, "NonSymbolId", "000");
             Engine.SetField(emblems, "EmblemUniqueList", PresetKits.Select(k => "crest_" + k).Concat(PremiumEmblems).Union(club.Emblems.Keys)
                 .Select(id => new EmblemManager.EmblemUnique { Id = id, UniquePattern = Art<Sprite>(id) }).ToList());
 
