@@ -144,6 +144,7 @@ public class LeaderBoardPopup : BasePopup
         {
             ClubData clubData = new ClubData();
             
+            clubData.ID = l.ClubID;
             clubData.Name = l.TeamName;
             clubData.ManagerName = l.ManagerName;
             clubData.WorldRanking = l.CurrentStanding;

@@ -5,6 +5,7 @@ using System;
 /// </summary>
 public class LeaderboardData {
     public Guid UserID;
+    public Guid ClubID;
     public long ClubFame;
     public string TeamName;
     public string ManagerName;

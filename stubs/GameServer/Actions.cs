@@ -1116,7 +1116,7 @@ namespace GameServer
                 var ranked = w.Teams.Values.OrderByDescending(w.Fame).ToList();
                 return R(("LeaderboardList", ranked.Select((t, i) => new
                 {
-                    UserID = t.User.ID, ClubFame = w.Fame(t), TeamName = t.Club.Name, t.Club.ManagerName, LeagueLevel = t.Club.ClubLevel,
+                    UserID = t.User.ID, ClubID = t.Club.ID, ClubFame = w.Fame(t), TeamName = t.Club.Name, t.Club.ManagerName, LeagueLevel = t.Club.ClubLevel,
                     RankingState = 0, CurrentStanding = i + 1, LastTimeStanding = i + 1, Emblem = t.Club.Emblems[t.Club.ActiveEmblemID], IsBot = !t.IsHuman,
                 }).ToList()));
             });
@@ -1159,7 +1159,10 @@ namespace GameServer
             On("SetAchievementNotified", (a, r, s) =>
             {
                 int id = I(r, "Achievement");
-                if (a.Team.User.Achievements.GetValueOrDefault(id) == AchievementStatus.Unlocked) a.Team.User.Achievements[id] = AchievementStatus.Notified;
+                if (a.Team.User.Achievements.GetValueOrDefault(id) != AchievementStatus.Unlocked) return R();
+                // The client adds the reward to its count when the unlock popup closes; it is counted here once, as it is notified.
+                a.Team.User.Achievements[id] = AchievementStatus.Notified;
+                a.Team.User.goldCoin += (int)w.Config["AchievementDetails"].AsArray().First(x => (int)x["ID"] == id)["Reward"];
                 return R();
             });
             On("SetActiveAchievementSticker", (a, r, s) =>
@@ -1179,7 +1182,9 @@ namespace GameServer
                 if (!Pay(a, price)) return Fail("Not enough tokens", ("TokenLeft", a.Team.User.goldCoin));
                 if (premium == null) club.ClaimedCustomJersey = true;
                 jersey.TokenPrice = price;
+                jersey.Owned = 1; // a new one is owned once, as the client counts it (ClubData.AddJersey)
                 AddKit(club.Jerseys, jersey.ID, premium ?? jersey, x => x.Owned++);
+                club.ActiveJersey = jersey.ID; // the client wears a bought jersey at once, without SetActiveJersey
                 return R(("TokenLeft", a.Team.User.goldCoin));
             });
             On("AddEmblem", (a, r, s) =>
@@ -1192,7 +1197,9 @@ namespace GameServer
                 if (!Pay(a, price)) return Fail("Not enough tokens", ("TokenLeft", a.Team.User.goldCoin));
                 if (premium == null) club.ClaimedCustomEmblem = true;
                 emblem.TokenPrice = price;
+                emblem.Owned = 1; // a new one is owned once, as the client counts it (ClubData.AddEmblem)
                 AddKit(club.Emblems, emblem.ID, premium ?? emblem, x => x.Owned++);
+                club.ActiveEmblemID = emblem.ID; // the client wears a bought emblem at once, without SetActiveEmblem
                 return R(("TokenLeft", a.Team.User.goldCoin));
             });
             On("RemoveJersey", (a, r, s) =>
