@@ -11,6 +11,7 @@ namespace GameServer
     public enum SquadRole { Lineup = 0, Substitute1 = 12, Substitute2, Substitute3, Substitute4, Reserve1, Reserve2, Reserve3, Reserve4, Reserve5, Reserve6, Reserve7, Reserve8, Reserve9, Reserve10 }
     public enum Aptitude { Left, Right, Either }
     public enum AchievementStatus { Locked, Unlocked, Notified }
+    public enum AchievementType { None, Winner, Trainer, Scout, Champion, Entertainer, Showstopper, Architect, FullHouse, Prepared, TopForm, Domination, Defender, Unstoppable, StreakBuster, Responsible, Tycoon, Undefeated, Aggressive, FlyAway, Destroyer, ArmyOfTwo, Agency, Hero, Competitive, WorldFamous, Monumental }
     public enum TVRightOption { None, Stability, Dedication, Gamble, Quick }
     public enum SponsorshipOption { None, Seasonal, Biweekly, Weekly, Daily }
     public enum FacilityType { None, Stadium, Field, Broadcasting, TrainingCentre, ClubUtilities, HealthCare, Therapy, Youth, ParkingLot, AdministrationOffice }

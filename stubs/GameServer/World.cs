@@ -241,8 +241,6 @@ namespace GameServer
             team.Club.FreeJersey.AddRange(Seed["Jersey"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
             team.Club.FreeEmblem.AddRange(Seed["Emblem"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
             SetKit(team.Club, jersey, emblem);
-            foreach (var ach in Config["AchievementDetails"].AsArray())
-                team.User.Achievements[(int)ach["ID"]] = AchievementStatus.Locked;
 
             var account = new Account { Team = team, DailyClaimedDay = DateTime.MinValue };
             foreach (var name in Config["FacilityRewards"].AsArray())
@@ -712,7 +710,10 @@ namespace GameServer
 
         public void Count(Account a, string counter, int by = 1) => a.Counters[counter] = a.Counters.GetValueOrDefault(counter) + by;
 
-        /// <summary>Progress of each achievement from the account's counters; reaching the target unlocks it and pays its tokens.</summary>
+        /// <summary>
+        /// Progress of each achievement type from the account's counters (keyed by the type, as the client reads it); reaching
+        /// the target unlocks it (an achievement has an entry only from then on). Its tokens are paid when the client is notified.
+        /// </summary>
         public void UpdateAchievements(Account a)
         {
             var user = a.Team.User;
@@ -720,12 +721,9 @@ namespace GameServer
             {
                 int id = (int)ach["ID"];
                 int progress = a.Counters.GetValueOrDefault((string)ach["Type"]);
-                user.AchievementProgressData[id] = progress;
+                user.AchievementProgressData[(int)Enum.Parse<AchievementType>((string)ach["Type"])] = progress;
                 if (progress >= (int)ach["Target"] && user.Achievements.GetValueOrDefault(id) == AchievementStatus.Locked)
-                {
                     user.Achievements[id] = AchievementStatus.Unlocked;
-                    user.goldCoin += (int)ach["Reward"];
-                }
             }
         }
 
