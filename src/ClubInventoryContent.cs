@@ -82,7 +82,7 @@ public class ClubInventoryContent : MonoBehaviour
     /// </summary>
     public void SetToggle()
     {
-        giftToggle.GetComponentInChildren<TextMeshProUGUI>().color = giftToggle.isOn ? enableTextColor : disableTextColor;
+        giftToggle.GetComponentInChildren<TextMeshProUGUI>(true).color = giftToggle.isOn ? enableTextColor : disableTextColor;
         jerseyToggle.GetComponentInChildren<TextMeshProUGUI>().color = jerseyToggle.isOn ? enableTextColor : disableTextColor;
         emblemToggle.GetComponentInChildren<TextMeshProUGUI>().color = emblemToggle.isOn ? enableTextColor : disableTextColor;
         

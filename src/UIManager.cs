@@ -41,6 +41,10 @@ public class UIManager : MonoBehaviour
 
     private readonly Dictionary<string, BasePopup> popups = new Dictionary<string, BasePopup>();
     private readonly List<RectTransform> openStack = new List<RectTransform>();
+    /// <summary>
+    /// Popups taken off the open stack whose hide animation still runs; they count as open until it ends.
+    /// </summary>
+    private readonly List<BasePopup> closing = new List<BasePopup>();
 
     void Awake()
     {
@@ -79,7 +83,10 @@ public class UIManager : MonoBehaviour
 
         RemovePopupFromAllStacks((RectTransform)popup.transform);
         if (popup.popupActive && popup.gameObject.activeSelf)
+        {
             popup.Deactivate();
+            closing.Add(popup);
+        }
     }
 
     /// <summary>
@@ -177,7 +184,8 @@ public class UIManager : MonoBehaviour
 
     public bool HasActivePopup()
     {
-        return ShownPopups().Count > 0;
+        closing.RemoveAll(popup => popup == null || !popup.popupActive);
+        return ShownPopups().Count > 0 || closing.Count > 0;
     }
 
     /// <summary>
