@@ -78,6 +78,70 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J16WeeklyCalibrationTierPopupShowsAfterTheFirstTierPopupCloses()
+        {
+            Start("standin-device");
+            // A first start has no tier record (its path is fixed at its first use in this process).
+            if (System.IO.File.Exists(ClubTierRecorder.fullFilePath)) System.IO.File.Delete(ClubTierRecorder.fullFilePath);
+            Assert.True(Until(() => InScene("MainScene"), 90), "the log-in did not reach MainScene");
+            const string canvas = "UIManager/canvas/";
+            // A first start: the welcome compensation and the Facebook offer come before the club tier popups.
+            Assert.True(Until(() => Screen().Contains(canvas + "CompensatePopup/doneButton"), 20), Screen());
+            Touch("click " + canvas + "CompensatePopup/doneButton");
+            Assert.True(Until(() => Screen().Contains(canvas + "ConnectToFacebookPopup/closeButton"), 20), Screen());
+            Touch("click " + canvas + "ConnectToFacebookPopup/closeButton");
+            Assert.True(Until(() => Screen().Contains(canvas + "ClubTierPopup/closeButton"), 20), Screen());
+            Assert.Equal("", Touch("click " + canvas + "ClubTierPopup/closeButton"));
+
+            // The calibration's popup waits for the first one's hide to end, then shows and stays.
+            Until(() => false, 4);
+            Assert.True(UIManager.inst.IsPopupActive("ClubTierPopup"), Screen());
+            Assert.Contains(canvas + "ClubTierPopup/closeButton", Screen());
+        }
+
+        [Fact]
+        public void J17LeaderboardRowComparesThatClubWithItsSquad()
+        {
+            LogIn();
+            Touch("click TopMenu/clubFameTopMenu/leaderboardButton");
+            var row = new System.Text.RegularExpressions.Regex(@"(UIManager/canvas/LeaderBoardPopup/content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Harbour Hawks""");
+            Assert.True(Until(() => row.IsMatch(Screen()), 15), Screen());
+            Assert.Equal("", Touch("click " + row.Match(Screen()).Groups[1].Value));
+
+            const string compare = "UIManager/canvas/ClubComparePopup/";
+            Assert.True(Until(() => Screen().Contains(compare + "overviewContent/awayClubNameText \"Harbour Hawks\""), 15), Screen());
+            Assert.Equal("", Touch("click " + compare + "squadTab"));
+            Until(() => false, 1);
+            Assert.Contains(compare + "squadContent/tableContent/playerNode(Clone)/playerName", Screen());
+            Assert.DoesNotContain(compare + "overviewContent/", Screen());
+        }
+
+        [Fact]
+        public void J18EmblemTabSelectsAnotherOwnedEmblem()
+        {
+            LogIn();
+            Touch("click MainMenu/club_shop");
+            Touch("click MainMenu/contentGroup/ClubShop/ClubShopRegularItemContent/emblemCustomiseButton");
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click UIManager/canvas/EmblemEditorPopup/FreeButton"));
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click UIManager/canvas/BuyEmblemPopup/FreeButton"));
+            Assert.True(Until(() => Screen().Contains("\"Item purchased successfully\""), 15), Screen());
+
+            // The club has no gift: the inventory's emblem tab shows the emblems alone, and the old crest is put back on.
+            Touch("click MainMenu/club");
+            Assert.Equal("", Touch("click " + ClubPage + "pages/ClubInventoryContent/emblemToggle"));
+            Assert.True(Until(() => Screen().Contains("emblemContent/emblemItemNode(Clone)/itemNameText \"Rovers Crest\""), 10), Screen());
+            Assert.DoesNotContain("jerseyContent/", Screen());
+            Assert.Equal("", Touch("click " + ClubPage + "pages/ClubInventoryContent/emblemContent/emblemItemNode(Clone)/nodeButton"));
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click UIManager/canvas/SelectEmblemPopup/useButton"));
+
+            Assert.True(Until(() => Screen().Contains("\"This emblem has been selected\""), 15), Screen());
+            Assert.Equal("crest_rovers", UserManager.Instance.ClubData.ActiveEmblemID);
+        }
+
+        [Fact]
         public void J17HomePreviewComparesOurClubWithTheOpponent()
         {
             LogIn();
