@@ -142,7 +142,10 @@ namespace UnityEngine.StandIn
             {
                 if (co.done) continue;
                 if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { Finish(co); continue; }
-                if (Ready(co, endOfFrame)) Step(co);
+                bool ready;
+                try { ready = Ready(co, endOfFrame); }
+                catch (Exception e) { Debug.LogException(e); Finish(co); continue; } // a wait that throws ends its coroutine
+                if (ready) Step(co);
             }
         }
 
