@@ -75,6 +75,8 @@ public class MainMenu : MonoBehaviour, IEndDragHandler, IBeginDragHandler
     {
         liveButton.gameObject.SetActive(islive);
         liveButton.GetComponent<Toggle>().isOn = islive;
+        // The live page is made and shown with its button, before a live result is handed to it.
+        if (islive) OnPageSelect(liveButton);
         foreach (var mainMenuButton in mainButtonList)
         {
             if (mainMenuButton.PageName != "live")
