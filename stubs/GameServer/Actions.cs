@@ -561,6 +561,10 @@ namespace GameServer
             });
             On("ConfirmLiveMatch", (a, r, s) =>
             {
+                // The game confirms the end of the live match it showed: the club's match that has been played is over.
+                var club = a.Team.Club.ID;
+                foreach (var m in a.League.Matches.Where(m => !m.MatchDone && w.Records.ContainsKey(m.ID) && (m.HomeClub.ID == club || m.AwayClub.ID == club)).ToList())
+                    w.Finish(m);
                 a.Team.Squad.ManagerFame += (int)w.Config["ClubFameConfig"]["FameAddForManagerWatchLiveMatch"];
                 if (S(r, "isTutorialMatch") == "true") a.TutorialMatches++;
                 return R(("CricketSquadData", a.Team.Squad), ("ClubData", a.Team.Club), ("CurrentInAppItem", IIA(a)));

@@ -3,7 +3,9 @@
 // serves the api/ debug posts, the published sheets and the asset bundles. Settings: arguments
 // --ws-port, --http-port, --seed, --lang-dir, or the environment variables GAME_SERVER_WS_PORT,
 // GAME_SERVER_HTTP_PORT, GAME_SERVER_SEED, GAME_LANG_DIR; GAME_VERSION (supported versions,
-// '|'-separated, default "1.0"), GAME_STATUS ("Online" or "Offline"), GAME_MIGRATE_DATE (yyyy-MM-dd).
+// '|'-separated, default "1.0"), GAME_STATUS ("Online" or "Offline"), GAME_MIGRATE_DATE (yyyy-MM-dd);
+// --next-match-minutes or GAME_NEXT_MATCH_MINUTES (the seeded club's next league match starts that many
+// minutes after the server starts; negative: it began that long ago and is live).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -47,6 +49,12 @@ namespace GameServer
 
             var seed = JsonNode.Parse(File.ReadAllText(seedPath)).AsObject();
             world = new World(seed);
+            if (int.TryParse(Setting("next-match-minutes", "GAME_NEXT_MATCH_MINUTES", ""), out int nextMatch))
+            {
+                var seeded = world.Accounts.Values.First();
+                var next = seeded.League.Matches.Where(m => m.Time > World.Now && (m.HomeClub.ID == seeded.Team.Club.ID || m.AwayClub.ID == seeded.Team.Club.ID)).OrderBy(m => m.Time).First();
+                next.Time = next.UTCTime = World.Now.AddMinutes(nextMatch);
+            }
             actions = new Actions(world, langDir);
             sheets = new Sheets(seed, versions, status, migrate, httpPort);
 

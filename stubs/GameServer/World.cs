@@ -535,11 +535,22 @@ namespace GameServer
             double edge = Math.Clamp((bat.Squad.AverageCAForLineup + 1) / (bowl.Squad.AverageCAForLineup + 1), 0.7, 1.4);
             double pOut = 0.045 / edge, p4 = 0.10 * edge, p6 = 0.045 * edge;
             int striker = 0, other = 1, next = 2;
+            // The batters the game shows as batsman A and B (a new batter takes the place of the one out), sent
+            // as assignments on the ball they first face, and the bowler on each over's first ball.
+            int[] shown = { 0, 1 };
+            bool assign = true;
             for (int over = 0; over < 20; over++)
             {
                 var bowler = bowlers[over % bowlers.Count];
+                p.Events.Add(Event(bowler, "ASSIGN_BOWLER", i + 1, over, 1, null));
                 for (int ball = 1; ball <= 6; ball++)
                 {
+                    if (assign)
+                    {
+                        p.Events.Add(Event(order[shown[0]], "ASSIGN_BATSMAN_A", i + 1, over, ball, null));
+                        p.Events.Add(Event(order[shown[1]], "ASSIGN_BATSMAN_B", i + 1, over, ball, null));
+                        assign = false;
+                    }
                     var s = StatOf(p, order[striker], bat.Club.ID);
                     var b = StatOf(p, bowler, bowl.Club.ID);
                     s.BallBatted++;
@@ -560,6 +571,8 @@ namespace GameServer
                         p.Highlights.Add(new { inning = i + 1, over, ball, score = p.Runs[i], mainActor = order[striker], eventType = s.OutEvent, additionalActors = new Dictionary<string, string> { ["{outMaker}"] = (caught ? catcher : bowler).ToString(), ["{bowler}"] = bowler.ToString() } });
                         p.Selected.Add(new { Inning = i + 1, Over = over, Ball = ball });
                         if (++p.Wickets[i] >= 10 || next >= order.Count) return;
+                        shown[shown[0] == striker ? 0 : 1] = next;
+                        assign = true;
                         striker = next++;
                     }
                     else
