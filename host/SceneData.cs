@@ -45,6 +45,7 @@ namespace Host
         static partial void MatchScenes();
         static partial void ClubScenes();
         static partial void ServiceScenes();
+        static partial void LiveScenes();
         static partial void AgencyScenes();
 
         public static void MainScene()
@@ -55,6 +56,7 @@ namespace Host
             MatchScenes();
             ClubScenes();
             ServiceScenes();
+            LiveScenes();
             AgencyScenes();
 
             // The menu icons, keyed by the page names (Page, and the agency page that MainMenu names); each menu button's

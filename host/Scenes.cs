@@ -160,6 +160,7 @@ namespace Host
             Root<SponsorManager>();
             Root<GroundBuildingManager>();
             Root<LocalNotificationManager>();
+            Root<MatchDataManager>();
             SceneData.MainScene();
         }
     }
