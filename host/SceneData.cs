@@ -45,6 +45,7 @@ namespace Host
         static partial void MatchScenes();
         static partial void ClubScenes();
         static partial void ServiceScenes();
+        static partial void LiveScenes();
         static partial void AgencyScenes();
         static partial void TrainingScenes();
 
@@ -56,6 +57,7 @@ namespace Host
             MatchScenes();
             ClubScenes();
             ServiceScenes();
+            LiveScenes();
             AgencyScenes();
             TrainingScenes();
 

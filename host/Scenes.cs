@@ -161,6 +161,7 @@ namespace Host
             Root<GroundBuildingManager>();
             Root<LocalNotificationManager>();
             Root<TrainingManager>();
+            Root<MatchDataManager>();
             SceneData.MainScene();
         }
     }
