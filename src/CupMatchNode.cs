@@ -432,7 +432,8 @@ public class CupMatchNode : MonoBehaviour
             || UIManager.inst.HasActivePopup()) return;
 
         // State is set to Finished right after starting the coroutine, so the lobby refresh is
-        // requested only once.
+        // requested only once; the busy flag keeps a card ending in the same frame from asking too.
+        CupMatchesUI.isDoingNetworkRequest = true;
         StartCoroutine(DoSetLobbyInofo(1.0f));
 
         state = CupMatchState.Finished;
