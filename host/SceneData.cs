@@ -46,6 +46,7 @@ namespace Host
         static partial void ClubScenes();
         static partial void ServiceScenes();
         static partial void AgencyScenes();
+        static partial void CupScenes();
 
         public static void MainScene()
         {
@@ -56,6 +57,7 @@ namespace Host
             ClubScenes();
             ServiceScenes();
             AgencyScenes();
+            CupScenes();
 
             // The menu icons, keyed by the page names (Page, and the agency page that MainMenu names); each menu button's
             // notification badge is an Image.

@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class SceneData
+    {
+        /// <summary>The cup area (J13): the CupContent page and the popups of a cup round.</summary>
+        static partial void CupScenes()
+        {
+            var cup = Resources.Load<CupContent>(nameof(CupContent));
+            if (Field<CupMatchesUI>(cup, "cupMatchesUI") != null) return;
+            CupLobby(cup);
+            CupDailyRewards(Field<CupDailyRewardsContent>(cup, "cupDailyRewardContent"));
+            CupFeed(Field<NewsFeedContent>(cup, "newFeedContent"));
+            Deepen(cup.gameObject);
+            CupPopups();
+        }
+
+        /// <summary>
+        /// The lobby (CupMatchesUI, which the blank fill leaves out as a self-kept instance): the card row, the card
+        /// template under a hidden holder, the lock screen with its text; it shares the page's daily rewards and feed.
+        /// </summary>
+        static void CupLobby(CupContent cup)
+        {
+            var lobby = Child<CupMatchesUI>(cup, "cupMatchesUI");
+            Engine.SetField(cup, "cupMatchesUI", lobby);
+            Set(lobby, "cupDailyRewardsContent", Field<CupDailyRewardsContent>(cup, "cupDailyRewardContent"));
+            Set(lobby, "newsFeedContent", Field<NewsFeedContent>(cup, "newFeedContent"));
+            Into(lobby, "cupLobbyStatusScreen", "cupLobbyStatusText");
+
+            var templates = Node(lobby, "templates");
+            templates.SetActive(false);
+            var card = Field<CupMatchNode>(lobby, "cupMatchNode");
+            card.transform.SetParent(templates.transform, false);
+            // A card's body (hidden while the cup is closed) holds its scores, rewards, timer and buttons; the play
+            // button holds its image and label; the scoreboard button (no field: wired in the editor) its label.
+            Into(card, "bodyRect", "topScoreIcon", "scoreNum1", "rewardIcon1", "rewardNum1", "scoreNum2", "rewardIcon2", "rewardNum2", "scoreText1",
+                "scoreText2", "rewardTextLeftGroup", "rewardTextRightGroup", "timerLabel", "rewardsText", "playButton");
+            Into(card, "playButton", "buttonImage", "buttonText");
+            var play = Field<Button>(card, "playButton");
+            Engine.Wire(play.onClick, card, nameof(CupMatchNode.OnButtonClicked));
+            var scoreboard = Child<Button>(Part(card, "bodyRect"), "seeScoreboardButton");
+            Part(card, "SeeScoreboardText").SetParent(scoreboard.transform, false);
+            Engine.Wire(scoreboard.onClick, card, nameof(CupMatchNode.OnSeeScoreboardClicked));
+        }
+
+        /// <summary>
+        /// The daily quest track: two fields of five stops each (the quests' wins, the stops shown and the fog stop),
+        /// the stop template under a hidden holder, the claim button in its hidden claim group, the info text in its
+        /// group; the emblem moves itself.
+        /// </summary>
+        static void CupDailyRewards(CupDailyRewardsContent rewards)
+        {
+            var manage = Field<CupFieldManage>(rewards, "fields");
+            Engine.SetField(manage, "fields", Enumerable.Range(0, 2).Select(i =>
+            {
+                var field = Child<CupDailyRewardField>(manage, "field" + i);
+                var rect = (RectTransform)field.transform;
+                rect.sizeDelta = new Vector2(1000, 300);
+                rect.anchoredPosition = new Vector2(i * 1000, 0);
+                Set(field, "rect", rect);
+                Engine.SetField(field, "points", Enumerable.Range(0, 5).Select(p =>
+                {
+                    var point = (RectTransform)Node(field, "point" + p).transform;
+                    point.anchoredPosition = new Vector2(100 + p * 200, p % 2 == 0 ? -40 : 40);
+                    return point;
+                }).ToArray());
+                return field;
+            }).ToArray());
+
+            var templates = Node(rewards, "templates");
+            templates.SetActive(false);
+            var stop = Field<CupRewardNode>(rewards, "rewardNode");
+            stop.transform.SetParent(templates.transform, false);
+            // A stop shows one state at a time, each with its own number.
+            foreach (var (state, number) in new[] { ("noReward", "numNothingText"), ("rewardNormal", "numNormalText"), ("rewardBig", "numBigText"), ("passNode", "numPassNodeText") })
+                Into(stop, state, number);
+
+            var emblem = Field<CupEmblemNode>(rewards, "emblem");
+            Set(emblem, "rect", emblem.transform);
+
+            Into(rewards, "claimGroup", "claimButton");
+            var claim = Part(rewards, "claimGroup");
+            Set(rewards, "claimCanvas", claim.gameObject.AddComponent<CanvasGroup>());
+            claim.gameObject.SetActive(false);
+            Into(rewards, "infoGroup", "infoText");
+            Field<Component>(rewards, "tooltip").gameObject.SetActive(false);
+            Field<Component>(rewards, "rewardPop").gameObject.SetActive(false);
+        }
+
+        /// <summary>The news feed: its row template under a hidden holder, the no-feed text in its group.</summary>
+        static void CupFeed(NewsFeedContent feed)
+        {
+            var templates = Node(feed, "templates");
+            templates.SetActive(false);
+            Field<Component>(feed, "newsFeedNode").transform.SetParent(templates.transform, false);
+            Into(feed, "noFeedGroup", "noFeedText");
+        }
+
+        /// <summary>The popups of a round: confirm, matching, win/lose, a finished cup's result, scoreboard, tired and injured players.</summary>
+        static void CupPopups()
+        {
+            // The confirm popup's two choices (no fields: wired in the editor), each holding its label.
+            var confirm = Resources.Load<GameObject>("CupConfirmPopup").GetComponent<BasePopup>();
+            foreach (var (button, label, method) in new[] { ("viewLiveMatchButton", "viewLiveMatchText", "OnViewLiveMatchButtonClicked"),
+                ("seeResultButton", "seeResultText", "OnSeeResultButtonClicked") })
+            {
+                var choice = Child<Button>(confirm, button);
+                Part(confirm, label).SetParent(choice.transform, false);
+                Engine.Wire(choice.onClick, confirm, method);
+            }
+
+            // The matching popup: its spinner answers to the popup itself; three emblem slots and a spare in the pool;
+            // a canvas scale as on a phone, so the spin runs for seconds.
+            var matching = Resources.Load<GameObject>("CupMatchingAnimationPopup").GetComponent<BasePopup>();
+            var spinner = Field<Component>(matching, "spinner");
+            Set(spinner, "popup", matching);
+            var mask = Node(spinner, "mask");
+            var root = Node(mask.transform, "Root");
+            for (int i = 0; i < 3; i++) Child<SetEmblemTemplate>(root.transform, "Emblem" + i);
+            Child<SetEmblemTemplate>(Node(mask.transform, "Temp").transform, "Emblem");
+            matching.gameObject.AddComponent<Canvas>().transform.localScale = Vector3.one * 0.01f;
+            Deepen(matching.gameObject);
+
+            // Win or lose: each state's parts under its group.
+            var result = Popup<CupWinLosePopup>();
+            Into(result, "winGroup", "winCanvas", "winEmblem", "winEmblem_canvas", "winBG_rect", "winLight1_rect", "winLight2_rect", "winLight1_canvas", "confetti");
+            Into(result, "loseGroup", "loseCanvas", "loseEmblem", "loseEmblem_canvas", "loseFade_rect");
+            // The popup that follows it is the match report's prefab (an asset, not a part of this one).
+            Set(result, "popup", Resources.Load<GameObject>(nameof(MatchReportNewPopup)).GetComponent<BasePopup>());
+            Deepen(result.gameObject);
+
+            // A finished cup's result: the reward's label, amounts and icons in the reward group (hidden without a reward),
+            // the button's label on it.
+            var cupResult = Popup<CupResultPopup>();
+            Into(cupResult, "rewardGroup", "rewardText", "moneyText", "tokenText", "healthText", "moraleText", "restsText",
+                "moneyIcon", "tokenIcon", "healthIcon", "moraleIcon", "restsIcon", "tokenSpace", "healthSpace", "moraleSpace", "restsSpace");
+            Into(cupResult, "button", "buttonText");
+
+            // The scoreboard: its rows in the scroll view's content, the row template under a hidden holder.
+            var board = Popup<CupLeaderBoardPopup>();
+            var scroll = Field<ScrollRect>(board, "scrollRect");
+            scroll.content = Field<RectTransform>(board, "scrollRectContent");
+            scroll.content.SetParent(scroll.transform, false);
+            var rows = Node(board, "templates");
+            rows.SetActive(false);
+            Field<Component>(board, "cupLeaderBoardNode").transform.SetParent(rows.transform, false);
+            // The player's own row pinned at the top and at the bottom of the view (shown while that row is scrolled past them).
+            ((RectTransform)Part(board, "cupLeaderBoardUpNode")).anchoredPosition = new Vector2(0, 500);
+            ((RectTransform)Part(board, "cupLeaderBoardDownNode")).anchoredPosition = new Vector2(0, -500);
+            Deepen(board.gameObject);
+
+            // The tired and the injured players: the row template under a hidden holder.
+            foreach (var players in new BasePopup[] { Popup<CupTiredPlayerPopup>(), Popup<CupInjuredPlayerPopup>() })
+            {
+                var holder = Node(players, "templates");
+                holder.SetActive(false);
+                var row = Part(players, "playerNode");
+                row.SetParent(holder.transform, false);
+                row.gameObject.AddComponent<Button>();
+                Deepen(players.gameObject);
+            }
+            // A tired row's condition bar colours, from full (0) to spent (4).
+            Engine.SetField(Field<TrainingTiredPlayerNode>(Popup<CupTiredPlayerPopup>(), "playerNode"), "conditionColor",
+                new List<Color> { Color.green, Color.Lerp(Color.green, Color.yellow, 0.5f), Color.yellow, Color.Lerp(Color.yellow, Color.red, 0.5f), Color.red });
+        }
+
+        /// <summary>Puts parts of a prefab (its fields, by name) under the group (a field too) that holds them.</summary>
+        static void Into(Component owner, string group, params string[] parts)
+        {
+            foreach (var part in parts) Part(owner, part).SetParent(Part(owner, group), false);
+        }
+
+        /// <summary>The object a field of the prefab points at (a GameObject or a component).</summary>
+        static Transform Part(Component owner, string field) => Field<Object>(owner, field) is GameObject g ? g.transform : Field<Component>(owner, field).transform;
+    }
+}
