@@ -163,6 +163,7 @@ namespace GameServer
             team.Club.FoundedDate = Now.AddDays(-30);
             team.Club.FanClub = (string)c["FanClub"];
             team.Club.StadiumCapacity = (int)c["StadiumCapacity"];
+            team.Club.ClubLevel = (int)c["Level"];
             account.Devices.Add((string)a["DeviceID"]);
 
             // The seeded squad, as listed.
