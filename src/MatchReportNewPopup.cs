@@ -121,9 +121,9 @@ public class MatchReportNewPopup : BasePopup {
 
     private void SetToggleState(Toggle contentToggle) {
         if(contentToggle.isOn) {
-            contentToggle.GetComponentInChildren<TMPro.TextMeshProUGUI>().color = enableFontColor;
+            contentToggle.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).color = enableFontColor;
         } else {
-            contentToggle.GetComponentInChildren<TMPro.TextMeshProUGUI>().color = disableFontColor;
+            contentToggle.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).color = disableFontColor;
         }
     }
 
