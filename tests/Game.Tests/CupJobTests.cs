@@ -1,0 +1,44 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The cup (J13) from the start, through the host's touch commands.</summary>
+    public class CupJobTests : HostSession
+    {
+        const string Popups = "UIManager/canvas/", Cards = "MainMenu/contentGroup/CupContent/cupMatchesUI/content/cupMatchNode(Clone)";
+
+        [Fact]
+        public void J13SkippedRoundShowsItsResultAndReportAndCountsOnTheScoreboard()
+        {
+            LogIn();
+            if (Until(() => Screen().Contains(Popups + "CompensatePopup/doneButton"), 10)) Touch("click " + Popups + "CompensatePopup/doneButton");
+            Touch("click MainMenu/cup");
+            Assert.True(Until(() => Screen().Contains(Cards + "#3/bodyRect/timerLabel"), 20), Screen());
+            // A cup open to play (one in its last five minutes shows no play button).
+            var card = new[] { "#3", "#2", "" }.Select(n => Cards + n + "/bodyRect/").First(c => Screen().Contains(c + "playButton [button]"));
+            Assert.Equal("", Touch("click " + card + "playButton"));
+            // A league match due before the cup ends is announced first.
+            if (Until(() => Screen().Contains(Popups + "LeagueMatchDuringCupPopup/confirmButton"), 3))
+                Touch("click " + Popups + "LeagueMatchDuringCupPopup/confirmButton");
+            Assert.True(Until(() => Screen().Contains(Popups + "CupConfirmPopup/seeResultButton"), 5), Screen());
+            Assert.Equal("", Touch("click " + Popups + "CupConfirmPopup/seeResultButton"));
+
+            Assert.True(Until(() => Screen().Contains(Popups + "CupWinLosePopup/title"), 40), Screen());
+            bool won = Screen().Contains(Popups + "CupWinLosePopup/title \"You win!\"");
+            Assert.Equal("", Touch("click " + Popups + "CupWinLosePopup/GotoMatchReportButton"));
+            Assert.True(Until(() => Screen().Contains("matchReportOverview/result_Text"), 5), Screen());
+            Assert.Equal(won, Screen().Contains("matchReportOverview/result_Text \"" + UserManager.Instance.ClubData.Name + " won"));
+
+            // The server counts the round: the club's row on the cup's scoreboard.
+            Touch("click " + Popups + "MatchReportNewPopup/closeButton");
+            Assert.Equal("", Touch("click " + card + "seeScoreboardButton"));
+            var row = new Regex(@"(cupLeaderBoardNode\(Clone\)(#\d+)?)/clubNameText """ + Regex.Escape(UserManager.Instance.ClubData.Name) + @"""");
+            Assert.True(Until(() => row.IsMatch(Screen()), 10), Screen());
+            var node = Popups + "CupLeaderBoardPopup/scrollRect/scrollRectContent/" + row.Match(Screen()).Groups[1].Value;
+            Assert.Contains(node + "/matchPlayedText \"1\"", Screen());
+            Assert.Contains(node + "/winText \"" + (won ? 1 : 0) + "\"", Screen());
+        }
+    }
+}
