@@ -16,6 +16,9 @@ namespace Host
             CupLobby(cup);
             CupDailyRewards(Field<CupDailyRewardsContent>(cup, "cupDailyRewardContent"));
             CupFeed(Field<NewsFeedContent>(cup, "newFeedContent"));
+            // The tutorial's covers show only while the tutorial highlights a part of the page.
+            foreach (var cover in new[] { "tutorialBlackScreenMain", "tutorialBlackScreenCupDaily", "tutorialBlackScreenNewsFeed" })
+                Part(cup, cover).gameObject.SetActive(false);
             Deepen(cup.gameObject);
             CupPopups();
         }
@@ -46,6 +49,7 @@ namespace Host
             var scoreboard = Child<Button>(Part(card, "bodyRect"), "seeScoreboardButton");
             Part(card, "SeeScoreboardText").SetParent(scoreboard.transform, false);
             Engine.Wire(scoreboard.onClick, card, nameof(CupMatchNode.OnSeeScoreboardClicked));
+            foreach (var cover in new[] { "highLightBlocks", "highLightRewardLeft", "arrowTutorial" }) Part(card, cover).gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -88,6 +92,8 @@ namespace Host
             Set(rewards, "claimCanvas", claim.gameObject.AddComponent<CanvasGroup>());
             claim.gameObject.SetActive(false);
             Into(rewards, "infoGroup", "infoText");
+            Into(rewards, "tutorialgroup", "tutorialYouwinsText");
+            Part(rewards, "tutorialgroup").gameObject.SetActive(false);
             Field<Component>(rewards, "tooltip").gameObject.SetActive(false);
             Field<Component>(rewards, "rewardPop").gameObject.SetActive(false);
         }
