@@ -48,6 +48,7 @@ namespace Host
         static partial void LiveScenes();
         static partial void AgencyScenes();
         static partial void TrainingScenes();
+        static partial void CupScenes();
 
         public static void MainScene()
         {
@@ -60,6 +61,7 @@ namespace Host
             LiveScenes();
             AgencyScenes();
             TrainingScenes();
+            CupScenes();
 
             // The menu icons, keyed by the page names (Page, and the agency page that MainMenu names); each menu button's
             // notification badge is an Image.
