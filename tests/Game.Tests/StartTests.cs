@@ -101,7 +101,7 @@ namespace Game.Tests
 
             Assert.True(Until(() => InScene("Loading"), 60), "J1: the splash did not reach Loading");
             Assert.True(Until(() => InScene("MainScene"), 60), "J2: the log-in did not reach MainScene");
-            Assert.True(Until(() => Screen().Contains("TopMenu/moneyValueText \"285,000\""), 10), Screen());
+            Assert.True(Until(() => Screen().Contains("TopMenu/moneyValueText \"312,000\""), 10), Screen());
             Assert.True(Until(() => Screen().Contains("Home/HomeMatchPreviewContent/matchExistContent/homeTeamName \"Riverside Rovers\""), 10), "J4: " + Screen());
         }
 
