@@ -87,6 +87,15 @@ namespace Host
             MatchTemplates(Field<MatchReportOverview>(popup, "matchReportOverview"), "reportStickerPregressNode");
             MatchTemplates(Field<MatchReportScoreboard>(popup, "matchReportScoreboard"), "scoreboardInningNode", "scoreboardPlayerNode", "scoreboardSummaryNode");
             MatchTemplates(Field<MatchReportPerformance>(popup, "matchReportPerformance"), "reportPerformanceNode");
+            // A player's card: a colour per rating band (5 to 10), and its comment rows on the back, each in the content.
+            var performance = Field<ReportPerformanceNode>(Field<MatchReportPerformance>(popup, "matchReportPerformance"), "reportPerformanceNode");
+            Engine.SetField(performance, "ratingColors", new[] { Color.red, Color.yellow, Color.white, Color.green, Color.blue });
+            var comments = Field<RectTransform>(performance, "commentContent");
+            Engine.SetField(performance, "commentUIs", Enumerable.Range(1, 5).Select(i =>
+            {
+                var row = (RectTransform)Node(comments, "comment" + i).transform;
+                return new ReportPerformanceNode.CommentUI { commentGroup = row, icon_front = Child<Image>(row, "icon_front"), icon_back = Child<Image>(row, "icon_back"), info = Child<TextMeshProUGUI>(row, "info") };
+            }).ToArray());
             var highlights = Field<MatchHighlightsContent>(popup, "matchHighlightsContent");
             MatchTemplates(Field<ReportHighlightsNode>(highlights, "reportHighlightsNode"),
                 "highlightWicketDownEventNode", "highlightGetScoreEventNode", "highlightSubstitutionEventNode", "highlightInjuryEventNode");
