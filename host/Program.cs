@@ -204,6 +204,10 @@ namespace Host
             return sb.ToString();
         }
 
+        /// <summary>A dropdown: its options, by index, the chosen one marked.</summary>
+        static string Options(int value, List<string> options) =>
+            "[dropdown " + string.Join(", ", options.Select((o, i) => (i == value ? "*" : "") + i + " \"" + o + "\"")) + "]";
+
         static void Show(Transform t, string path, StringBuilder sb)
         {
             var go = t.gameObject;
@@ -214,6 +218,10 @@ namespace Host
             if (tmp != null && !string.IsNullOrEmpty(tmp.text)) what.Add("\"" + tmp.text + "\"");
             var input = go.GetComponent<InputField>();
             if (input != null) what.Add("[input \"" + input.text + "\"]");
+            var dropdown = go.GetComponent<Dropdown>();
+            if (dropdown != null) what.Add(Options(dropdown.value, dropdown.options.Select(o => o.text).ToList()));
+            var tmpDropdown = go.GetComponent<TMPro.TMP_Dropdown>();
+            if (tmpDropdown != null) what.Add(Options(tmpDropdown.value, tmpDropdown.options.Select(o => o.text).ToList()));
             if (go.GetComponent<Button>() != null) what.Add("[button]");
             var toggle = go.GetComponent<Toggle>();
             if (toggle != null) what.Add(toggle.isOn ? "[toggle on]" : "[toggle off]");
