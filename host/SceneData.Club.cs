@@ -44,6 +44,9 @@ namespace Host
             ClubTemplate(Field<Component>(Child<AchievementContent>(scroll.content), "achievementObject"));
             club.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(club, "pageNames", new List<string> { Page.Club, "club_inventory", "achievement" });
+            // The edit form is the page's back side: its parts under the back group that the code shows and hides.
+            Under(club, "backGroup", "backCloseButton", "cancelButton", "confirmButton", "confirmIconGroup", "confirmValueText", "clubNameInputField",
+                "fanClubNameInputField", "countryDropdown", "cityInputField", "redFrameClubNameWarning", "clubNameWarningText", "tokenValueForChangeClubNameText");
 
             // The sticker slots of an achievement switch as tabs do; the unlock popup's button to the list carries its label.
             var stickers = Popup<AchievementSettingPopup>();
@@ -148,8 +151,8 @@ namespace Host
 
         /// <summary>
         /// The club shop: its jersey/emblem/deals tabs are the toggles of the item content under it (one toggle group, each
-        /// switching the content); the jersey and emblem editors' tabs are labelled and switch their groups, and their part
-        /// and colour nodes are asset templates.
+        /// switching the content); the jersey and emblem editors' tabs are labelled and switch their groups (the two colour
+        /// groups inside the colour tab's), and their part and colour nodes are asset templates.
         /// </summary>
         static void ClubShopPrefabs()
         {
@@ -169,10 +172,12 @@ namespace Host
             var jersey = Popup<JerseyEditorPopup>();
             ClubTabs(jersey, "SetContentToggle", "typeToggle", "patternToggle", "colourToggle");
             foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubTemplate(Field<Component>(jersey, template));
+            foreach (var colours in new[] { "PrimaryColourGroup", "SecondaryColourGroup" }) Field<RectTransform>(jersey, colours).SetParent(Field<RectTransform>(jersey, "ColourGroup"), false);
 
             var emblem = Popup<EmblemEditorPopup>();
             ClubTabs(emblem, "SetContentToggle", "shapeToggle", "patternToggle", "colourToggle", "symbolToggle", "symbolColourToggle");
             foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubTemplate(Field<Component>(emblem, template));
+            foreach (var colours in new[] { "PrimaryColourGroup", "SecondaryColourGroup" }) Field<RectTransform>(emblem, colours).SetParent(Field<RectTransform>(emblem, "ColourGroup"), false);
         }
 
         /// <summary>The editors' colours, and the art of their parts.</summary>
