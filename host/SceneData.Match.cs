@@ -87,8 +87,15 @@ namespace Host
             MatchTemplates(Field<MatchReportOverview>(popup, "matchReportOverview"), "reportStickerPregressNode");
             MatchTemplates(Field<MatchReportScoreboard>(popup, "matchReportScoreboard"), "scoreboardInningNode", "scoreboardPlayerNode", "scoreboardSummaryNode");
             MatchTemplates(Field<MatchReportPerformance>(popup, "matchReportPerformance"), "reportPerformanceNode");
-            // A player's card: a colour per rating band (5 to 10), and its comment rows on the back, each in the content.
+            // A player's card: its two faces in the content that flips, the figures on the front and the comments on the
+            // back; a colour per rating band (5 to 10), and the comment rows in the comments' content.
             var performance = Field<ReportPerformanceNode>(Field<MatchReportPerformance>(popup, "matchReportPerformance"), "reportPerformanceNode");
+            var content = Field<GameObject>(performance, "content").transform;
+            MatchMove(content, performance, "frontCard", "backCard");
+            MatchMove(Field<GameObject>(performance, "frontCard").transform, performance, "nameTitleText", "nameTitleBg", "numberText", "statusImage", "mvpCrownImage",
+                "mvpBgImage", "flipFrontCardButton", "ratingText", "titleValue1Text", "value1Text", "titleValue2Text", "value2Text");
+            MatchMove(Field<GameObject>(performance, "backCard").transform, performance, "flipBackCardButton", "commentView", "noComment");
+            MatchMove(Field<RectTransform>(performance, "commentView"), performance, "commentContent");
             Engine.SetField(performance, "ratingColors", new[] { Color.red, Color.yellow, Color.white, Color.green, Color.blue });
             var comments = Field<RectTransform>(performance, "commentContent");
             Engine.SetField(performance, "commentUIs", Enumerable.Range(1, 5).Select(i =>
