@@ -1018,7 +1018,7 @@ namespace GameServer
                 if (club.CurrentFacilityUpgrade == FacilityType.None || !Pay(a, Cfg("GroundConfig", "TokenForRushUpgrade"))) return Fail("Nothing to rush, or not enough tokens");
                 club.FacilityUpgradeDoneDate = World.Now;
                 w.CheckUpgrade(a.Team);
-                return R(("CurrentInAppItem", IIA(a)), ("FacilityReward", a.FacilityRewards));
+                return R(("CurrentInAppItem", IIA(a)), ("FacilityReward", a.FacilityRewards), ("StadiumCapacility", club.StadiumCapacity));
             });
             On("CheckUpgradeFacility", (a, r, s) => { w.CheckUpgrade(a.Team); return R(("ClubData", a.Team.Club)); });
 
