@@ -43,6 +43,10 @@ namespace Host
                 ClubTemplate(Field<Component>(inventory, template));
             ClubTemplate(Field<Component>(Child<AchievementContent>(scroll.content), "achievementObject"));
             club.gameObject.AddComponent<ScrollRectSnap>();
+            // The edit form is the card's back side, which the edit and close buttons switch.
+            foreach (var part in new[] { "backCloseButton", "cancelButton", "confirmButton", "confirmIconGroup", "confirmValueText", "clubNameInputField",
+                "fanClubNameInputField", "countryDropdown", "cityInputField", "redFrameClubNameWarning", "clubNameWarningText", "tokenValueForChangeClubNameText" })
+                Field<Component>(club, part).transform.SetParent(Field<RectTransform>(club, "backGroup"), false);
             Engine.SetField(club, "pageNames", new List<string> { Page.Club, "club_inventory", "achievement" });
 
             // The sticker slots of an achievement switch as tabs do; the unlock popup's button to the list carries its label.
@@ -148,8 +152,8 @@ namespace Host
 
         /// <summary>
         /// The club shop: its jersey/emblem/deals tabs are the toggles of the item content under it (one toggle group, each
-        /// switching the content); the jersey and emblem editors' tabs are labelled and switch their groups, and their part
-        /// and colour nodes are asset templates.
+        /// switching the content; the pack buttons are the deals tab's); the jersey and emblem editors' tabs are labelled and
+        /// switch their groups, and their part and colour nodes are asset templates.
         /// </summary>
         static void ClubShopPrefabs()
         {
@@ -165,14 +169,25 @@ namespace Host
                 Engine.SetField(content, contentTab, toggle);
             }
             ClubTemplate(Field<Component>(content, "ItemNode"));
+            foreach (var button in new[] { "tokenButton", "cashButton", "healthButton", "moraleButton", "restButton" })
+                Field<Component>(content, button).transform.SetParent(Field<RectTransform>(content, "ShopContent"), false);
 
             var jersey = Popup<JerseyEditorPopup>();
             ClubTabs(jersey, "SetContentToggle", "typeToggle", "patternToggle", "colourToggle");
             foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubTemplate(Field<Component>(jersey, template));
+            ClubColourGroups(jersey);
 
             var emblem = Popup<EmblemEditorPopup>();
             ClubTabs(emblem, "SetContentToggle", "shapeToggle", "patternToggle", "colourToggle", "symbolToggle", "symbolColourToggle");
             foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubTemplate(Field<Component>(emblem, template));
+            ClubColourGroups(emblem);
+        }
+
+        /// <summary>An editor's primary and secondary colour lists are parts of its colour tab's group, which the tabs switch.</summary>
+        static void ClubColourGroups(Component editor)
+        {
+            foreach (var list in new[] { "PrimaryColourGroup", "SecondaryColourGroup" })
+                Field<RectTransform>(editor, list).SetParent(Field<RectTransform>(editor, "ColourGroup"), false);
         }
 
         /// <summary>The editors' colours, and the art of their parts.</summary>

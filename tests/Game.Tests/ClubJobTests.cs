@@ -14,8 +14,8 @@ namespace Game.Tests
             Touch("click MainMenu/club");
             Until(() => false, 1);
             Touch("click " + ClubPage + "frontEditButton");
-            Touch("type " + ClubPage + "clubNameInputField Harbour Nine");
-            Assert.Equal("", Touch("click " + ClubPage + "confirmButton"));
+            Touch("type " + ClubPage + "backGroup/clubNameInputField Harbour Nine");
+            Assert.Equal("", Touch("click " + ClubPage + "backGroup/confirmButton"));
 
             Assert.True(Until(() => Screen().Contains(ClubPage + "sheldClubNameText \"Harbour Nine\""), 15), Screen());
             Assert.Equal("Harbour Nine", UserManager.Instance.ClubData.Name);
