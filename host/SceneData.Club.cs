@@ -151,8 +151,8 @@ namespace Host
 
         /// <summary>
         /// The club shop: its jersey/emblem/deals tabs are the toggles of the item content under it (one toggle group, each
-        /// switching the content); the jersey and emblem editors' tabs are labelled and switch their groups (the two colour
-        /// groups inside the colour tab's), and their part and colour nodes are asset templates.
+        /// switching the content; the pack buttons are the deals tab's); the jersey and emblem editors' tabs are labelled and
+        /// switch their groups (the two colour groups inside the colour tab's), and their part and colour nodes are asset templates.
         /// </summary>
         static void ClubShopPrefabs()
         {
@@ -168,6 +168,8 @@ namespace Host
                 Engine.SetField(content, contentTab, toggle);
             }
             ClubTemplate(Field<Component>(content, "ItemNode"));
+            foreach (var button in new[] { "tokenButton", "cashButton", "healthButton", "moraleButton", "restButton" })
+                Field<Component>(content, button).transform.SetParent(Field<RectTransform>(content, "ShopContent"), false);
 
             var jersey = Popup<JerseyEditorPopup>();
             ClubTabs(jersey, "SetContentToggle", "typeToggle", "patternToggle", "colourToggle");
