@@ -70,7 +70,8 @@ namespace Host
             foreach (var f in typeof(UpgradeBuildingPopup).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
                 if (f.FieldType == typeof(GameObject) && f.Name.EndsWith("Group") && f.GetValue(popup) is GameObject group && group.GetComponent<LayoutElement>() == null)
                     group.AddComponent<LayoutElement>();
-            // Each state's parts sit in the group that the code shows for that state; the speed-up confirm shows when asked.
+            // Each state's parts sit in the group that the code shows for that state; the speed-up confirm (a part of the
+            // construction state) shows when asked.
             Transform Part(string field) => Field<Object>(popup, field) is GameObject g ? g.transform : Field<Component>(popup, field).transform;
             void Into(string group, params string[] parts) { foreach (var part in parts) Part(part).SetParent(Part(group), false); }
             Into("subtitle_currentLvGroup", "tx_currentLv", "tx_currentLv_name");
@@ -85,7 +86,8 @@ namespace Host
             Into("currentLvGroup", "currentLvRect");
             Into("nextLvGroup", "tx_nextLv_detail", "tx_nextLv_building", "tx_nextLv_timebuilding", "tx_nextLv_requireLv", "tx_nextLv_price",
                 "img_nextLv", "bt_nextLv_cancel", "bt_nextLv_buy", "bt_nextLv_back");
-            Into("underConstructionGroup", "tx_construct_detail", "tx_construct_timebuilding", "tx_construct_speedupPrice", "bar_construct_time", "bt_construct_speedup");
+            Into("underConstructionGroup", "tx_construct_detail", "tx_construct_timebuilding", "tx_construct_speedupPrice", "bar_construct_time", "bt_construct_speedup",
+                "confirmSpeedUp_PopupGroup");
             Into("confirmSpeedUp_PopupGroup", "canvas_confirmSpeedUpPopup", "tx_confirmSpeedUpPopup", "bt_confirmSpeedUpPopup_cancel", "bt_confirmSpeedUpPopup_confirm");
             Part("confirmSpeedUp_PopupGroup").gameObject.SetActive(false);
         }
