@@ -141,8 +141,8 @@ namespace Host
         {
             var button = target.GetComponent<Button>();
             var toggle = target.GetComponent<Toggle>();
-            if (button != null && button.IsInteractable() && target.activeInHierarchy) button.onClick.Invoke();
-            else if (toggle != null && toggle.IsInteractable() && target.activeInHierarchy) toggle.isOn = !toggle.isOn || toggle.group != null;
+            if (button != null && button.IsInteractable() && button.isActiveAndEnabled) button.onClick.Invoke();
+            else if (toggle != null && toggle.IsInteractable() && toggle.isActiveAndEnabled) toggle.isOn = !toggle.isOn || toggle.group != null;
             else throw new InvalidOperationException(target.name + " can't be tapped");
         }
 
