@@ -1,6 +1,7 @@
 // Stand-in for the IronSource SDK (rewarded video ads): once initialised a rewarded video is
-// available; showing one plays it at once, and the opened, started, rewarded (with its placement),
-// ended and closed events follow on the main thread, from the frame loop (Engine.Post).
+// available; showing one plays it at once, and the opened, started, rewarded (with its placement)
+// and ended events follow on the main thread, from the frame loop (Engine.Post), and the closed event
+// a second later, when the viewer closes the ad.
 using System;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -51,7 +52,8 @@ public static class IronSourceEvents
         onRewardedVideoAdStartedEvent?.Invoke();
         onRewardedVideoAdRewardedEvent?.Invoke(placement);
         onRewardedVideoAdEndedEvent?.Invoke();
-        onRewardedVideoAdClosedEvent?.Invoke();
+        // The viewer closes the ad's end card a moment after the video ends (real time, as the reward's reply takes).
+        Engine.Track(System.Threading.Tasks.Task.Delay(1000).ContinueWith(_ => Engine.Post(() => onRewardedVideoAdClosedEvent?.Invoke())));
     }
 }
 
