@@ -86,6 +86,9 @@ namespace Host
 
             var emblem = Field<CupEmblemNode>(rewards, "emblem");
             Set(emblem, "rect", emblem.transform);
+            // Its controller: StartWalk leads into Walk, and ScaleUp plays and goes back to Idle.
+            var walk = Field<Animator>(emblem, "anim").runtimeAnimatorController.Transitions;
+            walk["StartWalk"] = "Walk"; walk["ScaleUp"] = "Idle";
 
             Into(rewards, "claimGroup", "claimButton");
             var claim = Part(rewards, "claimGroup");

@@ -138,6 +138,8 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips => new AnimationClip[0];
+        /// <summary>The controller asset's transitions where a trigger leads to a state of another name: trigger → state (scene data).</summary>
+        public readonly Dictionary<string, string> Transitions = new Dictionary<string, string>();
     }
 
     public class AnimatorOverrideController : RuntimeAnimatorController
@@ -178,13 +180,13 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new AnimatorOverrideController();
         public bool isInitialized => gameObject != null && gameObject.activeInHierarchy;
         public float speed { get; set; } = 1f;
-        /// <summary>The state last played (Play) or triggered (SetTrigger).</summary>
+        /// <summary>The state last played (Play) or triggered (SetTrigger: the trigger's name, or the state its transition leads to).</summary>
         public string CurrentState => state;
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
         public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime) { state = stateName; Calls.Add("Play " + stateName); }
-        public void SetTrigger(string name) { triggers.Add(name); state = name; Calls.Add("SetTrigger " + name); }
+        public void SetTrigger(string name) { triggers.Add(name); state = runtimeAnimatorController != null && runtimeAnimatorController.Transitions.TryGetValue(name, out var to) ? to : name; Calls.Add("SetTrigger " + name); }
         public void ResetTrigger(string name) { triggers.Remove(name); Calls.Add("ResetTrigger " + name); }
         public bool IsTriggerSet(string name) => triggers.Contains(name);
         public void SetBool(string name, bool value) { bools[name] = value; Calls.Add($"SetBool {name} {value}"); }
