@@ -131,9 +131,9 @@ namespace Game.Tests
             PastDailyReward();
             int train = DataManager.Instance.TrainingSettings.MinimumTrainPerDay - UserManager.Instance.SquadData.TrainingCount;
             Assert.Contains("MainMenu/training/notificationGroup/notificationText \"" + train + "\"", Screen());
-            Assert.Contains(NotificationManager.Scheduled, n => n.Title == "Daily reward title");
+            Assert.Contains(NotificationManager.Scheduled, n => n.Title == LocalizationManager.Instance.GetText("daily_reward_title"));
 
-            const string quitReminder = "Cup quit before play title";
+            var quitReminder = LocalizationManager.Instance.GetText("cup_quit_before_play_title");
             Engine.SendPause(true);
             Assert.Contains(NotificationManager.Scheduled, n => n.Title == quitReminder);
             Engine.SendPause(false);
