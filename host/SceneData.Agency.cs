@@ -25,10 +25,7 @@ namespace Host
             // The shared shirt is made from its prefab when the page first shows.
             Set(table, "entity", null);
             // The row and the two shirts are prefabs: active templates under an inactive holder; a shirt wears the club's jersey.
-            var templates = Node(table, "templates");
-            templates.SetActive(false);
-            foreach (var prefab in new[] { "agencyPlayerNode", "playerEntityPrefab", "shirtTemplatePrefab" })
-                Field<Component>(table, prefab).transform.SetParent(templates.transform, false);
+            Templates(table, "agencyPlayerNode", "playerEntityPrefab", "shirtTemplatePrefab");
             foreach (var shirt in new[] { "playerEntityPrefab", "shirtTemplatePrefab" })
                 Field<Component>(table, shirt).gameObject.AddComponent<SetJerseyTemplate>();
             var dragged = Field<ShirtTemplate>(table, "shirtTemplatePrefab");
@@ -58,13 +55,6 @@ namespace Host
                 Under(slot, "dropGroup", "activeDropGroup", "deactiveDropGroup");
                 return slot;
             }).ToArray();
-        }
-
-        /// <summary>Moves the objects of a component's fields under the object of another of its fields.</summary>
-        static void Under(Component owner, string parent, params string[] parts)
-        {
-            Transform Of(string field) => Field<Object>(owner, field) is GameObject go ? go.transform : Field<Component>(owner, field).transform;
-            foreach (var part in parts) Of(part).SetParent(Of(parent), false);
         }
     }
 }

@@ -40,8 +40,8 @@ namespace Host
             // Each tab toggle carries its label and switches the tabs; the node templates are asset templates.
             ClubTabs(inventory, "SetToggle", "giftToggle", "jerseyToggle", "emblemToggle");
             foreach (var template in new[] { "jerseyItemNode", "emblemItemNode", "jerseyGiftItemNode", "emblemGiftItemNode" })
-                ClubTemplate(Field<Component>(inventory, template));
-            ClubTemplate(Field<Component>(Child<AchievementContent>(scroll.content), "achievementObject"));
+                Template(Field<Component>(inventory, template));
+            Template(Field<Component>(Child<AchievementContent>(scroll.content), "achievementObject"));
             club.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(club, "pageNames", new List<string> { Page.Club, "club_inventory", "achievement" });
             // The edit form is the page's back side: its parts under the back group that the code shows and hides.
@@ -73,27 +73,15 @@ namespace Host
             var row = Field<ClubComparePlayerNode>(squad, "playerNode");
             ClubParts(Field<UINodeRole>(row, "uiRole"));
             ClubParts(Field<UINodeSpec>(row, "uiSpec"));
-            ClubTemplate(row);
+            Template(row);
             var pawn = Field<JerseyPlayerPositionPawn>(Field<ClubCompareCricketField>(squad, "fieldArea"), "playerPosition");
             ClubParts(pawn);
             ClubParts(Field<SetJerseyTemplate>(pawn, "homeJersey"));
-            ClubTemplate(pawn);
+            Template(pawn);
 
             var node = Field<LeaderBoradNode>(Popup<LeaderBoardPopup>(), "leaderBoardNode");
             Engine.Wire(node.gameObject.AddComponent<Button>().onClick, node, "Open");
-            ClubTemplate(node);
-        }
-
-        /// <summary>
-        /// A row or part template as a prefab asset holds it: active itself, under an inactive holder (Instantiate copies
-        /// the template's own active state).
-        /// </summary>
-        static void ClubTemplate(Component template)
-        {
-            var holder = Node(template.transform.parent, template.name + "Template");
-            holder.SetActive(false);
-            template.transform.SetParent(holder.transform, false);
-            template.gameObject.SetActive(true);
+            Template(node);
         }
 
         /// <summary>A page's or popup's tab toggles: labelled, in one ToggleGroup, each calling its switch method (as the editor wired them).</summary>
@@ -167,18 +155,18 @@ namespace Host
                 Engine.Wire(toggle.onValueChanged, content, "SetToggle");
                 Engine.SetField(content, contentTab, toggle);
             }
-            ClubTemplate(Field<Component>(content, "ItemNode"));
+            Template(Field<Component>(content, "ItemNode"));
             foreach (var button in new[] { "tokenButton", "cashButton", "healthButton", "moraleButton", "restButton" })
                 Field<Component>(content, button).transform.SetParent(Field<RectTransform>(content, "ShopContent"), false);
 
             var jersey = Popup<JerseyEditorPopup>();
             ClubTabs(jersey, "SetContentToggle", "typeToggle", "patternToggle", "colourToggle");
-            foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubTemplate(Field<Component>(jersey, template));
+            foreach (var template in new[] { "CustomNode", "ColorNode" }) Template(Field<Component>(jersey, template));
             foreach (var colours in new[] { "PrimaryColourGroup", "SecondaryColourGroup" }) Field<RectTransform>(jersey, colours).SetParent(Field<RectTransform>(jersey, "ColourGroup"), false);
 
             var emblem = Popup<EmblemEditorPopup>();
             ClubTabs(emblem, "SetContentToggle", "shapeToggle", "patternToggle", "colourToggle", "symbolToggle", "symbolColourToggle");
-            foreach (var template in new[] { "CustomNode", "ColorNode" }) ClubTemplate(Field<Component>(emblem, template));
+            foreach (var template in new[] { "CustomNode", "ColorNode" }) Template(Field<Component>(emblem, template));
             foreach (var colours in new[] { "PrimaryColourGroup", "SecondaryColourGroup" }) Field<RectTransform>(emblem, colours).SetParent(Field<RectTransform>(emblem, "ColourGroup"), false);
         }
 

@@ -33,17 +33,15 @@ namespace Host
             Engine.SetField(cup, "cupMatchesUI", lobby);
             Set(lobby, "cupDailyRewardsContent", Field<CupDailyRewardsContent>(cup, "cupDailyRewardContent"));
             Set(lobby, "newsFeedContent", Field<NewsFeedContent>(cup, "newFeedContent"));
-            Into(lobby, "cupLobbyStatusScreen", "cupLobbyStatusText");
+            Under(lobby, "cupLobbyStatusScreen", "cupLobbyStatusText");
 
-            var templates = Node(lobby, "templates");
-            templates.SetActive(false);
+            Templates(lobby, "cupMatchNode");
             var card = Field<CupMatchNode>(lobby, "cupMatchNode");
-            card.transform.SetParent(templates.transform, false);
             // A card's body (hidden while the cup is closed) holds its scores, rewards, timer and buttons; the play
             // button holds its image and label; the scoreboard button (no field: wired in the editor) its label.
-            Into(card, "bodyRect", "topScoreIcon", "scoreNum1", "rewardIcon1", "rewardNum1", "scoreNum2", "rewardIcon2", "rewardNum2", "scoreText1",
+            Under(card, "bodyRect", "topScoreIcon", "scoreNum1", "rewardIcon1", "rewardNum1", "scoreNum2", "rewardIcon2", "rewardNum2", "scoreText1",
                 "scoreText2", "rewardTextLeftGroup", "rewardTextRightGroup", "timerLabel", "rewardsText", "playButton");
-            Into(card, "playButton", "buttonImage", "buttonText");
+            Under(card, "playButton", "buttonImage", "buttonText");
             var play = Field<Button>(card, "playButton");
             Engine.Wire(play.onClick, card, nameof(CupMatchNode.OnButtonClicked));
             var scoreboard = Child<Button>(Part(card, "bodyRect"), "seeScoreboardButton");
@@ -76,13 +74,11 @@ namespace Host
                 return field;
             }).ToArray());
 
-            var templates = Node(rewards, "templates");
-            templates.SetActive(false);
+            Templates(rewards, "rewardNode");
             var stop = Field<CupRewardNode>(rewards, "rewardNode");
-            stop.transform.SetParent(templates.transform, false);
             // A stop shows one state at a time, each with its own number.
             foreach (var (state, number) in new[] { ("noReward", "numNothingText"), ("rewardNormal", "numNormalText"), ("rewardBig", "numBigText"), ("passNode", "numPassNodeText") })
-                Into(stop, state, number);
+                Under(stop, state, number);
 
             var emblem = Field<CupEmblemNode>(rewards, "emblem");
             Set(emblem, "rect", emblem.transform);
@@ -90,12 +86,12 @@ namespace Host
             var walk = Field<Animator>(emblem, "anim").runtimeAnimatorController.Transitions;
             walk["StartWalk"] = "Walk"; walk["ScaleUp"] = "Idle";
 
-            Into(rewards, "claimGroup", "claimButton");
+            Under(rewards, "claimGroup", "claimButton");
             var claim = Part(rewards, "claimGroup");
             Set(rewards, "claimCanvas", claim.gameObject.AddComponent<CanvasGroup>());
             claim.gameObject.SetActive(false);
-            Into(rewards, "infoGroup", "infoText");
-            Into(rewards, "tutorialgroup", "tutorialYouwinsText");
+            Under(rewards, "infoGroup", "infoText");
+            Under(rewards, "tutorialgroup", "tutorialYouwinsText");
             Part(rewards, "tutorialgroup").gameObject.SetActive(false);
             Field<Component>(rewards, "tooltip").gameObject.SetActive(false);
             Field<Component>(rewards, "rewardPop").gameObject.SetActive(false);
@@ -104,10 +100,8 @@ namespace Host
         /// <summary>The news feed: its row template under a hidden holder, the no-feed text in its group.</summary>
         static void CupFeed(NewsFeedContent feed)
         {
-            var templates = Node(feed, "templates");
-            templates.SetActive(false);
-            Field<Component>(feed, "newsFeedNode").transform.SetParent(templates.transform, false);
-            Into(feed, "noFeedGroup", "noFeedText");
+            Templates(feed, "newsFeedNode");
+            Under(feed, "noFeedGroup", "noFeedText");
         }
 
         /// <summary>The popups of a round: confirm, matching, win/lose, a finished cup's result, scoreboard, tired and injured players.</summary>
@@ -137,8 +131,8 @@ namespace Host
 
             // Win or lose: each state's parts under its group.
             var result = Popup<CupWinLosePopup>();
-            Into(result, "winGroup", "winCanvas", "winEmblem", "winEmblem_canvas", "winBG_rect", "winLight1_rect", "winLight2_rect", "winLight1_canvas", "confetti");
-            Into(result, "loseGroup", "loseCanvas", "loseEmblem", "loseEmblem_canvas", "loseFade_rect");
+            Under(result, "winGroup", "winCanvas", "winEmblem", "winEmblem_canvas", "winBG_rect", "winLight1_rect", "winLight2_rect", "winLight1_canvas", "confetti");
+            Under(result, "loseGroup", "loseCanvas", "loseEmblem", "loseEmblem_canvas", "loseFade_rect");
             // The popup that follows it is the match report's prefab (an asset, not a part of this one).
             Set(result, "popup", Resources.Load<GameObject>(nameof(MatchReportNewPopup)).GetComponent<BasePopup>());
             Deepen(result.gameObject);
@@ -146,18 +140,16 @@ namespace Host
             // A finished cup's result: the reward's label, amounts and icons in the reward group (hidden without a reward),
             // the button's label on it.
             var cupResult = Popup<CupResultPopup>();
-            Into(cupResult, "rewardGroup", "rewardText", "moneyText", "tokenText", "healthText", "moraleText", "restsText",
+            Under(cupResult, "rewardGroup", "rewardText", "moneyText", "tokenText", "healthText", "moraleText", "restsText",
                 "moneyIcon", "tokenIcon", "healthIcon", "moraleIcon", "restsIcon", "tokenSpace", "healthSpace", "moraleSpace", "restsSpace");
-            Into(cupResult, "button", "buttonText");
+            Under(cupResult, "button", "buttonText");
 
             // The scoreboard: its rows in the scroll view's content, the row template under a hidden holder.
             var board = Popup<CupLeaderBoardPopup>();
             var scroll = Field<ScrollRect>(board, "scrollRect");
             scroll.content = Field<RectTransform>(board, "scrollRectContent");
             scroll.content.SetParent(scroll.transform, false);
-            var rows = Node(board, "templates");
-            rows.SetActive(false);
-            Field<Component>(board, "cupLeaderBoardNode").transform.SetParent(rows.transform, false);
+            Templates(board, "cupLeaderBoardNode");
             // The player's own row pinned at the top and at the bottom of the view (shown while that row is scrolled past them).
             ((RectTransform)Part(board, "cupLeaderBoardUpNode")).anchoredPosition = new Vector2(0, 500);
             ((RectTransform)Part(board, "cupLeaderBoardDownNode")).anchoredPosition = new Vector2(0, -500);
@@ -166,25 +158,13 @@ namespace Host
             // The tired and the injured players: the row template under a hidden holder.
             foreach (var players in new BasePopup[] { Popup<CupTiredPlayerPopup>(), Popup<CupInjuredPlayerPopup>() })
             {
-                var holder = Node(players, "templates");
-                holder.SetActive(false);
-                var row = Part(players, "playerNode");
-                row.SetParent(holder.transform, false);
-                row.gameObject.AddComponent<Button>();
+                Templates(players, "playerNode");
+                Part(players, "playerNode").gameObject.AddComponent<Button>();
                 Deepen(players.gameObject);
             }
             // A tired row's condition bar colours, from full (0) to spent (4).
             Engine.SetField(Field<TrainingTiredPlayerNode>(Popup<CupTiredPlayerPopup>(), "playerNode"), "conditionColor",
-                new List<Color> { Color.green, Color.Lerp(Color.green, Color.yellow, 0.5f), Color.yellow, Color.Lerp(Color.yellow, Color.red, 0.5f), Color.red });
+                ConditionColours());
         }
-
-        /// <summary>Puts parts of a prefab (its fields, by name) under the group (a field too) that holds them.</summary>
-        static void Into(Component owner, string group, params string[] parts)
-        {
-            foreach (var part in parts) Part(owner, part).SetParent(Part(owner, group), false);
-        }
-
-        /// <summary>The object a field of the prefab points at (a GameObject or a component).</summary>
-        static Transform Part(Component owner, string field) => Field<Object>(owner, field) is GameObject g ? g.transform : Field<Component>(owner, field).transform;
     }
 }

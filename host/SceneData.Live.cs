@@ -77,22 +77,22 @@ namespace Host
             {
                 var score = Field<RectTransform>(match, "scoreDescriptionGroup" + side);
                 score.gameObject.AddComponent<Animator>();
-                MatchMove(score, match, "batter1Content" + side, "batter2Content" + side, "batter1animate" + side, "batter2animate" + side, "bowlerContent" + side);
+                Move(score, match, "batter1Content" + side, "batter2Content" + side, "batter1animate" + side, "batter2animate" + side, "bowlerContent" + side);
                 foreach (var player in new[] { "batter1Content", "batter2Content", "bowlerContent" })
                 {
                     var area = Node(Field<RectTransform>(match, player + side), "ScoreArea");
                     foreach (var text in new[] { "NameText", "BallText", "RunsText", "ScoreText" }) Child<Text>(area.transform, text);
                 }
             }
-            MatchMove(Field<RectTransform>(match, "followBallGroup"), match, "followBallText", "followBallDescriptionText", "runToWinText");
+            Move(Field<RectTransform>(match, "followBallGroup"), match, "followBallText", "followBallDescriptionText", "runToWinText");
             Field<Text>(match, "textStatus").gameObject.AddComponent<Animator>();
-            MatchTemplates(match, "textStatus");
+            Templates(match, "textStatus");
 
             var stats = page.GetComponentInChildren<LiveStatisticsContent>(true);
             var figures = Field<RectTransform>(stats, "statContent");
-            MatchMove(figures, stats, "overStatus", "runsTitle", "boundary4Title", "boundary6Title", "avgBatStrikeRateStatTitle", "avgEconomyRateTitle",
+            Move(figures, stats, "overStatus", "runsTitle", "boundary4Title", "boundary6Title", "avgBatStrikeRateStatTitle", "avgEconomyRateTitle",
                 "wicketsTakenStatTitle", "extrasStatTitle", "ThirtiesStatTitle", "centuriesStatTitle", "runRateStatTitle");
-            MatchMove(Field<RectTransform>(stats, "unavailableContent"), stats, "unavailableContentText");
+            Move(Field<RectTransform>(stats, "unavailableContent"), stats, "unavailableContentText");
             figures.gameObject.SetActive(false);
             // The fans' parking notice shows only when the code finds the parking short.
             Field<TextMeshProUGUI>(page.GetComponentInChildren<FanContent>(true), "noticeText").gameObject.SetActive(false);
@@ -110,9 +110,9 @@ namespace Host
             }
 
             var highlights = page.GetComponentInChildren<MatchHighlightsContent>(true);
-            MatchTemplates(Field<ReportHighlightsNode>(highlights, "reportHighlightsNode"),
+            Templates(Field<ReportHighlightsNode>(highlights, "reportHighlightsNode"),
                 "highlightWicketDownEventNode", "highlightGetScoreEventNode", "highlightSubstitutionEventNode", "highlightInjuryEventNode");
-            MatchTemplates(highlights, "reportHighlightsNode");
+            Templates(highlights, "reportHighlightsNode");
             Deepen(page.gameObject);
             Labels(page.gameObject);
         }

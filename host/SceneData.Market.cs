@@ -30,9 +30,7 @@ namespace Host
             if (popup.GetComponent<ToggleGroup>() != null) return;
             var group = popup.gameObject.AddComponent<ToggleGroup>();
             foreach (var tab in new[] { "cashToggle", "healthPackToggle", "moraleToggle", "restPackToggle" }) Field<Toggle>(popup, tab).group = group;
-            var templates = Node(popup, "templates");
-            templates.SetActive(false);
-            Field<ItemPackNode>(popup, "packageNode").transform.SetParent(templates.transform, false);
+            Templates(popup, "packageNode");
         }
 
         /// <summary>
@@ -72,24 +70,22 @@ namespace Host
                     group.AddComponent<LayoutElement>();
             // Each state's parts sit in the group that the code shows for that state; the speed-up confirm (a part of the
             // construction state) shows when asked.
-            Transform Part(string field) => Field<Object>(popup, field) is GameObject g ? g.transform : Field<Component>(popup, field).transform;
-            void Into(string group, params string[] parts) { foreach (var part in parts) Part(part).SetParent(Part(group), false); }
-            Into("subtitle_currentLvGroup", "tx_currentLv", "tx_currentLv_name");
-            Into("subtitle_nextLvGroup", "tx_nextLv", "tx_nextLv_name");
-            Into("currentLv_itemsGroup", "tx_currentLv_giveitems");
-            Into("currentLv_itemsBarGroup", "bar_currentLv_giveitems");
-            Into("currentLv_buttonGroup", "bt_currentLv_upgrade");
-            Into("currentLv_buildingDetailGroup", "tx_currentLv_detail");
-            Into("currentLv_buildingDetailPictureGroup", "tx_currentLv_detailPicture", "img_currentLv");
-            Into("currentLvRect", "currentLv_itemsGroup", "currentLv_itemsBarGroup", "currentLv_buttonGroup", "currentLv_nobuttonGroup",
+            Under(popup, "subtitle_currentLvGroup", "tx_currentLv", "tx_currentLv_name");
+            Under(popup, "subtitle_nextLvGroup", "tx_nextLv", "tx_nextLv_name");
+            Under(popup, "currentLv_itemsGroup", "tx_currentLv_giveitems");
+            Under(popup, "currentLv_itemsBarGroup", "bar_currentLv_giveitems");
+            Under(popup, "currentLv_buttonGroup", "bt_currentLv_upgrade");
+            Under(popup, "currentLv_buildingDetailGroup", "tx_currentLv_detail");
+            Under(popup, "currentLv_buildingDetailPictureGroup", "tx_currentLv_detailPicture", "img_currentLv");
+            Under(popup, "currentLvRect", "currentLv_itemsGroup", "currentLv_itemsBarGroup", "currentLv_buttonGroup", "currentLv_nobuttonGroup",
                 "currentLv_buildingDetailGroup", "currentLv_buildingDetailPictureGroup");
-            Into("currentLvGroup", "currentLvRect");
-            Into("nextLvGroup", "tx_nextLv_detail", "tx_nextLv_building", "tx_nextLv_timebuilding", "tx_nextLv_requireLv", "tx_nextLv_price",
+            Under(popup, "currentLvGroup", "currentLvRect");
+            Under(popup, "nextLvGroup", "tx_nextLv_detail", "tx_nextLv_building", "tx_nextLv_timebuilding", "tx_nextLv_requireLv", "tx_nextLv_price",
                 "img_nextLv", "bt_nextLv_cancel", "bt_nextLv_buy", "bt_nextLv_back");
-            Into("underConstructionGroup", "tx_construct_detail", "tx_construct_timebuilding", "tx_construct_speedupPrice", "bar_construct_time", "bt_construct_speedup",
+            Under(popup, "underConstructionGroup", "tx_construct_detail", "tx_construct_timebuilding", "tx_construct_speedupPrice", "bar_construct_time", "bt_construct_speedup",
                 "confirmSpeedUp_PopupGroup");
-            Into("confirmSpeedUp_PopupGroup", "canvas_confirmSpeedUpPopup", "tx_confirmSpeedUpPopup", "bt_confirmSpeedUpPopup_cancel", "bt_confirmSpeedUpPopup_confirm");
-            Part("confirmSpeedUp_PopupGroup").gameObject.SetActive(false);
+            Under(popup, "confirmSpeedUp_PopupGroup", "canvas_confirmSpeedUpPopup", "tx_confirmSpeedUpPopup", "bt_confirmSpeedUpPopup_cancel", "bt_confirmSpeedUpPopup_confirm");
+            Part(popup, "confirmSpeedUp_PopupGroup").gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -204,11 +200,11 @@ namespace Host
                 content.SetActive(false);
             }
             // The skill and contract values the popup fills sit in their tabs.
-            Under(Field<RectTransform>(popup, "skillsContent"), popup, "battingText", "dexterityText", "decisionMakingText", "anticipationText",
+            Move(Field<RectTransform>(popup, "skillsContent"), popup, "battingText", "dexterityText", "decisionMakingText", "anticipationText",
                 "battingCreativityText", "battingAveragePercentText", "battingAverageRatingText", "bowlingText", "catchingText", "divingText",
                 "bowlCreativityText", "throwingText", "fieldingAveragePercentText", "fieldingAverageRatingText", "strengthText", "speedText",
                 "staminaText", "reactionText", "communicationText", "physicalAveragePercentText", "physicalAverageRatingText");
-            Under(Field<RectTransform>(popup, "contractContent"), popup, "contractText", "marketValueText", "seasonWageText");
+            Move(Field<RectTransform>(popup, "contractContent"), popup, "contractText", "marketValueText", "seasonWageText");
             Child<PlayerViewTrainerContent>(Field<RectTransform>(popup, "trainerContent"));
             Child<PlayerViewOffersContent>(Field<RectTransform>(popup, "offerContent"));
             Engine.SetField(popup, "starImages", Enumerable.Range(1, 5).Select(i => Child<Image>(popup, "star" + i)).ToList());
@@ -250,16 +246,16 @@ namespace Host
             var edit = Field<RectTransform>(description, "editNamePopup");
             Set(description, "confirmEditNameButton", Field<Button>(popup, "ConfirmEditNameButton"));
             Set(description, "cancelEditNameButton", Field<Button>(popup, "CancelEditNameButton"));
-            Under(edit, popup, "EditFirstNameInputField", "EditLastNameInputField", "EditPlayerNumberInputField", "EditNationalityDropDown",
+            Move(edit, popup, "EditFirstNameInputField", "EditLastNameInputField", "EditPlayerNumberInputField", "EditNationalityDropDown",
                 "ConfirmEditNameButton", "CancelEditNameButton", "numberTextTitle", "nameTextTitle", "lastNameTextTitle", "nationalityTextTitle", "numberWarningText");
-            Under(edit, description, "confirmIconGroup", "confirmTokenAmountText");
+            Move(edit, description, "confirmIconGroup", "confirmTokenAmountText");
 
             var rolePause = Field<RectTransform>(description, "rolePausePopup");
             var specialityPause = Field<RectTransform>(description, "specialityPausePopup");
             Child<TextMeshProUGUI>(Node(rolePause, "TextGroup").transform, "QuestionText");
             Child<TextMeshProUGUI>(specialityPause, "QuestionText");
-            Under(rolePause, description, "confirmPauseRoleButton", "cancelPauseRoleButton");
-            Under(specialityPause, description, "confirmPauseSpecilityButton", "cancelPauseSpecialityButton");
+            Move(rolePause, description, "confirmPauseRoleButton", "cancelPauseRoleButton");
+            Move(specialityPause, description, "confirmPauseSpecilityButton", "cancelPauseSpecialityButton");
 
             var roleSelect = Field<NMPlayerViewRoleSelect>(description, "nm_roleSelect");
             Set(description, "nm_roleSelectPopup", roleSelect.transform);
@@ -277,25 +273,25 @@ namespace Host
                 var toggle = Child<Toggle>(specialitySelect, s.Item1.ToString());
                 toggle.group = group;
                 Engine.Wire(toggle.onValueChanged, specialitySelect, "SetApplyButtonState");
-                Under(toggle, specialitySelect, s.Item3);
+                Move(toggle, specialitySelect, s.Item3);
                 return new NMPlayerViewSpecialitySelect.SpecialityToggle { toggle = toggle, icon = Art<Sprite>("spec_" + s.Item1), spec = s.Item1, role = s.Item2 };
             }).ToList());
 
             // The progress of a role or speciality in training, with its pause button.
-            Under(Field<RectTransform>(description, "nm_pauseRolesGroup"), description, "nm_rolesProgressBar", "nm_rolesProgressText", "nm_rolesNameProgressText",
+            Move(Field<RectTransform>(description, "nm_pauseRolesGroup"), description, "nm_rolesProgressBar", "nm_rolesProgressText", "nm_rolesNameProgressText",
                 "nm_rolesProgressPauseButton", "nm_pauseRolesButton", "nm_rolePauseGroup");
-            Under(Field<RectTransform>(description, "nm_pauseSpecialityGroup"), description, "nm_specialityProgressBar", "nm_specialityProgressText",
+            Move(Field<RectTransform>(description, "nm_pauseSpecialityGroup"), description, "nm_specialityProgressBar", "nm_specialityProgressText",
                 "nm_specialityProgressPauseButton", "nm_pauseSpecialityButton", "nm_specialityPauseGroup");
-            Under(Field<GameObject>(description, "old_Role_group").transform, description, "roleSelect", "addRolesButton", "pauseRolesButton", "roleSelectPopup",
+            Move(Field<GameObject>(description, "old_Role_group").transform, description, "roleSelect", "addRolesButton", "pauseRolesButton", "roleSelectPopup",
                 "applySelectRoleButton", "pauseRolesGroup", "playerRole1", "playerRole1Text", "playerRole2", "playerRole2Text", "rolesProgressBar",
                 "rolesProgressText", "rolesNameProgressText", "rolesProgressPauseButton");
-            Under(Field<GameObject>(description, "old_Spec_group").transform, description, "specialitySelect", "addSpecialityButton", "pauseSpecialityButton",
+            Move(Field<GameObject>(description, "old_Spec_group").transform, description, "specialitySelect", "addSpecialityButton", "pauseSpecialityButton",
                 "specialitySelectPopup", "applySelectSpecialityButton", "pauseSpecialityGroup", "playerSpecialability", "specialityProgressBar",
                 "specialityProgressText", "specialityNameProgressText", "specialityProgressPauseButton", "old_noneSpecialabilityText");
             // The tooltips, in their popups.
-            Under(Field<RectTransform>(description, "tooltipGroup"), description, "tooltipText");
-            Under(Field<GameObject>(description, "tooltipRolePopup").transform, description, "tooltipRoleText");
-            Under(Field<GameObject>(description, "tooltipSpecPopup").transform, description, "tooltipSpecText");
+            Move(Field<RectTransform>(description, "tooltipGroup"), description, "tooltipText");
+            Move(Field<GameObject>(description, "tooltipRolePopup").transform, description, "tooltipRoleText");
+            Move(Field<GameObject>(description, "tooltipSpecPopup").transform, description, "tooltipSpecText");
             // Popups closed until their button is tapped.
             foreach (var closed in new Component[] { edit, rolePause, specialityPause, roleSelect, specialitySelect, Field<RectTransform>(description, "tooltipGroup"),
                 Field<GameObject>(description, "tooltipRolePopup").transform, Field<GameObject>(description, "tooltipSpecPopup").transform })
@@ -324,21 +320,11 @@ namespace Host
             {
                 var part = Field<RectTransform>(contract, group.Key);
                 part.gameObject.AddComponent<Animator>();
-                Under(part, contract, group.Value);
+                Move(part, contract, group.Value);
                 part.gameObject.SetActive(false);
             }
             foreach (var button in new[] { "renewButton", "sellAtAuctionButton", "sellNowButton", "sellNowConfirmButton", "sellNowCancelButton" })
                 Child<Text>(Field<Button>(contract, button), "Text");
-        }
-
-        /// <summary>Puts the objects that fields of a component name under a part of the prefab.</summary>
-        static void Under(Component part, Component owner, params string[] fields)
-        {
-            foreach (var field in fields)
-            {
-                var value = Field<Object>(owner, field);
-                (value as GameObject ?? ((Component)value).gameObject).transform.SetParent(part.transform, false);
-            }
         }
 
         /// <summary>A popup's template, as UIManager loads it (by name, as a GameObject).</summary>

@@ -31,7 +31,7 @@ namespace Host
                 }
                 foreach (var tab in preview.GetComponentsInChildren<Toggle>(true)) Child<Text>(tab, "Label");
                 Labels(preview);
-                MatchTemplates(Field<CricketField>(overview, "fieldArea"), "playerPosition");
+                Templates(Field<CricketField>(overview, "fieldArea"), "playerPosition");
                 // Its two tabs, in the tab bar, are one group and switch the views.
                 var popup = preview.GetComponent<MatchPreviewPopup>();
                 var tabs = Field<Component>(popup, "TabBar").gameObject.AddComponent<ToggleGroup>();
@@ -48,7 +48,7 @@ namespace Host
             if (Field<List<RectTransform>>(reward, "ImageGroup").Count == 0)
             {
                 Engine.SetField(reward, "ImageGroup", new[] { "firstPlace", "qualifiedPlace", "disqualifiedPlace" }.Select(n => (RectTransform)Node(reward, n).transform).ToList());
-                MatchMove(Field<RectTransform>(reward, "prizeGroup"), reward, "cashText", "tokenText");
+                Move(Field<RectTransform>(reward, "prizeGroup"), reward, "cashText", "tokenText");
             }
 
             // The report's stadium tab draws each facility at its level (the ground's art; kept if the ground's own data came first).
@@ -84,18 +84,18 @@ namespace Host
                 Engine.Wire(toggle.onValueChanged, popup, "SetTabContentStatus");
                 Field<Component>(popup, view).transform.SetParent(Field<RectTransform>(popup, tab + "Content"), false);
             }
-            MatchTemplates(Field<MatchReportOverview>(popup, "matchReportOverview"), "reportStickerPregressNode");
-            MatchTemplates(Field<MatchReportScoreboard>(popup, "matchReportScoreboard"), "scoreboardInningNode", "scoreboardPlayerNode", "scoreboardSummaryNode");
-            MatchTemplates(Field<MatchReportPerformance>(popup, "matchReportPerformance"), "reportPerformanceNode");
+            Templates(Field<MatchReportOverview>(popup, "matchReportOverview"), "reportStickerPregressNode");
+            Templates(Field<MatchReportScoreboard>(popup, "matchReportScoreboard"), "scoreboardInningNode", "scoreboardPlayerNode", "scoreboardSummaryNode");
+            Templates(Field<MatchReportPerformance>(popup, "matchReportPerformance"), "reportPerformanceNode");
             // A player's card: its two faces in the content that flips, the figures on the front and the comments on the
             // back; a colour per rating band (5 to 10), and the comment rows in the comments' content.
             var performance = Field<ReportPerformanceNode>(Field<MatchReportPerformance>(popup, "matchReportPerformance"), "reportPerformanceNode");
             var content = Field<GameObject>(performance, "content").transform;
-            MatchMove(content, performance, "frontCard", "backCard");
-            MatchMove(Field<GameObject>(performance, "frontCard").transform, performance, "nameTitleText", "nameTitleBg", "numberText", "statusImage", "mvpCrownImage",
+            Move(content, performance, "frontCard", "backCard");
+            Move(Field<GameObject>(performance, "frontCard").transform, performance, "nameTitleText", "nameTitleBg", "numberText", "statusImage", "mvpCrownImage",
                 "mvpBgImage", "flipFrontCardButton", "ratingText", "titleValue1Text", "value1Text", "titleValue2Text", "value2Text");
-            MatchMove(Field<GameObject>(performance, "backCard").transform, performance, "flipBackCardButton", "commentView", "noComment");
-            MatchMove(Field<RectTransform>(performance, "commentView"), performance, "commentContent");
+            Move(Field<GameObject>(performance, "backCard").transform, performance, "flipBackCardButton", "commentView", "noComment");
+            Move(Field<RectTransform>(performance, "commentView"), performance, "commentContent");
             Engine.SetField(performance, "ratingColors", new[] { Color.red, Color.yellow, Color.white, Color.green, Color.blue });
             var comments = Field<RectTransform>(performance, "commentContent");
             Engine.SetField(performance, "commentUIs", Enumerable.Range(1, 5).Select(i =>
@@ -104,9 +104,9 @@ namespace Host
                 return new ReportPerformanceNode.CommentUI { commentGroup = row, icon_front = Child<Image>(row, "icon_front"), icon_back = Child<Image>(row, "icon_back"), info = Child<TextMeshProUGUI>(row, "info") };
             }).ToArray());
             var highlights = Field<MatchHighlightsContent>(popup, "matchHighlightsContent");
-            MatchTemplates(Field<ReportHighlightsNode>(highlights, "reportHighlightsNode"),
+            Templates(Field<ReportHighlightsNode>(highlights, "reportHighlightsNode"),
                 "highlightWicketDownEventNode", "highlightGetScoreEventNode", "highlightSubstitutionEventNode", "highlightInjuryEventNode");
-            MatchTemplates(highlights, "reportHighlightsNode");
+            Templates(highlights, "reportHighlightsNode");
             Labels(popup.gameObject);
         }
 
@@ -134,7 +134,7 @@ namespace Host
             foreach (var part in new Component[] { row.matchDateText, row.matchTimeText, row.iconEdit }) part.transform.SetParent(row.dateNormalGroup, false);
             row.editIcon.transform.SetParent(row.iconEdit, false);
             row.result.gameObject.AddComponent<TextMeshProUGUI>();
-            MatchTemplates(fixtures, "WeekRowPrefab", "MatchRowPrefab");
+            Templates(fixtures, "WeekRowPrefab", "MatchRowPrefab");
             Deepen(fixtures.gameObject);
         }
 
@@ -149,18 +149,18 @@ namespace Host
         {
             HomeCard(preview, new[] { "titleText" }, "matchNotExistBadge", "preseasonDescriptionText");
             HomeCard(report, new[] { "titleText", "titleCompetitiveText" }, "matchReportUnavailableText");
-            MatchMove(Field<RectTransform>(season, "dayGroup"), season, "currentDay");
-            MatchMove(Field<RectTransform>(season, "leagueGroup"), season, "dayGroup", "currentPositionText", "currentThText", "currentTitleText", "GoToLeagueButton", "leagueTitleText");
+            Move(Field<RectTransform>(season, "dayGroup"), season, "currentDay");
+            Move(Field<RectTransform>(season, "leagueGroup"), season, "dayGroup", "currentPositionText", "currentThText", "currentTitleText", "GoToLeagueButton", "leagueTitleText");
 
             var popup = Field<RectTransform>(preview, "preparationPopup");
-            MatchMove(popup, preview, "preparationTitleText", "restPreparationGroup", "squadPreparationGroup", "moralePreparationGroup", "healthPreparationGroup");
-            MatchMove(Field<RectTransform>(preview, "squadPreparationGroup"), preview, "squadText", "ordersButton");
+            Move(popup, preview, "preparationTitleText", "restPreparationGroup", "squadPreparationGroup", "moralePreparationGroup", "healthPreparationGroup");
+            Move(Field<RectTransform>(preview, "squadPreparationGroup"), preview, "squadText", "ordersButton");
             foreach (var need in new[] { "rest", "morale", "health" })
             {
                 var group = Field<RectTransform>(preview, need + "PreparationGroup");
-                MatchMove(group, preview, need + "Text", need + "Button", need + "ButtonText");
+                Move(group, preview, need + "Text", need + "Button", need + "ButtonText");
                 var confirm = (RectTransform)Node(group, need + "Confirm").transform;
-                MatchMove(confirm, preview, need + "ConfirmText", need + "PopupText", need + "ConfirmButton", need + "CancelButton");
+                Move(confirm, preview, need + "ConfirmText", need + "PopupText", need + "ConfirmButton", need + "CancelButton");
                 confirm.gameObject.SetActive(false);
                 Engine.Wire(Field<Button>(preview, need + "Button").onClick, preview, "ShowPopup", confirm);
                 foreach (var close in new[] { "ConfirmButton", "CancelButton" }) Engine.Wire(Field<Button>(preview, need + close).onClick, preview, "HidePopup", confirm);
@@ -171,28 +171,10 @@ namespace Host
         /// <summary>A home card: the no-match parts under matchNotExistContent, the rest (but its titles and state objects) under matchExistContent.</summary>
         static void HomeCard(Component card, string[] titles, params string[] noMatch)
         {
-            MatchMove(Field<RectTransform>(card, "matchNotExistContent"), card, noMatch);
+            Move(Field<RectTransform>(card, "matchNotExistContent"), card, noMatch);
             var exist = Field<RectTransform>(card, "matchExistContent");
             foreach (var part in Enumerable.Range(0, card.transform.childCount).Select(card.transform.GetChild).ToArray())
                 if (!titles.Concat(new[] { "matchExistContent", "matchNotExistContent", "loadingContent" }).Contains(part.name)) part.SetParent(exist, false);
-        }
-
-        /// <summary>The objects of owner's fields, moved under parent.</summary>
-        static void MatchMove(Transform parent, Component owner, params string[] fields)
-        {
-            foreach (var field in fields)
-            {
-                var part = Field<Object>(owner, field);
-                (part as GameObject ?? ((Component)part).gameObject).transform.SetParent(parent, false);
-            }
-        }
-
-        /// <summary>The row and part templates that owner's code copies, kept as prefab assets are: active, under an inactive holder.</summary>
-        static void MatchTemplates(Component owner, params string[] fields)
-        {
-            var holder = owner.transform.Find("templates") ?? Node(owner, "templates").transform;
-            holder.gameObject.SetActive(false);
-            MatchMove(holder, owner, fields);
         }
 
         /// <summary>
@@ -213,11 +195,11 @@ namespace Host
             var matches = Child<LeagueMatchContent>(pages);
             Child<TextMeshProUGUI>(Field<GameObject>(matches, "weekRow").transform, "Text");
             var matchRow = Field<LeagueMatchRowNode>(matches, "matchRow");
-            MatchMove(Field<RectTransform>(matchRow, "normalGroup"), matchRow, "resultText", "homeTeamStatus", "awayTeamStatus");
-            MatchTemplates(matches, "weekRow", "matchRow");
+            Move(Field<RectTransform>(matchRow, "normalGroup"), matchRow, "resultText", "homeTeamStatus", "awayTeamStatus");
+            Templates(matches, "weekRow", "matchRow");
             var standings = Child<LeagueStandingContent>(pages);
             var row = Field<RectTransform>(standings, "standingNode").gameObject.AddComponent<LeagueStandingNode>();
-            MatchTemplates(standings, "standingNode");
+            Templates(standings, "standingNode");
             var form = Field<RectTransform>(row, "formGroup");
             for (int i = 0; i < 5; i++) Child<TextMeshProUGUI>(Child<Image>(form, "form" + i), "Text");
             Engine.SetField(row, "formString", new List<string> { "W", "D", "L", "-" });

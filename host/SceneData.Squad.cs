@@ -49,12 +49,9 @@ namespace Host
             Engine.SetField(dragged, "_playerEntity", dragged.GetComponent<PlayerEntity>());
             // A row's condition bar colours, from full (0) to spent (4).
             Engine.SetField(table.transform.Find("squadPlayerNode").GetComponent<SquadPlayerNode>(), "conditionColor",
-                new List<Color> { Color.green, Color.Lerp(Color.green, Color.yellow, 0.5f), Color.yellow, Color.Lerp(Color.yellow, Color.red, 0.5f), Color.red });
+                ConditionColours());
             // The row and shirt templates are kept in an inactive holder, as prefab assets are.
-            var templates = Node(table, "templates");
-            templates.SetActive(false);
-            foreach (var template in new[] { "squadPlayerNode", "playerEntityPrefab", "shirtTemplatePrefab" })
-                table.transform.Find(template).SetParent(templates.transform, false);
+            Templates(table, "squadPlayerNode", "playerEntityPrefab", "shirtTemplatePrefab");
 
             var tactics = squad.TacticPage = Child<TacticPage>(squad);
             var mentality = new List<TacticOptions> { TacticOptions.VeryOffensive, TacticOptions.Offensive, TacticOptions.Normal, TacticOptions.Defensive, TacticOptions.VeryDefensive };
@@ -93,9 +90,7 @@ namespace Host
             columns.Mapping = new List<TablePage.NodeType> { TablePage.NodeType.General, TablePage.NodeType.Contract, TablePage.NodeType.Fame, TablePage.NodeType.Stats };
             columns.Dropdown.AddOptions(columns.Mapping.Select(m => m.ToString()).ToList());
             var columnRows = Field<SquadTableContent>(columns, "squadContent");
-            var columnTemplates = Node(columnRows, "templates");
-            columnTemplates.SetActive(false);
-            Field<Component>(columnRows, "playerNode").transform.SetParent(columnTemplates.transform, false);
+            Templates(columnRows, "playerNode");
             Child<SaveSquadPanel>(squad);
             foreach (var popup in new[] { "StatusPopup", "successfulPopup" })
                 Child<TextMeshProUGUI>(squad.transform.Find(popup), "Text");
@@ -104,6 +99,9 @@ namespace Host
                 if (toggle.GetComponentInChildren<TMP_Text>(true) == null) Child<TextMeshProUGUI>(toggle, "Text");
             Labels(squad.gameObject);
         }
+
+        /// <summary>A row's condition bar colours, from full (0) to spent (4).</summary>
+        static List<Color> ConditionColours() => new List<Color> { Color.green, Color.Lerp(Color.green, Color.yellow, 0.5f), Color.yellow, Color.Lerp(Color.yellow, Color.red, 0.5f), Color.red };
 
         /// <summary>A spot on the field: its image and group, its label, and its glow, hit and no-place marks.</summary>
         static FieldPosition Spot(FieldArea area, string name)

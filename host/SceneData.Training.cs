@@ -70,15 +70,15 @@ namespace Host
 
             // The main page: the amounts in the groups shown when there is one, the quick programs' buttons in their popup, the
             // reward button (an Image, its tap wired to RewardButtonAction) holding its ray and badge, the tooltip hidden.
-            TrainingInto(main, "playersAmountGroup", "playersAmountText");
-            TrainingInto(main, "drillsAmountGroup", "drillsAmountText");
-            TrainingInto(main, "quickTrainingContent", "quickTrainingLightButton", "quickTrainingMediumButton", "quickTrainingHeavyButton");
+            Under(main, "playersAmountGroup", "playersAmountText");
+            Under(main, "drillsAmountGroup", "drillsAmountText");
+            Under(main, "quickTrainingContent", "quickTrainingLightButton", "quickTrainingMediumButton", "quickTrainingHeavyButton");
             var reward = Field<Button>(main, "rewardButton");
             reward.gameObject.AddComponent<Image>();
             Engine.Wire(reward.onClick, main, nameof(TrainingMainContent.RewardButtonAction));
-            TrainingInto(main, "RewardButtonNotification", "NotificationText");
-            TrainingInto(main, "rewardButton", "RewardButtonRay", "RewardButtonNotification");
-            TrainingInto(main, "ToolTipGroup", "ToolTipText");
+            Under(main, "RewardButtonNotification", "NotificationText");
+            Under(main, "rewardButton", "RewardButtonRay", "RewardButtonNotification");
+            Under(main, "ToolTipGroup", "ToolTipText");
             Field<RectTransform>(main, "ToolTipGroup").gameObject.SetActive(false);
 
             // Select players: the players' table scrolls, the Batting sort button, the select-all toggle sets every row.
@@ -125,7 +125,7 @@ namespace Host
                 slot.anchoredPosition = new Vector2(200 * (i - 1), -300);
                 return slot;
             }).ToArray());
-            var dragged = TrainingHidden(Field<TrainingSelectDrillsNode>(drills, "drillNode"));
+            var dragged = Template(Field<TrainingSelectDrillsNode>(drills, "drillNode"));
             dragged.gameObject.AddComponent<CanvasGroup>();
             TrainingNone(dragged, "drillCard");
 
@@ -150,7 +150,7 @@ namespace Host
                 var drill = Child<StartTrainingDrillNode>(start, "drill" + i);
                 drill.gameObject.AddComponent<Animator>();
                 Field<RectTransform>(drill, "Content").gameObject.AddComponent<VerticalLayoutGroup>();
-                var row = TrainingHidden(Field<RectTransform>(drill, "attributeNode"));
+                var row = Template(Field<RectTransform>(drill, "attributeNode"));
                 row.gameObject.AddComponent<HorizontalLayoutGroup>();
                 row.gameObject.AddComponent<Animator>();
                 Child<TextMeshProUGUI>(row, "Text");
@@ -171,7 +171,7 @@ namespace Host
             physioRow.gameObject.AddComponent<Image>();
             Field<RectTransform>(physioRow, "restAmountGroup").gameObject.AddComponent<Image>();
             TrainingSort(physio, "tableButtonList", SortButtonType.Condition);
-            TrainingInto(physio, "hireContent", "hireButton", "hireCancelButton", "hireDescriptionText", "hireValueText", "VdoButton");
+            Under(physio, "hireContent", "hireButton", "hireCancelButton", "hireDescriptionText", "hireValueText", "VdoButton");
         }
 
         /// <summary>The popups of the training page: tired players, the report, the reward; and the star-up popup's stars.</summary>
@@ -191,9 +191,9 @@ namespace Host
             TrainingTable(report, "tableContent");
             TrainingSort(report, "sortingList", SortButtonType.Custom);
             var performance = Field<UINodePerformance>(TrainingRow(Field<TrainingReportNode>(report, "playerNode")), "uiNodePerformance");
-            TrainingInto(performance, "performanceAttributeGroup", "attributes1Text", "attributes2Text", "moreText");
-            TrainingInto(performance, "performanceRolesGroup", "oldRoleGroup", "newRoleGroup", "rolePercentText", "roleBarProgress", "roleProgressText");
-            TrainingInto(performance, "performanceSpecialtyGroup", "oldSpecGroup", "newSpecGroup", "specialityBarProgress", "specialityProgressText", "specialityPercentText");
+            Under(performance, "performanceAttributeGroup", "attributes1Text", "attributes2Text", "moreText");
+            Under(performance, "performanceRolesGroup", "oldRoleGroup", "newRoleGroup", "rolePercentText", "roleBarProgress", "roleProgressText");
+            Under(performance, "performanceSpecialtyGroup", "oldSpecGroup", "newSpecGroup", "specialityBarProgress", "specialityProgressText", "specialityPercentText");
             Engine.SetField(report, "drillNodeGroups", Enumerable.Range(1, TrainingBonuses).Select(i =>
             {
                 var node = Node(report, "drill" + i).transform;
@@ -210,10 +210,10 @@ namespace Host
                 Engine.Wire(card.gameObject.AddComponent<Toggle>().onValueChanged, rewardPopup, nameof(TrainingRewardPopup.SetToggleState));
                 card.gameObject.AddComponent<Animator>();
                 Engine.SetField(card, "RewardSpriteList", new[] { "Cash", "HealthPack", "MoralePack", "RestPack", "Token" }.Select(r => Art<Sprite>("reward" + r)).ToList());
-                TrainingInto(card, "container", "sponsorLogo", "rewardIcon", "rewardReflect", "rewardAmountText", "sponsorNameText");
+                Under(card, "container", "sponsorLogo", "rewardIcon", "rewardReflect", "rewardAmountText", "sponsorNameText");
                 return card;
             }).ToList());
-            TrainingHidden(Field<SponsorCardNode>(rewardPopup, "cardTemplate")).gameObject.AddComponent<Animator>();
+            Template(Field<SponsorCardNode>(rewardPopup, "cardTemplate")).gameObject.AddComponent<Animator>();
         }
 
         /// <summary>A table's content inside the ScrollRect the code scrolls.</summary>
@@ -236,27 +236,9 @@ namespace Host
         static T TrainingRow<T>(T row) where T : Component
         {
             if (row.GetComponent<Button>() == null) row.gameObject.AddComponent<Button>();
-            Engine.SetField(row, "conditionColor", new List<Color> { Color.green, Color.Lerp(Color.green, Color.yellow, 0.5f), Color.yellow, Color.Lerp(Color.yellow, Color.red, 0.5f), Color.red });
-            return TrainingHidden(row);
+            Engine.SetField(row, "conditionColor", ConditionColours());
+            return Template(row);
         }
-
-        /// <summary>A template the code copies: an active object under an inactive holder beside it, as a prefab asset is.</summary>
-        static T TrainingHidden<T>(T template) where T : Component
-        {
-            var holder = Node(template.transform.parent, "templates");
-            holder.SetActive(false);
-            template.transform.SetParent(holder.transform, false);
-            return template;
-        }
-
-        /// <summary>The parts (fields of owner) moved into the group (a field of owner) that the code shows and hides.</summary>
-        static void TrainingInto(Component owner, string group, params string[] parts)
-        {
-            foreach (var part in parts) TrainingPart(owner, part).SetParent(TrainingPart(owner, group), false);
-        }
-
-        static Transform TrainingPart(Component owner, string field) =>
-            Field<Object>(owner, field) is GameObject go ? go.transform : Field<Component>(owner, field).transform;
 
         /// <summary>
         /// A field the prefab leaves empty, which the code sets itself: the blank the fill made there is removed and the field

@@ -190,6 +190,36 @@ namespace Host
             return go;
         }
 
+        /// <summary>The object a field of a prefab's component points at (a GameObject or a component), by its transform.</summary>
+        static Transform Part(Component owner, string field) => Field<Object>(owner, field) is GameObject go ? go.transform : Field<Component>(owner, field).transform;
+
+        /// <summary>Puts the objects of owner's fields under parent.</summary>
+        static void Move(Component parent, Component owner, params string[] fields)
+        {
+            foreach (var field in fields) Part(owner, field).SetParent(parent.transform, false);
+        }
+
+        /// <summary>Puts the objects of owner's fields under the object of another of its fields (the group that holds them).</summary>
+        static void Under(Component owner, string group, params string[] parts) => Move(Part(owner, group), owner, parts);
+
+        /// <summary>The row and part templates (owner's fields) that the code copies, kept as prefab assets are: active, under an inactive holder in owner.</summary>
+        static void Templates(Component owner, params string[] fields)
+        {
+            var holder = owner.transform.Find("templates") ?? Node(owner, "templates").transform;
+            holder.gameObject.SetActive(false);
+            Move(holder, owner, fields);
+        }
+
+        /// <summary>A template the code copies, as a prefab asset is: active itself, under an inactive holder beside it.</summary>
+        static T Template<T>(T template) where T : Component
+        {
+            var holder = Node(template.transform.parent, "templates");
+            holder.SetActive(false);
+            template.transform.SetParent(holder.transform, false);
+            template.gameObject.SetActive(true);
+            return template;
+        }
+
         /// <summary>The newest in the scene (an older one kept across scene loads comes first).</summary>
         static T Find<T>() where T : Object => Object.FindObjectsOfType<T>().Last();
 
