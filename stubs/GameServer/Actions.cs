@@ -106,17 +106,24 @@ namespace GameServer
             var club = a.Team.Club;
             if (club.DailyCupRewardData.Count == 0 || club.DailyCupRewardData[0].ValidDate <= World.Now)
             {
-                var day = World.Now.Date;
                 club.CupDailyWin = 0;
-                club.DailyCupRewardData = w.Seed["DailyCupQuests"].AsArray().Select((q, i) =>
-                {
-                    var quest = q.Deserialize<DailyCupReward>(World.Json);
-                    quest.id = World.Id(club.ID + "/quest/" + day.Ticks + "/" + i);
-                    quest.ValidDate = day.AddDays(1);
-                    return quest;
-                }).ToList();
+                a.CupQuests = 0;
+                club.DailyCupRewardData = new List<DailyCupReward> { CupQuest(a) };
             }
             PayCups(a);
+        }
+
+        /// <summary>
+        /// The day's one current cup quest, as the client reads it: the seed's quests in turn (after the last, the first
+        /// again), its wins counted from when it became current.
+        /// </summary>
+        DailyCupReward CupQuest(Account a)
+        {
+            var quests = w.Seed["DailyCupQuests"].AsArray();
+            var quest = quests[a.CupQuests % quests.Count].Deserialize<DailyCupReward>(World.Json);
+            quest.id = World.Id(a.Team.Club.ID + "/quest/" + World.Now.Date.Ticks + "/" + a.CupQuests);
+            quest.ValidDate = World.Now.Date.AddDays(1);
+            return quest;
         }
 
         // ---------------------------------------------------------------- helpers
@@ -379,11 +386,12 @@ namespace GameServer
         int PartsPrice(string kind, string[] parts) =>
             (parts ?? new string[0]).Sum(id => w.Seed[kind]["Parts"].AsObject().SelectMany(x => x.Value.AsArray()).Where(n => (string)n[0] == id).Select(n => (int)n[1]).FirstOrDefault());
 
-        /// <summary>Cup windows run back to back; a cup's ID names its current window.</summary>
+        /// <summary>Cup windows run back to back, each cup's from its OffsetMinutes past the hour; a cup's ID names its current window.</summary>
         List<(Guid Id, string Name, DateTime Start, DateTime End)> CupWindows(DateTime at) =>
             w.Seed["Cups"].AsArray().Select(c =>
             {
-                var start = World.Floor(at, TimeSpan.FromHours((int)c["Hours"]));
+                var offset = TimeSpan.FromMinutes((int?)c["OffsetMinutes"] ?? 0);
+                var start = World.Floor(at - offset, TimeSpan.FromHours((int)c["Hours"])) + offset;
                 var window = (World.Id((string)c["Name"] + "/" + start.Ticks), (string)c["Name"], start, start.AddHours((int)c["Hours"]));
                 w.CupWindows[window.Item1] = (window.Item2, window.Item4);
                 return window;
@@ -1112,7 +1120,8 @@ namespace GameServer
                 var club = a.Team.Club;
                 var quest = club.DailyCupRewardData.FirstOrDefault(q => q.id == G(r, "rewardId"));
                 if (quest == null || quest.CurrentWin < quest.WinsNeeded) return Fail("The quest is not complete");
-                club.DailyCupRewardData.Remove(quest);
+                a.CupQuests++;
+                club.DailyCupRewardData = new List<DailyCupReward> { CupQuest(a) };
                 a.Team.User.goldCoin += quest.Tokens;
                 a.Team.User.money += quest.Cash;
                 a.Team.User.healthPacks += quest.HealthCards;

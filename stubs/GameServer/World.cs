@@ -62,6 +62,7 @@ namespace GameServer
         public int TutorialBuys;
         public int TutorialMatches;
         public HashSet<Guid> PaidCups = new HashSet<Guid>();
+        public int CupQuests;
     }
 
     /// <summary>A played match: the ball-by-ball events and the scorecard drawn from them.</summary>
