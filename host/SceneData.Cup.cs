@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -94,7 +95,10 @@ namespace Host
             Under(rewards, "tutorialgroup", "tutorialYouwinsText");
             Part(rewards, "tutorialgroup").gameObject.SetActive(false);
             Field<Component>(rewards, "tooltip").gameObject.SetActive(false);
-            Field<Component>(rewards, "rewardPop").gameObject.SetActive(false);
+            // The reward pop shows one amount at a time: each label in the group it fades.
+            var pop = Field<CupRewardPop>(rewards, "rewardPop");
+            foreach (var kind in new[] { "token", "money", "health", "morale", "rest" }) Under(pop, kind + "Canvas", kind + "Text");
+            pop.gameObject.SetActive(false);
         }
 
         /// <summary>The news feed: its row template under a hidden holder, the no-feed text in its group.</summary>
@@ -162,6 +166,26 @@ namespace Host
                 Part(players, "playerNode").gameObject.AddComponent<Button>();
                 Deepen(players.gameObject);
             }
+            // The big quest's reward: a cut-scene (a prefab: its ball a template, with the corner marker its wink finds by
+            // name), then the reward panel (its animator's show clip ends in an event to the panel's AnimationFunction),
+            // which holds an icon per reward (cash, token, health, morale, rest) with its amount.
+            var daily = Popup<CupDailyRewardPopup>();
+            var panel = Part(daily, "popupContent");
+            var show = panel.gameObject.AddComponent<Animator>();
+            show.runtimeAnimatorController.Transitions["isShow"] = "Show";
+            show.runtimeAnimatorController.Events["Show"] = nameof(AnimationFunction.Finished);
+            Set(daily, "popupContent_Anim", show);
+            Set(daily, "popup_AnimFunction", panel.gameObject.AddComponent<AnimationFunction>());
+            var icons = new[] { "cash", "token", "health", "morale", "rest" }.Select(kind => Node(panel, kind + "Icon")).ToList();
+            Engine.SetField(daily, "rewardIcon", icons);
+            Engine.SetField(daily, "rewardText", icons.Select(icon => Child<TextMeshProUGUI>(icon.transform, "amountText")).ToList());
+            var cutScene = Child<BatmanCustomAnimation>(daily, "anim_instance");
+            Node(cutScene, "RightDownCornerMarker");
+            Field<GameObject>(cutScene, "ballParent").AddComponent<BallController>();
+            Templates(cutScene, "ballParent");
+            Engine.SetField(daily, "anim_instance", cutScene);
+            Templates(daily, "anim_instance");
+
             // A tired row's condition bar colours, from full (0) to spent (4).
             Engine.SetField(Field<TrainingTiredPlayerNode>(Popup<CupTiredPlayerPopup>(), "playerNode"), "conditionColor",
                 ConditionColours());

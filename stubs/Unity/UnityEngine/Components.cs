@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine (Unity engine): the built-in components the game touches. No rendering, physics
 // or audio: Canvas, CanvasGroup, Camera, Renderer and the rest hold their values; Animator records what it is
-// told (Play, SetTrigger, SetBool) and reports the last played state; AudioSource records play/stop;
+// told (Play, SetTrigger, SetBool), reports the last played state and sends a state's clip-end event; AudioSource records play/stop;
 // raycasts hit nothing.
 using System;
 using System.Collections.Generic;
@@ -138,8 +138,10 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips => new AnimationClip[0];
-        /// <summary>The controller asset's transitions where a trigger leads to a state of another name: trigger → state (scene data).</summary>
+        /// <summary>The controller asset's transitions where a trigger (or a bool set true) leads to a state of another name: parameter → state (scene data).</summary>
         public readonly Dictionary<string, string> Transitions = new Dictionary<string, string>();
+        /// <summary>The animation events at the end of a state's clip: state → the method called on the animator's object (scene data).</summary>
+        public readonly Dictionary<string, string> Events = new Dictionary<string, string>();
     }
 
     public class AnimatorOverrideController : RuntimeAnimatorController
@@ -185,11 +187,24 @@ namespace UnityEngine
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
         public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
-        public void Play(string stateName, int layer, float normalizedTime) { state = stateName; Calls.Add("Play " + stateName); }
-        public void SetTrigger(string name) { triggers.Add(name); state = runtimeAnimatorController != null && runtimeAnimatorController.Transitions.TryGetValue(name, out var to) ? to : name; Calls.Add("SetTrigger " + name); }
+        public void Play(string stateName, int layer, float normalizedTime) { Enter(stateName); Calls.Add("Play " + stateName); }
+        public void SetTrigger(string name) { triggers.Add(name); Enter(runtimeAnimatorController != null && runtimeAnimatorController.Transitions.TryGetValue(name, out var to) ? to : name); Calls.Add("SetTrigger " + name); }
         public void ResetTrigger(string name) { triggers.Remove(name); Calls.Add("ResetTrigger " + name); }
         public bool IsTriggerSet(string name) => triggers.Contains(name);
-        public void SetBool(string name, bool value) { bools[name] = value; Calls.Add($"SetBool {name} {value}"); }
+        public void SetBool(string name, bool value)
+        {
+            bools[name] = value;
+            if (value && runtimeAnimatorController != null && runtimeAnimatorController.Transitions.TryGetValue(name, out var to)) Enter(to);
+            Calls.Add($"SetBool {name} {value}");
+        }
+
+        /// <summary>The state plays; an event at its clip's end reaches the components of this object, as SendMessage does, once the clip has run.</summary>
+        void Enter(string stateName)
+        {
+            state = stateName;
+            if (runtimeAnimatorController != null && runtimeAnimatorController.Events.TryGetValue(stateName, out var method))
+                foreach (var mb in GetComponents<MonoBehaviour>()) StandIn.Engine.AddInvoke(mb, method, CurrentClip().length, 0);
+        }
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
         public void SetFloat(string name, float value) => Calls.Add($"SetFloat {name} {value}");
         public void SetInteger(string name, int value) => Calls.Add($"SetInteger {name} {value}");
