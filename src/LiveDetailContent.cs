@@ -139,11 +139,11 @@ public class LiveDetailContent : MonoBehaviour
     {
     	if(contentToggle.isOn)
         {
-			contentToggle.GetComponentInChildren<Text>().color = enableFontColor;
+			contentToggle.GetComponentInChildren<Text>(true).color = enableFontColor;
         }
         else
         {
-			contentToggle.GetComponentInChildren<Text>().color = disableFontColor;
+			contentToggle.GetComponentInChildren<Text>(true).color = disableFontColor;
 		}
     }
 
