@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -8,18 +6,13 @@ namespace Game.Tests
     /// <summary>The live match (J14) from the start through the host: a league match that is live plays on the live page to its end.</summary>
     public class LiveJobTests : HostSession
     {
-        static string Root([System.Runtime.CompilerServices.CallerFilePath] string path = null) => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(path), "../.."));
-
         static string Score() => Regex.Match(Screen(), "LiveMatchContent/currentBallText (\".*\")").Groups[1].Value;
 
         [Fact]
         public void J14_ALiveMatchPlaysBallByBallToItsReportAndIsConfirmed()
         {
             // The server's settings: live matches last a minute, and the club's next one starts as the server does.
-            var seed = Path.Combine(Path.GetTempPath(), "live-seed-" + Guid.NewGuid().ToString("N") + ".json");
-            var text = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/seed.json"));
-            File.WriteAllText(seed, text.Replace("\"MatchDurationInMinute\": 30", "\"MatchDurationInMinute\": 1"));
-            Start("standin-device", "1.0", "--seed", seed, "--next-match-minutes", "0");
+            Start("standin-device", "1.0", "--seed", Seed("\"MatchDurationInMinute\": 30", "\"MatchDurationInMinute\": 1"), "--next-match-minutes", "0");
             Assert.True(Until(() => InScene("MainScene"), 90), "the log-in did not reach MainScene");
 
             // The live result reaches the live page, shown with the live button; the score moves ball by ball, with commentary.

@@ -40,6 +40,16 @@ namespace Game.Tests
 
         static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = null) => path;
 
+        /// <summary>A copy of the server's seed with its text changed (oldText to newText, in pairs), for a test's own world.</summary>
+        protected static string Seed(params string[] changes)
+        {
+            var text = File.ReadAllText(Path.Combine(Path.GetDirectoryName(SourceFile()), "../../stubs/GameServer/seed.json"));
+            for (int i = 0; i < changes.Length; i += 2) text = text.Replace(changes[i], changes[i + 1]);
+            var seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(seed, text);
+            return seed;
+        }
+
         static bool Listening(int port)
         {
             try { using (new TcpClient("127.0.0.1", port)) return true; }
@@ -63,10 +73,10 @@ namespace Game.Tests
 
         protected static bool InScene(string name) => SceneManager.GetActiveScene().name == name;
 
-        /// <summary>The seeded account logs in and the home page settles.</summary>
-        protected void LogIn()
+        /// <summary>The seeded account logs in (the server started with serverArgs) and the home page settles.</summary>
+        protected void LogIn(params string[] serverArgs)
         {
-            Start("standin-device");
+            Start("standin-device", "1.0", serverArgs);
             Assert.True(Until(() => InScene("MainScene"), 90), "the log-in did not reach MainScene");
             Until(() => false, 3);
         }
