@@ -623,6 +623,7 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
         popup.SetPopup("NO", "YES");
         popup.ShowMessage(title, message, (ConfirmPopup.Result confirm) =>
         {
+            if (confirm != ConfirmPopup.Result.Confirm) return;
             print("CanclePromote!");
             canclePromote();
         });

@@ -29,6 +29,17 @@ namespace Game.Tests
             Assert.True(Until(() => UserManager.Instance.UserData.money == cash, 5), Screen());
             Assert.Equal(tokens, UserManager.Instance.UserData.goldCoin);
             Assert.Contains(promote + "slot1/promotingGroup/addFameText", Screen());
+
+            // The countdown's cancel asks first: NO leaves the promotion running, YES ends it.
+            Touch("click " + promote + "promotingTimeButton");
+            Assert.True(Until(() => Screen().Contains(promote + "cancelPopup/cancelPromoteButton"), 5), Screen());
+            Assert.Equal("", Touch("click " + promote + "cancelPopup/cancelPromoteButton"));
+            Assert.Equal("", Touch("click UIManager/canvas/ConfirmPopup/cancelButton"));
+            Assert.False(Until(() => !UserManager.Instance.ClubData.Promoter.Working, 3), Screen());
+            Assert.Contains(promote + "promotingTimeButton", Screen());
+            Assert.Equal("", Touch("click " + promote + "cancelPopup/cancelPromoteButton"));
+            Assert.Equal("", Touch("click UIManager/canvas/ConfirmPopup/confirmButton"));
+            Assert.True(Until(() => !UserManager.Instance.ClubData.Promoter.Working, 10), Screen());
         }
     }
 }
