@@ -78,6 +78,7 @@ namespace Host
             new GameObject(LoadingSceneController.versionTextName).AddComponent<Text>().transform.SetParent(version.transform);
             UIRoot();
             Root<AuthenticationManager>();
+            Root<LocalizationManager>();
             var register = Root<RegisterPanel>();
             // The first page: the manager's name (with the outline that marks it missing), its warning and the next button.
             var namePage = new GameObject("RegisterNamePanel");
