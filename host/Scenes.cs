@@ -38,6 +38,8 @@ namespace Host
 
         static void Splash()
         {
+            var version = new GameObject(LoadingSceneController.versionCanvasName);
+            new GameObject(LoadingSceneController.versionTextName).AddComponent<Text>().transform.SetParent(version.transform);
             Root<NetworkController>();
             Root<AnalyticManager>();
             Root<SoundManager>();
