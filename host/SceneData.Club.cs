@@ -63,7 +63,7 @@ namespace Host
         /// <summary>
         /// The club compare popup: labelled tabs that switch its contents; the squad table's player row and the field's
         /// shirt pawn (asset templates) nest deeper than the blank fill reaches, so their role badge and pawn get their
-        /// parts here. The leaderboard's rows (an asset template) are buttons that open the row's club.
+        /// parts here. The leaderboard's rows (an asset template) are buttons that open the row's club; the rows it pins are its own-club rows.
         /// </summary>
         static void ClubCompare()
         {
@@ -79,9 +79,12 @@ namespace Host
             ClubParts(Field<SetJerseyTemplate>(pawn, "homeJersey"));
             Template(pawn);
 
-            var node = Field<LeaderBoradNode>(Popup<LeaderBoardPopup>(), "leaderBoardNode");
+            var board = Popup<LeaderBoardPopup>();
+            var node = Field<LeaderBoradNode>(board, "leaderBoardNode");
             Engine.Wire(node.gameObject.AddComponent<Button>().onClick, node, "Open");
             Template(node);
+            Set(board, "nodeUp", Part(board, "leaderBoardUpNode"));
+            Set(board, "nodeDown", Part(board, "leaderBoardDownNode"));
         }
 
         /// <summary>A page's or popup's tab toggles: labelled, in one ToggleGroup, each calling its switch method (as the editor wired them).</summary>

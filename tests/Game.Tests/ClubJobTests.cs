@@ -73,8 +73,8 @@ namespace Game.Tests
 
             const string board = "UIManager/canvas/LeaderBoardPopup/";
             Assert.True(Until(() => System.Text.RegularExpressions.Regex.IsMatch(Screen(), @"content/leaderBoardNode\(Clone\)(#\d+)?/teamNameText ""Harbour Hawks"""), 15), Screen());
-            Assert.Contains(board + "leaderBoardUpNode/teamNameText \"Riverside Rovers\"", Screen());
-            Assert.Contains(board + "leaderBoardUpNode/clubFameText \"" + UserManager.Instance.ClubData.ClubFame + "\"", Screen());
+            Assert.Contains(board + "leaderBoardDownNode/teamNameText \"Riverside Rovers\"", Screen());
+            Assert.Contains(board + "leaderBoardDownNode/clubFameText \"" + UserManager.Instance.ClubData.ClubFame + "\"", Screen());
         }
 
         [Fact]
