@@ -114,6 +114,7 @@ namespace Host
                 "highlightWicketDownEventNode", "highlightGetScoreEventNode", "highlightSubstitutionEventNode", "highlightInjuryEventNode");
             Templates(highlights, "reportHighlightsNode");
             Deepen(page.gameObject);
+            Set(detail, "formationButton", null); // none of its own: its Start takes TopMenu's live formation button
             Labels(page.gameObject);
         }
     }
