@@ -36,10 +36,16 @@ namespace Host
             return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
         }
 
-        static void Splash()
+        /// <summary>The version canvas with its text, which Splash and Loading each hold.</summary>
+        static void VersionCanvas()
         {
             var version = new GameObject(LoadingSceneController.versionCanvasName);
             new GameObject(LoadingSceneController.versionTextName).AddComponent<Text>().transform.SetParent(version.transform);
+        }
+
+        static void Splash()
+        {
+            VersionCanvas();
             Root<NetworkController>();
             Root<AnalyticManager>();
             Root<SoundManager>();
@@ -76,8 +82,7 @@ namespace Host
 
         static void Loading()
         {
-            var version = new GameObject(LoadingSceneController.versionCanvasName);
-            new GameObject(LoadingSceneController.versionTextName).AddComponent<Text>().transform.SetParent(version.transform);
+            VersionCanvas();
             UIRoot();
             Root<AuthenticationManager>();
             Root<LocalizationManager>();
