@@ -85,6 +85,8 @@ namespace Host
             Template(node);
             Set(board, "nodeUp", Part(board, "leaderBoardUpNode"));
             Set(board, "nodeDown", Part(board, "leaderBoardDownNode"));
+            // The list's view, as tall as a phone's screen shows it: eight rows of 100.
+            Field<RectTransform>(board, "view").sizeDelta = new Vector2(1000, 800);
         }
 
         /// <summary>A page's or popup's tab toggles: labelled, in one ToggleGroup, each calling its switch method (as the editor wired them).</summary>

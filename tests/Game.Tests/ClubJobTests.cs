@@ -73,8 +73,11 @@ namespace Game.Tests
 
             const string board = "UIManager/canvas/LeaderBoardPopup/";
             Assert.True(Until(() => System.Text.RegularExpressions.Regex.IsMatch(Screen(), @"content/leaderBoardNode\(Clone\)(#\d+)?/teamNameText ""Harbour Hawks"""), 15), Screen());
-            Assert.Contains(board + "leaderBoardDownNode/teamNameText \"Riverside Rovers\"", Screen());
-            Assert.Contains(board + "leaderBoardDownNode/clubFameText \"" + UserManager.Instance.ClubData.ClubFame + "\"", Screen());
+            // Our club's row is in the view, with its fame, so neither of the rows pinned for it shows.
+            var ours = System.Text.RegularExpressions.Regex.Match(Screen(), @"(content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Riverside Rovers""").Groups[1].Value;
+            Assert.Contains(board + ours + "/clubFameText \"" + UserManager.Instance.ClubData.ClubFame + "\"", Screen());
+            Assert.DoesNotContain(board + "leaderBoardUpNode/", Screen());
+            Assert.DoesNotContain(board + "leaderBoardDownNode/", Screen());
         }
 
         [Fact]
