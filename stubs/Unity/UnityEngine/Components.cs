@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine (Unity engine): the built-in components the game touches. No rendering, physics
 // or audio: Canvas, CanvasGroup, Camera, Renderer and the rest hold their values; Animator records what it is
-// told (Play, SetTrigger, SetBool), reports the last played state and sends a state's clip-end event; AudioSource records play/stop;
-// raycasts hit nothing.
+// told (Play, SetTrigger, SetBool), reports the last played state and sends a state's clip-end event; AudioSource
+// records play/stop; raycasts hit nothing.
 using System;
 using System.Collections.Generic;
 
@@ -205,6 +205,7 @@ namespace UnityEngine
             if (runtimeAnimatorController != null && runtimeAnimatorController.Events.TryGetValue(stateName, out var method))
                 foreach (var mb in GetComponents<MonoBehaviour>()) StandIn.Engine.AddInvoke(mb, method, CurrentClip().length, 0);
         }
+
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
         public void SetFloat(string name, float value) => Calls.Add($"SetFloat {name} {value}");
         public void SetInteger(string name, int value) => Calls.Add($"SetInteger {name} {value}");
