@@ -136,6 +136,14 @@ namespace Host
             // are made here, while the scene loads (before any wakes), under UIManager's popup canvas, and shaped.
             var ui = Find<UIManager>();
             ui.canvas = Node(ui, "canvas");
+            // Each popup's window, under its overlay as a prefab holds it, as big as the screen: a press on the popup's own
+            // content falls inside it and leaves the popup open (BasePopup.HideIfClickedOutside).
+            var overlayField = typeof(BasePopup).GetField("BlackOverlay", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (var type in typeof(BasePopup).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BasePopup)) && !t.IsAbstract))
+            {
+                var overlay = ((Image)overlayField.GetValue(Resources.Load<GameObject>(type.Name).GetComponent(type))).transform;
+                if (overlay.childCount == 0) ((RectTransform)Node(overlay, "window").transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            }
             DailyRewardPopup((DailyRewardPopup)ui.CreatePopup(nameof(DailyRewardPopup)));
             var facebook = ui.CreatePopup(nameof(ConnectFacebookCompletePopup));
             Engine.SetField(facebook, "messageText", Enumerable.Range(1, 2).Select(i => Child<TextMeshProUGUI>(facebook, "messageText" + i)).ToArray());
