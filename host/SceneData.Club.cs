@@ -85,8 +85,18 @@ namespace Host
             Template(node);
             Set(board, "nodeUp", Part(board, "leaderBoardUpNode"));
             Set(board, "nodeDown", Part(board, "leaderBoardDownNode"));
-            // The list's view, as tall as a phone's screen shows it: eight rows of 100.
+            // The list's view, as tall as a phone's screen shows it: eight rows of 100; the pinned rows at its top and bottom.
             Field<RectTransform>(board, "view").sizeDelta = new Vector2(1000, 800);
+            ((RectTransform)Part(board, "leaderBoardUpNode")).anchoredPosition = new Vector2(0, 350);
+            ((RectTransform)Part(board, "leaderBoardDownNode")).anchoredPosition = new Vector2(0, -350);
+            // The scroll view holds the view, which holds the content; its scrollbar is the popup's, and its scrolling calls ScollBoard.
+            Under(board, "scrollRect", "view");
+            Under(board, "view", "content");
+            var scroll = Field<ScrollRect>(board, "scrollRect");
+            Set(scroll, "m_Viewport", Part(board, "view"));
+            Set(scroll, "m_Content", Part(board, "content"));
+            Set(scroll, "m_VerticalScrollbar", Field<Scrollbar>(board, "scrollBar"));
+            Engine.Wire(scroll.onValueChanged, board, "ScollBoard");
         }
 
         /// <summary>A page's or popup's tab toggles: labelled, in one ToggleGroup, each calling its switch method (as the editor wired them).</summary>

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI (Unity UI): ScrollRect. The normalized positions are its state (0 left or
-// bottom, 1 right or top) and raise onValueChanged when they change; a drag moves them by the pointer's
+// bottom, 1 right or top); when they change they move the vertical scrollbar's value to the vertical one
+// and raise onValueChanged; a drag moves them by the pointer's
 // delta over the room the content has to move in the viewport. No inertia: velocity is that of the
 // last drag step and is zero once the drag ends.
 using UnityEngine.Events;
@@ -13,6 +14,7 @@ namespace UnityEngine.UI
 
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private RectTransform m_Viewport;
+        [SerializeField] private Scrollbar m_VerticalScrollbar;
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
@@ -44,6 +46,7 @@ namespace UnityEngine.UI
         {
             if (p.x == m_Normalized.x && p.y == m_Normalized.y) return;
             m_Normalized = p;
+            if (m_VerticalScrollbar != null) m_VerticalScrollbar.value = p.y;
             m_OnValueChanged.Invoke(p);
         }
 
