@@ -152,9 +152,8 @@ public class LeaderBoardPopup : BasePopup
             int relationship = (int)LeaderBoradNode.RELATIONSHIP.OTHER;
             ClubEmblemData emblem = l.Emblem;
 
-            // The pool grows while it has at most 100 nodes, and count indexes it; longer data
-            // would run past the pool.
-            if (leaderBoardNodes.Count <= 100)
+            // A row is made only when the pool has none at count, so a reload reuses the rows.
+            if (leaderBoardNodes.Count <= count)
             {
                 LeaderBoradNode node = Instantiate(leaderBoardNode, content.transform);
                 leaderBoardNodes.Add(node);

@@ -74,10 +74,26 @@ namespace Game.Tests
             const string board = "UIManager/canvas/LeaderBoardPopup/";
             Assert.True(Until(() => System.Text.RegularExpressions.Regex.IsMatch(Screen(), @"content/leaderBoardNode\(Clone\)(#\d+)?/teamNameText ""Harbour Hawks"""), 15), Screen());
             // Our club's row is in the view, with its fame, so neither of the rows pinned for it shows.
-            var ours = System.Text.RegularExpressions.Regex.Match(Screen(), @"(content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Riverside Rovers""").Groups[1].Value;
-            Assert.Contains(board + ours + "/clubFameText \"" + UserManager.Instance.ClubData.ClubFame + "\"", Screen());
+            var ours = System.Text.RegularExpressions.Regex.Match(Screen(), @"(scrollRect/view/content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Riverside Rovers""").Groups[1].Value;
+            var fame = "/clubFameText \"" + UserManager.Instance.ClubData.ClubFame + "\"";
+            Assert.Contains(board + ours + fame, Screen());
             Assert.DoesNotContain(board + "leaderBoardUpNode/", Screen());
             Assert.DoesNotContain(board + "leaderBoardDownNode/", Screen());
+
+            // A drag up the list (a press on the popup's own row leaves it open) scrolls our row past the view's top, so the
+            // top pinned row shows it; a drag back hides it again.
+            const string last = board + "scrollRect/view/content/leaderBoardNode(Clone)#4 ";
+            Assert.Equal("", Touch("drag " + last + board + "leaderBoardUpNode"));
+            Assert.Contains(board + "leaderBoardUpNode" + fame, Screen());
+            Assert.Equal("", Touch("drag " + last + board + "leaderBoardDownNode"));
+            Assert.DoesNotContain(board + "leaderBoardUpNode/", Screen());
+
+            // Reopened, it refills the same four rows and adds no blank one.
+            Touch("click " + board + "closeButton");
+            Assert.True(Until(() => !Screen().Contains(board), 5), Screen());
+            Touch("click TopMenu/clubFameTopMenu/leaderboardButton");
+            Assert.True(Until(() => Screen().Contains(board + ours + fame), 15), Screen());
+            Assert.DoesNotContain("leaderBoardNode(Clone)#5", Screen());
         }
 
         [Fact]
@@ -107,7 +123,7 @@ namespace Game.Tests
         {
             LogIn();
             Touch("click TopMenu/clubFameTopMenu/leaderboardButton");
-            var row = new System.Text.RegularExpressions.Regex(@"(UIManager/canvas/LeaderBoardPopup/content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Harbour Hawks""");
+            var row = new System.Text.RegularExpressions.Regex(@"(UIManager/canvas/LeaderBoardPopup/scrollRect/view/content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Harbour Hawks""");
             Assert.True(Until(() => row.IsMatch(Screen()), 15), Screen());
             Assert.Equal("", Touch("click " + row.Match(Screen()).Groups[1].Value));
 
