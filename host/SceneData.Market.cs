@@ -34,8 +34,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The Ground page's 2D view: the stadium, the buildings around it and the facilities inside it, each with
-        /// its facility type and its own tab (made here, as the blank fill stops short of a tab's parts).
+        /// The Ground page's 2D view: the stadium, the buildings around it and the facilities inside it (the stadium's
+        /// seats among them), each with its facility type and its own tab (made here, as the blank fill stops short of a
+        /// tab's parts; its countdown in the part it shows while building).
         /// </summary>
         static void GroundPrefab()
         {
@@ -48,20 +49,24 @@ namespace Host
             }).ToList();
             var ground = Field<App02.GroundBuilding>(Resources.Load<Ground>(nameof(Ground)), "groundBuilding");
             if (ground == null || Field<App02.BuildingArea2D>(ground, "stadiam").buildingTab.GetComponent<Animator>() != null) return;
-            App02.BuildingArea2D Area(FacilityType type)
+            App02.BuildingArea2D Area(FacilityType type, string name)
             {
-                var area = Child<App02.BuildingArea2D>(ground, type.ToString());
+                var area = Child<App02.BuildingArea2D>(ground, name);
                 area.SetFacilityData(type);
                 Set(area, "buildingTab", Child<BuildingTab>(area, "buildingTab"));
                 area.buildingTab.gameObject.AddComponent<Animator>();
+                // The countdown shows only while the facility builds.
+                Under(area.buildingTab, "extendTab", "dayText", "hourText", "minText");
                 return area;
             }
-            var stadium = Area(FacilityType.Stadium);
+            var stadium = Area(FacilityType.Stadium, "Stadium");
             Set(ground, "stadiam", stadium);
             Set(ground, "currentBuildingArea", stadium);
             Engine.SetField(ground, "buildings", new[] { FacilityType.ClubUtilities, FacilityType.HealthCare,
-                FacilityType.Therapy, FacilityType.ParkingLot }.Select(Area).ToArray());
-            Engine.SetField(ground, "ObjectinStadiam", new[] { FacilityType.Field, FacilityType.Broadcasting }.Select(Area).ToArray());
+                FacilityType.Therapy, FacilityType.ParkingLot }.Select(f => Area(f, f.ToString())).ToArray());
+            // Inside the stadium: its seats (the stadium's own upgrade), the field and the broadcasting.
+            Engine.SetField(ground, "ObjectinStadiam", new[] { Area(FacilityType.Stadium, "Seats"), Area(FacilityType.Field, "Field"),
+                Area(FacilityType.Broadcasting, "Broadcasting") });
 
             // The upgrade popup sizes itself from the layout element of each of its groups.
             var popup = Popup<UpgradeBuildingPopup>();
@@ -90,7 +95,7 @@ namespace Host
 
         /// <summary>
         /// The Finance page: four sub-pages on a snap scroll (overview, TV rights, sponsor, ticket and bonus), the
-        /// sponsor page holding a card (with its flip animator) per sponsorship option.
+        /// sponsor page holding a card (with its flip animator) per sponsorship option, the ticket page its tabs.
         /// </summary>
         static void FinancePrefab()
         {
@@ -106,7 +111,17 @@ namespace Host
             Engine.SetField(finance, "financeOverviewContent", overview);
             Set(finance, "financeTVRightContent", tvRight);
             Set(finance, "financeSponsorContent", sponsor);
-            Set(finance, "financeTicketBonusContent", Child<FinanceTicketBonusContent>(scroll.content));
+            var ticket = Child<FinanceTicketBonusContent>(scroll.content);
+            Set(finance, "financeTicketBonusContent", ticket);
+            // The ticket page's competition tabs are one group, each switching the page; its cancel and confirm show with their group.
+            var tabs = ticket.gameObject.AddComponent<ToggleGroup>();
+            foreach (var tab in new[] { "leagueTab", "championsLeagueTab", "friendlyTab" })
+            {
+                var toggle = Field<Toggle>(ticket, tab);
+                toggle.group = tabs;
+                Engine.Wire(toggle.onValueChanged, ticket, nameof(FinanceTicketBonusContent.SetSwitchContent));
+            }
+            Under(ticket, "buttonGroup", "cancelButton", "confirmButton");
             finance.gameObject.AddComponent<ScrollRectSnap>();
             Engine.SetField(finance, "pageNames", new List<string> { "overview", "tv_rights", "sponsorship", "ticket_price" });
             Set(sponsor, "overviewContent", overview);
@@ -151,7 +166,8 @@ namespace Host
         /// <summary>
         /// The player card (shared with the squad's card, J6; shaped once by whichever area comes first): its tab
         /// contents as children, the tab toggles in one group with their labels, the description's and the contract
-        /// tab's parts, a text label in each button; and the stars of the signed and upgraded player popups.
+        /// tab's parts, the squad-full notice's text, a text label in each button; and the stars of the signed and
+        /// upgraded player popups.
         /// </summary>
         static void PlayerCardPrefab()
         {
@@ -176,6 +192,10 @@ namespace Host
                 Child<PlayerViewContractContent>(Field<RectTransform>(popup, "contractContent")),
             };
             foreach (var part in parts) Set(part, "playerViewPopup", popup);
+            // The squad-full notice, hidden until a buy finds the squad full.
+            var squadFull = Field<RectTransform>(parts[1], "squadFullTextGroup");
+            Child<Text>(squadFull, "squadFullText").text = "Your squad is full";
+            squadFull.gameObject.SetActive(false);
             var stats = Child<PlayerViewStatContent>(Field<RectTransform>(popup, "statsContent"));
             foreach (var group in new[] { "championLeagueGroup", "cupGroup" }) Field<Component>(stats, group).gameObject.AddComponent<CanvasGroup>();
             // Each competition's row: man of the match, played, runs, centuries, wickets, form, club runs, club matches.
@@ -299,7 +319,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The card's contract tab: each action's confirm group (with its show/hide animator) holds its buttons and
+        /// The card's contract tab: each action's confirm group (with its show/hide animator, whose hide clip ends in an
+        /// event to the group's AnimationHelper, wired to the tab's Hide method of that group) holds its buttons and
         /// texts and is closed until its action is tapped; the action buttons carry text labels.
         /// </summary>
         static void PlayerCardContract(PlayerViewContractContent contract)
@@ -316,10 +337,18 @@ namespace Host
                 ["sackPlayerGroup"] = new[] { "sackPlayerConfirmButton", "sackPlayerCancelButton", "sackPlayOffText", "contract_sackPlayer_title",
                     "contract_sackPlayer_infoTitle", "contract_sackPlayer_payoffTitle", "contract_sackPlayer_cancelButton", "contract_sackPlayer_confirmButton" },
             };
+            var hides = new Dictionary<string, string> { ["extendContractGroup"] = nameof(PlayerViewContractContent.HideExtendContractGroup),
+                ["sellAtAuctionGroup"] = nameof(PlayerViewContractContent.HideSellAuctionGroup), ["sellNowGroup"] = nameof(PlayerViewContractContent.HideSellNowGroup),
+                ["sackPlayerGroup"] = nameof(PlayerViewContractContent.HideSackPlayerGroup) };
             foreach (var group in groups)
             {
                 var part = Field<RectTransform>(contract, group.Key);
-                part.gameObject.AddComponent<Animator>();
+                var animator = part.gameObject.AddComponent<Animator>();
+                animator.runtimeAnimatorController.Events["hide"] = nameof(AnimationHelper.OnFinish);
+                var helper = part.gameObject.AddComponent<AnimationHelper>();
+                Set(helper, "rect", part);
+                Set(helper, "animator", animator);
+                Engine.Wire(helper.OnFinishEvent, contract, hides[group.Key]);
                 Move(part, contract, group.Value);
                 part.gameObject.SetActive(false);
             }

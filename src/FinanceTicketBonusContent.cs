@@ -99,7 +99,7 @@ public class FinanceTicketBonusContent : MonoBehaviour {
     }
 
     /// <summary>
-    /// Runs on enable and presumably on tab toggle; if no tab is on, nothing is reloaded and the
+    /// Runs on enable and on each tab toggle's change; if no tab is on, nothing is reloaded and the
     /// previous values and listeners remain.
     /// </summary>
     public void SetSwitchContent() {
