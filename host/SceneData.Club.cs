@@ -118,8 +118,8 @@ namespace Host
 
         /// <summary>
         /// The token shop popup (made once UIManager's canvas is set; its template's tabs carry labels): each pack is a button
-        /// with its SKU and amount whose tap buys it (AddToken, as the prefab wires it). The Splash's Purchaser lists
-        /// the same SKUs; it is set here and its store set up again with them.
+        /// with its SKU and amount (shown, with a price label the store's price replaces) whose tap buys it (AddToken, as the
+        /// prefab wires it). The Splash's Purchaser lists the same SKUs; it is set here and its store set up again with them.
         /// </summary>
         static void TokenPackShop()
         {
@@ -131,6 +131,8 @@ namespace Host
                 var button = Child<Button>(content, "pack" + tokens);
                 var detail = button.gameObject.AddComponent<TokenPackageDetail>();
                 (detail.SKU, detail.TokenAmount, detail.PriceText) = (sku, tokens, Child<Text>(button, "PriceText"));
+                detail.PriceText.text = "N/A";
+                Child<Text>(button, "AmountText").text = tokens.ToString();
                 button.onClick.AddListener(() => popup.AddToken(detail));
                 buttons.Add(button);
             }

@@ -47,10 +47,10 @@ namespace UnityEngine.Purchasing
         public bool enabled => true;
     }
 
-    // What the store says of a product; with no store there is no title, description or price.
+    // What the store says of a product; with no store there is no title, description or price (no price string).
     public sealed class ProductMetadata
     {
-        public string localizedPriceString => "";
+        public string localizedPriceString => null;
         public string localizedTitle => "";
         public string localizedDescription => "";
         public string isoCurrencyCode => "";
