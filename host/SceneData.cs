@@ -30,13 +30,28 @@ namespace Host
         static readonly string[] Music = { "bgm", "bgm_live" };
         static readonly string[] Effects = { "click", "toggle", "fade", "congrat", "trumpet", "training_cheer", "training_whistle_short", "training_batting" };
 
-        /// <summary>Splash: the DontDestroyOnLoad SoundManager's sound list and its pool of audio sources.</summary>
+        /// <summary>
+        /// Splash: the DontDestroyOnLoad SoundManager's sound list and its pool of audio sources; the download controller's
+        /// popups closed until the game opens them (the network error popup by activating it, the move-app popup by showing
+        /// its container, which holds its content).
+        /// </summary>
         public static void Splash()
         {
             var sound = Find<SoundManager>();
             sound.sourcesPool = new List<AudioSource> { sound.gameObject.AddComponent<AudioSource>() };
             sound.sounds = Music.Select(n => new SoundManager.Sound { name = n, clip = Art<AudioClip>(n), type = SoundManager.SoundType.BGM, loopForever = true })
                 .Concat(Effects.Select(n => new SoundManager.Sound { name = n, clip = Art<AudioClip>(n) })).ToList();
+            var download = Find<DownloadingAssetController>();
+            var error = Child<NetworkErrorAssetBundlePopup>(download, "networkErrorPopup");
+            error.gameObject.SetActive(false);
+            Engine.SetField(download, "networkErrorPopup", error);
+            var migrate = Child<MigrateAppPopup>(download, "migrateAppPopup");
+            Engine.SetField(download, "migrateAppPopup", migrate);
+            Deepen(migrate.gameObject);
+            Under(migrate, "content", "titleText", "infoText1", "infoText2", "gotoStoreButton");
+            Under(migrate, "gotoStoreButton", "gotoStoreButtonText");
+            Under(migrate, "container", "content");
+            Part(migrate, "container").gameObject.SetActive(false);
         }
 
         // The scene data of each area of the game, each in a file of its own (SceneData.<Area>.cs).
