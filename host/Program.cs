@@ -53,14 +53,14 @@ namespace Host
             return queue;
         }
 
-        /// <summary>Frames keep running, one a step of real time, while the host waits for the next command.</summary>
+        /// <summary>Frames keep running, each when it is due, while the host waits for the next command.</summary>
         static string ReadLine()
         {
             string line;
-            while (!lines.TryTake(out line, (int)(Engine.Step * 1000)))
+            while (!lines.TryTake(out line, Commands.UntilDue()))
             {
                 if (lines.IsCompleted) return null;
-                Engine.Frame();
+                Commands.Frame();
             }
             return line;
         }
@@ -87,7 +87,7 @@ namespace Host
                     case "select": Select(Find(parts[1]), int.Parse(parts[2])); break;
                     case "drag": var ends = parts[2].Split(' '); Drag(Find(parts[1]), Find(ends[0])); break;
                     case "show": output.Write(Show()); break;
-                    case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); Engine.Frame(); break;
+                    case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); Frame(); break;
                     case "pause": Engine.SendPause(true); Wait(float.Parse(parts[1]), paused: true); Engine.SendPause(false); break;
                     case "wait": Wait(float.Parse(parts[1])); break;
                     case "quit": return false;
@@ -98,18 +98,33 @@ namespace Host
             {
                 output.WriteLine("error: " + e.Message);
             }
-            Engine.Frame();
+            Frame();
             return true;
+        }
+
+        /// <summary>When the next frame is due: a step after the last one's, so frames keep to the wall clock, each one's work included.</summary>
+        static DateTime due = DateTime.Now;
+
+        /// <summary>Milliseconds until the next frame is due (0 once it is).</summary>
+        public static int UntilDue() => Math.Max(0, (int)Math.Ceiling((due - DateTime.Now).TotalMilliseconds));
+
+        /// <summary>Runs a frame; the next is due a step later (a clock more than a second behind starts again from now).</summary>
+        public static void Frame()
+        {
+            Engine.Frame();
+            due = due.AddSeconds(Engine.Step);
+            if (due < DateTime.Now.AddSeconds(-1)) due = DateTime.Now;
         }
 
         /// <summary>Runs frames in real time, as the player does; while paused the app gets no frames.</summary>
         static void Wait(float seconds, bool paused = false)
         {
+            if (paused) { System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds)); due = DateTime.Now; return; }
             var end = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < end)
             {
-                if (!paused) Engine.Frame();
-                System.Threading.Thread.Sleep((int)(Engine.Step * 1000));
+                System.Threading.Thread.Sleep(UntilDue());
+                Frame();
             }
         }
 
