@@ -56,12 +56,8 @@ public class LocalizationManager : Singleton<LocalizationManager>
     {
         OnLangUpdate += LocalizationManager_OnLangUpdate;
 
-        // The saved language is applied first, but the next line always switches to English
-        // afterwards, so English is the language in effect after Start.
         var langid = PlayerPrefs.GetString("lang");
         SetLanguage(string.IsNullOrEmpty(langid) ? "EN" : langid);
-
-        SetLanguage("EN");
     }
 
     #region Methods

@@ -123,6 +123,11 @@ namespace Game.Tests
 
             Touch("click " + Options + "termOfServiceButton");
             Assert.True(Until(() => Screen().Contains(Popups + "TermOfServicePopup/closeButton"), 5), Screen());
+
+            // The language chosen holds over the next launch.
+            Relaunch();
+            Assert.True(Until(() => InScene("MainScene"), 90), "the relaunch did not log in again");
+            Assert.Equal("TH", LocalizationManager.Instance.CurrentLangID);
         }
 
         [Fact]

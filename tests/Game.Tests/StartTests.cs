@@ -29,10 +29,16 @@ namespace Game.Tests
             server.BeginErrorReadLine();
             for (int i = 0; i < 100 && !Listening(8276); i++) System.Threading.Thread.Sleep(100);
 
-            Engine.Reset();
             Engine.DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             Engine.DeviceId = deviceId;
             Engine.Version = version;
+            Relaunch();
+        }
+
+        /// <summary>The game started anew on the same device and data folder, as the player's next launch of the app.</summary>
+        protected static void Relaunch()
+        {
+            Engine.Reset();
             Host.Program.Configure();
             Host.Scenes.Register();
             SceneManager.LoadScene("Splash");
