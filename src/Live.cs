@@ -471,6 +471,13 @@ public class Live : BaseContentCanvas
                     {
                         actionCount++;
                         
+                        // Run-to-win refreshes after the last action of a ball, including when
+                        // that action is a system event, since actionCount counts every action.
+                        if (ballData.Timeline.Inning == 2 && actionCount == ballData.Actions.Count)
+                        {
+                            LiveMatch.SetRunToWin(ballData.Timeline, currentMatch.Stats.RunsToWin);
+                        }
+
                         // ignore system level event
                         if (MatchRecordEvent.IsSystemEvent(action.EventID))
                         {
@@ -503,13 +510,6 @@ public class Live : BaseContentCanvas
                             // and green while the user bowls, and fours and sixes the reverse.
                             Color commentaryColor = GetColorForCommentary(LiveMatch, action, ballData.Timeline.Inning == userBatInning);
                             LiveMatch.AddLiveMessage(Singleton<MatchDataManager>.Instance.GetCommentary(currentMatch, action), commentaryColor);
-                        }
-
-                        // Run-to-win refreshes after the last action of a ball, including when
-                        // that action is a system event, since actionCount counts every action.
-                        if (ballData.Timeline.Inning == 2 && actionCount == ballData.Actions.Count)
-                        {
-                            LiveMatch.SetRunToWin(ballData.Timeline, currentMatch.Stats.RunsToWin);
                         }
 
                         // While balls are still being skipped, stats, score and commentary are

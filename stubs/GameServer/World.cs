@@ -520,6 +520,9 @@ namespace GameServer
             var last = (p.Balls[1] - 1) / 6;
             foreach (var t in new[] { p.Home, p.Away })
                 p.Events.Add(Event(t.Club.ID, "TEAM_RESULT", 2, last, (p.Balls[1] - 1) % 6 + 1, t.Club.ID == winner ? "WIN_NORMAL" : "LOSE"));
+            // The ball that ends the match, where the result lands, is shown live too.
+            var end = new { Inning = 2, Over = last, Ball = (p.Balls[1] - 1) % 6 + 1 };
+            if (!p.Selected.Contains(end)) p.Selected.Add(end);
             foreach (var s in p.Stats)
                 p.Rating[s.Key] = (float)Math.Round(Math.Clamp(5 + s.Value.RunsScored / 15.0 + s.Value.WicketsTaken * 1.2 + s.Value.CatchBallMidAir * 0.5, 1, 10), 1);
             p.ManOfMatch = p.Stats.Where(s => s.Value.Club == winner).OrderByDescending(s => s.Value.RunsScored + 20 * s.Value.WicketsTaken).First().Key;
