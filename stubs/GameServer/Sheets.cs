@@ -91,9 +91,9 @@ namespace GameServer
             return Csv(rows.ToArray());
         }
 
-        /// <summary>Each row ends in CRLF (the game splits lines on CRLF or CR only); a cell holding a comma is quoted.</summary>
+        /// <summary>Rows are separated by CRLF, with none after the last (the game splits lines on CRLF or CR only); a cell holding a comma is quoted.</summary>
         static string Csv(params string[][] rows) =>
-            string.Concat(rows.Select(r => string.Join(",", r.Select(c => c != null && c.Contains(',') ? "\"" + c + "\"" : c)) + "\r\n"));
+            string.Join("\r\n", rows.Select(r => string.Join(",", r.Select(c => c != null && c.Contains(',') ? "\"" + c + "\"" : c))));
 
         /// <summary>A bundle file, blank but for a line naming it; the manifest bundle lists the other bundles, one a line.</summary>
         public static byte[] Bundle(string platform, string bundle, string code)
