@@ -71,6 +71,8 @@ namespace Host
                 view.transform.SetParent(holder, false);
                 holder.gameObject.SetActive(tab == "matchTab");
             }
+            // Only the older playback, which nothing starts, fills these three: the prefab keeps them hidden.
+            foreach (var tab in new[] { "hilightsTab", "statisticsTab", "fanTab" }) Field<Toggle>(detail, tab).gameObject.SetActive(false);
 
             var match = page.GetComponentInChildren<LiveMatchContent>(true);
             foreach (var side in new[] { "L", "R" })

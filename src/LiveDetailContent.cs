@@ -75,7 +75,7 @@ public class LiveDetailContent : MonoBehaviour
     
     void RefreshDisplayedTextInChild(Transform trans, string keyText)
     {
-        Text textComponent = trans.GetComponentInChildren<Text>();
+        Text textComponent = trans.GetComponentInChildren<Text>(true);
         textComponent.text = Singleton<LocalizationManager>.Instance.GetText(keyText);
     }
 
