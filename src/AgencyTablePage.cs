@@ -607,6 +607,7 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
             }
 
             promotePlayerTable.CanclePromote();
+            UpdatePlayerRow();
 
             TopMenu.Instance.Menu.UpdateNotifications();
         });
