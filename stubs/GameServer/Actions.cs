@@ -1127,7 +1127,8 @@ namespace GameServer
                 a.Team.User.healthPacks += quest.HealthCards;
                 a.Team.User.moralePacks += quest.MoraleCards;
                 a.Team.User.recoveryPacks += quest.EnergyCards;
-                a.Feed.Insert(0, new { DateTime = World.Now, ClubID = club.ID, ClubEmblem = w.Info(club.ID).EmblemData, ClubName = club.Name, DailyWinCount = club.CupDailyWin, DailyCupReward = quest });
+                if (quest.RewardType == CupRewardType.BigDailyReward)
+                    a.Feed.Insert(0, new { DateTime = World.Now, ClubID = club.ID, ClubEmblem = w.Info(club.ID).EmblemData, ClubName = club.Name, DailyWinCount = club.CupDailyWin, DailyCupReward = quest });
                 return R(("DailyCupRewardData", club.DailyCupRewardData), ("CurrentInAppItem", IIA(a)), ("Feed", a.Feed));
             });
 
