@@ -199,21 +199,21 @@ public class MatchPreviewPopup : BasePopup
 		overviewContent.gameObject.SetActive(true);
 		// Label colour is read before isOn is set, so it follows the toggle's earlier state;
 		// SetShowState calls SetSwitchContent first for that reason.
-		overviewTab.GetComponentInChildren<Text>().color = overviewTab.isOn ? enableTabColor : disableTabColor;
+		overviewTab.GetComponentInChildren<Text>(true).color = overviewTab.isOn ? enableTabColor : disableTabColor;
 		overviewTab.isOn = true;
 
 		opponentContent.gameObject.SetActive(false);
-		opponentTab.GetComponentInChildren<Text>().color = opponentTab.isOn ? enableTabColor : disableTabColor;
+		opponentTab.GetComponentInChildren<Text>(true).color = opponentTab.isOn ? enableTabColor : disableTabColor;
 		opponentTab.isOn = false;
 	}
 
 	public void SetSwitchContent()
 	{
 		overviewContent.gameObject.SetActive(overviewTab.isOn);
-		overviewTab.GetComponentInChildren<Text>().color = overviewTab.isOn ? enableTabColor : disableTabColor;
+		overviewTab.GetComponentInChildren<Text>(true).color = overviewTab.isOn ? enableTabColor : disableTabColor;
 
 		opponentContent.gameObject.SetActive(opponentTab.isOn);
-		opponentTab.GetComponentInChildren<Text>().color = opponentTab.isOn ? enableTabColor : disableTabColor;
+		opponentTab.GetComponentInChildren<Text>(true).color = opponentTab.isOn ? enableTabColor : disableTabColor;
 	}
 	#endregion
 

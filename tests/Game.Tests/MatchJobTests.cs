@@ -42,6 +42,18 @@ namespace Game.Tests
         public void J12_AnUpcomingFixtureRowOpensItsMatchPreview()
         {
             LogIn();
+            // First an upcoming match of two other clubs (league page): its preview hides the opponent tab.
+            Touch("click MainMenu/league");
+            var ours = UserManager.Instance.ClubData.Name;
+            var others = new System.Text.RegularExpressions.Regex(@"\S*LeagueMatchContent/tableGroup/matchRow\(Clone\)(#\d+)?(?=/normalGroup/resultText ""V"")");
+            Assert.True(Until(() => others.IsMatch(Screen()), 15), Screen());
+            var other = others.Matches(Screen()).Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value)
+                .First(r => !Screen().Contains(r + "/teamHomeName \"" + ours + "\"") && !Screen().Contains(r + "/teamAwayName \"" + ours + "\""));
+            Touch("click " + other + "/rowButton");
+            Assert.True(Until(() => Screen().Contains("MatchPreviewPopup/overviewContent/awayClubNameText"), 15), Screen());
+            Assert.DoesNotContain("MatchPreviewPopup/TabBar/opponentTab", Screen());
+            Touch("click UIManager/canvas/MatchPreviewPopup/closeButton");
+
             var next = MatchDataManager.Instance.NextMatch;
             Touch("click MainMenu/fixture");
             const string list = "MainMenu/contentGroup/Fixtures/MyFixtureView/m_Viewport/Container/";
@@ -53,6 +65,12 @@ namespace Game.Tests
             Assert.Contains(row + "/teamHomeName \"" + next.HomeClub.Name + "\"", Screen());
             Assert.DoesNotContain("error", Touch("click " + row + "/rowButton"));
             Assert.True(Until(() => Screen().Contains("MatchPreviewPopup/overviewContent/awayClubNameText \"" + next.AwayClub.Name + "\""), 15), Screen());
+            Assert.Contains("MatchPreviewPopup/TabBar/opponentTab [toggle off]", Screen());
+
+            // Later requests are answered: the finance page fills in.
+            Touch("click UIManager/canvas/MatchPreviewPopup/closeButton");
+            Touch("click MainMenu/finance");
+            Assert.True(Until(() => System.Text.RegularExpressions.Regex.IsMatch(Screen(), "FinanceOverviewContent/currentBalanceText \"\\d"), 15), Screen());
         }
     }
 }
