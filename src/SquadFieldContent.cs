@@ -258,14 +258,14 @@ public class SquadFieldContent : MonoBehaviour
     }
 
     /// <summary>
-    /// spec stays null when the selected player has no speciality. A position matches when its
-    /// GameObject name equals the speciality Name.
+    /// spec stays null with no player selected (a drag within the batting or bowling list) or one
+    /// without a speciality. A position matches when its GameObject name equals the speciality Name.
     /// </summary>
     void SetManipulateState()
     {
         //Glow highlight assigned speciality position
-        var specID = TablePage.Instance.SelectedPlayer.SpecialityID;
-        var spec = TablePage.Instance.SelectedPlayer.HasSpeciality ? Singleton<DataManager>.Instance.GetSpecialityByID(specID) as SpecialityData : null;
+        var selected = TablePage.Instance.SelectedPlayer;
+        var spec = selected != null && selected.HasSpeciality ? Singleton<DataManager>.Instance.GetSpecialityByID(selected.SpecialityID) as SpecialityData : null;
 
         foreach (var pos in fieldArea.AllFieldPositions())
         {

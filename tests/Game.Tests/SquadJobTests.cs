@@ -22,6 +22,13 @@ namespace Game.Tests
 
             // The player drags the first row onto the second, picks "Very Offensive" (the first row) for batting, and saves.
             Assert.Equal("", Touch("drag " + Rows + " " + Rows + "#2"));
+            // Then three drags in a row in the bowling list (past the first bowler, whose drags move players on the field).
+            const string bowler = Page + "/TablePage/squadField/switcher/SubSquad/fielderGroup/bowler";
+            Assert.Equal("", Touch("click " + Page + "/TablePage/squadField/switcher/switchButton"));
+            System.Func<int, System.Guid> at = i => Host.Commands.Find(bowler + i).GetComponent<SubSquadItem>().PlayerData.ID;
+            var bowlers = new[] { at(1), at(4), at(3), at(2) };
+            foreach (var (from, to) in new[] { (2, 3), (2, 4), (3, 4) })
+                Assert.Equal("", Touch("drag " + bowler + from + " " + bowler + to));
             Assert.Equal("", Touch("select " + Page + "/TacticPage/Batting_Mentality/dropdown 0"));
             Assert.Equal("", Touch("click " + Page + "/SaveSquadPanel/SaveBtn"));
             Assert.True(Until(() => !Screen().Contains(Page + "/SaveSquadPanel/SaveBtn"), 15), "the save got no reply");
@@ -31,6 +38,7 @@ namespace Game.Tests
             Assert.True(Until(() => saved != null, 10), "the server sent no squad");
             Assert.Equal(posB, saved.GetLineUpPosition(a.ID, false));
             Assert.Equal(posA, saved.GetLineUpPosition(b.ID, false));
+            Assert.Equal(bowlers, saved.Bolwers.Take(4));
             var batting = DataManager.Instance.NewTacticData.First(t => t.Name == "Batting Mentalilty").id;
             Assert.Equal("Very Offensive", saved.NewTactics[batting]);
         }
