@@ -376,7 +376,7 @@ public class SubSquadContent : MonoBehaviour
 
                 // to make sure a player can always bowl,
                 // when the player is not in the squad and become a bowler then we also auto set him as a bowler.
-                DataManager.PositionData newPositionData = Singleton<DataManager>.Instance.GetPositionDataByName(tablePage.CurrentLineupPosition(tablePage.SelectedPlayer));
+                DataManager.PositionData newPositionData = string.IsNullOrEmpty(tablePage.CurrentLineupPosition(tablePage.SelectedPlayer)) ? new DataManager.PositionData() : Singleton<DataManager>.Instance.GetPositionDataByName(tablePage.CurrentLineupPosition(tablePage.SelectedPlayer));
 
                 if (!CheckFisrtBowler(item) && newPositionData.IsBowler())
                 {
