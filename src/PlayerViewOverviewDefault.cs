@@ -475,14 +475,15 @@ public class PlayerViewOverviewDefault : MonoBehaviour
 			this.conditionHilight.fillAmount = (Mathf.Lerp(startPercent, endPercent, (elapsedTime / time)) / 100);
 			this.conditionProgress.fillAmount = (Mathf.Lerp(startPercent, endPercent, (elapsedTime / time)) / 100);
 			this.conditionProgress.color = Color.Lerp(startColor , endColor, (elapsedTime / time));
-			// The label can stop short of the end value, because the loop exits before the step
-			// that reaches the full time.
 			this.conditionPercent.text = string.Format("{0:D}%", ((int)System.Math.Round(Mathf.Lerp(startPercent, endPercent, (elapsedTime / time)))).ToString());
 
 			elapsedTime += Time.deltaTime;
 			yield return null;
 		}
 
+		this.conditionHilight.fillAmount = this.conditionProgress.fillAmount = endPercent / 100f;
+		this.conditionProgress.color = endColor;
+		this.conditionPercent.text = string.Format("{0:D}%", endPercent);
 		conditionBar.color = endPercent == 100 ? disableColor : enableColor;
 	}
 
