@@ -53,10 +53,10 @@ public class FinanceTVRightContent : MonoBehaviour
 
         TVRightContentNode signedNode = (TVRightContentNode)signedOption;
 
-        // The success flag is ignored; the nodes switch to the signed layout even when registering
-        // fails.
+        // A refused register leaves the nodes as they were.
         TVRightsHelper.Register(signedNode.Option, (bool success) =>
         {
+            if (!success) { LoaderPopup.Hide(); return; }
             foreach (TVRightContentNode node in nodes)
             {
                 node.SetContent(node.Option == signedNode.Option ? FinanceContentNode.FinanceMode.SignedWithUnsignButton : FinanceContentNode.FinanceMode.Lock);
