@@ -289,10 +289,10 @@ public class OverviewPreviewContent : MonoBehaviour
 
     public void SetStatData(float homeNetRR, float homeBatmenCA, float homeFielderCA, float awayNetRR, float awayBatmenCA, float awayFielderCA)
     {
-        // NRR can be negative, so a non-positive total falls back to an even 50/50 split. Example:
-        // 1.2 and 0.8 give 0.6 for home.
+        // NRR can be negative: a non-positive total falls back to an even 50/50 split, and a share past
+        // 0 or 1 (one side negative) is held at that end. Example: 1.2 and 0.8 give 0.6 for home.
         float totalRR = homeNetRR + awayNetRR;
-        float NetRRPercent = totalRR > 0 ? homeNetRR / totalRR : 0.5f;
+        float NetRRPercent = totalRR > 0 ? Mathf.Clamp01(homeNetRR / totalRR) : 0.5f;
         SetStatBar(NRRStatBar, NetRRPercent);
 
         // No such guard here: if both CAs are 0, the division gives NaN.
