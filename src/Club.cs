@@ -472,8 +472,7 @@ public class Club : BaseContentCanvas
     public void SetData(int clubLevel, DateTime foundedDateTime, string stadiumName, int capacity, string managerName)
     {
         this.clubLevelText.text = clubLevel.ToString();
-        // The format has a leading space inside the placeholder, so the text starts with a space.
-        this.clubFoundedDateText.text = String.Format("{0: dd/MM/yy}", foundedDateTime);
+        this.clubFoundedDateText.text = String.Format("{0:dd/MM/yy}", foundedDateTime);
         // Stadium names of 25 or more characters show 20 plus "..."; names of 16 to 24 show in
         // full.
         this.stadiumText.text = stadiumName.Length < 25 ? stadiumName : stadiumName.Substring(0, 20) + "...";
