@@ -165,7 +165,8 @@ namespace GameServer
             team.Club.FoundedDate = Now.AddDays(-30);
             team.Club.FanClub = (string)c["FanClub"];
             team.Club.StadiumCapacity = (int)c["StadiumCapacity"];
-            team.Club.ClubLevel = (int)c["Level"];
+            // A league's clubs play at its level: the seeded club's and the computer-run clubs' figures are worked at it.
+            foreach (var id in account.League.Clubs) { Teams[id].Club.ClubLevel = (int)c["Level"]; UpdateSquad(Teams[id]); }
             account.Devices.Add((string)a["DeviceID"]);
 
             // The seeded squad, as listed.
