@@ -828,12 +828,12 @@ namespace GameServer
                 foreach (var p in players)
                 {
                     World.Reprice(p);
-                    // Role and speciality training move on with each session and complete at 100.
-                    if (p.IsTrainingRole && (p.RoleTrainingProgress += 25) >= 100)
+                    // Role and speciality training count sessions and complete at the training config's maximum.
+                    if (p.IsTrainingRole && ++p.RoleTrainingProgress >= Cfg("TrainingConfig", "MaximumRole"))
                     {
                         p.Role = p.CurrentRoleTraining; p.IsTrainingRole = false; p.RoleTrainingProgress = 0; p.CurrentRoleTraining = null;
                     }
-                    if (p.IsTrainingSpeciality && (p.SpecialityTrainingProgress += 25) >= 100)
+                    if (p.IsTrainingSpeciality && ++p.SpecialityTrainingProgress >= Cfg("TrainingConfig", "MaximumSpeciality"))
                     {
                         p.SpecialityID = p.CurrentSpecialityTraining; p.IsTrainingSpeciality = false; p.SpecialityTrainingProgress = 0; p.CurrentSpecialityTraining = Guid.Empty;
                     }
