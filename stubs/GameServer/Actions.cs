@@ -814,7 +814,7 @@ namespace GameServer
                     {
                         foreach (var attr in attributes)
                             p.Attributes[attr] = (float)Math.Round(p.Attributes.GetValueOrDefault(attr) + 0.5f * p.TrainingFactor * (1 + (bonus?.Bonus ?? 0) / 100f), 1);
-                        p.Condition = Math.Max(0, p.Condition - 5);
+                        p.Condition = Math.Max(0, p.Condition - ((float?)w.Seed["DrillCondition"][drill] ?? 0));
                         gained[p.ID].UnionWith(attributes);
                     }
                     if (bonus != null)
