@@ -653,7 +653,9 @@ namespace GameServer
                 var reward = Reward(m, team);
                 team.User.money += reward.Money;
                 team.User.goldCoin += reward.TokenForHomeTeam + reward.TokenForPlayedMatch + reward.TokenForWinMatch;
-                Earn(account, "CompetitivePrize", reward.Money);
+                decimal tickets = Tickets(m, team);
+                Earn(account, "CompetitivePrize", reward.Money - tickets);
+                Earn(account, "TicketSale", tickets);
                 if (Won(m, team.Club.ID))
                 {
                     Count(account, "Winner");
@@ -681,10 +683,14 @@ namespace GameServer
             return new MatchReward
             {
                 ID = Id(m.ID + "/reward/" + team.Club.ID), ClubID = team.Club.ID,
-                Money = (decimal)Math.Round(BaseMoney(team.Club.ClubLevel) * (won ? 1 : 0.4)) + (home ? team.Club.StadiumCapacity * team.Club.TicketPrice.GetValueOrDefault(CompetitiveType.League) / 10 : 0),
+                Money = (decimal)Math.Round(BaseMoney(team.Club.ClubLevel) * (won ? 1 : 0.4)) + Tickets(m, team),
                 TokenForWinMatch = won ? 2 : 0, TokenForHomeTeam = home ? 1 : 0, TokenForPlayedMatch = 1, Fans = won ? 100 : 20,
             };
         }
+
+        /// <summary>The home club's ticket money from a match.</summary>
+        decimal Tickets(MatchData m, Team team) =>
+            m.HomeClub.ID == team.Club.ID ? team.Club.StadiumCapacity * team.Club.TicketPrice.GetValueOrDefault(CompetitiveType.League) / 10 : 0;
 
         public class Entry { public Guid Club; public int Played, Won, Lost, Points, For, Against, BallsFor, BallsAgainst; public List<string> Form = new List<string>(); }
 
