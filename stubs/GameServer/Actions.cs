@@ -197,6 +197,8 @@ namespace GameServer
 
         Dictionary<string, object> Login(Account a)
         {
+            // The game's timer asks only for rewards still to come; those that fell due while away are given at the log-in.
+            w.CollectFacilityRewards(a);
             var cfg = w.Config;
             var game = cfg["GameConfig"].DeepClone().AsObject();
             game["ServerTime"] = World.Now;
