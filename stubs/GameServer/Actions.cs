@@ -1164,7 +1164,7 @@ namespace GameServer
                 if (!string.Equals(name, club.Name, StringComparison.OrdinalIgnoreCase) && w.Teams.Values.Any(t => string.Equals(t.Club.Name, name, StringComparison.OrdinalIgnoreCase)))
                     return Fail("The club name is taken");
                 string fan = S(r, "FanClubName") ?? club.FanClub, city = S(r, "City") ?? club.City, country = S(r, "Country") ?? club.Country, stadium = S(r, "StadiumName") ?? club.StadiumName;
-                int cost = (name != club.Name || fan != club.FanClub || city != club.City || country != club.Country ? Cfg("GameConfig", "TokenCostForChangeClubDetail") : 0)
+                int cost = (name != club.Name ? Cfg("GameConfig", "TokenCostForChangeClubDetail") : 0)
                     + (stadium != club.StadiumName ? Cfg("GameConfig", "TokenCostForChangeStadiumDetail") : 0);
                 if (!Pay(a, cost)) return Fail("Not enough tokens");
                 (club.Name, club.FanClub, club.City, club.Country, club.StadiumName) = (name, fan, city, country, stadium);
