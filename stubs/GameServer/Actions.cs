@@ -1231,6 +1231,7 @@ namespace GameServer
                 string id = S(r, "JerseyID");
                 if (id == club.ActiveJersey || !club.Jerseys.TryGetValue(id ?? "", out var kit)) return Fail("This jersey cannot be removed", ("TokenLeft", a.Team.User.goldCoin));
                 if (--kit.Owned <= 0) club.Jerseys.Remove(id);
+                if (!club.FreeJersey.Remove(id)) a.Team.User.goldCoin++; // a kit that is not free sells for 1 token (ClubInventoryJerseyNode)
                 return R(("TokenLeft", a.Team.User.goldCoin));
             });
             On("RemoveEmblem", (a, r, s) =>
@@ -1239,6 +1240,7 @@ namespace GameServer
                 string id = S(r, "EmblemID");
                 if (id == club.ActiveEmblemID || !club.Emblems.TryGetValue(id ?? "", out var crest)) return Fail("This emblem cannot be removed", ("TokenLeft", a.Team.User.goldCoin));
                 if (--crest.Owned <= 0) club.Emblems.Remove(id);
+                if (!club.FreeEmblem.Remove(id)) a.Team.User.goldCoin++; // an emblem that is not free sells for 1 token (ClubInventoryEmblemNode)
                 return R(("TokenLeft", a.Team.User.goldCoin));
             });
             On("SetActiveJersey", (a, r, s) =>
