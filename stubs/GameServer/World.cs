@@ -248,10 +248,10 @@ namespace GameServer
             };
             foreach (FacilityType f in Enum.GetValues<FacilityType>())
                 if (f != FacilityType.None) team.Club.Ground[f] = 1;
-            team.Club.TicketPrice[CompetitiveType.League] = 10;
-            team.Club.WinBonus[CompetitiveType.League] = 1;
             team.Club.FreeJersey.AddRange(Seed["Jersey"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
             team.Club.FreeEmblem.AddRange(Seed["Emblem"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
+            foreach (var type in new[] { CompetitiveType.League, CompetitiveType.ChampionLeague, CompetitiveType.Friendly })
+                (team.Club.TicketPrice[type], team.Club.WinBonus[type]) = (10, 1);
             SetKit(team.Club, jersey, emblem);
 
             var account = new Account { Team = team, DailyClaimedDay = DateTime.MinValue };
