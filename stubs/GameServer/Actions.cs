@@ -1204,6 +1204,7 @@ namespace GameServer
                 int price = premium?.TokenPrice ?? (club.ClaimedCustomJersey ? PartsPrice("Jersey", jersey.JerseyParts) : 0);
                 if (!Pay(a, price)) return Fail("Not enough tokens", ("TokenLeft", a.Team.User.goldCoin));
                 if (premium == null) club.ClaimedCustomJersey = true;
+                if (price <= 0) club.FreeJersey.Add(jersey.ID); // a kit made at no price is recorded free, as the client does
                 jersey.TokenPrice = price;
                 jersey.Owned = 1; // a new one is owned once, as the client counts it (ClubData.AddJersey)
                 AddKit(club.Jerseys, jersey.ID, premium ?? jersey, x => x.Owned++);
@@ -1219,6 +1220,7 @@ namespace GameServer
                 int price = premium?.TokenPrice ?? (club.ClaimedCustomEmblem ? PartsPrice("Emblem", emblem.EmblemParts) : 0);
                 if (!Pay(a, price)) return Fail("Not enough tokens", ("TokenLeft", a.Team.User.goldCoin));
                 if (premium == null) club.ClaimedCustomEmblem = true;
+                if (price <= 0) club.FreeEmblem.Add(emblem.ID); // a kit made at no price is recorded free, as the client does
                 emblem.TokenPrice = price;
                 emblem.Owned = 1; // a new one is owned once, as the client counts it (ClubData.AddEmblem)
                 AddKit(club.Emblems, emblem.ID, premium ?? emblem, x => x.Owned++);

@@ -248,8 +248,6 @@ namespace GameServer
             };
             foreach (FacilityType f in Enum.GetValues<FacilityType>())
                 if (f != FacilityType.None) team.Club.Ground[f] = 1;
-            team.Club.FreeJersey.AddRange(Seed["Jersey"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
-            team.Club.FreeEmblem.AddRange(Seed["Emblem"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
             foreach (var type in new[] { CompetitiveType.League, CompetitiveType.ChampionLeague, CompetitiveType.Friendly })
                 (team.Club.TicketPrice[type], team.Club.WinBonus[type]) = (10, 1);
             SetKit(team.Club, jersey, emblem);
