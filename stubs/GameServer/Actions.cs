@@ -197,6 +197,8 @@ namespace GameServer
 
         Dictionary<string, object> Login(Account a)
         {
+            // The game's timer asks only for rewards still to come; those that fell due while away are given at the log-in.
+            w.CollectFacilityRewards(a);
             var cfg = w.Config;
             var game = cfg["GameConfig"].DeepClone().AsObject();
             game["ServerTime"] = World.Now;
@@ -814,7 +816,7 @@ namespace GameServer
                     {
                         foreach (var attr in attributes)
                             p.Attributes[attr] = (float)Math.Round(p.Attributes.GetValueOrDefault(attr) + 0.5f * p.TrainingFactor * (1 + (bonus?.Bonus ?? 0) / 100f), 1);
-                        p.Condition = Math.Max(0, p.Condition - 5);
+                        p.Condition = Math.Max(0, p.Condition - ((float?)w.Seed["DrillCondition"][drill] ?? 0));
                         gained[p.ID].UnionWith(attributes);
                     }
                     if (bonus != null)
@@ -828,12 +830,12 @@ namespace GameServer
                 foreach (var p in players)
                 {
                     World.Reprice(p);
-                    // Role and speciality training move on with each session and complete at 100.
-                    if (p.IsTrainingRole && (p.RoleTrainingProgress += 25) >= 100)
+                    // Role and speciality training count sessions and complete at the training config's maximum.
+                    if (p.IsTrainingRole && ++p.RoleTrainingProgress >= Cfg("TrainingConfig", "MaximumRole"))
                     {
                         p.Role = p.CurrentRoleTraining; p.IsTrainingRole = false; p.RoleTrainingProgress = 0; p.CurrentRoleTraining = null;
                     }
-                    if (p.IsTrainingSpeciality && (p.SpecialityTrainingProgress += 25) >= 100)
+                    if (p.IsTrainingSpeciality && ++p.SpecialityTrainingProgress >= Cfg("TrainingConfig", "MaximumSpeciality"))
                     {
                         p.SpecialityID = p.CurrentSpecialityTraining; p.IsTrainingSpeciality = false; p.SpecialityTrainingProgress = 0; p.CurrentSpecialityTraining = Guid.Empty;
                     }
@@ -1163,7 +1165,7 @@ namespace GameServer
                 if (!string.Equals(name, club.Name, StringComparison.OrdinalIgnoreCase) && w.Teams.Values.Any(t => string.Equals(t.Club.Name, name, StringComparison.OrdinalIgnoreCase)))
                     return Fail("The club name is taken");
                 string fan = S(r, "FanClubName") ?? club.FanClub, city = S(r, "City") ?? club.City, country = S(r, "Country") ?? club.Country, stadium = S(r, "StadiumName") ?? club.StadiumName;
-                int cost = (name != club.Name || fan != club.FanClub || city != club.City || country != club.Country ? Cfg("GameConfig", "TokenCostForChangeClubDetail") : 0)
+                int cost = (name != club.Name ? Cfg("GameConfig", "TokenCostForChangeClubDetail") : 0)
                     + (stadium != club.StadiumName ? Cfg("GameConfig", "TokenCostForChangeStadiumDetail") : 0);
                 if (!Pay(a, cost)) return Fail("Not enough tokens");
                 (club.Name, club.FanClub, club.City, club.Country, club.StadiumName) = (name, fan, city, country, stadium);
@@ -1203,6 +1205,7 @@ namespace GameServer
                 int price = premium?.TokenPrice ?? (club.ClaimedCustomJersey ? PartsPrice("Jersey", jersey.JerseyParts) : 0);
                 if (!Pay(a, price)) return Fail("Not enough tokens", ("TokenLeft", a.Team.User.goldCoin));
                 if (premium == null) club.ClaimedCustomJersey = true;
+                if (price <= 0) club.FreeJersey.Add(jersey.ID); // a kit made at no price is recorded free, as the client does
                 jersey.TokenPrice = price;
                 jersey.Owned = 1; // a new one is owned once, as the client counts it (ClubData.AddJersey)
                 AddKit(club.Jerseys, jersey.ID, premium ?? jersey, x => x.Owned++);
@@ -1218,6 +1221,7 @@ namespace GameServer
                 int price = premium?.TokenPrice ?? (club.ClaimedCustomEmblem ? PartsPrice("Emblem", emblem.EmblemParts) : 0);
                 if (!Pay(a, price)) return Fail("Not enough tokens", ("TokenLeft", a.Team.User.goldCoin));
                 if (premium == null) club.ClaimedCustomEmblem = true;
+                if (price <= 0) club.FreeEmblem.Add(emblem.ID); // a kit made at no price is recorded free, as the client does
                 emblem.TokenPrice = price;
                 emblem.Owned = 1; // a new one is owned once, as the client counts it (ClubData.AddEmblem)
                 AddKit(club.Emblems, emblem.ID, premium ?? emblem, x => x.Owned++);
@@ -1230,6 +1234,7 @@ namespace GameServer
                 string id = S(r, "JerseyID");
                 if (id == club.ActiveJersey || !club.Jerseys.TryGetValue(id ?? "", out var kit)) return Fail("This jersey cannot be removed", ("TokenLeft", a.Team.User.goldCoin));
                 if (--kit.Owned <= 0) club.Jerseys.Remove(id);
+                if (!club.FreeJersey.Remove(id)) a.Team.User.goldCoin++; // a kit that is not free sells for 1 token (ClubInventoryJerseyNode)
                 return R(("TokenLeft", a.Team.User.goldCoin));
             });
             On("RemoveEmblem", (a, r, s) =>
@@ -1238,6 +1243,7 @@ namespace GameServer
                 string id = S(r, "EmblemID");
                 if (id == club.ActiveEmblemID || !club.Emblems.TryGetValue(id ?? "", out var crest)) return Fail("This emblem cannot be removed", ("TokenLeft", a.Team.User.goldCoin));
                 if (--crest.Owned <= 0) club.Emblems.Remove(id);
+                if (!club.FreeEmblem.Remove(id)) a.Team.User.goldCoin++; // an emblem that is not free sells for 1 token (ClubInventoryEmblemNode)
                 return R(("TokenLeft", a.Team.User.goldCoin));
             });
             On("SetActiveJersey", (a, r, s) =>

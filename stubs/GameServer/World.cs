@@ -165,7 +165,8 @@ namespace GameServer
             team.Club.FoundedDate = Now.AddDays(-30);
             team.Club.FanClub = (string)c["FanClub"];
             team.Club.StadiumCapacity = (int)c["StadiumCapacity"];
-            team.Club.ClubLevel = (int)c["Level"];
+            // A league's clubs play at its level: the seeded club's and the computer-run clubs' figures are worked at it.
+            foreach (var id in account.League.Clubs) { Teams[id].Club.ClubLevel = (int)c["Level"]; UpdateSquad(Teams[id]); }
             account.Devices.Add((string)a["DeviceID"]);
 
             // The seeded squad, as listed.
@@ -247,10 +248,8 @@ namespace GameServer
             };
             foreach (FacilityType f in Enum.GetValues<FacilityType>())
                 if (f != FacilityType.None) team.Club.Ground[f] = 1;
-            team.Club.TicketPrice[CompetitiveType.League] = 10;
-            team.Club.WinBonus[CompetitiveType.League] = 1;
-            team.Club.FreeJersey.AddRange(Seed["Jersey"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
-            team.Club.FreeEmblem.AddRange(Seed["Emblem"]["Parts"]["Shape"].AsArray().Take(1).Select(n => (string)n[0]));
+            foreach (var type in new[] { CompetitiveType.League, CompetitiveType.ChampionLeague, CompetitiveType.Friendly })
+                (team.Club.TicketPrice[type], team.Club.WinBonus[type]) = (10, 1);
             SetKit(team.Club, jersey, emblem);
 
             var account = new Account { Team = team, DailyClaimedDay = DateTime.MinValue };
@@ -655,7 +654,9 @@ namespace GameServer
                 var reward = Reward(m, team);
                 team.User.money += reward.Money;
                 team.User.goldCoin += reward.TokenForHomeTeam + reward.TokenForPlayedMatch + reward.TokenForWinMatch;
-                Earn(account, "CompetitivePrize", reward.Money);
+                decimal tickets = Tickets(m, team);
+                Earn(account, "CompetitivePrize", reward.Money - tickets);
+                Earn(account, "TicketSale", tickets);
                 if (Won(m, team.Club.ID))
                 {
                     Count(account, "Winner");
@@ -683,10 +684,14 @@ namespace GameServer
             return new MatchReward
             {
                 ID = Id(m.ID + "/reward/" + team.Club.ID), ClubID = team.Club.ID,
-                Money = (decimal)Math.Round(BaseMoney(team.Club.ClubLevel) * (won ? 1 : 0.4)) + (home ? team.Club.StadiumCapacity * team.Club.TicketPrice.GetValueOrDefault(CompetitiveType.League) / 10 : 0),
+                Money = (decimal)Math.Round(BaseMoney(team.Club.ClubLevel) * (won ? 1 : 0.4)) + Tickets(m, team),
                 TokenForWinMatch = won ? 2 : 0, TokenForHomeTeam = home ? 1 : 0, TokenForPlayedMatch = 1, Fans = won ? 100 : 20,
             };
         }
+
+        /// <summary>The home club's ticket money from a match.</summary>
+        decimal Tickets(MatchData m, Team team) =>
+            m.HomeClub.ID == team.Club.ID ? team.Club.StadiumCapacity * team.Club.TicketPrice.GetValueOrDefault(CompetitiveType.League) / 10 : 0;
 
         public class Entry { public Guid Club; public int Played, Won, Lost, Points, For, Against, BallsFor, BallsAgainst; public List<string> Form = new List<string>(); }
 
