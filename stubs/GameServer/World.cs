@@ -165,8 +165,8 @@ namespace GameServer
             team.Club.FoundedDate = Now.AddDays(-30);
             team.Club.FanClub = (string)c["FanClub"];
             team.Club.StadiumCapacity = (int)c["StadiumCapacity"];
-            // A league's clubs play at its level: the seeded club's and the computer-run clubs' figures are worked at it.
-            foreach (var id in account.League.Clubs) { Teams[id].Club.ClubLevel = (int)c["Level"]; UpdateSquad(Teams[id]); }
+            // A league's clubs play at its level: the seeded club's and the computer-run clubs' figures are worked at it, below.
+            foreach (var id in account.League.Clubs) Teams[id].Club.ClubLevel = (int)c["Level"];
             account.Devices.Add((string)a["DeviceID"]);
 
             // The seeded squad, as listed.
@@ -202,7 +202,7 @@ namespace GameServer
             }
             squad.Batters = a["Batting"].AsArray().Select(n => byShirt[(int)n]).ToList();
             squad.Bolwers = a["Bowling"].AsArray().Select(n => byShirt[(int)n]).ToList();
-            UpdateSquad(team);
+            foreach (var id in account.League.Clubs) UpdateSquad(Teams[id]);
         }
 
         /// <summary>Starts the world again for this account, as the seed or as a fresh registration.</summary>
