@@ -49,11 +49,13 @@ namespace Host
             }).ToList();
             var ground = Field<App02.GroundBuilding>(Resources.Load<Ground>(nameof(Ground)), "groundBuilding");
             if (ground == null || Field<App02.BuildingArea2D>(ground, "stadiam").buildingTab.GetComponent<Animator>() != null) return;
-            App02.BuildingArea2D Area(FacilityType type, string name)
+            // An area outside sits on the ground and its tab in buildingTabGroup; one inside the stadium sits in
+            // insideStadiamGroup and its tab in insideStadiamTabGroup (the groups that the ground shows and hides).
+            App02.BuildingArea2D Area(FacilityType type, string name, bool inside = false)
             {
-                var area = Child<App02.BuildingArea2D>(ground, name);
+                var area = Child<App02.BuildingArea2D>(inside ? Part(ground, "insideStadiamGroup") : ground.transform, name);
                 area.SetFacilityData(type);
-                Set(area, "buildingTab", Child<BuildingTab>(area, "buildingTab"));
+                Set(area, "buildingTab", Child<BuildingTab>(Part(ground, inside ? "insideStadiamTabGroup" : "buildingTabGroup"), name + "Tab"));
                 area.buildingTab.gameObject.AddComponent<Animator>();
                 // The countdown shows only while the facility builds.
                 Under(area.buildingTab, "extendTab", "dayText", "hourText", "minText");
@@ -62,14 +64,18 @@ namespace Host
             var stadium = Area(FacilityType.Stadium, "Stadium");
             Set(ground, "stadiam", stadium);
             Set(ground, "currentBuildingArea", stadium);
+            // The tab whose timer runs (the code points it at the upgrading facility's tab) starts as the stadium's.
+            Set(ground, "buildingsTab", stadium.buildingTab);
             Engine.SetField(ground, "buildings", new[] { FacilityType.ClubUtilities, FacilityType.HealthCare,
                 FacilityType.Therapy, FacilityType.ParkingLot }.Select(f => Area(f, f.ToString())).ToArray());
             // Inside the stadium: its seats (the stadium's own upgrade), the field and the broadcasting.
-            Engine.SetField(ground, "ObjectinStadiam", new[] { Area(FacilityType.Stadium, "Seats"), Area(FacilityType.Field, "Field"),
-                Area(FacilityType.Broadcasting, "Broadcasting") });
+            Engine.SetField(ground, "ObjectinStadiam", new[] { Area(FacilityType.Stadium, "Seats", true), Area(FacilityType.Field, "Field", true),
+                Area(FacilityType.Broadcasting, "Broadcasting", true) });
 
-            // The upgrade popup sizes itself from the layout element of each of its groups.
+            // The upgrade popup's building tab is a field that the code never uses: left None.
             var popup = Popup<UpgradeBuildingPopup>();
+            Set(popup, "buildingTab", null);
+            // The popup sizes itself from the layout element of each of its groups.
             foreach (var f in typeof(UpgradeBuildingPopup).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
                 if (f.FieldType == typeof(GameObject) && f.Name.EndsWith("Group") && f.GetValue(popup) is GameObject group && group.GetComponent<LayoutElement>() == null)
                     group.AddComponent<LayoutElement>();

@@ -1365,16 +1365,16 @@ public class TablePage : MonoBehaviour
         var playerRowA = playerRowList[first];
         var playerRowB = playerRowList[second];
 
-        // If either player is the current wicket keeper, the other player is removed from the
-        // bowler sub-squad before the swap. This keeps the new keeper out of the bowler list.
+        // If either player is the current wicket keeper, the keeper takes the other player's slot
+        // in the bowler sub-squad before the swap. This keeps the new keeper out of the bowler list.
         Guid wicketKeeperID = Singleton<UserManager>.Instance.SquadData.CurrentWicketKeeper;
         if (playerRowA.PlayerData.ID == wicketKeeperID)
         {
-            TryRemoveFromBowlerSubSquad(playerRowB.playerData);
+            TryReplaceInBowlerSubSquad(playerRowB.playerData, playerRowA.playerData);
         }
         else if (playerRowB.PlayerData.ID == wicketKeeperID)
         {
-            TryRemoveFromBowlerSubSquad(playerRowA.playerData);
+            TryReplaceInBowlerSubSquad(playerRowA.playerData, playerRowB.playerData);
         }
 
         // The table rows are swapped first, then the lineup data. UpdatePlayerPosition runs last
@@ -1389,7 +1389,7 @@ public class TablePage : MonoBehaviour
         TutorialManager.Instance.BroadcastFSMEvent("player_swapped");
     }
 
-    private bool TryRemoveFromBowlerSubSquad(PlayerData playerData)
+    private bool TryReplaceInBowlerSubSquad(PlayerData playerData, PlayerData keeper)
     {
         SubSquadContent subSquad = Squad.Instance.SubSquad;
 
@@ -1398,7 +1398,7 @@ public class TablePage : MonoBehaviour
         if (!isFound)
             return false;
 
-        subSquad.RemoveSubSquadItem(subSquadItem);
+        subSquad.SwapBowler(playerData, keeper);
         return true;
     }
 

@@ -1018,7 +1018,8 @@ namespace GameServer
                 w.Earn(a, "Ground", -cost);
                 w.Count(a, "Architect");
                 club.CurrentFacilityUpgrade = type;
-                club.FacilityUpgradeDoneDate = World.Now.AddDays((int)model["DayToUpgrade"]);
+                // A level-1 stadium upgrades in 5 seconds (the game's HomeGroundHelper.UpgradeFacility); the rest take their days.
+                club.FacilityUpgradeDoneDate = type == FacilityType.Stadium && (int)model["Level"] == 1 ? World.Now.AddSeconds(5) : World.Now.AddDays((int)model["DayToUpgrade"]);
                 w.CheckUpgrade(a.Team);
                 return R(("CurrentInAppItem", IIA(a)), ("FacilityDoneDate", club.FacilityUpgradeDoneDate), ("StadiumCapacity", club.StadiumCapacity));
             });

@@ -89,7 +89,7 @@ namespace Game.Tests
             LogInAndSettle();
             Touch("click MainMenu/ground");
             Until(() => false, 2);
-            Assert.Equal("", Touch("click MainMenu/contentGroup/Ground/groundBuilding/ClubUtilities/buildingTab/ButtonTab"));
+            Assert.Equal("", Touch("click MainMenu/contentGroup/Ground/groundBuilding/buildingTabGroup/ClubUtilitiesTab/ButtonTab"));
             Assert.True(Until(() => Screen().Contains(popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"), 10), Screen());
             Until(() => false, 1);
             Assert.Equal("", Touch("click " + popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"));
@@ -101,6 +101,32 @@ namespace Game.Tests
 
             Assert.True(Until(() => UserManager.Instance.ClubData.CurrentFacilityUpgrade == FacilityType.ClubUtilities, 15), Screen());
             Assert.True(Until(() => TopBar("moneyValueText") == cash - cost, 5), Screen());
+        }
+
+        /// <summary>The tabs the screen shows, by the name of their area.</summary>
+        static string[] Tabs() => Regex.Matches(Screen(), @"/(\w+)Tab/ButtonTab ").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+
+        [Fact]
+        public void J11GroundShowsTheOutsideOrInsideTabsAndTheStadiumsFirstUpgradeEndsInSeconds()
+        {
+            const string ground = "MainMenu/contentGroup/Ground/groundBuilding/", popup = "UIManager/canvas/UpgradeBuildingPopup/";
+            LogInAndSettle();
+            Touch("click MainMenu/ground");
+            Until(() => false, 2);
+            Assert.Equal(new[] { "Stadium", "ClubUtilities", "HealthCare", "Therapy", "ParkingLot" }, Tabs());
+            Assert.Equal("", Touch("click " + ground + "buildingTabGroup/StadiumTab/ButtonTab"));
+            Assert.True(Until(() => Tabs().SequenceEqual(new[] { "Seats", "Field", "Broadcasting" }), 5), Screen());
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click " + ground + "insideStadiamTabGroup/SeatsTab/ButtonTab"));
+            Assert.True(Until(() => Screen().Contains(popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"), 10), Screen());
+            Assert.Empty(Tabs());
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click " + popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"));
+            Assert.True(Until(() => Screen().Contains(popup + "nextLvGroup/bt_nextLv_buy"), 5), Screen());
+            Assert.Equal("", Touch("click " + popup + "nextLvGroup/bt_nextLv_buy"));
+
+            Assert.True(Until(() => UserManager.Instance.ClubData.CurrentFacilityUpgrade == FacilityType.Stadium, 15), Screen());
+            Assert.True(Until(() => UserManager.Instance.ClubData.Ground[FacilityType.Stadium] == 2, 15), Screen());
         }
 
         [Fact]

@@ -19,6 +19,7 @@ namespace Game.Tests
             var b = Host.Commands.Find(Rows + "#2").GetComponent<SquadPlayerNode>().playerdata;
             var squad = UserManager.Instance.SquadData;
             string posA = squad.GetLineUpPosition(a.ID, false), posB = squad.GetLineUpPosition(b.ID, false);
+            var seeded = squad.Bolwers.ToList();
 
             // The player drags the first row onto the second, picks "Very Offensive" (the first row) for batting, and saves.
             Assert.Equal("", Touch("drag " + Rows + " " + Rows + "#2"));
@@ -26,7 +27,9 @@ namespace Game.Tests
             const string bowler = Page + "/TablePage/squadField/switcher/SubSquad/fielderGroup/bowler";
             Assert.Equal("", Touch("click " + Page + "/TablePage/squadField/switcher/switchButton"));
             System.Func<int, System.Guid> at = i => Host.Commands.Find(bowler + i).GetComponent<SubSquadItem>().PlayerData.ID;
-            var bowlers = new[] { at(1), at(4), at(3), at(2) };
+            // The keeper (the first row) took the first bowler's place in the bowling list, and the other bowlers stayed.
+            Assert.Equal(seeded.Select(id => id == b.ID ? a.ID : id), Enumerable.Range(1, 5).Select(at));
+            var bowlers = new[] { at(1), at(4), at(3), at(2), at(5) };
             foreach (var (from, to) in new[] { (2, 3), (2, 4), (3, 4) })
                 Assert.Equal("", Touch("drag " + bowler + from + " " + bowler + to));
             Assert.Equal("", Touch("select " + Page + "/TacticPage/Batting_Mentality/dropdown 0"));
@@ -38,7 +41,7 @@ namespace Game.Tests
             Assert.True(Until(() => saved != null, 10), "the server sent no squad");
             Assert.Equal(posB, saved.GetLineUpPosition(a.ID, false));
             Assert.Equal(posA, saved.GetLineUpPosition(b.ID, false));
-            Assert.Equal(bowlers, saved.Bolwers.Take(4));
+            Assert.Equal(bowlers, saved.Bolwers);
             var batting = DataManager.Instance.NewTacticData.First(t => t.Name == "Batting Mentalilty").id;
             Assert.Equal("Very Offensive", saved.NewTactics[batting]);
         }
