@@ -82,37 +82,17 @@ namespace Game.Tests
             Assert.Equal(tokens - settings.Dedication["DefaultToken"] - settings.TokenForUnregister, TopBar("tokenValueText"));
         }
 
-        [Fact]
-        public void J11FacilityUpgradeStartsBuildingAndTakesItsCost()
-        {
-            const string popup = "UIManager/canvas/UpgradeBuildingPopup/";
-            LogInAndSettle();
-            Touch("click MainMenu/ground");
-            Until(() => false, 2);
-            Assert.Equal("", Touch("click MainMenu/contentGroup/Ground/groundBuilding/buildingTabGroup/ClubUtilitiesTab/ButtonTab"));
-            Assert.True(Until(() => Screen().Contains(popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"), 10), Screen());
-            Until(() => false, 1);
-            Assert.Equal("", Touch("click " + popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"));
-            Assert.True(Until(() => Screen().Contains(popup + "nextLvGroup/bt_nextLv_buy"), 5), Screen());
-            Assert.DoesNotContain(popup + "currentLvGroup", Screen());
-            var cash = TopBar("moneyValueText");
-            var cost = DataManager.Instance.GroundConfig.GetFacilityConfig(FacilityType.ClubUtilities, 1).NextUpgradeCost;
-            Assert.Equal("", Touch("click " + popup + "nextLvGroup/bt_nextLv_buy"));
-
-            Assert.True(Until(() => UserManager.Instance.ClubData.CurrentFacilityUpgrade == FacilityType.ClubUtilities, 15), Screen());
-            Assert.True(Until(() => TopBar("moneyValueText") == cash - cost, 5), Screen());
-        }
-
         /// <summary>The tabs the screen shows, by the name of their area.</summary>
         static string[] Tabs() => Regex.Matches(Screen(), @"/(\w+)Tab/ButtonTab ").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
 
         [Fact]
-        public void J11GroundShowsTheOutsideOrInsideTabsAndTheStadiumsFirstUpgradeEndsInSeconds()
+        public void J11FacilityUpgradeStartsBuildingAndTakesItsCost()
         {
             const string ground = "MainMenu/contentGroup/Ground/groundBuilding/", popup = "UIManager/canvas/UpgradeBuildingPopup/";
             LogInAndSettle();
             Touch("click MainMenu/ground");
             Until(() => false, 2);
+            // The overview shows the outside tabs; inside the stadium, its own.
             Assert.Equal(new[] { "Stadium", "ClubUtilities", "HealthCare", "Therapy", "ParkingLot" }, Tabs());
             Assert.Equal("", Touch("click " + ground + "buildingTabGroup/StadiumTab/ButtonTab"));
             Assert.True(Until(() => Tabs().SequenceEqual(new[] { "Seats", "Field", "Broadcasting" }), 5), Screen());
@@ -123,9 +103,14 @@ namespace Game.Tests
             Until(() => false, 1);
             Assert.Equal("", Touch("click " + popup + "currentLvGroup/currentLvRect/currentLv_buttonGroup/bt_currentLv_upgrade"));
             Assert.True(Until(() => Screen().Contains(popup + "nextLvGroup/bt_nextLv_buy"), 5), Screen());
+            Assert.DoesNotContain(popup + "currentLvGroup", Screen());
+            var cash = TopBar("moneyValueText");
+            var cost = DataManager.Instance.GroundConfig.GetFacilityConfig(FacilityType.Stadium, 1).NextUpgradeCost;
             Assert.Equal("", Touch("click " + popup + "nextLvGroup/bt_nextLv_buy"));
 
             Assert.True(Until(() => UserManager.Instance.ClubData.CurrentFacilityUpgrade == FacilityType.Stadium, 15), Screen());
+            Assert.True(Until(() => TopBar("moneyValueText") == cash - cost, 5), Screen());
+            // A level-1 stadium is built in seconds.
             Assert.True(Until(() => UserManager.Instance.ClubData.Ground[FacilityType.Stadium] == 2, 15), Screen());
         }
 
