@@ -341,7 +341,7 @@ namespace GameServer
             return new
             {
                 ActiveJersey = t.Club.Jerseys[t.Club.ActiveJersey], ActiveEmblem = t.Club.Emblems[t.Club.ActiveEmblemID], ClubName = t.Club.Name,
-                CAScore = t.Squad.CAScore, t.Club.FoundedDate, LeagueLevel = t.Club.ClubLevel, t.Club.ManagerName, Nationality = t.Club.Country,
+                CAScore = t.Squad.AverageCAForLineup, t.Club.FoundedDate, LeagueLevel = t.Club.ClubLevel, t.Club.ManagerName, Nationality = t.Club.Country,
                 Location = t.Club.City, Cash = t.User.money, Stadium = t.Club.StadiumName, t.Club.StadiumCapacity, t.Club.FanClub,
                 AverageAge = t.Squad.Players.Count == 0 ? 0 : (float)t.Squad.Players.Average(p => p.Age),
                 TeamValue = t.Squad.Players.Sum(p => p.MarketValue), Form = w.History(t.Club.ID),
@@ -814,9 +814,11 @@ namespace GameServer
                     var bonus = a.Bonus.GetValueOrDefault(drill);
                     foreach (var p in players)
                     {
+                        p.Condition = Math.Max(0, p.Condition - ((float?)w.Seed["DrillCondition"][drill] ?? 0));
+                        // A player in role or speciality training puts the session into it, not into the drill's attributes.
+                        if (p.IsTrainingRole || p.IsTrainingSpeciality) continue;
                         foreach (var attr in attributes)
                             p.Attributes[attr] = (float)Math.Round(p.Attributes.GetValueOrDefault(attr) + 0.5f * p.TrainingFactor * (1 + (bonus?.Bonus ?? 0) / 100f), 1);
-                        p.Condition = Math.Max(0, p.Condition - ((float?)w.Seed["DrillCondition"][drill] ?? 0));
                         gained[p.ID].UnionWith(attributes);
                     }
                     if (bonus != null)
@@ -830,14 +832,17 @@ namespace GameServer
                 foreach (var p in players)
                 {
                     World.Reprice(p);
-                    // Role and speciality training count sessions and complete at the training config's maximum.
+                    // Role and speciality training count sessions and complete at the training config's maximum; the report
+                    // reads a lone "Role:<name>" or "Speciality:<id>" and the progress the squad holds (kept at the maximum once done).
+                    if (p.IsTrainingRole) gained[p.ID].Add("Role:" + p.CurrentRoleTraining);
+                    else if (p.IsTrainingSpeciality) gained[p.ID].Add("Speciality:" + p.CurrentSpecialityTraining);
                     if (p.IsTrainingRole && ++p.RoleTrainingProgress >= Cfg("TrainingConfig", "MaximumRole"))
                     {
-                        p.Role = p.CurrentRoleTraining; p.IsTrainingRole = false; p.RoleTrainingProgress = 0; p.CurrentRoleTraining = null;
+                        p.Role = p.CurrentRoleTraining; p.IsTrainingRole = false; p.CurrentRoleTraining = null;
                     }
                     if (p.IsTrainingSpeciality && ++p.SpecialityTrainingProgress >= Cfg("TrainingConfig", "MaximumSpeciality"))
                     {
-                        p.SpecialityID = p.CurrentSpecialityTraining; p.IsTrainingSpeciality = false; p.SpecialityTrainingProgress = 0; p.CurrentSpecialityTraining = Guid.Empty;
+                        p.SpecialityID = p.CurrentSpecialityTraining; p.IsTrainingSpeciality = false; p.CurrentSpecialityTraining = Guid.Empty;
                     }
                 }
                 var squad = a.Team.Squad;
@@ -1146,8 +1151,19 @@ namespace GameServer
             });
             On("CheckWorkRankWeeklyCalibration", (a, r, s) =>
             {
-                a.Team.Club.WorldRanking = w.WorldRank(a.Team);
-                return R(("Finished", true), ("ClubData", a.Team.Club));
+                var club = a.Team.Club;
+                bool was = club.WorldRanking > 0 && club.WorldRanking <= 100;
+                club.WorldRanking = w.WorldRank(a.Team);
+                // A club entering the top 100 gets the gifts its tier popup announces: a premium jersey and emblem.
+                if (!was && club.WorldRanking <= 100)
+                {
+                    string key = club.ID + "/top100/" + World.Now.Ticks;
+                    var jersey = PremiumJerseys().FirstOrDefault();
+                    var emblem = PremiumEmblems().FirstOrDefault();
+                    if (jersey != null) club.GiftItem.JerseyGift[World.Id(key + "/jersey")] = jersey;
+                    if (emblem != null) club.GiftItem.EmblemGift[World.Id(key + "/emblem")] = emblem;
+                }
+                return R(("Finished", true), ("ClubData", club));
             });
             On("GetClubCompare", (a, r, s) =>
             {

@@ -269,6 +269,7 @@ namespace GameServer
                 Guid aiId = Guid.Parse((string)c["ID"]);
                 if (Teams.ContainsKey(aiId)) aiId = Id(leagueId + "/" + aiId);
                 Teams[aiId] = GenerateTeam(aiId, (string)c["Name"], (string)c["Manager"], (string)c["NationISO"], (float)c["CA"]);
+                Teams[aiId].User.money = (decimal)c["Money"];
                 account.League.Clubs.Add(aiId);
             }
             NewSeason(account, firstRoundHours);

@@ -116,6 +116,8 @@ namespace Game.Tests
             Until(() => false, 4);
             Assert.True(UIManager.inst.IsPopupActive("ClubTierPopup"), Screen());
             Assert.Contains(canvas + "ClubTierPopup/closeButton", Screen());
+            // The club entered the top 100: the gifts the popup announces wait in its inventory.
+            Assert.Equal((1, 1), (UserManager.Instance.ClubData.GiftItem.JerseyGift.Count, UserManager.Instance.ClubData.GiftItem.EmblemGift.Count));
         }
 
         [Fact]
@@ -147,7 +149,7 @@ namespace Game.Tests
             Assert.Equal("", Touch("click UIManager/canvas/BuyEmblemPopup/FreeButton"));
             Assert.True(Until(() => Screen().Contains("\"Item purchased successfully\""), 15), Screen());
 
-            // The club has no gift: the inventory's emblem tab shows the emblems alone, and the old crest is put back on.
+            // Beside the club's gifts (its entry to the top 100), the inventory's emblem tab shows the emblems alone, and the old crest is put back on.
             Touch("click MainMenu/club");
             Assert.Equal("", Touch("click " + ClubPage + "pages/ClubInventoryContent/emblemToggle"));
             Assert.True(Until(() => Screen().Contains("emblemContent/emblemItemNode(Clone)/itemNameText \"Rovers Crest\""), 10), Screen());
@@ -171,6 +173,9 @@ namespace Game.Tests
             Assert.True(Until(() => Screen().Contains(overview + "homeClubNameText \"Riverside Rovers\""), 15), Screen());
             Assert.Matches("awayClubNameText \"[^\"]+\"", Screen());
             Assert.DoesNotContain(overview + "awayClubNameText \"Riverside Rovers\"", Screen());
+            // Each side's quality as the home card gives it (38% from the squad's 290.5), and a budget.
+            Assert.Contains(overview + "homeQualityText \"38.4% (290.5)\"", Screen());
+            Assert.Matches("awayBudgetText \"[1-9]", Screen());
         }
     }
 }
