@@ -152,10 +152,14 @@ namespace Host
 
         static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
 
+        /// <summary>A finger pressed on the target for a frame (Input's mouse state at its position) and lifted: the tap.</summary>
         static void Click(GameObject target)
         {
             var button = target.GetComponent<Button>();
             var toggle = target.GetComponent<Toggle>();
+            Engine.Pointer(true, target.transform.position);
+            Frame();
+            Engine.Pointer(false, target.transform.position);
             if (button != null && button.IsInteractable() && button.isActiveAndEnabled) button.onClick.Invoke();
             else if (toggle != null && toggle.IsInteractable() && toggle.isActiveAndEnabled) toggle.isOn = !toggle.isOn || toggle.group != null;
             else throw new InvalidOperationException(target.name + " can't be tapped");

@@ -25,6 +25,8 @@ namespace Host
                 foreach (var tab in new[] { "buyTokenToggle", "officialToggle", "freeTokenToggle" })
                     Child<Text>(Field<Toggle>(template, tab), "Label");
                 foreach (var tab in new[] { "jerseyToggle", "emblemToggle" }) ClubLabelled(Field<Toggle>(template, tab));
+                // The Official tab's sub-tabs and their contents are that tab's own.
+                Under(template, "officialContent", "jerseyToggle", "emblemToggle", "jerseyContent", "emblemContent");
             }
             ClubShopArt();
             Engine.Post(TokenPackShop);

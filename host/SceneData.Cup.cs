@@ -186,6 +186,8 @@ namespace Host
             Engine.SetField(daily, "anim_instance", cutScene);
             Templates(daily, "anim_instance");
 
+            // The tired players' table has its Condition sort button, as training's has.
+            Child<SortingButton>(Popup<CupTiredPlayerPopup>(), "ConditionSortButton").buttontype = SortButtonType.Condition;
             // A tired row's condition bar colours, from full (0) to spent (4).
             Engine.SetField(Field<TrainingTiredPlayerNode>(Popup<CupTiredPlayerPopup>(), "playerNode"), "conditionColor",
                 ConditionColours());

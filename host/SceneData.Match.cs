@@ -154,6 +154,9 @@ namespace Host
 
             var popup = Field<RectTransform>(preview, "preparationPopup");
             Move(popup, preview, "preparationTitleText", "restPreparationGroup", "squadPreparationGroup", "moralePreparationGroup", "healthPreparationGroup");
+            // It opens below its information button, both clear of the rest of the screen: a press outside them closes it.
+            ((RectTransform)Part(preview, "informationButton")).anchoredPosition = new Vector2(300, 0);
+            (popup.anchoredPosition, popup.sizeDelta) = (new Vector2(300, -300), new Vector2(600, 400));
             Move(Field<RectTransform>(preview, "squadPreparationGroup"), preview, "squadText", "ordersButton");
             foreach (var need in new[] { "rest", "morale", "health" })
             {

@@ -51,6 +51,8 @@ namespace Game.Tests
 
             // The server counts the round: the club's row on the cup's scoreboard.
             Touch("click " + Popups + "MatchReportNewPopup/closeButton");
+            // The close asks for the lobby anew, whose reply makes the cards anew: the tap waits for them.
+            Assert.True(Until(() => !CupMatchesUI.isDoingNetworkRequest, 10), Screen());
             Assert.Equal("", Touch("click " + card + "seeScoreboardButton"));
             var row = new Regex(@"(cupLeaderBoardNode\(Clone\)(#\d+)?)/clubNameText """ + Regex.Escape(UserManager.Instance.ClubData.Name) + @"""");
             Assert.True(Until(() => row.IsMatch(Screen()), 10), Screen());
