@@ -128,7 +128,11 @@ public class UIManager : MonoBehaviour
             return null;
         }
 
+        // The copy is made hidden, so its Awake, OnEnable and Start wait for its first showing.
+        bool prefabActive = prefab.activeSelf;
+        prefab.SetActive(false);
         GameObject popupObject = Instantiate(prefab, canvas.transform, false);
+        prefab.SetActive(prefabActive);
         popupObject.name = name;
         popup = popupObject.GetComponent<BasePopup>();
         if (popup == null)

@@ -31,6 +31,8 @@ namespace Game.Tests
             Assert.Equal("", Touch("click UIManager/canvas/JerseyEditorPopup/FreeButton"));
             Until(() => false, 1);
             Assert.Equal("", Touch("click UIManager/canvas/BuyJerseyPopup/FreeButton"));
+            // The new jersey's popup tells of the purchase as it closes.
+            Assert.True(Until(() => Touch("click UIManager/canvas/JerseyGetPopup/closeButton") == "", 15), Screen());
             Assert.True(Until(() => Screen().Contains("\"Item purchased successfully\""), 15), Screen());
 
             var club = UserManager.Instance.ClubData;
@@ -145,6 +147,8 @@ namespace Game.Tests
             Assert.Equal("", Touch("click UIManager/canvas/EmblemEditorPopup/FreeButton"));
             Until(() => false, 1);
             Assert.Equal("", Touch("click UIManager/canvas/BuyEmblemPopup/FreeButton"));
+            // The new emblem's popup tells of the purchase as it closes.
+            Assert.True(Until(() => Touch("click UIManager/canvas/EmblemGetPopup/closeButton") == "", 15), Screen());
             Assert.True(Until(() => Screen().Contains("\"Item purchased successfully\""), 15), Screen());
 
             // The club has no gift: the inventory's emblem tab shows the emblems alone, and the old crest is put back on.
