@@ -22,9 +22,16 @@ namespace Host
                 ClubShopPrefabs();
                 ClubCompare();
                 var template = Popup<TokenPackPopup>();
+                // The three main tabs are one group, each switching the contents; the Official tab's sub-tabs another.
+                var tabs = template.gameObject.AddComponent<ToggleGroup>();
                 foreach (var tab in new[] { "buyTokenToggle", "officialToggle", "freeTokenToggle" })
-                    Child<Text>(Field<Toggle>(template, tab), "Label");
-                foreach (var tab in new[] { "jerseyToggle", "emblemToggle" }) ClubLabelled(Field<Toggle>(template, tab));
+                {
+                    var toggle = Field<Toggle>(template, tab);
+                    Child<Text>(toggle, "Label");
+                    toggle.group = tabs;
+                    Engine.Wire(toggle.onValueChanged, template, "SetMainToggle");
+                }
+                ClubTabs(template, "SetOfficialToggle", "jerseyToggle", "emblemToggle");
                 // The Official tab's sub-tabs and their contents are that tab's own.
                 Under(template, "officialContent", "jerseyToggle", "emblemToggle", "jerseyContent", "emblemContent");
             }
@@ -99,6 +106,11 @@ namespace Host
             Set(scroll, "m_Content", Part(board, "content"));
             Set(scroll, "m_VerticalScrollbar", Field<Scrollbar>(board, "scrollBar"));
             Engine.Wire(scroll.onValueChanged, board, "ScollBoard");
+            // The list (its scroll view and pinned rows) is what the info hides; the info text is the info panel's; the info and back buttons switch them.
+            Under(board, "leaderBoard", "scrollRect", "leaderBoardUpNode", "leaderBoardDownNode");
+            Under(board, "infoImage", "infoText");
+            Engine.Wire(Field<Button>(board, "infoButton").onClick, board, "OpenInfoLeaderBoard");
+            Engine.Wire(Field<Button>(board, "backButton").onClick, board, "BackToLeaderBoard");
         }
 
         /// <summary>A page's or popup's tab toggles: labelled, in one ToggleGroup, each calling its switch method (as the editor wired them).</summary>

@@ -230,7 +230,9 @@ namespace Host
                 "battingCreativityText", "battingAveragePercentText", "battingAverageRatingText", "bowlingText", "catchingText", "divingText",
                 "bowlCreativityText", "throwingText", "fieldingAveragePercentText", "fieldingAverageRatingText", "strengthText", "speedText",
                 "staminaText", "reactionText", "communicationText", "physicalAveragePercentText", "physicalAverageRatingText");
-            Move(Field<RectTransform>(popup, "contractContent"), popup, "contractText", "marketValueText", "seasonWageText");
+            // The card's own contract figures are the contract tab's texts, which the tab then writes in their units.
+            foreach (var (own, tab) in new[] { ("contractText", "yearLeftText"), ("marketValueText", "marketValueText"), ("seasonWageText", "seasonWageText") })
+                Set(popup, own, Field<Text>(parts[3], tab));
             Child<PlayerViewTrainerContent>(Field<RectTransform>(popup, "trainerContent"));
             Child<PlayerViewOffersContent>(Field<RectTransform>(popup, "offerContent"));
             Engine.SetField(popup, "starImages", Enumerable.Range(1, 5).Select(i => Child<Image>(popup, "star" + i)).ToList());

@@ -85,6 +85,9 @@ namespace Host
                 Field<Component>(popup, view).transform.SetParent(Field<RectTransform>(popup, tab + "Content"), false);
             }
             Templates(Field<MatchReportOverview>(popup, "matchReportOverview"), "reportStickerPregressNode");
+            // The income a win pays is in the end bar's group, which a match without reward hides.
+            Under(Field<MatchReportOverview>(popup, "matchReportOverview"), "endBarTextGroup", "incomeText", "tokenText", "moneyText", "healthText",
+                "moraleText", "restText", "tokenIcon", "moneyIcon", "healthIcon", "moraleIcon", "restIcon");
             Templates(Field<MatchReportScoreboard>(popup, "matchReportScoreboard"), "scoreboardInningNode", "scoreboardPlayerNode", "scoreboardSummaryNode");
             Templates(Field<MatchReportPerformance>(popup, "matchReportPerformance"), "reportPerformanceNode");
             // A player's card: its two faces in the content that flips, the figures on the front and the comments on the

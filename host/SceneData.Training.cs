@@ -159,6 +159,9 @@ namespace Host
                 return drill;
             }).ToList());
 
+            // A tap on the session skips its animation to the report.
+            Engine.Wire(start.gameObject.AddComponent<Button>().onClick, start, "SkipAllAnimation");
+
             // Bonuses: a percent and a bar per training bonus.
             var bars = Enumerable.Range(1, TrainingBonuses).Select(i => Node(bonuses, "bonus" + i).transform).ToList();
             Engine.SetField(bonuses, "percentTextList", bars.Select(b => Child<TextMeshProUGUI>(b, "percentText")).ToList());

@@ -58,7 +58,16 @@ namespace Game.Tests
             int tokens = UserManager.Instance.UserData.goldCoin;
             Assert.Equal("", Touch("click TopMenu/tokenButton"));
             Until(() => false, 1);
-            Assert.Equal("", Touch("click UIManager/canvas/TokenPackPopup/buyTokenContent/pack14"));
+            // Each tab shows its own content alone; the Official tab's sub-tabs switch.
+            const string shop = "UIManager/canvas/TokenPackPopup/";
+            Assert.Equal("", Touch("click " + shop + "officialToggle"));
+            Assert.Equal("", Touch("click " + shop + "officialContent/emblemToggle"));
+            Assert.Contains(shop + "officialContent/jerseyToggle [toggle off]", Screen());
+            Assert.Contains(shop + "buyTokenToggle [toggle off]", Screen());
+            Assert.DoesNotContain(shop + "buyTokenContent/", Screen());
+            Assert.Equal("", Touch("click " + shop + "buyTokenToggle"));
+            Assert.DoesNotContain(shop + "officialContent/", Screen());
+            Assert.Equal("", Touch("click " + shop + "buyTokenContent/pack14"));
 
             // The billing stand-in declines it: the shop closes, no receipt reaches the server, the count stays.
             Assert.True(Until(() => !UIManager.inst.IsPopupActive("TokenPackPopup"), 10), Screen());
@@ -76,19 +85,25 @@ namespace Game.Tests
             const string board = "UIManager/canvas/LeaderBoardPopup/";
             Assert.True(Until(() => System.Text.RegularExpressions.Regex.IsMatch(Screen(), @"content/leaderBoardNode\(Clone\)(#\d+)?/teamNameText ""Harbour Hawks"""), 15), Screen());
             // Our club's row is in the view, with its fame, so neither of the rows pinned for it shows.
-            var ours = System.Text.RegularExpressions.Regex.Match(Screen(), @"(scrollRect/view/content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Riverside Rovers""").Groups[1].Value;
+            var ours = System.Text.RegularExpressions.Regex.Match(Screen(), @"(leaderBoard/scrollRect/view/content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Riverside Rovers""").Groups[1].Value;
             var fame = "/clubFameText \"" + UserManager.Instance.ClubData.ClubFame + "\"";
             Assert.Contains(board + ours + fame, Screen());
-            Assert.DoesNotContain(board + "leaderBoardUpNode/", Screen());
-            Assert.DoesNotContain(board + "leaderBoardDownNode/", Screen());
+            Assert.DoesNotContain(board + "leaderBoard/leaderBoardUpNode/", Screen());
+            Assert.DoesNotContain(board + "leaderBoard/leaderBoardDownNode/", Screen());
 
             // A drag up the list (a press on the popup's own row leaves it open) scrolls our row past the view's top, so the
             // top pinned row shows it; a drag back hides it again.
-            const string last = board + "scrollRect/view/content/leaderBoardNode(Clone)#4 ";
-            Assert.Equal("", Touch("drag " + last + board + "leaderBoardUpNode"));
-            Assert.Contains(board + "leaderBoardUpNode" + fame, Screen());
-            Assert.Equal("", Touch("drag " + last + board + "leaderBoardDownNode"));
-            Assert.DoesNotContain(board + "leaderBoardUpNode/", Screen());
+            const string last = board + "leaderBoard/scrollRect/view/content/leaderBoardNode(Clone)#4 ";
+            Assert.Equal("", Touch("drag " + last + board + "leaderBoard/leaderBoardUpNode"));
+            Assert.Contains(board + "leaderBoard/leaderBoardUpNode" + fame, Screen());
+            Assert.Equal("", Touch("drag " + last + board + "leaderBoard/leaderBoardDownNode"));
+            Assert.DoesNotContain(board + "leaderBoard/leaderBoardUpNode/", Screen());
+
+            // The info button shows the info text with the list hidden; back brings the list back.
+            Assert.Equal("", Touch("click " + board + "infoButton"));
+            Assert.True(Until(() => Screen().Contains(board + "infoImage/infoText") && !Screen().Contains(board + "leaderBoard/"), 5), Screen());
+            Assert.Equal("", Touch("click " + board + "backButton"));
+            Assert.True(Until(() => Screen().Contains(board + ours + fame) && !Screen().Contains(board + "infoImage/"), 5), Screen());
 
             // Reopened, it refills the same four rows and adds no blank one.
             Touch("click " + board + "closeButton");
@@ -127,7 +142,7 @@ namespace Game.Tests
         {
             LogIn();
             Touch("click TopMenu/clubFameTopMenu/leaderboardButton");
-            var row = new System.Text.RegularExpressions.Regex(@"(UIManager/canvas/LeaderBoardPopup/scrollRect/view/content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Harbour Hawks""");
+            var row = new System.Text.RegularExpressions.Regex(@"(UIManager/canvas/LeaderBoardPopup/leaderBoard/scrollRect/view/content/leaderBoardNode\(Clone\)(#\d+)?)/teamNameText ""Harbour Hawks""");
             Assert.True(Until(() => row.IsMatch(Screen()), 15), Screen());
             Assert.Equal("", Touch("click " + row.Match(Screen()).Groups[1].Value));
 

@@ -18,6 +18,10 @@ namespace Game.Tests
             LogIn("--seed", Seed("\"Hours\": 2 }", "\"Hours\": 2, \"OffsetMinutes\": 30 }",
                 "\"SmallDailyReward\", \"WinsNeeded\": 3", "\"BigDailyReward\", \"WinsNeeded\": 0"));
             if (Until(() => Screen().Contains(Popups + "CompensatePopup/doneButton"), 10)) Touch("click " + Popups + "CompensatePopup/doneButton");
+            // A league report first: its income must not show on the cup's report, which pays none.
+            Touch("click MainMenu/contentGroup/Home/HomeMatchReportContent/matchExistContent/matchReportButton");
+            Assert.True(Until(() => Screen().Contains("matchReportOverview/endBarTextGroup/moneyText"), 15), Screen());
+            Touch("click " + Popups + "MatchReportNewPopup/closeButton");
             Touch("click MainMenu/cup");
             Assert.True(Until(() => Screen().Contains(Cards + "#3/bodyRect/timerLabel"), 20), Screen());
 
@@ -48,6 +52,7 @@ namespace Game.Tests
             Assert.Equal("", Touch("click " + Popups + "CupWinLosePopup/GotoMatchReportButton"));
             Assert.True(Until(() => Screen().Contains("matchReportOverview/result_Text"), 5), Screen());
             Assert.Equal(won, Screen().Contains("matchReportOverview/result_Text \"" + UserManager.Instance.ClubData.Name + " won"));
+            Assert.DoesNotContain("matchReportOverview/endBarTextGroup/", Screen());
 
             // The server counts the round: the club's row on the cup's scoreboard.
             Touch("click " + Popups + "MatchReportNewPopup/closeButton");

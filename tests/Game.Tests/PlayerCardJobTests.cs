@@ -42,6 +42,9 @@ namespace Game.Tests
             var sold = OpenCard(15);
             var cash = UserManager.Instance.UserData.money;
             Assert.Equal("", Touch("click " + Card + "/contractToggle"));
+            // The tab shows the value once, in cash.
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(Screen(), "marketValueText \"" + sold.MarketValue.FormatNumberToMillions(false) + "\""));
+            Assert.DoesNotContain(sold.MarketValue + "M\"", Screen());
             Assert.Equal("", Touch("click " + Card + "/contractContent/PlayerViewContractContent/sellNowButton"));
             Assert.Equal("", Touch("click " + Card + "/contractContent/PlayerViewContractContent/sellNowGroup/sellNowConfirmButton"));
             Assert.True(Until(() => UserManager.Instance.SquadData.Players.All(p => p.ID != sold.ID), 10), Screen());

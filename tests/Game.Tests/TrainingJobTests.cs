@@ -34,6 +34,9 @@ namespace Game.Tests
             Assert.Equal("", Touch("click " + Sub + "selectDrillContent/finishButton"));
 
             Assert.Equal("", Touch("click " + Main + "startTrainingButton"));
+            // A tap on the session skips its animation: the stopwatch is full at once.
+            Assert.True(Until(() => Touch("click " + Sub + "startTrainingContent") == "", 10), Screen());
+            Assert.Equal(1f, Host.Commands.Find(Sub + "startTrainingContent/stopWatchBackGround").GetComponent<UnityEngine.UI.Image>().fillAmount);
 
             Assert.True(Until(() => Screen().Contains(report + "#2/uiNodePerformance/performanceAttributeGroup/attributes1Text \"+1% Batting\""), 30), Screen());
             Assert.Contains(report + "/uiNodePerformance/performanceAttributeGroup/attributes1Text \"+1% Batting\"", Screen());
