@@ -116,6 +116,7 @@ namespace Game.Tests
             Touch("click " + Options + "languageEditGroup/saveButton");
             Assert.Equal("TH", LocalizationManager.Instance.CurrentLangID);
             Assert.Contains(Options + "languageTypeText \"ภาษาไทย\"", Screen());
+            Assert.Contains("MainMenu/home/buttonNameText \"หน้าแรก\"", Screen());
 
             Touch("click " + Options + "SfxToggle");
             Touch("click " + Options + "MusicToggle");
