@@ -232,9 +232,9 @@ namespace Host
             var go = t.gameObject;
             var what = new List<string>();
             var text = go.GetComponent<Text>();
-            if (text != null && !string.IsNullOrEmpty(text.text)) what.Add("\"" + text.text + "\"");
+            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) what.Add("\"" + text.text + "\"");
             var tmp = go.GetComponent<TMPro.TMP_Text>();
-            if (tmp != null && !string.IsNullOrEmpty(tmp.text)) what.Add("\"" + tmp.text + "\"");
+            if (tmp != null && tmp.enabled && !string.IsNullOrEmpty(tmp.text)) what.Add("\"" + tmp.text + "\"");
             var input = go.GetComponent<InputField>();
             if (input != null) what.Add("[input \"" + input.text + "\"]");
             var dropdown = go.GetComponent<Dropdown>();

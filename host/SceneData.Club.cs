@@ -70,7 +70,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The club compare popup: labelled tabs that switch its contents; the squad table's player row and the field's
+        /// The club compare popup: labelled tabs that switch its contents; the field's spots and mode parts; the squad table's player row and the field's
         /// shirt pawn (asset templates) nest deeper than the blank fill reaches, so their role badge and pawn get their
         /// parts here. The leaderboard's rows (an asset template) are buttons that open the row's club; the rows it pins are its own-club rows.
         /// </summary>
@@ -83,6 +83,8 @@ namespace Host
             ClubParts(Field<UINodeRole>(row, "uiRole"));
             ClubParts(Field<UINodeSpec>(row, "uiSpec"));
             Template(row);
+            Spots(Field<ClubCompareCricketField>(squad, "fieldArea").GetComponent<FieldArea>());
+            FieldModes(squad);
             var pawn = Field<JerseyPlayerPositionPawn>(Field<ClubCompareCricketField>(squad, "fieldArea"), "playerPosition");
             ClubParts(pawn);
             ClubParts(Field<SetJerseyTemplate>(pawn, "homeJersey"));

@@ -99,17 +99,7 @@ namespace Host
             // The fans' parking notice shows only when the code finds the parking short.
             Field<TextMeshProUGUI>(page.GetComponentInChildren<FanContent>(true), "noticeText").gameObject.SetActive(false);
 
-            var hilights = page.GetComponentInChildren<LiveHilightsContent>(true);
-            var innings = Node(hilights, "inningTabs").AddComponent<ToggleGroup>();
-            foreach (var tab in new[] { "firstInningToggle", "secondInningToggle", "superOverToggle" })
-            {
-                var toggle = Field<Toggle>(hilights, tab);
-                toggle.isOn = tab == "firstInningToggle";
-                toggle.transform.SetParent(innings.transform, false);
-                toggle.group = innings;
-                Child<Text>(toggle, "Label");
-                Engine.Wire(toggle.onValueChanged, hilights, "SetTabContentStatus");
-            }
+            InningTabs(page.GetComponentInChildren<LiveHilightsContent>(true));
 
             var highlights = page.GetComponentInChildren<MatchHighlightsContent>(true);
             Templates(Field<ReportHighlightsNode>(highlights, "reportHighlightsNode"),

@@ -14,6 +14,7 @@ namespace Host
         static partial void MatchScenes()
         {
             MatchReportPrefab();
+            TabbedMatchReportPrefab();
             FixturesPrefab();
             LeaguePrefab();
 
@@ -23,12 +24,7 @@ namespace Host
             if (overview != null && overview.transform.Find("NRRStatBar/Bar") == null)
             {
                 Deepen(preview);
-                foreach (var bar in new[] { "NRRStatBar", "BatsmenStatBar", "FieldersStatBar" }.Select(n => overview.transform.Find(n)))
-                {
-                    Child<Image>(Child<Image>(bar, "Bar"), "HomeBar");
-                    Child<Text>(bar, "AwayText");
-                    Child<Text>(bar, "HomeText");
-                }
+                StatBars(new[] { "NRRStatBar", "BatsmenStatBar", "FieldersStatBar" }.Select(n => overview.transform.Find(n)));
                 foreach (var tab in preview.GetComponentsInChildren<Toggle>(true)) Child<Text>(tab, "Label");
                 Labels(preview);
                 Templates(Field<CricketField>(overview, "fieldArea"), "playerPosition");
@@ -111,6 +107,124 @@ namespace Host
                 "highlightWicketDownEventNode", "highlightGetScoreEventNode", "highlightSubstitutionEventNode", "highlightInjuryEventNode");
             Templates(highlights, "reportHighlightsNode");
             Labels(popup.gameObject);
+        }
+
+        /// <summary>
+        /// The tabbed report (a report the server has shown before and this device has not kept): its six tabs labelled, in
+        /// one group, switching the views (SetSwitchContent, SetTabContentStatus), each tab's content node carrying its view.
+        /// The parts the views read: the overview's comment nodes (a text and a thumb icon) and its reward icons (money, heal,
+        /// morale, rest, token); the highlights' innings tabs, the start-of-match line first in the table, and the row template
+        /// with each half's over, ball, icon and name parts; the statistics' bars; the tactics' team tabs, the mode parts, the
+        /// row template (a button with its status icon) and the field's pawn and spots; the ratings' row template.
+        /// </summary>
+        static void TabbedMatchReportPrefab()
+        {
+            var popup = Popup<MatchReportPopup>();
+            if (popup.GetComponent<ToggleGroup>() != null) return;
+            var group = popup.gameObject.AddComponent<ToggleGroup>();
+            foreach (var (tab, content, view) in new[] { ("overviewToggle", "overviewReportContent", typeof(OverviewReportContent)),
+                ("hilightToggle", "hilightsReportContent", typeof(HilightsReportContent)), ("statisticToggle", "statisticsReportContent", typeof(StatisticsReportContent)),
+                ("tacticsToggle", "tacticsReportContent", typeof(TacticsReportContent)), ("ratingsToggle", "ratingsReportContent", typeof(RatingsReportContent)),
+                ("fansToggle", "fansReportContent", typeof(FanContent)) })
+            {
+                var toggle = Field<Toggle>(popup, tab);
+                toggle.group = group;
+                Child<Text>(toggle, "Label");
+                Engine.Wire(toggle.onValueChanged, popup, "SetSwitchContent");
+                Engine.Wire(toggle.onValueChanged, popup, "SetTabContentStatus");
+                Field<RectTransform>(popup, content).gameObject.AddComponent(view);
+            }
+            Deepen(popup.gameObject);
+
+            var overview = popup.GetComponentInChildren<OverviewReportContent>(true);
+            for (int i = 1; i <= 4; i++)
+            {
+                var comment = Field<RectTransform>(overview, "commentNode" + i);
+                Child<Text>(comment, "Text");
+                Child<Image>(comment, "ThumbIcon");
+            }
+            overview.itemOverviewReportIcon = new[] { "moneyIcon", "healIcon", "moraleIcon", "restIcon", "tokenIcon" }.Select(n => Child<Image>(overview, n).gameObject).ToArray();
+
+            var hilights = popup.GetComponentInChildren<HilightsReportContent>(true);
+            InningTabs(hilights);
+            Part(hilights, "startMatchNode").SetParent(Part(hilights, "hilightsTableContent"), false);
+            var row = Field<ReportHilightsNode>(hilights, "hilightsReportNode");
+            foreach (var half in new[] { "homeHilightNode", "awayHilightNode" }.Select(n => Part(row, n)))
+            {
+                var over = Node(Node(half, "OverGroup").transform, "OverButton").transform;
+                Child<Text>(over, "OverText");
+                Child<Text>(over, "BallText");
+                for (int i = 1; i <= 2; i++)
+                {
+                    Child<Image>(Node(half, "IconGroup" + i).transform, "Icon");
+                    var names = Node(half, "NameGroup" + i).transform;
+                    Child<Text>(names, "NameText");
+                    Child<Text>(names, "TransferNameText");
+                }
+            }
+            Templates(hilights, "hilightsReportNode");
+
+            var stats = popup.GetComponentInChildren<StatisticsReportContent>(true);
+            StatBars(new[] { "statRuns", "statBoundaryFour", "statBoundarySix", "statAvgBattingStrikeRate", "statAvgEconomyRate", "statWicketsTaken",
+                "statExtras", "statThirties", "statCenturies", "statRunRate" }.Select(n => Part(stats, n)));
+
+            var tactics = popup.GetComponentInChildren<TacticsReportContent>(true);
+            var teams = tactics.gameObject.AddComponent<ToggleGroup>();
+            foreach (var tab in new[] { "homeTeamToggle", "awayTeamToggle" })
+            {
+                var toggle = Field<Toggle>(tactics, tab);
+                toggle.isOn = tab == "homeTeamToggle";
+                toggle.group = teams;
+                Child<Text>(toggle, "Label");
+                Engine.Wire(toggle.onValueChanged, tactics, "SetTabContentStatus");
+            }
+            FieldModes(tactics);
+            var player = Field<ReportPlayerNode>(tactics, "reportPlayerNode");
+            player.gameObject.AddComponent<Button>();
+            Engine.SetField(player, "playerStatusSprite", new List<Sprite> { Art<Sprite>("injured") });
+            Templates(tactics, "reportPlayerNode");
+            var field = Field<CricketField>(tactics, "fieldArea");
+            Spots(field.GetComponent<FieldArea>());
+            Templates(field, "playerPosition");
+
+            Templates(popup.GetComponentInChildren<RatingsReportContent>(true), "ratingsReportNode");
+            Labels(popup.gameObject);
+        }
+
+        /// <summary>A field's mode parts: the regular button hidden (powerplay first), the status popup with its text, hidden until a mode button shows it for two seconds.</summary>
+        static void FieldModes(Component owner)
+        {
+            Part(owner, "regularButton").gameObject.SetActive(false);
+            var status = Part(owner, "StatusPopup");
+            Child<Text>(status, "Text");
+            status.gameObject.SetActive(false);
+            Engine.SetField(owner, "waitSeconds", 2f);
+        }
+
+        /// <summary>A stat bar's parts: the two-tone bar (the away colour behind the home fill) and the two sides' figures.</summary>
+        static void StatBars(IEnumerable<Transform> bars)
+        {
+            foreach (var bar in bars)
+            {
+                Child<Image>(Child<Image>(bar, "Bar"), "HomeBar");
+                Child<Text>(bar, "AwayText");
+                Child<Text>(bar, "HomeText");
+            }
+        }
+
+        /// <summary>A highlights view's innings tabs: one group, each labelled and recolouring the tabs (SetTabContentStatus), the first on.</summary>
+        static void InningTabs(BaseMatchHilightContent hilights)
+        {
+            var innings = Node(hilights, "inningTabs").AddComponent<ToggleGroup>();
+            foreach (var tab in new[] { "firstInningToggle", "secondInningToggle", "superOverToggle" })
+            {
+                var toggle = Field<Toggle>(hilights, tab);
+                toggle.isOn = tab == "firstInningToggle";
+                toggle.transform.SetParent(innings.transform, false);
+                toggle.group = innings;
+                Child<Text>(toggle, "Label");
+                Engine.Wire(toggle.onValueChanged, hilights, "SetTabContentStatus");
+            }
         }
 
         /// <summary>

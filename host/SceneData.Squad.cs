@@ -33,12 +33,8 @@ namespace Host
             table.tableViewport.gameObject.AddComponent<ScrollViewNested>();
             var field = table.GetComponentInChildren<SquadFieldContent>(true);
             Engine.SetField(field, "zoomIconList", new List<Sprite> { Art<Sprite>("zoomOut"), Art<Sprite>("zoomIn") });
-            // A spot on the field per position, named as the position data names it: inner ring, outer ring, the rest.
             var area = field.FieldArea;
-            var spots = DataManager.Instance.Positions.ToLookup(p => p.PositionKey[0] == 'I' ? "innerFieldList" : p.PositionKey[0] == 'O' ? "outerFieldList" : "specialPositionList",
-                p => Spot(area, p.Name));
-            foreach (var list in new[] { "innerFieldList", "outerFieldList", "specialPositionList" })
-                Engine.SetField(area, list, spots[list].ToList());
+            Spots(area);
             // The gap in the table between the line-up's rows and the reserves'.
             Engine.SetField(table, "Spacing", new[] { Node(table.transform.Find("tableContent"), "spacing").transform });
             // The shirt drawn for each player on the field and for the dragged one (whose player object is its own).
@@ -102,6 +98,15 @@ namespace Host
 
         /// <summary>A row's condition bar colours, from full (0) to spent (4).</summary>
         static List<Color> ConditionColours() => new List<Color> { Color.green, Color.Lerp(Color.green, Color.yellow, 0.5f), Color.yellow, Color.Lerp(Color.yellow, Color.red, 0.5f), Color.red };
+
+        /// <summary>A spot on the field per position, named as the position data names it: inner ring, outer ring, the rest.</summary>
+        static void Spots(FieldArea area)
+        {
+            var spots = DataManager.Instance.Positions.ToLookup(p => p.PositionKey[0] == 'I' ? "innerFieldList" : p.PositionKey[0] == 'O' ? "outerFieldList" : "specialPositionList",
+                p => Spot(area, p.Name));
+            foreach (var list in new[] { "innerFieldList", "outerFieldList", "specialPositionList" })
+                Engine.SetField(area, list, spots[list].ToList());
+        }
 
         /// <summary>A spot on the field: its image and group, its label, and its glow, hit and no-place marks.</summary>
         static FieldPosition Spot(FieldArea area, string name)

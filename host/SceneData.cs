@@ -105,6 +105,13 @@ namespace Host
             var badge = Node(top, "menuIconNotificationGroup");
             Child<Text>(badge.transform, "Text");
             Engine.SetField(top, "menuIconNotificationGroup", badge);
+            // The top bar's info button opens the help for the page on screen: a panel (help art) per page that it lists.
+            var tutorial = Child<Button>(top, "tutorialButton");
+            Engine.SetField(top, "tutorialButton", tutorial);
+            Engine.SetField(top.gameObject.AddComponent<InfoPopupButton>(), "infoButton", tutorial);
+            var info = Popup<InfoPopup>();
+            Engine.SetField(info, "pageInfos", new[] { "home", "squad", "training", "fixture", "club", "finance", "ground", "club_shop", "transfer", "agency" }
+                .Select(p => (RectTransform)Child<Image>(info, p).transform).ToList());
 
             // The jersey capture rig (a Camera field would get the main camera from the blank fill).
             var jerseys = Find<JerseyManager>();

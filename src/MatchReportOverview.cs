@@ -80,10 +80,11 @@ public class MatchReportOverview : MonoBehaviour {
             SetSeason(matchReportData.SeasonDay);
             SetDate(data.Time);
         } else {
-            // Cup matches have no season day. The season label copies whatever text the date label
-            // already holds, and the date label stays hidden.
+            // Cup matches have no season day. The season label shows the match's date, and the date
+            // label stays hidden.
             season_Text.gameObject.SetActive(true);
             date_Text.gameObject.SetActive(false);
+            SetDate(data.Time);
             season_Text.text = date_Text.text;
         }
 

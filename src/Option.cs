@@ -75,7 +75,7 @@ public class Option : BaseContentCanvas
     {
         Init();
         PrepareLocalization();
-        englishToggle.isOn = true;
+        (LocalizationManager.Instance.CurrentLangID == "TH" ? thaiToggle : englishToggle).isOn = true;
         editButton.onClick.AddListener(delegate() {
             languageEditGroup.gameObject.SetActive(true);
         });

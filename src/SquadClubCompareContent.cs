@@ -118,7 +118,7 @@ public class SquadClubCompareContent : MonoBehaviour
             modeKeyText = LocalizationKeys.Sqaud.in_mode_regular;
         }
 
-        StatusPopup.GetComponentInChildren<Text>().text = Singleton<LocalizationManager>.Instance.GetText(modeKeyText);
+        StatusPopup.GetComponentInChildren<Text>(true).text = Singleton<LocalizationManager>.Instance.GetText(modeKeyText);
         StatusPopup.gameObject.SetActive(true);
         yield return new WaitForSeconds(waitSeconds);
         StatusPopup.gameObject.SetActive(false);

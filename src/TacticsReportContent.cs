@@ -139,7 +139,7 @@ public class TacticsReportContent : MonoBehaviour
     {
         string statusText = string.Format("You're currently in {0} mode", isPowerPlay ? "POWERPLAY" : "REGULAR");
 
-        StatusPopup.GetComponentInChildren<Text>().text = statusText;
+        StatusPopup.GetComponentInChildren<Text>(true).text = statusText;
         StatusPopup.gameObject.SetActive(true);
         
         yield return new WaitForSeconds(waitSeconds);

@@ -152,6 +152,12 @@ namespace Game.Tests
             Until(() => false, 1);
             Assert.Contains(compare + "squadContent/tableContent/playerNode(Clone)/playerName", Screen());
             Assert.DoesNotContain(compare + "overviewContent/", Screen());
+            // The line-up's shirts stand on the field's spots; the mode button tells which formation shows.
+            Assert.Matches(@"squadContent/fieldArea/[^/\n]+/playerPosition\(Clone\)/shirtNumber ""\d+""", Screen());
+            Assert.Equal("", Touch("click " + compare + "squadContent/powerPlayButton"));
+            Assert.True(Until(() => Screen().Contains(compare + "squadContent/StatusPopup/Text \"In mode regular\""), 2), Screen());
+            Touch("click " + compare + "closeButton");
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<JerseyPlayerPositionPawn>(), pawn => pawn.transform.parent == null);
         }
 
         [Fact]

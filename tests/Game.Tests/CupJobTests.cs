@@ -53,6 +53,8 @@ namespace Game.Tests
             Assert.True(Until(() => Screen().Contains("matchReportOverview/result_Text"), 5), Screen());
             Assert.Equal(won, Screen().Contains("matchReportOverview/result_Text \"" + UserManager.Instance.ClubData.Name + " won"));
             Assert.DoesNotContain("matchReportOverview/endBarTextGroup/", Screen());
+            var cupMatch = UnityEngine.Object.FindObjectOfType<MatchReportNewPopup>().matchData;
+            Assert.Contains("matchReportOverview/season_Text \"" + string.Format("{0:ddd, M/d}", cupMatch.Time) + "\"", Screen());
 
             // The server counts the round: the club's row on the cup's scoreboard.
             Touch("click " + Popups + "MatchReportNewPopup/closeButton");

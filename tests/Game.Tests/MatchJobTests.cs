@@ -21,6 +21,23 @@ namespace Game.Tests
             Assert.DoesNotContain("error", Touch("click UIManager/canvas/MatchReportNewPopup/scoreboardToggle"));
             Assert.Contains("MatchReportNewPopup/scoreboardContent/matchReportScoreboard/content/scoreboardPlayerNode(Clone)/runsText", Screen());
             Assert.DoesNotContain("MatchReportNewPopup/overviewContent/", Screen());
+
+            // The same account on a device that hasn't kept the report the server has shown: the tabbed report.
+            UnityEngine.StandIn.Engine.DataDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
+            Relaunch();
+            Assert.True(Until(() => InScene("MainScene"), 90), "the relaunch did not log in again");
+            Until(() => false, 3);
+            const string tabbed = "UIManager/canvas/MatchReportPopup/";
+            Assert.DoesNotContain("error", Touch("click MainMenu/contentGroup/Home/HomeMatchReportContent/matchExistContent/matchReportButton"));
+            Assert.True(Until(() => Screen().Contains(tabbed + "overviewReportContent/commentNode1/Text \""), 15), Screen());
+            Assert.Equal("", Touch("click " + tabbed + "hilightToggle"));
+            Assert.Contains(tabbed + "hilightsReportContent/resultText \"" + match.HomeScore + "-" + match.AwayScore + "\"", Screen());
+            Assert.Equal("", Touch("click " + tabbed + "hilightsReportContent/inningTabs/secondInningToggle"));
+            Assert.Contains(tabbed + "hilightsReportContent/hilightsTableContent/hilightsReportNode(Clone)", Screen());
+            Assert.Equal("", Touch("click " + tabbed + "tacticsToggle"));
+            Assert.Equal("", Touch("click " + tabbed + "tacticsReportContent/powerPlayButton"));
+            Assert.True(Until(() => Screen().Contains(tabbed + "tacticsReportContent/StatusPopup/Text \"You're currently in REGULAR mode\""), 2), Screen());
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PlayerPositionPawn>(), pawn => pawn.transform.parent == null);
         }
 
         [Fact]

@@ -129,6 +129,22 @@ namespace Game.Tests
             Relaunch();
             Assert.True(Until(() => InScene("MainScene"), 90), "the relaunch did not log in again");
             Assert.Equal("TH", LocalizationManager.Instance.CurrentLangID);
+            Until(() => false, 2);
+            Touch("click MainMenu/option");
+            Until(() => false, 1);
+            Touch("click " + Options + "editButton");
+            Assert.Contains(Options + "languageEditGroup/thaiToggle [toggle on]", Screen());
+        }
+
+        [Fact]
+        public void J31InfoButtonOpensTheHelpOfThePageOnScreen()
+        {
+            LogIn();
+            Assert.Equal("", Touch("click TopMenu/tutorialButton"));
+            var info = UnityEngine.Object.FindObjectOfType<InfoPopup>();
+            Assert.True(info != null && info.popupActive, Screen());
+            Assert.True(info.transform.Find("home").gameObject.activeSelf);
+            Assert.False(info.transform.Find("squad").gameObject.activeSelf);
         }
 
         [Fact]
