@@ -83,9 +83,10 @@ namespace Host
             ClubParts(Field<UINodeRole>(row, "uiRole"));
             ClubParts(Field<UINodeSpec>(row, "uiSpec"));
             Template(row);
-            Spots(Field<ClubCompareCricketField>(squad, "fieldArea").GetComponent<FieldArea>());
+            var field = Field<ClubCompareCricketField>(squad, "fieldArea");
+            Spots(field.GetComponent<FieldArea>());
             FieldModes(squad);
-            var pawn = Field<JerseyPlayerPositionPawn>(Field<ClubCompareCricketField>(squad, "fieldArea"), "playerPosition");
+            var pawn = Field<JerseyPlayerPositionPawn>(field, "playerPosition");
             ClubParts(pawn);
             ClubParts(Field<SetJerseyTemplate>(pawn, "homeJersey"));
             Template(pawn);

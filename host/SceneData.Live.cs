@@ -99,7 +99,7 @@ namespace Host
             // The fans' parking notice shows only when the code finds the parking short.
             Field<TextMeshProUGUI>(page.GetComponentInChildren<FanContent>(true), "noticeText").gameObject.SetActive(false);
 
-            InningTabs(page.GetComponentInChildren<LiveHilightsContent>(true));
+            StatusTabs(page.GetComponentInChildren<LiveHilightsContent>(true), "inningTabs", "firstInningToggle", "secondInningToggle", "superOverToggle");
 
             var highlights = page.GetComponentInChildren<MatchHighlightsContent>(true);
             Templates(Field<ReportHighlightsNode>(highlights, "reportHighlightsNode"),

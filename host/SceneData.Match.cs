@@ -146,7 +146,7 @@ namespace Host
             overview.itemOverviewReportIcon = new[] { "moneyIcon", "healIcon", "moraleIcon", "restIcon", "tokenIcon" }.Select(n => Child<Image>(overview, n).gameObject).ToArray();
 
             var hilights = popup.GetComponentInChildren<HilightsReportContent>(true);
-            InningTabs(hilights);
+            StatusTabs(hilights, "inningTabs", "firstInningToggle", "secondInningToggle", "superOverToggle");
             Part(hilights, "startMatchNode").SetParent(Part(hilights, "hilightsTableContent"), false);
             var row = Field<ReportHilightsNode>(hilights, "hilightsReportNode");
             foreach (var half in new[] { "homeHilightNode", "awayHilightNode" }.Select(n => Part(row, n)))
@@ -169,15 +169,7 @@ namespace Host
                 "statExtras", "statThirties", "statCenturies", "statRunRate" }.Select(n => Part(stats, n)));
 
             var tactics = popup.GetComponentInChildren<TacticsReportContent>(true);
-            var teams = tactics.gameObject.AddComponent<ToggleGroup>();
-            foreach (var tab in new[] { "homeTeamToggle", "awayTeamToggle" })
-            {
-                var toggle = Field<Toggle>(tactics, tab);
-                toggle.isOn = tab == "homeTeamToggle";
-                toggle.group = teams;
-                Child<Text>(toggle, "Label");
-                Engine.Wire(toggle.onValueChanged, tactics, "SetTabContentStatus");
-            }
+            StatusTabs(tactics, "teamTabs", "homeTeamToggle", "awayTeamToggle");
             FieldModes(tactics);
             var player = Field<ReportPlayerNode>(tactics, "reportPlayerNode");
             player.gameObject.AddComponent<Button>();
@@ -212,18 +204,18 @@ namespace Host
             }
         }
 
-        /// <summary>A highlights view's innings tabs: one group, each labelled and recolouring the tabs (SetTabContentStatus), the first on.</summary>
-        static void InningTabs(BaseMatchHilightContent hilights)
+        /// <summary>A view's own tabs (innings, teams): one group in a holder named group, each labelled and recolouring the tabs (SetTabContentStatus), the first on.</summary>
+        static void StatusTabs(Component view, string group, params string[] tabs)
         {
-            var innings = Node(hilights, "inningTabs").AddComponent<ToggleGroup>();
-            foreach (var tab in new[] { "firstInningToggle", "secondInningToggle", "superOverToggle" })
+            var holder = Node(view, group).AddComponent<ToggleGroup>();
+            foreach (var tab in tabs)
             {
-                var toggle = Field<Toggle>(hilights, tab);
-                toggle.isOn = tab == "firstInningToggle";
-                toggle.transform.SetParent(innings.transform, false);
-                toggle.group = innings;
+                var toggle = Field<Toggle>(view, tab);
+                toggle.isOn = tab == tabs[0];
+                toggle.transform.SetParent(holder.transform, false);
+                toggle.group = holder;
                 Child<Text>(toggle, "Label");
-                Engine.Wire(toggle.onValueChanged, hilights, "SetTabContentStatus");
+                Engine.Wire(toggle.onValueChanged, view, "SetTabContentStatus");
             }
         }
 

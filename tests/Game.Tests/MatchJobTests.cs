@@ -23,7 +23,7 @@ namespace Game.Tests
             Assert.DoesNotContain("MatchReportNewPopup/overviewContent/", Screen());
 
             // The same account on a device that hasn't kept the report the server has shown: the tabbed report.
-            UnityEngine.StandIn.Engine.DataDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
+            UnityEngine.StandIn.Engine.DataDir = NewDataDir();
             Relaunch();
             Assert.True(Until(() => InScene("MainScene"), 90), "the relaunch did not log in again");
             Until(() => false, 3);

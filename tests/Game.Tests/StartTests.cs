@@ -29,11 +29,14 @@ namespace Game.Tests
             server.BeginErrorReadLine();
             for (int i = 0; i < 100 && !Listening(8276); i++) System.Threading.Thread.Sleep(100);
 
-            Engine.DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Engine.DataDir = NewDataDir();
             Engine.DeviceId = deviceId;
             Engine.Version = version;
             Relaunch();
         }
+
+        /// <summary>An empty data folder of the game's own (a fresh install).</summary>
+        protected static string NewDataDir() => Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>The game started anew on the same device and data folder, as the player's next launch of the app.</summary>
         protected static void Relaunch()
