@@ -186,6 +186,9 @@ namespace Host
             Engine.SetField(daily, "anim_instance", cutScene);
             Templates(daily, "anim_instance");
 
+            // Each button's label under its button.
+            Under(Popup<CupTiredPlayerPopup>(), "proceedButton", "proceedButtonText");
+            Under(Popup<CupInjuredPlayerPopup>(), "squadButton", "squadButtonText");
             // The tired players' table has its Condition sort button, as training's has.
             Child<SortingButton>(Popup<CupTiredPlayerPopup>(), "ConditionSortButton").buttontype = SortButtonType.Condition;
             // A tired row's condition bar colours, from full (0) to spent (4).

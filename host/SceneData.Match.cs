@@ -27,7 +27,12 @@ namespace Host
                 StatBars(new[] { "NRRStatBar", "BatsmenStatBar", "FieldersStatBar" }.Select(n => overview.transform.Find(n)));
                 foreach (var tab in preview.GetComponentsInChildren<Toggle>(true)) Child<Text>(tab, "Label");
                 Labels(preview);
-                Templates(Field<CricketField>(overview, "fieldArea"), "playerPosition");
+                // Its field: the spots and mode parts, as the report's and the compare's fields have them, and the overview's slider.
+                var field = Field<CricketField>(overview, "fieldArea");
+                Spots(field.GetComponent<FieldArea>());
+                Engine.SetField(field, "fieldSlider", Field<Slider>(overview, "fieldSlider"));
+                Templates(field, "playerPosition");
+                FieldModes(overview);
                 // Its two tabs, in the tab bar, are one group and switch the views.
                 var popup = preview.GetComponent<MatchPreviewPopup>();
                 var tabs = Field<Component>(popup, "TabBar").gameObject.AddComponent<ToggleGroup>();

@@ -85,7 +85,7 @@ public class MatchReportPopup : BasePopup
 
 	private void RefreshDisplayedTextInChild(Transform trans, string keyText)
 	{
-		var textComponent = trans.GetComponentInChildren<Text>();
+		var textComponent = trans.GetComponentInChildren<Text>(true);
 		textComponent.text = LocalizationManager.Instance.GetText(keyText);
 	}
 
@@ -323,9 +323,9 @@ public class MatchReportPopup : BasePopup
 	private void SetToggleState(Toggle contentToggle)
 	{
 		if (contentToggle.isOn)
-			contentToggle.GetComponentInChildren<Text>().color = enableFontColor;
+			contentToggle.GetComponentInChildren<Text>(true).color = enableFontColor;
 		else
-			contentToggle.GetComponentInChildren<Text>().color = disableFontColor;
+			contentToggle.GetComponentInChildren<Text>(true).color = disableFontColor;
 	}
 
 	public void SetEnableSendThanksButton(bool isEnable)

@@ -400,7 +400,7 @@ public class OverviewPreviewContent : MonoBehaviour
     IEnumerator PlayAnimationSequence()
     {
         var statusText = string.Format(string.Format("You're currently in {0} mode", isPowerPlay ? "POWERPLAY" : "REGULAR"));
-        StatusPopup.GetComponentInChildren<Text>().text = statusText;
+        StatusPopup.GetComponentInChildren<Text>(true).text = statusText;
         StatusPopup.gameObject.SetActive(true);
         yield return new WaitForSeconds(waitSeconds);
         StatusPopup.gameObject.SetActive(false);

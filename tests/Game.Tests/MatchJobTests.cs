@@ -22,14 +22,37 @@ namespace Game.Tests
             Assert.Contains("MatchReportNewPopup/scoreboardContent/matchReportScoreboard/content/scoreboardPlayerNode(Clone)/runsText", Screen());
             Assert.DoesNotContain("MatchReportNewPopup/overviewContent/", Screen());
 
-            // The same account on a device that hasn't kept the report the server has shown: the tabbed report.
+            // This device also sees the report of an away match, from its fixture row.
+            Touch("click UIManager/canvas/MatchReportNewPopup/closeButton");
+            Touch("click MainMenu/fixture");
+            var awayRow = new System.Text.RegularExpressions.Regex(@"\S*MatchRowPrefab\(Clone\)(#\d+)?(?=/teamAwayName """ + UserManager.Instance.ClubData.Name + "\")");
+            System.Func<string> playedAwayRow = () => awayRow.Matches(Screen()).Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value)
+                .FirstOrDefault(r => System.Text.RegularExpressions.Regex.IsMatch(Screen(), System.Text.RegularExpressions.Regex.Escape(r) + @"/result ""\d+-\d+"""));
+            Assert.True(Until(() => playedAwayRow() != null, 15), Screen());
+            var row = playedAwayRow();
+            Touch("click " + row + "/rowButton");
+            Assert.True(Until(() => Screen().Contains("MatchReportNewPopup/overviewContent/"), 15), Screen());
+
+            // The same account on a device that hasn't kept the reports the server has shown: the tabbed report.
             UnityEngine.StandIn.Engine.DataDir = NewDataDir();
             Relaunch();
             Assert.True(Until(() => InScene("MainScene"), 90), "the relaunch did not log in again");
             Until(() => false, 3);
             const string tabbed = "UIManager/canvas/MatchReportPopup/";
+            // The away match's first: it has no fans tab, and every tab and the close work.
+            Touch("click MainMenu/fixture");
+            Assert.True(Until(() => Screen().Contains(row + "/rowButton"), 15), Screen());
+            Touch("click " + row + "/rowButton");
+            Assert.True(Until(() => Screen().Contains(tabbed + "overviewReportContent/commentNode1/Text \""), 15), Screen());
+            Assert.DoesNotContain(tabbed + "fansToggle", Screen());
+            foreach (var tab in new[] { "hilightToggle", "statisticToggle", "tacticsToggle", "ratingsToggle" })
+                Assert.Equal("", Touch("click " + tabbed + tab));
+            Assert.Equal("", Touch("click " + tabbed + "closeButton"));
+            // Then the home match's, with its own figures and its fans tab.
+            Touch("click MainMenu/home");
             Assert.DoesNotContain("error", Touch("click MainMenu/contentGroup/Home/HomeMatchReportContent/matchExistContent/matchReportButton"));
             Assert.True(Until(() => Screen().Contains(tabbed + "overviewReportContent/commentNode1/Text \""), 15), Screen());
+            Assert.Contains(tabbed + "fansToggle [toggle off]", Screen());
             Assert.Equal("", Touch("click " + tabbed + "hilightToggle"));
             Assert.Contains(tabbed + "hilightsReportContent/resultText \"" + match.HomeScore + "-" + match.AwayScore + "\"", Screen());
             Assert.Equal("", Touch("click " + tabbed + "hilightsReportContent/inningTabs/secondInningToggle"));
@@ -49,6 +72,14 @@ namespace Game.Tests
             Touch("click MainMenu/contentGroup/Home/HomeMatchPreviewContent/matchExistContent/matchPreviewButton");
             Assert.True(Until(() => Screen().Contains("MatchPreviewPopup/overviewContent/BatsmenStatBar/HomeText"), 15), Screen());
             Assert.Contains("MatchPreviewPopup/overviewContent/homeClubNameText " + home, Screen());
+            // Its field shows both sides' shirts on the field's spots, and a mode button tells the mode.
+            var field = UnityEngine.Object.FindObjectOfType<OverviewPreviewContent>().GetComponentInChildren<FieldArea>();
+            var shirts = UnityEngine.Object.FindObjectsOfType<PlayerPositionPawn>().Where(p => p.transform.parent?.parent == field.transform).ToList();
+            Assert.True(shirts.Count >= 11 && shirts.Any(p => p.Team != PlayerPositionPawn.PlayerTeam.Home), shirts.Count + " shirts on the spots");
+            Assert.Equal("", Touch("click UIManager/canvas/MatchPreviewPopup/overviewContent/powerPlayButton"));
+            Assert.True(Until(() => Screen().Contains("MatchPreviewPopup/overviewContent/StatusPopup/Text \"You're currently in REGULAR mode\""), 2), Screen());
+            Touch("click UIManager/canvas/MatchPreviewPopup/closeButton");
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PlayerPositionPawn>(), pawn => pawn.transform.parent == null);
 
             Touch("click MainMenu/contentGroup/Home/HomeSeasonContent/leagueGroup/GoToLeagueButton");
             var clubs = new[] { "Riverside Rovers", "Harbour Hawks", "Valley Vipers", "Northgate Knights" };
