@@ -27,12 +27,8 @@ namespace Host
                 StatBars(new[] { "NRRStatBar", "BatsmenStatBar", "FieldersStatBar" }.Select(n => overview.transform.Find(n)));
                 foreach (var tab in preview.GetComponentsInChildren<Toggle>(true)) Child<Text>(tab, "Label");
                 Labels(preview);
-                // Its field: the spots and mode parts, as the report's and the compare's fields have them, and the overview's slider.
-                var field = Field<CricketField>(overview, "fieldArea");
-                Spots(field.GetComponent<FieldArea>());
-                Engine.SetField(field, "fieldSlider", Field<Slider>(overview, "fieldSlider"));
-                Templates(field, "playerPosition");
-                FieldModes(overview);
+                // Its field, as the report's has it, with the overview's slider.
+                Engine.SetField(FieldParts(overview), "fieldSlider", Field<Slider>(overview, "fieldSlider"));
                 // Its two tabs, in the tab bar, are one group and switch the views.
                 var popup = preview.GetComponent<MatchPreviewPopup>();
                 var tabs = Field<Component>(popup, "TabBar").gameObject.AddComponent<ToggleGroup>();
@@ -175,17 +171,24 @@ namespace Host
 
             var tactics = popup.GetComponentInChildren<TacticsReportContent>(true);
             StatusTabs(tactics, "teamTabs", "homeTeamToggle", "awayTeamToggle");
-            FieldModes(tactics);
+            FieldParts(tactics);
             var player = Field<ReportPlayerNode>(tactics, "reportPlayerNode");
             player.gameObject.AddComponent<Button>();
             Engine.SetField(player, "playerStatusSprite", new List<Sprite> { Art<Sprite>("injured") });
             Templates(tactics, "reportPlayerNode");
-            var field = Field<CricketField>(tactics, "fieldArea");
-            Spots(field.GetComponent<FieldArea>());
-            Templates(field, "playerPosition");
 
             Templates(popup.GetComponentInChildren<RatingsReportContent>(true), "ratingsReportNode");
             Labels(popup.gameObject);
+        }
+
+        /// <summary>A view's cricket field (its fieldArea): the position spots and the pawn template, and the view's mode parts.</summary>
+        static CricketField FieldParts(Component view)
+        {
+            var field = Field<CricketField>(view, "fieldArea");
+            Spots(field.GetComponent<FieldArea>());
+            Templates(field, "playerPosition");
+            FieldModes(view);
+            return field;
         }
 
         /// <summary>A field's mode parts: the regular button hidden (powerplay first), the status popup with its text, hidden until a mode button shows it for two seconds.</summary>

@@ -26,10 +26,10 @@ namespace Game.Tests
             Touch("click UIManager/canvas/MatchReportNewPopup/closeButton");
             Touch("click MainMenu/fixture");
             var awayRow = new System.Text.RegularExpressions.Regex(@"\S*MatchRowPrefab\(Clone\)(#\d+)?(?=/teamAwayName """ + UserManager.Instance.ClubData.Name + "\")");
-            System.Func<string> playedAwayRow = () => awayRow.Matches(Screen()).Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value)
-                .FirstOrDefault(r => System.Text.RegularExpressions.Regex.IsMatch(Screen(), System.Text.RegularExpressions.Regex.Escape(r) + @"/result ""\d+-\d+"""));
-            Assert.True(Until(() => playedAwayRow() != null, 15), Screen());
-            var row = playedAwayRow();
+            System.Func<string, string> playedAwayRow = screen => awayRow.Matches(screen).Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value)
+                .FirstOrDefault(r => System.Text.RegularExpressions.Regex.IsMatch(screen, System.Text.RegularExpressions.Regex.Escape(r) + @"/result ""\d+-\d+"""));
+            Assert.True(Until(() => playedAwayRow(Screen()) != null, 15), Screen());
+            var row = playedAwayRow(Screen());
             Touch("click " + row + "/rowButton");
             Assert.True(Until(() => Screen().Contains("MatchReportNewPopup/overviewContent/"), 15), Screen());
 
