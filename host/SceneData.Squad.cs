@@ -34,6 +34,7 @@ namespace Host
             var field = table.GetComponentInChildren<SquadFieldContent>(true);
             Engine.SetField(field, "zoomIconList", new List<Sprite> { Art<Sprite>("zoomOut"), Art<Sprite>("zoomIn") });
             var area = field.FieldArea;
+            Engine.SetField(area, "_receiveEvents", true); // the squad's field takes drops on its spots
             Spots(area);
             // The gap in the table between the line-up's rows and the reserves'.
             Engine.SetField(table, "Spacing", new[] { Node(table.transform.Find("tableContent"), "spacing").transform });
@@ -88,9 +89,13 @@ namespace Host
             var columnRows = Field<SquadTableContent>(columns, "squadContent");
             Templates(columnRows, "playerNode");
             Child<SaveSquadPanel>(squad);
+            // The popups are shown by the code for a moment: the field's mode status for two seconds.
             foreach (var popup in new[] { "StatusPopup", "successfulPopup" })
+            {
                 Child<TextMeshProUGUI>(squad.transform.Find(popup), "Text");
-            squad.transform.Find("successfulPopup").gameObject.SetActive(false); // shown by the code for a moment
+                squad.transform.Find(popup).gameObject.SetActive(false);
+            }
+            Engine.SetField(squad, "waitSeconds", 2f);
             foreach (var toggle in squad.GetComponentsInChildren<Toggle>(true))
                 if (toggle.GetComponentInChildren<TMP_Text>(true) == null) Child<TextMeshProUGUI>(toggle, "Text");
             Labels(squad.gameObject);

@@ -188,6 +188,19 @@ public class FieldArea : MonoBehaviour
                     text.text = posData.PositionKey.Substring(0, 2);
                 }
             }
+            // Each spot raises the area's drop, enter and exit events with its position's name.
+            if (this._receiveEvents)
+            {
+                foreach (var pair in this.positionMapping)
+                {
+                    FieldPosition spot = pair.Value;
+                    string posName = pair.Key;
+                    PositionEventReciever spotReciever = spot.gameObject.AddComponent<PositionEventReciever>();
+                    spotReciever.OnDrop += () => this.OnPositionDrop.Invoke(spot, posName);
+                    spotReciever.OnMoveOver += () => this.OnPositionEnter.Invoke(spot, posName);
+                    spotReciever.OnMoveOut += () => this.OnPositionExit.Invoke(spot, posName);
+                }
+            }
         }
 
         this.isInit = true;

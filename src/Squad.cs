@@ -271,7 +271,7 @@ public class Squad : BaseContentCanvas
     {
         string mode = !ShowPowerplayLineup ? LocalizationKeys.Sqaud.in_mode_regular : LocalizationKeys.Sqaud.in_mode_powerplay;
         var statusText = LocalizationManager.Instance.GetText(mode);
-        StatusPopup.GetComponentInChildren<TextMeshProUGUI>().text = statusText;
+        StatusPopup.GetComponentInChildren<TextMeshProUGUI>(true).text = statusText;
 
         StatusPopup.gameObject.SetActive(true);
 

@@ -17,15 +17,16 @@ namespace Game.Tests
 
             // The live result reaches the live page, shown with the live button; the score moves ball by ball, with commentary.
             Assert.True(Until(() => Screen().Contains("MainMenu/live [toggle on]") && Score() != "", 60), Screen());
-            var fame = UserManager.Instance.SquadData.ManagerFame;
             var first = Score();
             Assert.True(Until(() => Score() != first, 30), Screen());
+            var club = UserManager.Instance.ClubData; // after the log-in's weekly calibration, which sets it too
             Assert.Matches("scoreDescriptionGroup[LR]/bowlerContent[LR]/ScoreArea/ScoreText \"\\d+-\\d+\"", Screen());
             Assert.Contains("LiveMatchContent/textStatusContent/textStatus(Clone)", Screen());
 
-            // At its end the report shows the result, and the confirmation's reply is applied.
+            // At its end the report shows the result, and the confirmation's reply is applied: its club data, which the end
+            // routine leaves in place (that routine puts the live match's own squad back, over the reply's raised fame).
             Assert.True(Until(() => Screen().Contains("MatchReportNewPopup/overviewContent/matchReportOverview/result_Text"), 120), Screen());
-            Assert.True(Until(() => UserManager.Instance.SquadData.ManagerFame > fame, 20), "ConfirmLiveMatch was not answered");
+            Assert.True(Until(() => UserManager.Instance.ClubData != club, 20), "ConfirmLiveMatch was not answered");
 
             // Later requests still go through: the opponent's badge on the live page compares the two clubs.
             Touch("click UIManager/canvas/MatchReportNewPopup/closeButton");

@@ -21,6 +21,20 @@ namespace Game.Tests
             string posA = squad.GetLineUpPosition(a.ID, false), posB = squad.GetLineUpPosition(b.ID, false);
             var seeded = squad.Bolwers.ToList();
 
+            // The field's mode buttons each show the new mode for a moment (powerplay, then back to regular).
+            const string field = Page + "/TablePage/squadField/";
+            foreach (var (button, mode) in new[] { ("regularButton", "powerplay"), ("powerPlayButton", "regular") })
+            {
+                Assert.Equal("", Touch("click " + field + button));
+                Assert.Contains(Page + "/StatusPopup/Text \"In mode " + mode + "\"", Screen());
+            }
+            // The fielder at Slip is dropped on the empty Gully and moves there; the keeper (the first row) dropped on the
+            // emptied Slip stays where he is.
+            var fielder = squad.Players.First(p => squad.GetLineUpPosition(p.ID, false) == "Slip").ID;
+            Assert.Equal("", Touch("drag " + field + "fieldArea/Slip/playerEntityPrefab(Clone) " + field + "fieldArea/Gully"));
+            Assert.Contains(Page + "/SaveSquadPanel/SaveBtn", Screen());
+            Assert.Equal("", Touch("drag " + Rows + " " + field + "fieldArea/Slip"));
+
             // The player drags the first row onto the second, picks "Very Offensive" (the first row) for batting, and saves.
             Assert.Equal("", Touch("drag " + Rows + " " + Rows + "#2"));
             // Then three drags in a row in the bowling list (past the first bowler, whose drags move players on the field).
@@ -41,6 +55,7 @@ namespace Game.Tests
             Assert.True(Until(() => saved != null, 10), "the server sent no squad");
             Assert.Equal(posB, saved.GetLineUpPosition(a.ID, false));
             Assert.Equal(posA, saved.GetLineUpPosition(b.ID, false));
+            Assert.Equal("Gully", saved.GetLineUpPosition(fielder, false));
             Assert.Equal(bowlers, saved.Bolwers);
             var batting = DataManager.Instance.NewTacticData.First(t => t.Name == "Batting Mentalilty").id;
             Assert.Equal("Very Offensive", saved.NewTactics[batting]);
