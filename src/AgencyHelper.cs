@@ -7,13 +7,20 @@ using Newtonsoft.Json.Linq;
 public class AgencyHelper
 {
     /// <summary>
-    /// The callback runs last, after club, squad and badge data have been updated from the reply.
+    /// On success the callback runs last, after club, squad and badge data have been updated from the reply.
+    /// If the request fails, nothing is updated and the callback receives null.
     /// </summary>
     public static void StartPromotion(List<Guid> players, UnityEngine.Events.UnityAction<PromoterModel> callback)
     {
         NetworkController.Instance.RegisterPromoter(players, (success, data) => {
 
             Debug.Log(data);
+
+            if (!success)
+            {
+                callback(null);
+                return;
+            }
 
             UserManager.Instance.UpdateInAppItemsAmount(data, true);
             AchievementManager.Instance.UpdateAchievements(data);
@@ -63,6 +70,12 @@ public class AgencyHelper
         NetworkController.Instance.UnregisterPromoter((success, data) => {
 
             Debug.Log(data);
+
+            if (!success)
+            {
+                callback();
+                return;
+            }
             
             AchievementManager.Instance.UpdateAchievements(data);
             // The whole SquadData is replaced from the reply instead of subtracting the fame that

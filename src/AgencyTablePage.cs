@@ -565,9 +565,15 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
                 {
                     isBusy = false;
                     LoaderPopup.Hide();
+                    if (result == null)
+                    {
+                        promotePlayerTable.SetPromoting(false);
+                        promotePlayerTable.UpdateTable();
+                        return;
+                    }
 
-
-                    foreach (PromoteSlot promoteSlots in promotePlayerTable.PromoteSlots)
+                    foreach
+ (PromoteSlot promoteSlots in promotePlayerTable.PromoteSlots)
                     {
                         if (promoteSlots.HasPlayer())
                             promoteSlots.PromotingPlayer(promoteSlots.Player,
