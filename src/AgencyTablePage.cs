@@ -252,6 +252,7 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
 
         // Restores a promotion that is already running. This assumes the Players list fits into
         // the slots in order and that every promoted player still has a row.
+        isWorking = ClubPromoter.Working;
         if (ClubPromoter.Working)
         {
             for (var i = 0; i < ClubPromoter.Players.Count; i++)
@@ -267,8 +268,7 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
         }
 
 
-        isWorking = ClubPromoter.Working;
-        updatePromotingTable(isWorking);
+        updatePromotingTable(ClubPromoter.Working);
     }
 
     private void FixedUpdate()
@@ -322,6 +322,12 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
             NetworkController.Instance.GetPromoterData((success, data) =>
             {
                 Debug.Log(data);
+                if (!success)
+                {
+                    LoaderPopup.Hide();
+                    return;
+                }
+
                 Singleton<UserManager>.Instance.ClubData.Promoter =
                     NetworkResponseHelper.GetData<PromoterModel>(NetworkKeys.promoterData, data);
 
@@ -475,10 +481,10 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
             row.SetColorSelected();
 
             selectedPlayer = null;
-            updatePayment();
 
 
             promotePlayerTable.PromoteSlots[iSlot].Reset();
+            updatePayment();
             promotePlayerTable.UpdateTable();
         }
     }
@@ -821,10 +827,12 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
             if (b.buttontype == SortButtonType.Quality)
             {
                 qualitySorting.Add(b);
+
                 b.isDefaultAsDescending = true;
             }
 
             b.OnSorting += HandleSort;
+
         }
     }
 
