@@ -105,6 +105,8 @@ namespace App02
                     NetworkController.Instance.CheckUpgradeFacility((bool success, JObject data) =>
                     {
                         isBusy = false;
+                        if (!success)
+                            return;
                         Singleton<UserManager>.Instance.ClubData = NetworkResponseHelper.GetData<ClubData>(NetworkKeys.clubData, data);
                         AchievementManager.Instance.UpdateAchievements(data);
                         // the way to fix not update club a level after building complete and reward in the same time are 
