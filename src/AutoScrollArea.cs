@@ -112,6 +112,11 @@ public class AutoScrollArea : MonoBehaviour  {
     void OnEnable()
     {
         EnableTriggerE += _EnableTrigger;
+        if (_scrolling != null)
+        {
+            _scrolling = null;
+            ScrollDetect();
+        }
     }
     void OnDisable()
     {
