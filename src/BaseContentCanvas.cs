@@ -154,6 +154,8 @@ public class BaseContentCanvas : MonoBehaviour
             if (pageName == pageNames[i])
                 newPageIndex = i;
         }
+        if (contentScrollSnap == null)
+            return;
         StartCoroutine(contentScrollSnap.OpenPage(newPageIndex));
     }
 
