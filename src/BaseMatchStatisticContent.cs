@@ -38,7 +38,7 @@ public class BaseMatchStatisticContent : MonoBehaviour
     protected bool matchOver;
     protected bool homeBatFirst;
     /// <summary>
-    /// Highest over number seen so far; it only ever grows, so it is the denominator when the
+    /// Highest over number seen so far in this match; it only grows until the next match starts, so it is the denominator when the
     /// batting-first side's counts are scaled down.
     /// </summary>
     private int overCount;
@@ -119,6 +119,7 @@ public class BaseMatchStatisticContent : MonoBehaviour
     {
         matchOver = false;
         homeBatFirst = isHomeBatFirst;
+        overCount = 0;
     }
 
     public virtual void SetMatchEnded()
