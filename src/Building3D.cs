@@ -56,7 +56,7 @@ public class Building3D : BuildingArea3D
     {
         foreach (Ground3DBuildingManager.Building3DLevelList bl in building.buildingLevel)
         {
-            if(bl.level == this.LV)
+            if(bl.level == LV)
             {
                 return bl.nextLevel;
             }
