@@ -214,7 +214,7 @@ public class BundleReceivedData {
         }
 
         // Every supported tier receives the same bundle codes. A second row with the same version,
-        // tier, platform and bundle name makes Dictionary.Add throw.
+        // tier, platform and bundle name keeps the first code and skips the later one.
         foreach (BundleTierType type in supportedTierList) {
             BundleTierToPlatformsContainer bundleTierToPlatforms = bundleVersionTiers.GetOrCreateBundleTierToPlatforms(type);
             PlatformToBundleNamesContainer platformToBundleNames = bundleTierToPlatforms.GetOrCreatePlatformToBundleNames(platformType);
@@ -225,11 +225,26 @@ public class BundleReceivedData {
                     continue;
                 }
 
+                if (HasBundleName(platformToBundleNames, versionData.t1)) {
+                    Debug.LogWarning("BundleReceivedData: bundleName: " + versionData.t1 + " already has a version code for version: " + versionText + " tier: " + type + " platform: " + platformType + ". This redundant data will not be used.");
+                    continue;
+                }
+
                 platformToBundleNames.AddBundleNameWithBundleVersionCode(versionData.t1, versionData.t2);
             }
         }
 
         return true;
+    }
+
+    private bool HasBundleName(PlatformToBundleNamesContainer platformToBundleNames, string bundleName) {
+        foreach (KeyValuePair<string, string> pair in platformToBundleNames) {
+            if (pair.Key == bundleName) {
+                return true;
+            }
+        }
+
+        return false;
     }
 
     /// <summary>
