@@ -316,7 +316,7 @@ public class Club : BaseContentCanvas
         int countryIndex = 0;
         // Finds the option whose ISO code matches the club country; with no match the index equals
         // the option count.
-        foreach(Dropdown.OptionData option in countryDropdown.options)
+        foreach(Dropdown.OptionData option in NationalitiesManager.Instance.GetCountryOptions())
         {
             if (clubData.Country == Util.NationUtil.Instance.FindISOCode(option.text, false))
                 break;
@@ -336,7 +336,7 @@ public class Club : BaseContentCanvas
         string fanClubName = String.IsNullOrEmpty(fanClubNameInputField.text) ? clubData.FanClub : fanClubNameInputField.text;
         string city = String.IsNullOrEmpty(cityInputField.text) ? clubData.City : cityInputField.text;
 
-        string country = countryDropdown.options[countryDropdown.value].text;
+        string country = NationalitiesManager.Instance.GetCountryOptions()[countryDropdown.value].text;
 
         // Only a name change costs tokens; the fan club, city and country can be changed for free.
         bool needToken = clubName != UserManager.Instance.ClubData.Name;
@@ -371,7 +371,13 @@ public class Club : BaseContentCanvas
         NetworkController.Instance.ChangeClubDetail(clubName, fanClubName, city, Util.NationUtil.Instance.FindISOCode(country, false), (bool success, JObject data) =>
         {
             Debug.Log(data);
-            // The response is applied whatever the success flag says.
+            if (!success)
+            {
+                Debug.LogError("Club: Fail to receive request ChangeClubDetail() from backend. Operation aborted");
+                LoaderPopup.Hide();
+                return;
+            }
+            // The response is applied only when the request succeeded.
             UserManager.Instance.ClubData = NetworkResponseHelper.GetData<ClubData>(NetworkKeys.clubData, data);
             UserManager.Instance.UpdateInAppItemsAmount(data, true);
 
