@@ -32,13 +32,14 @@ public class ClubCompareData
     {
         LoaderPopup.Show();
         // The loader popup is hidden only inside this callback, whatever the success flag says;
-        // the data is read even when the request reports failure.
+        // the data is read only when the request reports success.
         NetworkController.Instance.GetClubComparisonInfo(clubID, opponentClubID, (success, data) => {
+            LoaderPopup.Hide();
+            if (!success)
+                return;
             UnityEngine.Debug.Log(data);
             var clubData = NetworkResponseHelper.GetData<ClubCompareData>(NetworkKeys.ownClub, data);
             var opponentData = NetworkResponseHelper.GetData<ClubCompareData>(NetworkKeys.opponentClub, data);
-
-            LoaderPopup.Hide();
 
             ClubComparePopup popup = UIManager.inst.SpawnPopup("ClubComparePopup").GetComponent<ClubComparePopup>();
             popup.SetPopUpData(clubData,opponentData, opponentClubID);
