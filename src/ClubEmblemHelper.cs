@@ -71,7 +71,10 @@ public class ClubEmblemHelper
         NetworkController.Instance.AddEmblem(newEmblem,
             (success, data) => {
                 UnityEngine.Debug.Log(data);
-                // The callback ignores the success flag and overwrites the coin balance from
+                if (!success)
+                    return;
+
+                // On success the callback overwrites the coin balance from
                 // tokenLeft.
                 Singleton<UserManager>.Instance.UserData.goldCoin = NetworkResponseHelper.GetData<int>(NetworkKeys.tokenLeft, data);
 
@@ -108,6 +111,9 @@ public class ClubEmblemHelper
         NetworkController.Instance.RemoveEmblem(emblemID,
             (success, data) => {
                 UnityEngine.Debug.Log(data);
+                if (!success)
+                    return;
+
                 Singleton<UserManager>.Instance.UserData.goldCoin = NetworkResponseHelper.GetData<int>(NetworkKeys.tokenLeft, data);
                 Singleton<UserManager>.Instance.ClubData.RemoveEmblem(emblemID);
 
