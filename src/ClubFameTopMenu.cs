@@ -44,9 +44,12 @@ public class ClubFameTopMenu : MonoBehaviour {
 
     public void OpenLeaderBoardPopup() {
         LoaderPopup.Show();
-        // The success flag is not checked. The loader is hidden and the popup opened even when the
-        // request failed.
+        // The loader is hidden in both cases; the popup opens only when the request succeeded.
         NetworkController.Instance.GetLeaderboard((bool success, JObject data) => {
+            if (!success) {
+                LoaderPopup.Hide();
+                return;
+            }
             Debug.Log(data);
             List<LeaderboardData> leaderBoard = NetworkResponseHelper.GetData<List<LeaderboardData>>(NetworkKeys.leaderboardList, data);
             LoaderPopup.Hide();
