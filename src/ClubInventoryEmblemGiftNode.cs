@@ -29,8 +29,11 @@ public class ClubInventoryEmblemGiftNode : ClubInventoryGiftNode
             NetworkController.Instance.ClaimGiftItem(giftID, (success, result) =>
             {
                 Debug.Log(result);
-                // The success flag is not checked here; the club data is overwritten from whatever
-                // result returns.
+                if (!success)
+                {
+                    return;
+                }
+                // The club data is overwritten from the result only when the claim succeeds.
                 Singleton<UserManager>.Instance.ClubData = NetworkResponseHelper.GetData<ClubData>
                     (NetworkKeys.clubData, result);
                                 
