@@ -29,9 +29,11 @@ public class ClubInventoryJerseyGiftNode : ClubInventoryGiftNode
             NetworkController.Instance.ClaimGiftItem(giftID, (success, result) =>
             {
                 Debug.Log(result);
+                var clubData = success ? NetworkResponseHelper.GetData<ClubData>(NetworkKeys.clubData, result) : null;
+                if (clubData == null) return;
                 // The club data is replaced with the server's copy before the popup opens and the
                 // inventory refreshes, so both read the post-claim state.
-                UserManager.Instance.ClubData = NetworkResponseHelper.GetData<ClubData>(NetworkKeys.clubData, result);
+                UserManager.Instance.ClubData = clubData;
                 var cmd = UIManager.inst.SpawnPopup("JerseyGetPopup") as JerseyGetPopup;
                 cmd.SetJerseyData(data);
                 cmd.SetBackDropText(string.Format(LocalizationManager.Instance.GetText(LocalizationKeys.Club.fame_gift_claimed), data.Name));
