@@ -51,7 +51,7 @@ public class ClubJerseyHelper
 
     /// <summary>
     /// Analytics are sent before the request. The callback applies the balance and ownership
-    /// whatever the success flag says.
+    /// only when the request succeeds.
     /// </summary>
     public static void AddNewJersey(ClubJerseyData newJersey, UnityAction callback)
     {
@@ -67,6 +67,11 @@ public class ClubJerseyHelper
         NetworkController.Instance.AddJersey(newJersey,
             (success, data) => {
                 UnityEngine.Debug.Log(data);
+                if (!success)
+                {
+                    return;
+                }
+
                 Singleton<UserManager>.Instance.UserData.goldCoin = NetworkResponseHelper.GetData<int>(NetworkKeys.tokenLeft, data);
 
                 // Only the first custom jersey claim sets the flag and reloads the parts.
