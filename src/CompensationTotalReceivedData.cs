@@ -176,7 +176,7 @@ public class CompensationTotalReceivedData
         if (string.IsNullOrEmpty(singleData.title))
         {
             bool succeed = dataLookup.TryGetValue(CompensationManager.keyTitle, out index);
-            if (succeed)
+            if (succeed && index < line.Length)
             {
                 Debug.Log("CompensationReceivedData: localization data for title is missing. General title data will be used instead.");
                 singleData.title = line[index];
@@ -186,7 +186,7 @@ public class CompensationTotalReceivedData
         if (string.IsNullOrEmpty(singleData.message))
         {
             bool succeed = dataLookup.TryGetValue(CompensationManager.keyMessage, out index);
-            if (succeed)
+            if (succeed && index < line.Length)
             {
                 Debug.Log("CompensationReceivedData: localization data for message is missing. General message data will be used instead.");
                 singleData.message = line[index];
@@ -196,7 +196,7 @@ public class CompensationTotalReceivedData
         if (string.IsNullOrEmpty(singleData.itemMessage))
         {
             bool succeed = dataLookup.TryGetValue(CompensationManager.keyItemMessage, out index);
-            if (succeed)
+            if (succeed && index < line.Length)
             {
                 Debug.Log("CompensationReceivedData: localization data for itemMessage is missing. General itemMessage data will be used instead.");
                 singleData.itemMessage = line[index];
