@@ -298,11 +298,12 @@ public class ControlLandscape : OverviewGround {
 
 				isBusy = true;
 
-				// The callback ignores the success flag. ClubData is overwritten from the response
-				// either way.
+				// ClubData is overwritten from the response only when the request succeeds.
 				NetworkController.Instance.CheckUpgradeFacility((success, data) =>
 				{
 					isBusy = false;
+					if (!success)
+						return;
 					Singleton<UserManager>.Instance.ClubData = NetworkResponseHelper.GetData<ClubData>(NetworkKeys.clubData, data);
 					AchievementManager.Instance.UpdateAchievements(data);
 					Singleton<UserManager>.Instance.UpdateFacilityReward(() =>
