@@ -113,9 +113,9 @@ public class ControlUIHorizentalScroll : MonoBehaviour
         // Moving right means one node further negative: node -2 at width 200 gives -600.
         nextPos = iCurrentNode * widthNode - widthNode;
 
-        if (nextPos >= content.rect.width - (widthNode * maxNode))
+        if (nextPos <= -(content.rect.width - (widthNode * maxNode)))
         {
-            content.anchoredPosition = new Vector2(content.rect.width - (widthNode * maxNode), content.anchoredPosition.y);
+            content.anchoredPosition = new Vector2(-(content.rect.width - (widthNode * maxNode)), content.anchoredPosition.y);
             SetShowShadow();
             return;
 
@@ -165,7 +165,7 @@ public class ControlUIHorizentalScroll : MonoBehaviour
             shadowRight.gameObject.SetActive(true);
             arrowRight.gameObject.SetActive(isShowArrowButton);
         }
-        else if (scrollRect.horizontalNormalizedPosition > 1 || content.anchoredPosition.x >= content.rect.width - (widthNode * maxNode))
+        else if (scrollRect.horizontalNormalizedPosition > 1 || content.anchoredPosition.x <= -(content.rect.width - (widthNode * maxNode)))
         {
             shadowLeft.gameObject.SetActive(true);
             arrowLeft.gameObject.SetActive(isShowArrowButton);
