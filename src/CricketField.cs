@@ -273,7 +273,7 @@ public class CricketField : MonoBehaviour
     {
         isShowing = true;
         
-        if(_hasWaitTime)
+        if(_hasWaitTime && displayList.Count > 0)
         {
             // Waits for the length of the current animator state of the first pawn, i.e. the hide
             // animation started just before; this needs displayList to be non-empty.
