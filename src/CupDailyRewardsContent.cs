@@ -382,6 +382,12 @@ public class CupDailyRewardsContent : MonoBehaviour
             {
                 Debug.Log(success);
                 Debug.Log(data);
+                if (!success)
+                {
+                    LoaderPopup.Hide();
+                    return;
+
+                }
                 var userManager = UserManager.Instance;
                 // The server response replaces the reward list, so GetCurrentDailyReward returns
                 // the next cycle's reward from here on; the local reward variable still holds the
