@@ -227,6 +227,12 @@ public class CupLeaderBoardPopup : BasePopup
 		{
 			Debug.Log(success);
 			Debug.Log(data);
+			if (!success)
+			{
+				LoaderPopup.Hide();
+				isBusy = false;
+				return;
+			}
 			CupLeaderboard data2 = NetworkResponseHelper.GetData<CupLeaderboard>(NetworkKeys.leaderboard, data);
 			// Reuses the current title and cupId, so the popup must have been populated before a
 			// refresh.
