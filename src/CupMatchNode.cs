@@ -355,13 +355,19 @@ public class CupMatchNode : MonoBehaviour
     public void OnSeeScoreboardClicked()
     {
         LoaderPopup.Show();
-        // The callback builds the popup whether success is true or false.
+        // The callback builds the popup only when the request succeeds.
         NetworkController.Instance.GetCupLeaderboard(cupId, (success, data) =>
         {
             Debug.Log(success);
             Debug.Log(data);
+            if (!success)
+            {
+                LoaderPopup.Hide();
+                return;
+            }
 
-            CupLeaderboard cupLeaderboardResponse = NetworkResponseHelper.GetData<CupLeaderboard>(NetworkKeys.leaderboard, data);
+            CupLeaderboard
+ cupLeaderboardResponse = NetworkResponseHelper.GetData<CupLeaderboard>(NetworkKeys.leaderboard, data);
 
             BasePopup popup = UIManager.inst.SpawnPopup("CupLeaderBoardPopup");
             CupLeaderBoardPopup leaderboardPopup = popup.GetComponent<CupLeaderBoardPopup>();
