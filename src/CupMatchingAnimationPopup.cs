@@ -39,6 +39,8 @@ class CupMatchingAnimationPopup : BasePopup
 
     private const float DELAY_SHOW_RESULT = 1.0f;
 
+    private bool opponentReceived = false;
+
 	public static MatchData matchData;
 	public static string opponentClubName;
 	public static string opponentPercent;
@@ -101,6 +103,7 @@ class CupMatchingAnimationPopup : BasePopup
         // one.
         opponentClubEmblem = null;
         opponentClubName = null;
+        opponentReceived = false;
 
         NetworkController.Instance.RequestCupOpponent(CupMatchesUI.selectedCupId,
             (success, data) =>
@@ -108,6 +111,12 @@ class CupMatchingAnimationPopup : BasePopup
                 Debug.Log(success);
                 Debug.Log(data);
                 
+                if (!success)
+                {
+                    UIManager.inst.DespawnPopup("CupMatchingAnimationPopup");
+                    return;
+                }
+
                 CupMatchingData cupMatchingData = NetworkResponseHelper.GetData<CupMatchingData>(NetworkKeys.cupMatchingData, data);
 
                 opponentClubEmblem = cupMatchingData.OpponentEmblem;
@@ -123,6 +132,7 @@ class CupMatchingAnimationPopup : BasePopup
                 
                 player1Star.SetQuality(QualityUtil.GetCAFromPercent(playerCA));
                 player2Star.SetQuality(QualityUtil.GetCAFromPercent(opponentCA));
+                opponentReceived = true;
             });
     }
 
@@ -130,7 +140,7 @@ class CupMatchingAnimationPopup : BasePopup
     {
         countDownLabel.gameObject.SetActive(true);
         // The spin takes a random 3 to 5 seconds. The opponent request runs at the same time, and
-        // OnMatchingFinished reads whatever it has stored when the spin ends.
+        // OnMatchingFinished waits for it to be stored once the spin ends.
         float spinTime = UnityEngine.Random.Range(3, 5f);
         spinner.Spin(spinTime);
     }
@@ -142,6 +152,8 @@ class CupMatchingAnimationPopup : BasePopup
     
     private IEnumerator DoOnMatchingFinished()
     {
+        yield return new WaitUntil(() => opponentReceived);
+
         countDownLabel.gameObject.SetActive(false);
 
         player2ClubName.text = opponentClubName;
@@ -165,6 +177,12 @@ class CupMatchingAnimationPopup : BasePopup
             Debug.Log(success);
             Debug.Log(data);
             LoaderPopup.Hide();
+
+            if (!success)
+            {
+                UIManager.inst.DespawnPopup("CupMatchingAnimationPopup");
+                return;
+            }
 
             if (CupConfirmPopup.isSkipLiveMatch)
             {
