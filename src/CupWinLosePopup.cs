@@ -152,8 +152,8 @@ public class CupWinLosePopup : BasePopup
         this.viewLiveMatch = viewLiveMatch;
         SetWin(isWin);
 
-        // Adds a listener on every call; a reused popup would run ClosePopup once for each earlier
-        // call.
+        // Removed before adding so a reused popup runs ClosePopup only once per press.
+        closeButton.onClick.RemoveListener(ClosePopup);
         closeButton.onClick.AddListener(ClosePopup);
     }
 
