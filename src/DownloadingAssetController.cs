@@ -8,8 +8,8 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// Drives the startup chain as one coroutine per stage. Each stage starts the next one and stores
-/// it in currentRequestCoroutine, so the timeout in Update can stop whichever stage is running. Any
+/// Drives the startup chain as one coroutine per stage. Each stage starts the next one and the
+/// waiting stage is kept in currentRequestCoroutine, so the timeout in Update can stop it. Any
 /// failure ends the chain and shows the connection popup.
 /// </summary>
 public class DownloadingAssetController : MonoBehaviour
@@ -205,6 +205,7 @@ public class DownloadingAssetController : MonoBehaviour
             AssetBundle bundle = kvp.Value;
             bundle.Unload(false);
         }
+        loadedAssetBundleLookup.Clear();
         onFinishedCallback = null;
         isBusy = false;
         isAllowedToChangeScene = true;
@@ -591,7 +592,7 @@ public class DownloadingAssetController : MonoBehaviour
 		{
 			TimeCapturingHelper.StopCapture (TimeCapturingHelper.checkBuildManifestBundleKey);
 		}
-		currentRequestCoroutine = StartCoroutine(CheckCachedAndUncachedBundlesCoroutine(completeInfo, bundleNames));
+		StartCoroutine(CheckCachedAndUncachedBundlesCoroutine(completeInfo, bundleNames));
     }
 
     private IEnumerator CheckCachedAndUncachedBundlesCoroutine(BundleCompleteInfo completeInfo, string[] bundleNames)
@@ -638,7 +639,7 @@ public class DownloadingAssetController : MonoBehaviour
 		{
 			TimeCapturingHelper.StopCapture (TimeCapturingHelper.checkCachedAndUncachedBundlesKey);
 		}
-		currentRequestCoroutine = StartCoroutine(LoadingCachedBundles(completeInfo, cachedBundleNames, uncachedBundleNames));
+		StartCoroutine(LoadingCachedBundles(completeInfo, cachedBundleNames, uncachedBundleNames));
     }
 
     private IEnumerator LoadingCachedBundles(BundleCompleteInfo completeInfo,
