@@ -106,6 +106,7 @@ public class DragExpand : MonoBehaviour
     {
         isDraging = true;
         dragTime = 0f;
+        dragDelta = Vector3.zero;
         startDragPos = Input.mousePosition;
         sizeAtStartDrag = ((RectTransform)transform).rect;
     }
@@ -114,7 +115,6 @@ public class DragExpand : MonoBehaviour
     {
         isDraging = false;
         dragAxis = DragAxis.None;
-        dragDelta = Vector3.zero;
 
         RectTransform rectTransform = (RectTransform)transform;
         if (rectTransform.rect.width > SnapThreshold())
@@ -229,11 +229,19 @@ public class DragExpand : MonoBehaviour
         if (flickDirection == 1)
         {
             SnapToMaxSize();
+            if (IsAtMaxWidth())
+            {
+                dragDelta = Vector3.zero;
+            }
             return;
         }
         else if (flickDirection == -1)
         {
             SnapToMinSize();
+            if (((RectTransform)transform).rect.width <= MinWidth)
+            {
+                dragDelta = Vector3.zero;
+            }
             return;
         }
 
