@@ -6,10 +6,10 @@ public class EnableDragSquadTable : FsmStateAction
     public FsmBool isEnable;
 
     /// <summary>
-    /// Always disables the scroll views; the isEnable value is ignored.
+    /// Enables or disables the scroll views according to the isEnable value.
     /// </summary>
     public override void OnEnter()
     {
-        SquadContent.inst.SetEnabledScrollViews( false );
+        SquadContent.inst.SetEnabledScrollViews( isEnable.Value );
     }
 }
