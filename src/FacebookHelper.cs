@@ -340,9 +340,20 @@ public class FacebookHelper : MonoBehaviour
                     {
                         Debug.Log("me:");
                         Debug.Log(userProfile.ToString());
-                        ShortName = userProfile.ResultDictionary["short_name"].ToString();
-                        FirstName = userProfile.ResultDictionary["first_name"].ToString();
-                        LastName = userProfile.ResultDictionary["last_name"].ToString();
+                        var profileDict = userProfile.ResultDictionary;
+                        if (!string.IsNullOrEmpty(userProfile.Error) || profileDict == null)
+                        {
+                            Debug.Log("FacebookHelper: profile request failed: " + userProfile.Error);
+                            callback(false);
+                            return;
+                        }
+                        object shortName, firstName, lastName;
+                        profileDict.TryGetValue("short_name", out shortName);
+                        profileDict.TryGetValue("first_name", out firstName);
+                        profileDict.TryGetValue("last_name", out lastName);
+                        ShortName = Convert.ToString(shortName);
+                        FirstName = Convert.ToString(firstName);
+                        LastName = Convert.ToString(lastName);
                         Debug.Log(string.Format("{0} {1} ({2})", FirstName, LastName, ShortName));
                         callback(true);
                     });
@@ -437,8 +448,7 @@ public class FacebookHelper : MonoBehaviour
     }
     /// <summary>
     /// Reads the published sheet as CSV. Row 0 holds the reward names and row 1 the amounts. On a
-    /// network or parse error it stops without calling onLoadConfigComplete, so callers that show a
-    /// loader before calling have no completion to hide it on.
+    /// network or parse error it hides the loader and stops without calling onLoadConfigComplete.
     /// </summary>
     public IEnumerator GetConfigRoutine(Action onLoadConfigComplete)
     {
@@ -450,6 +460,7 @@ public class FacebookHelper : MonoBehaviour
             {
                 string errorString = "DownloadingAssetController: facebookRewardConfigRequest error! Message: " + facebookRewardConfigRequest.error;
                 Debug.LogWarning(errorString);
+                LoaderPopup.Hide();
                 yield break;
             }
             cvsText = facebookRewardConfigRequest.downloadHandler.text;
@@ -462,6 +473,7 @@ public class FacebookHelper : MonoBehaviour
         {
             string errorString = "FacebookRewardConfig: fail to parse config google sheet. All operation abort.";
             Debug.LogWarning(errorString);
+            LoaderPopup.Hide();
             yield break;
         }
 
