@@ -262,6 +262,8 @@ public class FieldArea : MonoBehaviour
 
     public void SetForbidPosition(string posID, bool forbid)
     {
+        if (this.isInit == false)
+            this.Init();
         this.positionMapping[posID].SetForbidPosition(forbid);
     }
 
