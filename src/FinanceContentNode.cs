@@ -138,7 +138,7 @@ public class FinanceContentNode : MonoBehaviour {
                 backButton.gameObject.SetActive(true);
                 signButton.gameObject.SetActive(true);
                 break;
-            // Lock and Signed differ only in isLock. Neither one sets signText, so it keeps the
+            // Lock does not set signText, so it keeps the
             // text from the previous mode.
             case FinanceMode.Lock:
                 lockIcon.gameObject.SetActive(true);
@@ -153,16 +153,17 @@ public class FinanceContentNode : MonoBehaviour {
                 signButton.gameObject.SetActive(true);
                 break;
             case FinanceMode.Signed:
-                lockIcon.gameObject.SetActive(true);
-                tintImage.color = disableColor;
-                badgeGroup.alpha = 0.8f;
-                signatureImage.gameObject.SetActive(false);
+                lockIcon.gameObject.SetActive(false);
+                tintImage.color = signedColor;
+                badgeGroup.alpha = 1.0f;
+                signatureImage.gameObject.SetActive(true);
 
                 signButton.interactable = false;
+                signText.text = "signed";
 
                 unsignButton.gameObject.SetActive(false);
-                backButton.gameObject.SetActive(true);
-                signButton.gameObject.SetActive(true);
+                backButton.gameObject.SetActive(false);
+                signButton.gameObject.SetActive(false);
                 break;
             // Signed with the unsign button hidden. The enum comment says this is for offers that
             // other signed offers do not lock.
@@ -194,7 +195,7 @@ public class FinanceContentNode : MonoBehaviour {
                 break;
         }
 
-        // isLock is true only in Lock mode. Signed mode looks the same but leaves it false.
+        // isLock is true only in Lock mode.
         this.isLock = mode == FinanceMode.Lock;
     }
 
