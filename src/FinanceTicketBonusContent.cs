@@ -220,13 +220,20 @@ public class FinanceTicketBonusContent : MonoBehaviour {
         var clubData = UserManager.Instance.ClubData;
         // With no real change, nothing is sent and the loader shown above stays open.
         if(ticketPrice != clubData.TicketPrice[competitiveType] || winBonus != clubData.WinBonus[competitiveType]) {
-            // ClubData is changed before the request and is not rolled back; the callback ignores
-            // success and reloads the tab from these local values either way.
+            // ClubData is changed before the request and rolled back if the request fails; only a
+            // successful save reloads the tab from these local values.
+            int previousTicketPrice = clubData.TicketPrice[competitiveType];
+            int previousWinBonus = clubData.WinBonus[competitiveType];
             clubData.TicketPrice[competitiveType] = ticketPrice;
             clubData.WinBonus[competitiveType] = winBonus;
             NetworkController.Instance.SetTicketPrice(clubData.TicketPrice, clubData.WinBonus, (bool success, JObject data) => {
                 Debug.Log(data);
                 LoaderPopup.Hide();
+                if (!success) {
+                    clubData.TicketPrice[competitiveType] = previousTicketPrice;
+                    clubData.WinBonus[competitiveType] = previousWinBonus;
+                    return;
+                }
                 SetData(type);
                 TopMenu.Instance.Menu.SetBackDropPopupText("Ticket details has been updated");
                 TopMenu.Instance.Menu.PlayShowBackDropPopup();
