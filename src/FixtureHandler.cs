@@ -580,9 +580,9 @@ public class FixtureHandler
                     // fixture type throws on this assignment instead of being skipped.
                     targetList[waitForUpdateMatch.index] = matchDataFromServer;
 
-                    // This flag is overwritten for each waiting entry, so it only stays true if
-                    // the entry that set it returns straight away below.
-                    isNeededToClearSaveAndReGetFixture = IsRequiredToReGetFixtures(
+                    // This flag is only raised here, never lowered, so a full re-fetch already
+                    // requested elsewhere is kept.
+                    isNeededToClearSaveAndReGetFixture |= IsRequiredToReGetFixtures(
                         ref matchDataFromServer,
                         waitForUpdateMatch.resultType);
                     if (isNeededToClearSaveAndReGetFixture)
