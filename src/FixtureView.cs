@@ -64,7 +64,7 @@ public class FixtureView : MonoBehaviour
                     // over. A full rebuild is not needed for that.
                     item.Key.SetNowPlaying();
                 }
-                else if (item.Value.MatchEnded && item.Key.State == MatchRow.MatchRowState.NowPlaying)
+                else if (Type != FixtureType.NowPlaying && item.Value.MatchEnded && item.Key.State == MatchRow.MatchRowState.NowPlaying)
                 {
                     // UpdateData writes into mapRow. Leaving the loop right after it keeps the
                     // foreach from going on over a dictionary that has just been changed.
@@ -374,7 +374,7 @@ public class FixtureView : MonoBehaviour
                     row.SetPassed(data.HomeScore, data.AwayScore);
                     if (data.IsHomeWon)
                         row.SetHomeTeamWinStatus(LocalizationManager.Instance.GetText("winner"));
-                    else
+                    else if (data.HomeScore != data.AwayScore)
                         row.SetAwayTeamWinStatus(LocalizationManager.Instance.GetText("winner"));
                 }
                 else
@@ -523,6 +523,7 @@ public class FixtureView : MonoBehaviour
             for (int i = MatchList.Count; i < matchRows.Count; i++)
             {
                 matchRows[i].gameObject.SetActive(false);
+                mapRow.Remove(matchRows[i]);
             }
         }
     }
@@ -630,6 +631,7 @@ public class FixtureView : MonoBehaviour
             for (int i = MatchList.Count; i < matchRows.Count; i++)
             {
                 matchRows[i].gameObject.SetActive(false);
+                mapRow.Remove(matchRows[i]);
             }
         }
     }

@@ -137,6 +137,8 @@ public class MatchRow : MonoBehaviour
         result.GetComponent<TextMeshProUGUI>().text = homeResult + "-" + awayResult;
         bg.color = previousBGColor;
         _state = MatchRowState.Played;
+        homeTeamStatus.gameObject.SetActive(false);
+        awayTeamStatus.gameObject.SetActive(false);
     }
 
     public void SetNormal()
