@@ -94,7 +94,7 @@ public class FogObject : MonoBehaviour
         public void Init(Vector2 target)
         {
             tmpPos = rect.anchoredPosition;
-            offset = target - tmpPos;
+            offset = tmpPos - target;
         }
 
         public void Update()
