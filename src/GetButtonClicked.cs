@@ -9,6 +9,8 @@ public class GetButtonClicked : FsmStateAction
 
     public FsmEvent sendEvent;
 
+    Button _but;
+
     public override void Reset()
     {
         nameOrTag = string.Empty;
@@ -16,8 +18,7 @@ public class GetButtonClicked : FsmStateAction
     }
 
     /// <summary>
-    /// Adds a click listener that sends sendEvent; it is never removed, so it fires on every later
-    /// click of that button.
+    /// Adds a click listener that sends sendEvent; it is removed again when the state exits.
     /// </summary>
     public override void OnEnter()
     {
@@ -33,9 +34,18 @@ public class GetButtonClicked : FsmStateAction
         }
 
         // Throws if no object matches the name or tag, or if it has no Button.
-        Button _but = _go.GetComponent<Button>();
+        _but = _go.GetComponent<Button>();
         _but.onClick.AddListener( SendEvent );
         return;
+    }
+
+    public override void OnExit()
+    {
+        if (_but != null)
+        {
+            _but.onClick.RemoveListener( SendEvent );
+        }
+        _but = null;
     }
 
     void SendEvent()
