@@ -140,7 +140,15 @@ public static class GoogleSheetHelper
                     // If this is the last cell/cellLine, consume its last character.
                     if(startIndex == charactersCountIndexReference)
                     {
-                        tempCharList.Add(chars[startIndex]);
+                        // A trailing comma closes the pending cell, then the following close adds an empty final cell.
+                        if (chars[startIndex] == COMMA)
+                        {
+                            CloseReadingStream();
+                        }
+                        else
+                        {
+                            tempCharList.Add(chars[startIndex]);
+                        }
                     }
 
                     CloseReadingStream();
