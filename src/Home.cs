@@ -253,7 +253,14 @@ public class Home : BaseContentCanvas
             NetworkController.Instance.GetHomeData(nextMatch.ID, leagueID, TutorialManager.Instance.ShowTutorialMatch, (success, data) =>
             {
                 Debug.Log(data);
-                HomePageData homePageData = NetworkResponseHelper.GetData<HomePageData>(NetworkKeys.homePageMatchPreviewData, data);
+                HomePageData homePageData = success && data != null ? NetworkResponseHelper.GetData<HomePageData>(NetworkKeys.homePageMatchPreviewData, data) : null;
+                if (homePageData == null)
+                {
+                    matchPreviewContent.SetMatchPreviewMode(false);
+                    matchPreviewContent.SetMatchNotExistContent(ClubEmblemHelper.GetCurrentEmblem());
+                    seasonContent.SetNonePosition();
+                    return;
+                }
 
                 PopulateMatchPreviewUI(homePageData);
 
