@@ -72,6 +72,12 @@ public class HomeGroundHelper
             Debug.Log("UpgradeFacility");
             Debug.Log(data);
 
+            if (!success)
+            {
+                LoaderPopup.Hide();
+                return;
+            }
+
             // Update in app items amount
             Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, true);
 
@@ -158,6 +164,12 @@ public class HomeGroundHelper
         NetworkController.Instance.RushFacility((bool success, JObject data) =>
         {
             Debug.Log(data);
+
+            if (!success)
+            {
+                LoaderPopup.Hide();
+                return;
+            }
 
             // Update user coins
             Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, true);
