@@ -172,52 +172,36 @@ public class HomeMatchReportContent : MonoBehaviour
     }
     /// <summary>
     /// itemMatchIcons is indexed by reward kind in the order cash 0, health 1, morale 2, rest 3,
-    /// token 4. A zero value hides the icon and the label. A non-zero value never re-shows them, so
-    /// a row hidden for one match stays hidden on later calls.
+    /// token 4. A zero value hides the icon and the label. A non-zero value shows them again.
     /// </summary>
     public void SetCashValue(decimal cash)
     {
         cashValueText.text = cash.FormatNumberToMillions();
-        if (cash == 0)
-        {
-            itemMatchIcons[0].SetActive(false);
-            cashValueText.gameObject.SetActive(false);
-        }
+        itemMatchIcons[0].SetActive(cash != 0);
+        cashValueText.gameObject.SetActive(cash != 0);
     }
     public void SetHealthPackValue(int healthAmount)
     {
         healthValueText.text = healthAmount.ToString();
-        if (healthAmount == 0)
-        {
-            itemMatchIcons[1].SetActive(false);
-            healthValueText.gameObject.SetActive(false);
-        }
+        itemMatchIcons[1].SetActive(healthAmount != 0);
+        healthValueText.gameObject.SetActive(healthAmount != 0);
     }
     public void SetMoralePackValue(int moraleAmount)
     {
         moraleValueText.text = moraleAmount.ToString();
-        if (moraleAmount == 0)
-        {
-            itemMatchIcons[2].SetActive(false);
-            moraleValueText.gameObject.SetActive(false);
-        }
+        itemMatchIcons[2].SetActive(moraleAmount != 0);
+        moraleValueText.gameObject.SetActive(moraleAmount != 0);
     }
     public void SetRestPackValue(int restAmount)
     {
         restValueText.text = restAmount.ToString();
-        if (restAmount == 0)
-        {
-            itemMatchIcons[3].SetActive(false);
-            restValueText.gameObject.SetActive(false);
-        }
+        itemMatchIcons[3].SetActive(restAmount != 0);
+        restValueText.gameObject.SetActive(restAmount != 0);
     }
     public void SetTokenPackValue(int tokenAmount)
     {
         tokenValueText.text = tokenAmount.ToString();
-        if (tokenAmount == 0)
-        {
-            itemMatchIcons[4].SetActive(false);
-            tokenValueText.gameObject.SetActive(false);
-        }
+        itemMatchIcons[4].SetActive(tokenAmount != 0);
+        tokenValueText.gameObject.SetActive(tokenAmount != 0);
     }
 }
