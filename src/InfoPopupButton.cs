@@ -29,7 +29,6 @@ public class InfoPopupButton : MonoBehaviour
             currentPage == "transfer" ||
             currentPage == "agency")
         {
-            UIManager.inst.SpawnPopup("InfoPopup");
             InfoPopup instance = (InfoPopup)UIManager.inst.SpawnPopup("InfoPopup");
         }
     }
