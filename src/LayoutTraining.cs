@@ -112,7 +112,7 @@ public class LayoutTraining : MonoBehaviour
 
     void Update()
     {
-        if (isUpdateEditor)
+        if (isUpdateEditor || height <= 0)
         {
             UpdateLayout();
         }
@@ -125,7 +125,11 @@ public class LayoutTraining : MonoBehaviour
 
         width = trainingContent.rect.width;
         height = trainingContent.rect.height;
-        // No zero check here, so a zero height gives an infinite or NaN ratio.
+        // Before the first layout pass the height is zero; skip until Update sees a real height.
+        if (height <= 0)
+        {
+            return;
+        }
         ratio = width / height;
         isLess16x9 = LayoutRatio.IsLessThenRatio16x9(ratio);
 
