@@ -109,11 +109,15 @@ public class LeaderBoradNode : MonoBehaviour {
             // A row whose club has an empty ID makes no request, so tapping it does nothing.
             if (clubData.ID != System.Guid.Empty) {
                 LoaderPopup.Show();
-                // The loader stays up until this callback runs; the popup is built from the
-                // ownClub and opponentClub parts of the response without looking at the success
-                // flag.
+                // The loader stays up until this callback runs; on success the popup is built from the
+                // ownClub and opponentClub parts of the response, otherwise the loader is hidden and
+                // no popup opens.
                 NetworkController.Instance.GetClubComparisonInfo(Singleton<UserManager>.Instance.ClubData.ID, clubData.ID, (bool success, JObject data) => {
                     Debug.Log(data);
+                    if (!success) {
+                        LoaderPopup.Hide();
+                        return;
+                    }
                     var owner = NetworkResponseHelper.GetData<ClubCompareData>(NetworkKeys.ownClub, data);
                     var opponent = NetworkResponseHelper.GetData<ClubCompareData>(NetworkKeys.opponentClub, data);
 
