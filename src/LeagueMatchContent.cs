@@ -153,7 +153,7 @@ public class LeagueMatchContent : MonoBehaviour
             // give days 1 and 3, so a day with no matches still advances the header count by only
             // one header, labelled by header index and not by date.
             int days = (matchDateTime - matchListData[0].Time.ToLocalTime().Date).Days + 1;
-            bool isNewDay = days > currentDay;
+            bool isNewDay = i == 0 || matchDateTime != matchListData[i - 1].Time.ToLocalTime().Date;
             if (isNewDay)
             {
                 if (currentDay > dayRows.Count - 1)
@@ -165,10 +165,6 @@ public class LeagueMatchContent : MonoBehaviour
                     weekRowTxt.text = string.Format(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Time.day), currentDay + 1);
                     dayRows.Add(weekRowTxt);
 
-                    // Headers for days before the club was founded are hidden when they are
-                    // created, but the loop below turns every used header back on.
-                    bool isDayAfterRegister = matchListData[i].Time.ToUniversalTime() > Singleton<UserManager>.Instance.ClubData.FoundedDate.ToUniversalTime();
-                    weekRowGO.gameObject.SetActive(isDayAfterRegister);
                     currentActionScore += scoreForInstantiate;
                     if (currentActionScore >= maximumActionScorePerFrame)
                     {
@@ -177,6 +173,10 @@ public class LeagueMatchContent : MonoBehaviour
                     }
                 }
 
+                // Headers for days before the club was founded stay hidden, as their match rows do;
+                // a reused header is set again.
+                bool isDayAfterRegister = matchListData[i].Time.ToUniversalTime() > Singleton<UserManager>.Instance.ClubData.FoundedDate.ToUniversalTime();
+                dayRows[currentDay].transform.parent.gameObject.SetActive(isDayAfterRegister);
                 dayRows[currentDay].transform.parent.SetSiblingIndex(i + currentDay);
                 currentDay++;
                 currentActionScore += scoreForSetSiblingOrActive;
@@ -200,7 +200,7 @@ public class LeagueMatchContent : MonoBehaviour
         }
         for (int i = currentDay; i < dayRows.Count; i++)
         {
-            dayRows[i].gameObject.SetActive(false);
+            dayRows[i].transform.parent.gameObject.SetActive(false);
             currentActionScore += scoreForSetSiblingOrActive;
             if (currentActionScore >= maximumActionScorePerFrame)
             {
@@ -220,7 +220,7 @@ public class LeagueMatchContent : MonoBehaviour
         {
             DateTime matchDateTime = matchListData[i].Time.ToLocalTime().Date;
             int days = (matchDateTime - matchListData[0].Time.ToLocalTime().Date).Days + 1;
-            bool isNewDay = days > currentDay;
+            bool isNewDay = i == 0 || matchDateTime != matchListData[i - 1].Time.ToLocalTime().Date;
             if (isNewDay)
             {
                 if (currentDay > dayRows.Count - 1)
@@ -231,11 +231,12 @@ public class LeagueMatchContent : MonoBehaviour
 
                     weekRowTxt.text = string.Format(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Time.day), currentDay + 1);
                     dayRows.Add(weekRowTxt);
-
-                    bool isDayAfterRegister = matchListData[i].Time.ToUniversalTime() > Singleton<UserManager>.Instance.ClubData.FoundedDate.ToUniversalTime();
-                    weekRowGO.gameObject.SetActive(isDayAfterRegister);
                 }
 
+                // Headers for days before the club was founded stay hidden, as their match rows do;
+                // a reused header is set again.
+                bool isDayAfterRegister = matchListData[i].Time.ToUniversalTime() > Singleton<UserManager>.Instance.ClubData.FoundedDate.ToUniversalTime();
+                dayRows[currentDay].transform.parent.gameObject.SetActive(isDayAfterRegister);
                 dayRows[currentDay].transform.parent.SetSiblingIndex(i + currentDay);
                 currentDay++;
             }
@@ -247,7 +248,7 @@ public class LeagueMatchContent : MonoBehaviour
         }
         for (int i = currentDay; i < dayRows.Count; i++)
         {
-            dayRows[i].gameObject.SetActive(false);
+            dayRows[i].transform.parent.gameObject.SetActive(false);
         }
     }
 
