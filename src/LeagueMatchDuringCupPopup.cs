@@ -54,8 +54,12 @@ public class LeagueMatchDuringCupPopup : BasePopup
         }
         System.Guid playerID = new System.Guid(playerIDString);
         // The date is parsed with the current culture, matching the default ToString used when it
-        // is saved.
-        System.DateTime lastShowDate = System.DateTime.Parse(dateString);
+        // is saved; a date it cannot read shows the popup.
+        System.DateTime lastShowDate;
+        if (!System.DateTime.TryParse(dateString, out lastShowDate))
+        {
+            return true;
+        }
 
         UserData userData = UserManager.Instance.UserData;
         if (playerID != userData.ID)
