@@ -128,9 +128,16 @@ public class LeagueStandingContent : MonoBehaviour
 		{
 			Debug.Log("league standing data:");
 			Debug.Log(data);
-			// If the response lacks these keys, this throws inside the callback before loading is
-			// cleared.
-			leagueStandingData = data["LeagueStandingData"]["ClubDetail"].ToObject<List<LeagueStadingEntry>>();
+			// If the request failed or the response lacks these keys, the table is left empty.
+			try {
+				leagueStandingData = success ? data["LeagueStandingData"]["ClubDetail"].ToObject<List<LeagueStadingEntry>>() : null;
+			} catch (Exception e) {
+				Debug.LogWarning(e);
+				leagueStandingData = null;
+			}
+			if (leagueStandingData == null) {
+				leagueStandingData = new List<LeagueStadingEntry>();
+			}
 			loading = false;
 		});
 		yield return new WaitWhile(() => loading == true);
