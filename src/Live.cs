@@ -174,6 +174,8 @@ public class Live : BaseContentCanvas
         LiveHilight.ClearHilights();
         LiveHilight.ResetToggle();
         LiveDetail.ResetTab();
+        if (isLiveModeEnabled)
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
         isLiveModeEnabled = false;
         // Stops playback mid-match; rewards and the server completion call are then not run for
         // this match.
