@@ -92,8 +92,8 @@ public class LoadingAssetBundlePopup : MonoBehaviour
     }
     public bool IsFinished()
     {
-        // Both the state and the flag must agree; ShowDownloadPage clears the flag, and nothing in
-        // this class sets it back to true.
+        // Both the state and the flag must agree; ShowDownloadPage clears the flag, and
+        // AnimEnd_FinishDownload sets it back to true.
         return (state == STATE.FINISH) && isFinished;
     }
 
@@ -180,7 +180,7 @@ public class LoadingAssetBundlePopup : MonoBehaviour
         // The ball sits at the right end of the shrinking mask: with the default 963 width and
         // value 0.25, size is 722.25 and ballpos is 481.5 - 722.25 = -240.75.
         float ballpos = (progressbar_size_x / 2.0f) - size;
-        downloadPage_ball_image.anchoredPosition = new Vector2(ballpos, downloadPage_ball_image.position.y);
+        downloadPage_ball_image.anchoredPosition = new Vector2(ballpos, downloadPage_ball_image.anchoredPosition.y);
     }
 
     public void ResetUIPopup()
@@ -391,6 +391,7 @@ public class LoadingAssetBundlePopup : MonoBehaviour
     void AnimEnd_FinishDownload()
     {
         state = STATE.FINISH;
+        isFinished = true;
         OnFinishDownloadAnim();
     }
     #endregion
