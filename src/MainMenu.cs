@@ -639,7 +639,6 @@ public class MainMenu : MonoBehaviour, IEndDragHandler, IBeginDragHandler
     {
         IsDragging = false;
     
-        StopAllCoroutines();
         if (currentState == MainMenuAnimationState.Show && scrollSnap.CurrentPage() == 1)
         {
             HideMainMenu();
