@@ -262,7 +262,7 @@ public class MatchDataManager : Singleton<MatchDataManager>
         }
 
         Debug.Log("--- Club ID:\n" + UserManager.Instance.ClubData.ID);
-        Debug.Log("--- League ID:\n" + (UserManager.Instance.ClubData.Competitives.ContainsKey(CompetitiveType.League) ? UserManager.Instance.ClubData.Competitives[CompetitiveType.League].ToString() : "null"));
+        Debug.Log("--- League ID:\n" + (UserManager.Instance.ClubData.Competitives != null && UserManager.Instance.ClubData.Competitives.ContainsKey(CompetitiveType.League) ? UserManager.Instance.ClubData.Competitives[CompetitiveType.League].ToString() : "null"));
 
         GetFixture(TutorialManager.Instance.ShowTutorialMatch, delegate (bool isShowTutorial, FixtureData fixtureData) 
         {
@@ -458,14 +458,15 @@ public class MatchDataManager : Singleton<MatchDataManager>
 
     IEnumerator LiveEndRoutine(JObject data)
     {
-        float secondsToWait = (float) CurrentLiveMatchData.matchData.RemainingLiveTime.TotalSeconds;
+        LiveMatchData liveMatchData = CurrentLiveMatchData;
+        float secondsToWait = (float) liveMatchData.matchData.RemainingLiveTime.TotalSeconds;
         // Waits out the live time plus two seconds in real time, so timeScale changes do not
         // affect the wait. Only after that are the squad and achievements applied.
         yield return new WaitForSecondsRealtime(secondsToWait + 2);
 
         if(!TutorialManager.Instance.ShowTutorialMatch)
         {
-            UserManager.Instance.SquadData = CurrentLiveMatchData.PlayerSquad;
+            UserManager.Instance.SquadData = liveMatchData.PlayerSquad;
             AchievementManager.Instance.UpdateAchievements(data);
         }
        
@@ -1236,6 +1237,10 @@ public class MatchDataManager : Singleton<MatchDataManager>
         NetworkController.Instance.ConfirmLiveMatch(delegate (bool success, JObject data)
         {
             Debug.Log(data);
+            if (!success)
+            {
+                return;
+            }
             UserManager.Instance.SquadData = NetworkResponseHelper.GetData<SquadData>(NetworkKeys.squadData, data);
             UserManager.Instance.ClubData = NetworkResponseHelper.GetData<ClubData>(NetworkKeys.clubData, data);
             if(ClubFameBadgeManager.Instance != null)
