@@ -219,6 +219,7 @@ public class MatchReportHandler
             for (int i = 0; i < calls.Count; i++)
             {
                 calls.Get(i).Invoke(success, report, reward);
+                waitingToBeReported.TryGetValue(matchID, out calls);
             }
             waitingToBeReported.Remove(matchID);
 
