@@ -154,8 +154,9 @@ public class MatchReportNewPopup : BasePopup {
         MatchDataManager.Instance.GetMatchReport(
             matchData.ID,
             (success, matchReportData, matchReward) => {
-                // On failure the routine returns without hiding the loader, so it stays on screen.
+                // On failure the routine hides the loader and returns without populating the tabs.
                 if(!success) {
+                    LoaderPopup.Hide();
                     return;
                 }
                 PopulateData(data, matchReportData, matchReward);
