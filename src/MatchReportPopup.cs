@@ -259,8 +259,10 @@ public class MatchReportPopup : BasePopup
 		});
 		matchData = data;
 		MatchDataManager.Instance.GetMatchReport(matchData.ID, delegate(bool success, MatchReportData matchReportData, MatchReward matchReward) {
-			// On failure the loader is never hidden here.
+			// On failure the loader is hidden and the popup stays without data.
 			if (!success) {
+				Debug.LogWarning("MatchReportPopup: GetMatchReport failed, MatchReportPopup will be displayed without any data.");
+				LoaderPopup.Hide();
 				return;
 			}
 			SetMatchReportData(data, matchReportData, matchReward);
