@@ -257,9 +257,9 @@ public class MatchReportScoreboard : MonoBehaviour
             // the next line throws.
             foundEmblemData = stats.PlayersStats.TryGetValue(pid, out LiveStats.PlayerStats playerStats);
 
-            // Zero balls faced counts as did not bat, even when an out reason is recorded, such as
-            // a run out without facing a ball.
-            if (playerStats.BallBatted == 0)
+            // Zero balls faced counts as did not bat only when no out reason is recorded; a run out
+            // without facing a ball still shows its dismissal.
+            if (playerStats.BallBatted == 0 && playerStats.OutReason.OutEvent == MatchRecordEvent.Event.UNDEFIND)
             {
                 CreatePlayerNode_SetStatusNotPlay(
                 firstName: playerData.FirstName,
