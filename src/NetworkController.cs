@@ -265,6 +265,17 @@ public class NetworkController : MonoBehaviour
 		var httpRequest = new BestHTTP.HTTPRequest(new Uri(httpServerUrl + request.EndPointUri), method,
 		(req, response) =>
 		{
+			if (response == null)
+			{
+				Debug.Log("HTTP request failed: " + request.EndPointUri);
+				if (request.ResultResponse != null)
+				{
+					request.ResultResponse(false, null);
+				}
+				requestObjectList.RemoveAt(0);
+				executeRequest();
+				return;
+			}
 			Debug.Log("HTTP response: " + response.DataAsText);
 			ProcessResponseData(response.Data);
 		});
@@ -372,6 +383,7 @@ public class NetworkController : MonoBehaviour
 		// Only a successful open enables sending. Until then, Request just keeps adding to the
 		// queue.
 		isInitSuccess = true;
+		executeRequest();
 		if(this.OnNetworkOpen != null)
 		{
 			this.OnNetworkOpen();
