@@ -12,6 +12,7 @@ public class OnceInAWhile : MonoBehaviour
     public float MaxInterval;
     public bool AutoStart;
     public UnityAction OnTrigger;
+    private bool autoStarted;
 
     public void Trigger()
     {
@@ -25,14 +26,13 @@ public class OnceInAWhile : MonoBehaviour
 
     private void Start()
     {
-        // With AutoStart, OnEnable already ran before Start, so two routines run and the trigger
-        // rate doubles.
-        if (AutoStart) Trigger();
+        // With AutoStart, OnEnable already ran before Start and began the routine.
+        if (AutoStart && !autoStarted) Trigger();
     }
 
     private void OnEnable()
     {
-        if (AutoStart) Trigger();
+        if (AutoStart) { Trigger(); autoStarted = true; }
     }
 
     private void OnDisable()
