@@ -938,9 +938,19 @@ public class PlayerData
         BuyPlayer(newTutorialPlayerID, success =>
         {
             // The ID comes from PlayerPrefs, written by the tutorial branch of BuyPlayer, not from
-            // the fixed ID passed in. Guid.Parse throws if that key was never written.
+            // the fixed ID passed in. If that key was never written, the loader is hidden and
+            // onComplete is called without showing the popup.
             var tutorialPlayerIDString = PlayerPrefs.GetString(NetworkKeys.buyPlayerTutorialID);
-            var tutorialPlayerID = Guid.Parse(tutorialPlayerIDString);
+            Guid tutorialPlayerID;
+            if (!Guid.TryParse(tutorialPlayerIDString, out tutorialPlayerID))
+            {
+                LoaderPopup.Hide();
+                if (onComplete != null)
+                {
+                    onComplete(success);
+                }
+                return;
+            }
             var playerData = UserManager.Instance.SquadData.GetPlayerData(tutorialPlayerID);
 
             LoaderPopup.Hide();
