@@ -19,10 +19,11 @@ public class ProfilePicture : MonoBehaviour {
 
         FacebookHelper.Instance.LoadProfilePicture(id, (success) =>
         {
-            if (success)
+            // Failure, or a callback that comes after this object is destroyed, leaves the sprite
+            // as it was.
+            if (success && this != null && image != null)
             {
-                // The callback may run after this object is destroyed, and failure leaves the old
-                // sprite in place.
+
                 image.sprite = FacebookHelper.Instance.CreateSpriteFromProfilePicture(id);
             }
         });
