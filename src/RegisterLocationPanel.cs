@@ -240,13 +240,15 @@ public class RegisterLocationPanel : MonoBehaviour
 
         // add the option for both dropdown list.
         var options = NationalitiesManager.Instance.GetCountryList();
+        clubCountryDropdown.ClearOptions();
+        playerCountryDropdown.ClearOptions();
         clubCountryDropdown.AddOptions(options);
         playerCountryDropdown.AddOptions(NationalitiesManager.Instance.GetCountryOptions());
 
-        // Setting the value to -1 and clearing the captions leaves both countries unselected, so
-        // Validate flags them until a country is chosen.
-        playerCountryDropdown.value = -1;
-        clubCountryDropdown.value = -1;
+        // Moving the value past the last option and clearing the captions leaves both countries
+        // unselected, so Validate flags them until a country is chosen.
+        SetNoSelection(playerCountryDropdown);
+        SetNoSelection(clubCountryDropdown);
         playerCountryDropdown.captionText.text = string.Empty;
         clubCountryDropdown.captionText.text = string.Empty;
         playerCountryDropdown.captionImage.sprite = null;
@@ -279,6 +281,13 @@ public class RegisterLocationPanel : MonoBehaviour
             Validate();
 			this.registerButton.interactable = false;
 		});
+	}
+
+	private void SetNoSelection(Dropdown dropdown)
+	{
+		dropdown.options.Add(new Dropdown.OptionData());
+		dropdown.value = dropdown.options.Count - 1;
+		dropdown.options.RemoveAt(dropdown.options.Count - 1);
 	}
 
 	/// <summary>
