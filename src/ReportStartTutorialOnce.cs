@@ -22,6 +22,7 @@ public class ReportStartTutorialOnce : FsmStateAction
 			// each switch.
 			if( string.IsNullOrEmpty( _check ) == false && _check == _playerIDStr )
 			{
+				Finish();
 				return;
 			}
 		}
@@ -29,5 +30,6 @@ public class ReportStartTutorialOnce : FsmStateAction
 		// store PlayerID to playerpref
 		PlayerPrefs.SetString( _playerIDTutorialKey, _playerIDStr );
 		AnalyticManager.Instance.TutorialStart();
+		Finish();
 	}
 }
