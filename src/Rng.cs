@@ -5,7 +5,7 @@ public struct Rng
     /// <summary>
     /// Multiplier constant
     /// </summary>
-    private const int a = 48271;
+    private const int a = 16807;
 
     /// <summary>
     /// Modulo constant
