@@ -25,6 +25,7 @@ public class ShowHideTutorialTextWithButton : FsmStateAction
     public FsmEvent sendEvent;
 
     private bool sendingEvent;
+    private bool eventScheduled;
 
     public override void Reset()
     {
@@ -40,6 +41,7 @@ public class ShowHideTutorialTextWithButton : FsmStateAction
     public override void OnEnter()
     {
         sendingEvent = true;
+        eventScheduled = false;
         TutorialManager.Instance.ShowTutorial();
         TutorialManager.Instance.ShowTextWithButton(textKeyButton.Value, textKey.Value, xPos.Value, yPos.Value, isEnableBackdrop.Value, isFullCharacter.Value);
         // Clears listeners from earlier actions so only this instance reacts to the shared button.
@@ -49,12 +51,17 @@ public class ShowHideTutorialTextWithButton : FsmStateAction
     }
 
     /// <summary>
-    /// Unlike any-key input, a click is not gated by sendingEvent, so repeated clicks each schedule
-    /// an event.
+    /// Unlike any-key input, a click is not gated by sendingEvent, but only one event is scheduled
+    /// per state entry.
     /// </summary>
     public void OnClick()
     {
         Debug.Log("OnClick Tutorial Button");
+        if (eventScheduled)
+        {
+            return;
+        }
+        eventScheduled = true;
         sendingEvent = true;
         if (!isHideBubbleOnly.Value)
         {
@@ -82,8 +89,9 @@ public class ShowHideTutorialTextWithButton : FsmStateAction
 
     public override void OnUpdate()
     {
-        if (Input.anyKeyDown && useAnykey.Value && !sendingEvent)
+        if (Input.anyKeyDown && useAnykey.Value && !sendingEvent && !eventScheduled)
         {
+            eventScheduled = true;
             sendingEvent = true;
             
             if (!isHideBubbleOnly.Value)
