@@ -35,7 +35,7 @@ public class ShowLRShadowScroll : MonoBehaviour {
         } else if (scrollRect.horizontalNormalizedPosition < 0 || content.anchoredPosition.x >= 0) {
             leftShadow.gameObject.SetActive(false);
             rightShadow.gameObject.SetActive(true);
-        } else if (scrollRect.horizontalNormalizedPosition > 1 || content.anchoredPosition.x >= content.rect.width) {
+        } else if (scrollRect.horizontalNormalizedPosition >= 1 || content.anchoredPosition.x <= viewWitdh - content.rect.width) {
             leftShadow.gameObject.SetActive(true);
             rightShadow.gameObject.SetActive(false);
         } else {
