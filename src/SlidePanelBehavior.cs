@@ -297,7 +297,7 @@ public class SlidePanelBehavior : MonoBehaviour {
         if (RectTransformUtility.RectangleContainsScreenPoint(rect, pos, cam)) {
             return true;
         }
-        if (RectTransformUtility.RectangleContainsScreenPoint(SwipeHandRect, pos, cam)) {
+        if (SwipeHandRect && RectTransformUtility.RectangleContainsScreenPoint(SwipeHandRect, pos, cam)) {
             return true;
         }
         foreach (RectTransform item in rect) {
@@ -371,7 +371,9 @@ public class SlidePanelBehavior : MonoBehaviour {
         // iTween calls OnFinish and NotifyDistance by name, so renaming those methods silently
         // breaks the callbacks.
         iTween.MoveTo(gameObject, iTween.Hash(
-            "position", isOpen ? localOriginalPos : localHidePos,
+            "position", rect.localPosition + (isOpen ? localOriginalPos : localHidePos) - (Vector3)rect.anchoredPosition,
+            "islocal", true,
+
             "speed", _speed,
             "easetype", easetype,
             "oncomplete", "OnFinish",
