@@ -234,8 +234,6 @@ public class SoundManager : MonoBehaviour
 			source = GetAudioSourceFromPool();
 		}
 
-		SetAudioClipToSource(sound, source, escalate);
-		
 		float curTime = timeSinceAwake + delay;
 		
 		// Repeat prevention
@@ -243,6 +241,8 @@ public class SoundManager : MonoBehaviour
 		{
 			return;
 		}
+
+		SetAudioClipToSource(sound, source, escalate);
 
 		source.loop = sound.loopForever || sound.loopDuration > 0;
 		
@@ -306,6 +306,7 @@ public class SoundManager : MonoBehaviour
 		
 		// Start fading out, then fade fully ends
 		sound.fadeSpeed = -sound.fadeOutTime;
+
 	}
 	
 	private void SetAudioClipToSource(SoundManager.Sound sound, AudioSource source, bool escalate)
