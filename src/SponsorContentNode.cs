@@ -35,7 +35,7 @@ public class SponsorContentNode : FinanceContentNode {
             int level = sponsorshipData.UnlockLv[(int)Option];
 
             if( UserManager.Instance.ClubData.ClubLevel >= level ) {
-                signText.text = LocalizationKeys.Club.sign;
+                signText.text = LocalizationManager.Instance.GetText(LocalizationKeys.Club.sign);
             }
             else {
                 descriptionText.gameObject.SetActive(false);
@@ -48,7 +48,7 @@ public class SponsorContentNode : FinanceContentNode {
 
             // A visible signature overrides the label with the signed key.
             if(signatureImage.gameObject.activeSelf) {
-                signText.text = LocalizationKeys.Club.signed;
+                signText.text = LocalizationManager.Instance.GetText(LocalizationKeys.Club.signed);
             }
 
             if( Option == SponsorshipOption.Seasonal) {

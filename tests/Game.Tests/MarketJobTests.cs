@@ -54,7 +54,7 @@ namespace Game.Tests
             Assert.True(Until(() => Screen().Contains(pages + "FinanceOverviewContent/sponsorshipTodayText \"0\""), 20), Screen());
             Assert.Equal("", Touch("click " + pages + "FinanceSponsorContent/Seasonal/signButton"));
 
-            Assert.True(Until(() => Screen().Contains(pages + "FinanceSponsorContent/Seasonal/signText \"signed\""), 20), Screen());
+            Assert.True(Until(() => Screen().Contains(pages + "FinanceSponsorContent/Seasonal/signText \"Signed\""), 20), Screen());
             Assert.Equal(SponsorshipOption.Seasonal, UserManager.Instance.ClubData.SponsorshipSigned);
             var details = DataManager.Instance.SponsorshipDetails;
             var income = (details.Money[1] * details.LeadDay[1]).FormatNumberToMillions();
