@@ -54,7 +54,7 @@ public class SponsorManager : MonoBehaviour
     public static int[] RandomSponser(int numSponsers, int numCards) {
         int[] cardSponserArray = new int[numCards];
         for (int i = 0; i < cardSponserArray.Length; i++) {
-            cardSponserArray[i] = Random.Range(i, numSponsers);
+            cardSponserArray[i] = Random.Range(0, numSponsers);
 
         }
         return cardSponserArray;
