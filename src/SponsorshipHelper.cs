@@ -11,6 +11,13 @@ public class SponsorshipHelper
         {
             UnityEngine.Debug.Log(data);
 
+            if (!success)
+            {
+                LoaderPopup.Hide();
+                return;
+            }
+
+
             ClubData clubData = Singleton<UserManager>.Instance.ClubData;
 
             clubData.SponsorshipSigned = (SponsorshipOption)NetworkResponseHelper.GetData<int>(NetworkKeys.signedOption, data);
