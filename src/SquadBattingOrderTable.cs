@@ -49,14 +49,15 @@ public class SquadBattingOrderTable : MonoBehaviour
     }
 
     /// <summary>
-    /// This assumes every slot has data. A slot that was never filled makes GetData().ID throw.
+    /// Slots that hold no data are skipped.
     /// </summary>
     public void UpdatePlayerDetail(PlayerData newplayerdata)
     {
         foreach (var player in players)
         {
             var jpui = player.GetJerseyUI();
-            if (jpui.GetData().ID == newplayerdata.ID)
+            var data = jpui.GetData();
+            if (data != null && data.ID == newplayerdata.ID)
             {
                 player.SetData(newplayerdata);
                 break;
