@@ -60,7 +60,7 @@ public class SquadBowlerListTable : MonoBehaviour
 		foreach (JerserPlayerSlotUI_OrderTag jerserPlayerSlotUI_OrderTag in array)
 		{
 			JerseyPlayerUI jerseyUI = jerserPlayerSlotUI_OrderTag.GetJerseyUI();
-			if (jerseyUI.GetData().ID == newplayerdata.ID)
+			if (jerseyUI.GetData()?.ID == newplayerdata.ID)
 			{
 				jerserPlayerSlotUI_OrderTag.SetData(newplayerdata);
 				break;
@@ -94,7 +94,7 @@ public class SquadBowlerListTable : MonoBehaviour
 		{
 			// Indexes follow the child order under content, not the players array.
 			if (content.transform.GetChild(i).GetComponent<JerserPlayerSlotUI_OrderTag>().GetJerseyUI().GetData()
-				.ID == playerId)
+				?.ID == playerId)
 			{
 				return i;
 			}
