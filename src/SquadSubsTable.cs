@@ -95,20 +95,21 @@ public class SquadSubsTable : MonoBehaviour {
     }
 
     /// <summary>
-    /// Checks every pooled slot, including hidden ones, so those must already have data from an
-    /// earlier PopulateData.
+    /// Checks every pooled slot, including hidden ones; slots without data are skipped.
+
     /// </summary>
     public void UpdatePlayerDetail(PlayerData newplayerdata) {
         foreach(var formation in substitutePlayers) {
             var pui = formation.GetJerseyUI();
-            if(pui.GetData().ID == newplayerdata.ID) {
+            if(pui.GetData() != null && pui.GetData().ID == newplayerdata.ID) {
                 formation.SetData(newplayerdata);
                 break;
             }
         }
         for (int i = 0; i < reservePlayers.Length; i++) {
             var pui = reservePlayers[i].GetJerseyUI();
-            if(pui.GetData().ID == newplayerdata.ID) {
+            if(pui.GetData() != null && pui.GetData().ID == newplayerdata.ID) {
+
                 reservePlayers[i].SetData(newplayerdata);
                 break;
             }
