@@ -27,6 +27,11 @@ public class SquadTableDropdown : MonoBehaviour
         Singleton<LocalizationManager>.Instance.OnLanguageChange += UpdateText;
     }
 
+    void OnDestroy()
+    {
+        Singleton<LocalizationManager>.Instance.OnLanguageChange -= UpdateText;
+    }
+
     public void ChangePage(int n)
     {
         squadContent.ChangeSubTable(n);
