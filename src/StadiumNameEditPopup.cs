@@ -97,6 +97,8 @@ public class StadiumNameEditPopup : BasePopup
         {
             Debug.Log(data);
             LoaderPopup.Hide();
+            if (!success)
+                return;
 
             Singleton<UserManager>.Instance.ClubData = NetworkResponseHelper.GetData<ClubData>(NetworkKeys.clubData, data);
             Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, true);
