@@ -107,7 +107,7 @@ public class SubSquadContent : MonoBehaviour
         // changes.
         foreach (SubSquadItem batmanitem in batmenList)
         {
-            if (batmanitem.PlayerData.ID != currentBatman.ID)
+            if (batmanitem.PlayerData == null || batmanitem.PlayerData.ID != currentBatman.ID)
                 continue;
 
             InsertOrSwapSubSquad(batmanitem, newBatman, isIgnoreSwapPlayerPosition: true);
@@ -119,7 +119,7 @@ public class SubSquadContent : MonoBehaviour
     {
         foreach (SubSquadItem bowleritem in bowlerList)
         {
-            if (bowleritem.PlayerData.ID != currentBowler.ID)
+            if (bowleritem.PlayerData == null || bowleritem.PlayerData.ID != currentBowler.ID)
                 continue;
 
             InsertOrSwapSubSquad(bowleritem, newBowler, isIgnoreSwapPlayerPosition: true);
@@ -401,7 +401,16 @@ public class SubSquadContent : MonoBehaviour
                         return;
                 }
 
-                // Otherwise the two slots trade players. They may be in different lists.
+                // Otherwise the two slots trade players. They may be in different lists, as long as
+                // neither list ends up holding a player twice and the wicket-keeper stays out of the bowlers.
+                if (currentSelectedItem.type != item.type)
+                {
+                    PlayerData toBowlers = item.type == SubSqaudTypes.BOWLER_LIST ? currentSelectedItem.PlayerData : item.PlayerData;
+                    if ((currentSelectedItem.PlayerData != null && IsAlreadyInSubSquad(currentSelectedItem.PlayerData, item.type))
+                        || (item.PlayerData != null && IsAlreadyInSubSquad(item.PlayerData, currentSelectedItem.type))
+                        || (toBowlers != null && toBowlers.ID == Singleton<UserManager>.Instance.SquadData.CurrentWicketKeeper))
+                        return;
+                }
                 SwapSubSquad(currentSelectedItem, item);
             }
 
