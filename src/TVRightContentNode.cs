@@ -51,7 +51,7 @@ public class TVRightContentNode : FinanceContentNode {
             }
 
             if (UserManager.Instance.ClubData.ClubLevel >= level) {
-                signText.text = LocalizationKeys.Club.sign;
+                signText.text = LocalizationManager.Instance.GetText(LocalizationKeys.Club.sign);
             } else {
                 descriptionText.gameObject.SetActive(false);
                 signText.gameObject.SetActive(true);
@@ -59,9 +59,9 @@ public class TVRightContentNode : FinanceContentNode {
                 SetContent(FinanceContentNode.FinanceMode.Lock);
             }
 
-            // A visible signature overrides the label with the signed key.
+            // A visible signature overrides the label with the signed text.
             if (signatureImage.gameObject.activeSelf) {
-                signText.text = LocalizationKeys.Club.signed;
+                signText.text = LocalizationManager.Instance.GetText(LocalizationKeys.Club.signed);
             }
         }        
     }

@@ -68,6 +68,7 @@ namespace Game.Tests
             LogInAndSettle();
             Touch("click MainMenu/finance");
             Assert.True(Until(() => Screen().Contains(card + "signButton [button]"), 20), Screen());
+            Assert.Contains(card + "signText \"Sign\"", Screen());
             var tokens = TopBar("tokenValueText");
             var settings = DataManager.Instance.TVRightsSettings;
             Assert.Equal("", Touch("click " + card + "signButton"));
