@@ -1065,8 +1065,8 @@ public class TablePage : MonoBehaviour
 
     /// <summary>
     /// Pressing the expand button unlocks drag-expand and starts a timer. Releasing locks it again
-    /// and toggles the expanded state once. The null check stops a release without a matching press
-    /// from toggling.
+    /// and, when released within the click time threshold, toggles the expanded state once. The
+    /// null check stops a release without a matching press from toggling.
     /// </summary>
     public void OnExpandButtonUp(BaseEventData baseEventData)
     {
@@ -1077,7 +1077,8 @@ public class TablePage : MonoBehaviour
             return;
 
         bool isExpand = squadTableExpand.IsExpand;
-        squadTableExpand.ToExpand(!isExpand);
+        if (timeCounterExpandButtonPressed.Value <= timeThreadholdDeterminedAsClickExpandButton)
+            squadTableExpand.ToExpand(!isExpand);
 
         timeCounterExpandButtonPressed = null;
     }
