@@ -103,8 +103,8 @@ public class TacticOption : MonoBehaviour {
     private void Start() {
         Init();
         UpdateText();
-        // Relabels the rows and texts whenever the language changes; this handler is never removed
-        // here.
+        // Relabels the rows and texts whenever the language changes; this handler is removed in
+        // OnDestroy.
         Singleton<LocalizationManager>.Instance.OnLanguageChange += UpdateText;
         dropdown.onValueChanged.AddListener(OnValueChange);
     }
@@ -121,6 +121,10 @@ public class TacticOption : MonoBehaviour {
 
     private void OnDisable() {
         tooltipPos.gameObject.SetActive(false);
+    }
+
+    private void OnDestroy() {
+        Singleton<LocalizationManager>.Instance.OnLanguageChange -= UpdateText;
     }
 
     /// <summary>
