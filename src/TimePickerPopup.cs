@@ -103,9 +103,9 @@ public class TimePickerPopup : BasePopup
             NetworkController.Instance.ChangeMatchTime(matchData.ID, currentSelectedTime, leagueSeasonID, (success, data) =>
             {
                 Debug.Log(data);
-                // The popup is despawned and the "rescheduled" backdrop is shown whether or not
-                // IsSuccess is true. Match data is only updated when it is true.
-                bool isSuccess = data["IsSuccess"].ToObject<bool>();
+                // The popup is despawned whether or not the request succeeded. Match data is only
+                // updated, and the "rescheduled" backdrop only shown, when it did.
+                bool isSuccess = success && data != null && data["IsSuccess"] != null && data["IsSuccess"].ToObject<bool>();
                 if(isSuccess)
                 {
                     Singleton<UserManager>.Instance.UpdateInAppItemsAmount(data, true);
@@ -115,6 +115,10 @@ public class TimePickerPopup : BasePopup
                 Despawn();
                 LoaderPopup.Hide();
                 
+                if (!isSuccess)
+                {
+                    return;
+                }
                 TopMenu.Instance.Menu.SetBackDropPopupText(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Match.match_rescheduled));
                 TopMenu.Instance.Menu.PlayShowBackDropPopup();
                 
@@ -255,6 +259,7 @@ public class TimePickerPopup : BasePopup
     private void CancelGroup()
     {
         dateGroup.SetActive(false);
+        loaderGroup.SetActive(false);
         cancelGroup.SetActive(true);
     }
 
