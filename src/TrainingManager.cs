@@ -386,8 +386,15 @@ public class TrainingManager : Singleton<TrainingManager>
                 NetworkController.Instance.TrainPlayers(playerIDs, selectedDrills, (bool success, JObject data) =>
                 {
                     Debug.Log(data);
-                    JToken result;
-                    bool keyFound = data.TryGetValue(NetworkKeys.trainingResult, out result);
+                    JToken result = null;
+                    bool keyFound = data != null && data.TryGetValue(NetworkKeys.trainingResult, out result);
+                    if (!success || !keyFound)
+                    {
+                        TrainingAvailable = false;
+                        IsBusy = false;
+
+                        return;
+                    }
 
                     Singleton<UserManager>.Instance.SquadData = NetworkResponseHelper.GetData<SquadData>(NetworkKeys.squad, result);
                     DrillResults = NetworkResponseHelper.GetData<List<DrillResult>>(NetworkKeys.drillResult, result);
