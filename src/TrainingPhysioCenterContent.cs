@@ -449,7 +449,7 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 	}
 
 	/// <summary>
-	/// Rebinds each existing node to fresh data without rebuilding. GetPlayerData can return null
+	/// Rebinds each existing node to fresh data, or rebuilds the table if GetPlayerData returns null
 	/// for a player that has left the squad.
 	/// </summary>
 	private void OnSquadDataUpdate()
@@ -457,6 +457,11 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 		foreach (TrainingPhysioCenterNode playerNode in playerNodes)
 		{
 			PlayerData playerData = Singleton<UserManager>.Instance.SquadData.GetPlayerData(playerNode.Player.ID);
+			if (playerData == null)
+			{
+				StartCoroutine(WaitAndRefreshPlayerList());
+				return;
+			}
 			playerNode.SetPlayerData(playerData);
 		}
 	}
