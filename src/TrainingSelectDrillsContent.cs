@@ -290,6 +290,9 @@ public class TrainingSelectDrillsContent : MonoBehaviour
 
 		drillsInSlot.Clear();
 
+		if(drills == null)
+			drills = GetComponentsInChildren<TrainingDrillCardContent>(true);
+
 		int index = 0;
 		foreach (var drillName in Singleton<TrainingManager>.Instance.SelectedDrills()) {
 			foreach (var drill in drills) {
