@@ -83,8 +83,8 @@ public class TrainingSelectPlayerContent : MonoBehaviour {
     }
 
     /// <summary>
-    /// Every player toggle, including those hidden for injured players, gets the state of the
-    /// select-all toggle.
+    /// Every visible player toggle gets the state of the select-all toggle; the hidden toggles of
+    /// injured players are skipped, so injured players are never selected.
     /// </summary>
     public void SetSelectAllToggle() {
         var playerToggle = playerTableContent.GetComponentsInChildren<Toggle>();
@@ -321,6 +321,12 @@ public class TrainingSelectPlayerContent : MonoBehaviour {
 
         // Toggles are set after PopulatePlayerTable, because that method overwrites them with the
         // saved selection.
+        if (maintainSelectedPlayers) {
+            foreach (var node in playerNodes) {
+                node.selectToggle.isOn = memorizedSelectedPlayers.Contains(node.Player.ID);
+            }
+        }
+
         foreach (Guid memorizedID in memorizedSelectedPlayers) {
             PlayerData memorizedPlayer = squadData.GetPlayerData(memorizedID);
 
@@ -341,14 +347,16 @@ public class TrainingSelectPlayerContent : MonoBehaviour {
         memorizedSelectedPlayers.Clear();
 
         // If no sort button has been pressed yet, recentSelectedSortButton is null here.
-        if (recentSelectedSortType == SortType.Ascending) {
-            recentSelectedSortButton.SetAscending();
-        }
-        else if (recentSelectedSortType == SortType.Descending) {
-            recentSelectedSortButton.SetDescending();
-        }
+        if (recentSelectedSortButton != null) {
+            if (recentSelectedSortType == SortType.Ascending) {
+                recentSelectedSortButton.SetAscending();
+            }
+            else if (recentSelectedSortType == SortType.Descending) {
+                recentSelectedSortButton.SetDescending();
+            }
 
-        SortPlayer(recentSelectedSortButton);
+            SortPlayer(recentSelectedSortButton);
+        }
 
         currentScrollRect.verticalNormalizedPosition = scrollValue;
     }
