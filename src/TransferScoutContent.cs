@@ -145,9 +145,9 @@ public class TransferScoutContent : MonoBehaviour
     /// </summary>
     public void PopulateList(UnityAction onFinished, bool showLoaderPopup = true)
     {
-        // Unlike IsUserDuringSeason, this reads Competitives without a null check.
+        // Like IsUserDuringSeason, this allows a null Competitives map.
         bool canCreateTransferList =
-            Singleton<UserManager>.Instance.ClubData.Competitives.ContainsKey(CompetitiveType.League)
+            IsUserDuringSeason()
             || TutorialManager.Instance.ShowTutorialTransferList;
 
         if (isBusy || !canCreateTransferList)
@@ -173,7 +173,7 @@ public class TransferScoutContent : MonoBehaviour
 
         // Guid.Empty is sent when the club has no league entry, which only happens here in the
         // tutorial case.
-        var competitiveId = Singleton<UserManager>.Instance.ClubData.Competitives.ContainsKey(CompetitiveType.League)
+        var competitiveId = IsUserDuringSeason()
             ? Singleton<UserManager>.Instance.ClubData.Competitives[CompetitiveType.League]
             : Guid.Empty;
         
@@ -191,6 +191,22 @@ public class TransferScoutContent : MonoBehaviour
     private IEnumerator PopulateListAfterGetTransferPlayersCoroutine(UnityAction onFinished, bool showLoaderPopup, bool success, JObject data)
     {
         yield return null;
+
+        if (!success || data == null)
+        {
+            if (showLoaderPopup)
+            {
+                LoaderPopup.Hide();
+                isShowingLoaderPopup = false;
+            }
+            isBusy = false;
+            if (onFinished != null)
+            {
+                onFinished.Invoke();
+            }
+            yield break;
+
+        }
 
         int currentActionScore = 0;
         int maximumActionScorePerFrame = 12;
@@ -268,8 +284,7 @@ public class TransferScoutContent : MonoBehaviour
             isShowingLoaderPopup = false;
         }
 
-        // isBusy is cleared only here; if the coroutine is stopped by OnDisable it stays true and
-        // later PopulateList calls just clear the rows.
+        // isBusy is also cleared by OnDisable when the coroutine is stopped there.
         isBusy = false;
 
         if (onFinished != null)
@@ -379,6 +394,7 @@ public class TransferScoutContent : MonoBehaviour
     private void OnDisable()
     {
         StopAllCoroutines();
+        isBusy = false;
         if (isShowingLoaderPopup)
         {
             LoaderPopup.Hide();
