@@ -70,9 +70,10 @@ public class UINodeRole : MonoBehaviour
         }
         
 
+        imageRoles1_Fix.enabled = roleBase != ROLES.NONE;
         switch (roleBase)
         {
-            // NONE changes only the text, so the icon keeps the sprite from the previous player.
+            // NONE changes only the text; the icon is hidden above so no earlier sprite shows.
             case ROLES.NONE:
                 textRoles_Fix.text = "?";
                 break;
