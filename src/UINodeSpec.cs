@@ -60,9 +60,9 @@ public class UINodeSpec : MonoBehaviour
             _spec = UIHelper.GetSPECFromSpecialtyString(_data.Name);
         }
 
-        // The training flag is passed even when an owned speciality was chosen, so that icon also
-        // shows in its training sprite whenever the flag is set.
-        SetSpec(_spec, playerData.IsTrainingSpeciality);
+        // The training flag is only passed when the speciality in training was chosen, so an owned
+        // speciality always shows its plain sprite.
+        SetSpec(_spec, playerData.SpecialityID == System.Guid.Empty && playerData.IsTrainingSpeciality);
     }
 
     public void SwitchSpec()
