@@ -84,7 +84,7 @@ public class UserManager : Singleton<UserManager>
         yield return new WaitWhile(() =>
         {
             return squadData.TimeUntilNextConditionUpdate.TotalSeconds > 0
-            && Singleton<AuthenticationManager>.Instance != null && !Singleton<AuthenticationManager>.Instance.lockSquadDataForHackFix;
+            || Singleton<AuthenticationManager>.Instance == null || Singleton<AuthenticationManager>.Instance.lockSquadDataForHackFix;
         });
 
         NetworkController.Instance.GetSquadData(squadData.ID, (success, data) =>
