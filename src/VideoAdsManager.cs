@@ -207,6 +207,13 @@ public class VideoAdsManager : MonoBehaviour
     void RewardedVideoAdShowFailedEvent(IronSourceError error)
     {
         Debug.Log("video ads error: " + error.getDescription());
+        var onClosed = this.OnAdClosed;
+        this.OnAdClosed = null;
+        this.OnRewardReceived = null;
+        if (onClosed != null)
+        {
+            onClosed();
+        }
     }
     /// <summary>
     /// Invoked when the video ad finishes playing.
