@@ -81,8 +81,11 @@ public class LayoutHome : MonoBehaviour
     {
         width = homeContent.rect.width;
         height = homeContent.rect.height;
-        // A zero content height makes this ratio infinite or NaN, and nothing here guards against
-        // it.
+        // Before the first layout pass the height is zero; skip until Update sees a real height.
+        if (height <= 0)
+        {
+            return;
+        }
         ratio = width / height;
         isLess16x9 = LayoutRatio.IsLessThenRatio16x9(ratio);
         if (isLess16x9)
@@ -185,5 +188,9 @@ public class LayoutHome : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (height <= 0)
+        {
+            UpdateLayout();
+        }
     }
 }

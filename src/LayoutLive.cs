@@ -63,7 +63,7 @@ public class LayoutLive : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (isUpdateEditor)
+        if (isUpdateEditor || height <= 0)
         {
             UpdateLayout();
         }
@@ -73,7 +73,11 @@ public class LayoutLive : MonoBehaviour
     {
         width = liveContent.rect.width;
         height = liveContent.rect.height;
-        // A zero content height makes this ratio infinite or NaN.
+        // Before the first layout pass the height is zero; skip until Update sees a real height.
+        if (height <= 0)
+        {
+            return;
+        }
         ratio = width / height;
         isLess16x9 = LayoutRatio.IsLessThenRatio16x9(ratio);
         if (isLess16x9)
