@@ -132,7 +132,8 @@ public class SquadLineupField : MonoBehaviour
         foreach (var p in players)
         {
             // Only the first player with a matching ID is updated.
-            if (p.GetData().ID == newplayerdata.ID)
+            if (p.GetData() != null && p.GetData().ID == newplayerdata.ID)
+
             {
                 p.SetData(newplayerdata);
                 break;
