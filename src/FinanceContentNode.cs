@@ -132,7 +132,7 @@ public class FinanceContentNode : MonoBehaviour {
                 signatureImage.gameObject.SetActive(false);
 
                 signButton.interactable = true;
-                signText.text = "sign";
+                signText.text = LocalizationManager.Instance.GetText(LocalizationKeys.Club.sign);
 
                 unsignButton.gameObject.SetActive(false);
                 backButton.gameObject.SetActive(true);
@@ -159,7 +159,7 @@ public class FinanceContentNode : MonoBehaviour {
                 signatureImage.gameObject.SetActive(true);
 
                 signButton.interactable = false;
-                signText.text = "signed";
+                signText.text = LocalizationManager.Instance.GetText(LocalizationKeys.Club.signed);
 
                 unsignButton.gameObject.SetActive(false);
                 backButton.gameObject.SetActive(false);
@@ -174,7 +174,7 @@ public class FinanceContentNode : MonoBehaviour {
                 signatureImage.gameObject.SetActive(true);
 
                 signButton.interactable = false;
-                signText.text = "signed";
+                signText.text = LocalizationManager.Instance.GetText(LocalizationKeys.Club.signed);
 
                 unsignButton.gameObject.SetActive(false);
                 backButton.gameObject.SetActive(false);
@@ -187,7 +187,7 @@ public class FinanceContentNode : MonoBehaviour {
                 signatureImage.gameObject.SetActive(true);
 
                 signButton.interactable = false;
-                signText.text = "signed";
+                signText.text = LocalizationManager.Instance.GetText(LocalizationKeys.Club.signed);
 
                 unsignButton.gameObject.SetActive(true);
                 backButton.gameObject.SetActive(false);
