@@ -48,6 +48,11 @@ public class FixtureView : MonoBehaviour
         LocalizationManager.Instance.OnLanguageChange += UpdateText;
     }
 
+    void OnDestroy()
+    {
+        LocalizationManager.Instance.OnLanguageChange -= UpdateText;
+    }
+
     void Update()
     {
         // Checks at most once per second. It counts down with unscaled time, so the checks keep

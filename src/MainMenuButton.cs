@@ -124,6 +124,12 @@ public class MainMenuButton : MonoBehaviour
 		SetTextColor();
 	}
         
+	void OnDestroy()
+	{
+		Singleton<LocalizationManager>.Instance.OnLanguageChange -= UpdateText;
+		Singleton<LocalizationManager>.Instance.OnLanguageChange -= UpdateFont;
+	}
+
 	void UpdateText()
 	{
 		buttonNameText.text = Singleton<LocalizationManager>.Instance.GetText(pageName);
