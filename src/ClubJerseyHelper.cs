@@ -105,6 +105,9 @@ public class ClubJerseyHelper
         NetworkController.Instance.RemoveJersey(jerseyID,
             (success, data) => {
                 UnityEngine.Debug.Log(data);
+                if (!success)
+                    return;
+
                 Singleton<UserManager>.Instance.UserData.goldCoin = NetworkResponseHelper.GetData<int>(NetworkKeys.tokenLeft, data);
                 Singleton<UserManager>.Instance.ClubData.RemoveJersey(jerseyID);
                 
