@@ -222,7 +222,7 @@ public class JerseyPlayerUI : LongPressEventTrigger, IPointerEnterHandler, IPoin
             spec = UIHelper.GetSPECFromSpecialtyString(specData.Name);
         }
 
-        SetSpec(spec, playerData.IsTrainingSpeciality);
+        SetSpec(spec, playerData.SpecialityID == Guid.Empty && playerData.IsTrainingSpeciality);
 
         // set roles
         ROLES roles = ROLES.NONE;

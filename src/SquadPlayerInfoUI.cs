@@ -150,9 +150,8 @@ public class SquadPlayerInfoUI : MonoBehaviour
             // reading Name then throws.
             spec = UIHelper.GetSPECFromSpecialtyString(specialityData.Name);
         }
-        // The disabled icon is chosen from IsTrainingSpeciality even when the earned speciality
-        // was picked above.
-        SetSpec(spec, playerData.IsTrainingSpeciality);
+        // The disabled icon is only chosen when the speciality in training was picked above.
+        SetSpec(spec, playerData.SpecialityID == Guid.Empty && playerData.IsTrainingSpeciality);
 
         ROLES roles = ROLES.NONE;
         if (!string.IsNullOrEmpty(playerData.Role))
