@@ -89,9 +89,8 @@ public class MainMenu : MonoBehaviour, IEndDragHandler, IBeginDragHandler
 
     public void SetToggleMainMenuOpen() {
 
-        StopAllCoroutines();
-
-        if (scrollSnap.CurrentPage() == 1)
+        if
+ (scrollSnap.CurrentPage() == 1)
         {
             ShowMainMenu();
         }
