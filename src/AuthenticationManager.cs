@@ -345,15 +345,15 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
         var lastLogInDateStr = PlayerPrefs.GetString(playerPerfLogInCountDateKey);
 
         var currentDateTime = DateTime.Now;
-        // The first login, or a missing date, starts the counter at 1 and stores the current time.
-        if (logInCount == 0 || string.IsNullOrEmpty(lastLogInDateStr)) {
+        // The first login, or a missing or unreadable date, starts the counter at 1 and stores the
+        // current time.
+        DateTime lastLogInDate;
+        if (logInCount == 0 || string.IsNullOrEmpty(lastLogInDateStr) || !DateTime.TryParse(lastLogInDateStr, out lastLogInDate)) {
             logInCount = 1;
             PlayerPrefs.SetInt(playerPerfLogInCountNumKey, logInCount);
             PlayerPrefs.SetString(playerPerfLogInCountDateKey, currentDateTime.ToString());
             return logInCount;
         }
-
-        var lastLogInDate = DateTime.Parse(lastLogInDateStr);
 
         // Compares against midnight after the last login, e.g. last 23:50 on day 1 counts again
         // from 00:00 on day 2. Days skipped still add only 1.

@@ -194,10 +194,10 @@ public class LocalNotificationManager : MonoBehaviour
 		if (!string.IsNullOrEmpty(checkDateStr))
 		{
 			// The date is written with the current culture's ToString and parsed back with that
-			// same culture. Changing the device culture between the two calls can make this parse
-			// throw.
-			DateTime checkDate = DateTime.Parse(checkDateStr);
-			if (checkDate == nowDate)
+			// same culture. A date that the device's culture, changed since, cannot read counts as
+			// another day.
+			DateTime checkDate;
+			if (DateTime.TryParse(checkDateStr, out checkDate) && checkDate == nowDate)
 			{
 				return true;
 			}
@@ -1146,9 +1146,9 @@ public class LocalNotificationManager : MonoBehaviour
 		// A cup game already played today means no reminder is set.
 		if (!string.IsNullOrEmpty(checkDateStr))
 		{
-			DateTime checkDate = DateTime.Parse(checkDateStr);
+			DateTime checkDate;
 			DateTime nowDate = DateTime.Now.Date;
-			if (nowDate == checkDate)
+			if (DateTime.TryParse(checkDateStr, out checkDate) && nowDate == checkDate)
 			{
 				return;
 			}

@@ -492,9 +492,9 @@ public class MainMenu : MonoBehaviour, IEndDragHandler, IBeginDragHandler
             else {
                 string groundStringEndTimeFromPlayerPref = PlayerPrefs.GetString(playerPerfGroundBuildingEndTimeKey);
                 DateTime groundEndTime = Singleton<DataManager>.Instance.ServerTime;
-                if (!string.IsNullOrEmpty(groundStringEndTimeFromPlayerPref))
+                DateTime groundDateTimeEndTimeFromPlayerPref;
+                if (DateTime.TryParse(groundStringEndTimeFromPlayerPref, out groundDateTimeEndTimeFromPlayerPref))
                 {
-                    DateTime groundDateTimeEndTimeFromPlayerPref = DateTime.Parse(groundStringEndTimeFromPlayerPref);
                     if (groundEndTime > groundDateTimeEndTimeFromPlayerPref)
                     {
                         SetWarningNotification(groundPageName);

@@ -162,14 +162,15 @@ internal class RateUsPopupUtil
 
     private static void TryToShowRateUsPopup(ShowPopupType type)
     {
-        // With no stored time this stays at DateTime's minimum value, so a first attempt always
-        // passes the interval check.
+        // With no stored time, or one it cannot read, this stays at DateTime's minimum value, so a
+        // first attempt always passes the interval check.
+
         DateTime lastTimeShown = new DateTime();
 
         string lastTimeShownString = PlayerPrefs.GetString(PLAYERPREF_POPUP_LAST_SHOWN_TIME_KEY);
         if (!string.IsNullOrEmpty(lastTimeShownString))
         {
-            lastTimeShown = DateTime.Parse(lastTimeShownString);
+            DateTime.TryParse(lastTimeShownString, out lastTimeShown);
         }
 
         DateTime timeNow = DateTime.UtcNow;
