@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The rules the UI classes of issue 5 carry that the jobs rest on: money and percent texts, the CSV
-    // grid the nation list is read into, popups made once by name and the open stack, and page snapping.
+    // The rules the UI classes carry that the jobs rest on: money and percent texts, the CSV grid the
+    // nation list is read into, popups made once by name and the open stack, and page snapping.
     public class UiRulesTests
     {
         // ---- J4/J10/J16: money, attendance and percent texts ----
