@@ -184,9 +184,9 @@ public class BuyEmblemPopup : BasePopup
     /// A true first flag puts the lock button in place of both purchase buttons. Otherwise the
     /// purchase buttons return, and here free shows only at a price of exactly zero.
     /// </summary>
-    private void showUIClubFame(bool isUnLock, bool isHaveOwned)
+    private void showUIClubFame(bool isLock, bool isHaveOwned)
     {
-        if (isUnLock)
+        if (isLock)
         {
             ClubFameLockButton.gameObject.SetActive(true);
             BuyButton.gameObject.SetActive(false);

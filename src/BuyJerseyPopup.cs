@@ -180,9 +180,9 @@ public class BuyJerseyPopup : BasePopup
     /// A true first flag replaces both purchase buttons with the lock button. Otherwise free shows
     /// only at a price of exactly zero.
     /// </summary>
-    private void showUIClubFame(bool isUnLock, bool isHaveOwned)
+    private void showUIClubFame(bool isLock, bool isHaveOwned)
     {
-        if (isUnLock)
+        if (isLock)
         {
             ClubFameLockButton.gameObject.SetActive(true);
             BuyButton.gameObject.SetActive(false);
