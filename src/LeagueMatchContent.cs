@@ -149,10 +149,7 @@ public class LeagueMatchContent : MonoBehaviour
         for (int i = 0; i < matchListData.Count; i++)
         {
             DateTime matchDateTime = matchListData[i].Time.ToLocalTime().Date;
-            // Day number counts from the first fixture's local date: matches on the 1st and 3rd
-            // give days 1 and 3, so a day with no matches still advances the header count by only
-            // one header, labelled by header index and not by date.
-            int days = (matchDateTime - matchListData[0].Time.ToLocalTime().Date).Days + 1;
+            // Each new local date starts a header; headers are labelled by their index, not by date.
             bool isNewDay = i == 0 || matchDateTime != matchListData[i - 1].Time.ToLocalTime().Date;
             if (isNewDay)
             {
@@ -219,7 +216,6 @@ public class LeagueMatchContent : MonoBehaviour
         for (int i = 0; i < matchListData.Count; i++)
         {
             DateTime matchDateTime = matchListData[i].Time.ToLocalTime().Date;
-            int days = (matchDateTime - matchListData[0].Time.ToLocalTime().Date).Days + 1;
             bool isNewDay = i == 0 || matchDateTime != matchListData[i - 1].Time.ToLocalTime().Date;
             if (isNewDay)
             {
