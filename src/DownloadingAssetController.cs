@@ -36,17 +36,17 @@ public class DownloadingAssetController : MonoBehaviour
     }
 
     /// <summary>
-    /// One spreadsheet download. cvsTextResult stays null until the request succeeds, and coroutine
+    /// One spreadsheet download. csvTextResult stays null until the request succeeds, and coroutine
     /// is cleared only on success.
     /// </summary>
-    private class CvsTextContent
+    private class CsvTextContent
     {
         public string name;
         public string url;
         public Coroutine coroutine;
-        public string cvsTextResult;
+        public string csvTextResult;
 
-        public CvsTextContent(string name, string url)
+        public CsvTextContent(string name, string url)
         {
             this.name = name;
             this.url = url;
@@ -61,11 +61,11 @@ public class DownloadingAssetController : MonoBehaviour
         {
             get
             {
-                bool isReady = !string.IsNullOrEmpty(cvsTextResult);
+                bool isReady = !string.IsNullOrEmpty(csvTextResult);
                 bool isValidCoroutine = coroutine != null;
                 if (!isValidCoroutine && !isReady)
                 {
-                    Debug.LogWarning($"CvsTextContent: there is no coroutine to get cvsText. The result will always be not ready.");
+                    Debug.LogWarning($"CsvTextContent: there is no coroutine to get csvText. The result will always be not ready.");
                 }
 
                 return isReady;
@@ -95,10 +95,10 @@ public class DownloadingAssetController : MonoBehaviour
     [SerializeField] private MigrateAppPopup migrateAppPopup = null;
     public LoadingAssetPopup loadingAssetPopup;
 
-    private readonly string migrateAppCvsName = "MigrateApp";
-    private readonly string supportedVersionCvsName = "SupportedVersion";
-    private readonly string bundleVersionCvsName = "BundleVersion";
-    private readonly string bundleSettingsCvsName = "BundleSetting";
+    private readonly string migrateAppCsvName = "MigrateApp";
+    private readonly string supportedVersionCsvName = "SupportedVersion";
+    private readonly string bundleVersionCsvName = "BundleVersion";
+    private readonly string bundleSettingsCsvName = "BundleSetting";
 
     private string supportedVersionUrl = @"https://docs.google.com/spreadsheets/d/e/SUPPORTED_VERSION_SHEET_ID/pub?gid=0&single=true&output=csv";
     private string bundleSettingUrl = @"https://docs.google.com/spreadsheets/d/e/BUNDLE_SHEET_ID/pub?gid=1736299951&single=true&output=csv";
@@ -111,13 +111,13 @@ public class DownloadingAssetController : MonoBehaviour
     /// </summary>
     private float timeoutLimit = 20f; //in second
 
-    private Dictionary<string, CvsTextContent> cvsTextContentLookup = new Dictionary<string, CvsTextContent>();
+    private Dictionary<string, CsvTextContent> csvTextContentLookup = new Dictionary<string, CsvTextContent>();
     private bool isBusy = false;
     private UnityAction onFinishedCallback = null;
     private AssetBundleManifest manifestBundle = null;
     private bool isAllowedToChangeScene = false;
     private bool isAllowedToDisplayRequestForDownloadingPopup;
-    private bool isAllowedToProcessVersionAndSettingsCvs;
+    private bool isAllowedToProcessVersionAndSettingsCsv;
     private bool isAllowedToShowErrorPopup;
     private readonly string onlineStatusText = "Online";
     private readonly string offlineStatusText = "Offline";
@@ -142,10 +142,10 @@ public class DownloadingAssetController : MonoBehaviour
         set { isAllowedToDisplayRequestForDownloadingPopup = value; }
     }
 
-    public bool IsAllowedToProcessVersionAndSettingsCvs
+    public bool IsAllowedToProcessVersionAndSettingsCsv
     {
-        get { return isAllowedToProcessVersionAndSettingsCvs; }
-        set { isAllowedToProcessVersionAndSettingsCvs = value; }
+        get { return isAllowedToProcessVersionAndSettingsCsv; }
+        set { isAllowedToProcessVersionAndSettingsCsv = value; }
     }
 
     public bool IsAllowedToShowErrorPopup
@@ -173,7 +173,7 @@ public class DownloadingAssetController : MonoBehaviour
 
     /// <summary>
     /// Dictionary.Add in the next stage throws if the keys are already present. Each call therefore
-    /// needs a Dispose before it, because Dispose clears cvsTextContentLookup.
+    /// needs a Dispose before it, because Dispose clears csvTextContentLookup.
     /// </summary>
     public void StartLoadingAssetBundle(UnityAction callback)
     {
@@ -209,7 +209,7 @@ public class DownloadingAssetController : MonoBehaviour
         onFinishedCallback = null;
         isBusy = false;
         isAllowedToChangeScene = true;
-        cvsTextContentLookup.Clear();
+        csvTextContentLookup.Clear();
 
         instance = null;
     }
@@ -237,21 +237,21 @@ public class DownloadingAssetController : MonoBehaviour
         onLoadingAssetPhaseChangedEvent(phase, additionalValue);
     }
 
-    private IEnumerator RequestCvsTextCoroutine(CvsTextContent cvsTextContent)
+    private IEnumerator RequestCsvTextCoroutine(CsvTextContent csvTextContent)
     {
-        using (UnityWebRequest cvsTextRequest = UnityWebRequest.Get(cvsTextContent.url))
+        using (UnityWebRequest csvTextRequest = UnityWebRequest.Get(csvTextContent.url))
         {
-            yield return cvsTextRequest.Send();
-            if (cvsTextRequest.isError)
+            yield return csvTextRequest.Send();
+            if (csvTextRequest.isError)
             {
-                string errorMsg = "DownloadingAssetController: cvsTextRequest " + cvsTextContent.name + " error! Message: " + cvsTextRequest.error;
+                string errorMsg = "DownloadingAssetController: csvTextRequest " + csvTextContent.name + " error! Message: " + csvTextRequest.error;
                 Debug.LogWarning(errorMsg);
                 HandleAssetBundleIncomplete(errorMsg);
                 yield break;
             }
 
-            cvsTextContent.cvsTextResult = cvsTextRequest.downloadHandler.text;
-            cvsTextContent.coroutine = null;
+            csvTextContent.csvTextResult = csvTextRequest.downloadHandler.text;
+            csvTextContent.coroutine = null;
         }
     }
 
@@ -263,7 +263,7 @@ public class DownloadingAssetController : MonoBehaviour
     {
 		if (TimeCapturingHelper.isRecordLoadTimeSegment == true)
 		{
-			TimeCapturingHelper.StartCapture (TimeCapturingHelper.downloadSupportedVersionCvsKey);
+			TimeCapturingHelper.StartCapture (TimeCapturingHelper.downloadSupportedVersionCsvKey);
 		}
 
 		LoadingAssetBundlePopup popup = loadAssetBundleUI.LoadingAssetBundlePopup;
@@ -277,34 +277,34 @@ public class DownloadingAssetController : MonoBehaviour
         OnLoadingAssetPhaseChangedEvent(LoadingAssetPhase.CheckSupportedVersions, 0f);
 
         // All four sheets are requested in parallel here. Later stages read the bundle sheets from
-        // cvsTextContentLookup instead of requesting them again.
-        CvsTextContent migrateAppCvsContent = new CvsTextContent(migrateAppCvsName, migrateAppUrl);
-        migrateAppCvsContent.coroutine = StartCoroutine(RequestCvsTextCoroutine(migrateAppCvsContent));
-        cvsTextContentLookup.Add(migrateAppCvsName, migrateAppCvsContent);
+        // csvTextContentLookup instead of requesting them again.
+        CsvTextContent migrateAppCsvContent = new CsvTextContent(migrateAppCsvName, migrateAppUrl);
+        migrateAppCsvContent.coroutine = StartCoroutine(RequestCsvTextCoroutine(migrateAppCsvContent));
+        csvTextContentLookup.Add(migrateAppCsvName, migrateAppCsvContent);
 
-        CvsTextContent supportedVersionCvsContent = new CvsTextContent(supportedVersionCvsName, supportedVersionUrl);
-        supportedVersionCvsContent.coroutine = StartCoroutine(RequestCvsTextCoroutine(supportedVersionCvsContent));
-        cvsTextContentLookup.Add(supportedVersionCvsName, supportedVersionCvsContent);
+        CsvTextContent supportedVersionCsvContent = new CsvTextContent(supportedVersionCsvName, supportedVersionUrl);
+        supportedVersionCsvContent.coroutine = StartCoroutine(RequestCsvTextCoroutine(supportedVersionCsvContent));
+        csvTextContentLookup.Add(supportedVersionCsvName, supportedVersionCsvContent);
 
-        CvsTextContent bundleVersionCvsContent = new CvsTextContent(bundleVersionCvsName, bundleVersionUrl);
-        bundleVersionCvsContent.coroutine = StartCoroutine(RequestCvsTextCoroutine(bundleVersionCvsContent));
-        cvsTextContentLookup.Add(bundleVersionCvsName, bundleVersionCvsContent);
+        CsvTextContent bundleVersionCsvContent = new CsvTextContent(bundleVersionCsvName, bundleVersionUrl);
+        bundleVersionCsvContent.coroutine = StartCoroutine(RequestCsvTextCoroutine(bundleVersionCsvContent));
+        csvTextContentLookup.Add(bundleVersionCsvName, bundleVersionCsvContent);
 
-        CvsTextContent bundleSettingCvsContent = new CvsTextContent(bundleSettingsCvsName, bundleSettingUrl);
-        bundleSettingCvsContent.coroutine = StartCoroutine(RequestCvsTextCoroutine(bundleSettingCvsContent));
-        cvsTextContentLookup.Add(bundleSettingsCvsName, bundleSettingCvsContent);
+        CsvTextContent bundleSettingCsvContent = new CsvTextContent(bundleSettingsCsvName, bundleSettingUrl);
+        bundleSettingCsvContent.coroutine = StartCoroutine(RequestCsvTextCoroutine(bundleSettingCsvContent));
+        csvTextContentLookup.Add(bundleSettingsCsvName, bundleSettingCsvContent);
 
         // The counter only runs while this stage waits. Requests that finish earlier cost no
         // waiting time.
         StartTimeoutCounter();
-        if (migrateAppCvsContent.IsReady == false)
+        if (migrateAppCsvContent.IsReady == false)
         {
-            yield return new WaitWhile(() => migrateAppCvsContent.IsReady == false);
+            yield return new WaitWhile(() => migrateAppCsvContent.IsReady == false);
         }
         StopTimeoutCounter();
 
         List<string[]> migrateLineList;
-        bool success = GoogleSheetHelper.TryParseGoogleSheet(migrateAppCvsContent.cvsTextResult, out migrateLineList);
+        bool success = GoogleSheetHelper.TryParseGoogleSheet(migrateAppCsvContent.csvTextResult, out migrateLineList);
         if (success == false || migrateLineList.Count == 0)
         {
             string errorMsg = "DownloadingAssetController: fail to parse migrate app google sheet. All operation abort.";
@@ -354,22 +354,22 @@ public class DownloadingAssetController : MonoBehaviour
         }
 
         StartTimeoutCounter();
-        if (supportedVersionCvsContent.IsReady == false)
+        if (supportedVersionCsvContent.IsReady == false)
         {
-            yield return new WaitWhile(() => supportedVersionCvsContent.IsReady == false);
+            yield return new WaitWhile(() => supportedVersionCsvContent.IsReady == false);
         }
         StopTimeoutCounter();
 
-        string cvsText = supportedVersionCvsContent.cvsTextResult;
+        string csvText = supportedVersionCsvContent.csvTextResult;
 
 		if (TimeCapturingHelper.isRecordLoadTimeSegment == true)
 		{
-			TimeCapturingHelper.StopCapture (TimeCapturingHelper.downloadSupportedVersionCvsKey);
+			TimeCapturingHelper.StopCapture (TimeCapturingHelper.downloadSupportedVersionCsvKey);
 			TimeCapturingHelper.StartCapture (TimeCapturingHelper.checkSupportedVersionKey);
 		}
 
 		List<string[]> lineList;
-        success = GoogleSheetHelper.TryParseGoogleSheet(cvsText, out lineList);
+        success = GoogleSheetHelper.TryParseGoogleSheet(csvText, out lineList);
         if (success == false || lineList.Count == 0)
         {
             string errorMsg = "DownloadingAssetController: fail to parse application version google sheet. All operation abort.";
@@ -447,13 +447,13 @@ public class DownloadingAssetController : MonoBehaviour
 
     private IEnumerator BundleVersionAndSettingRequestCoroutine()
     {
-        // This is an external gate, set through the IsAllowedToProcessVersionAndSettingsCvs
+        // This is an external gate, set through the IsAllowedToProcessVersionAndSettingsCsv
         // property. No timeout runs during this wait.
-        yield return new WaitUntil(() => isAllowedToProcessVersionAndSettingsCvs == true);
+        yield return new WaitUntil(() => isAllowedToProcessVersionAndSettingsCsv == true);
 
 		if (TimeCapturingHelper.isRecordLoadTimeSegment == true)
 		{
-			TimeCapturingHelper.StartCapture (TimeCapturingHelper.downloadBundleVersionAndSettingCvsKey);
+			TimeCapturingHelper.StartCapture (TimeCapturingHelper.downloadBundleVersionAndSettingCsvKey);
 		}
 
         string infoText = "CHECKING BUNDLES VERSIONS AND SETTINGS (CSV FILES)...";
@@ -468,28 +468,28 @@ public class DownloadingAssetController : MonoBehaviour
             bundleTierType = BundleTierType.Development;
         }
 
-        CvsTextContent bundleVersionCvsContent;
-        bool exist = cvsTextContentLookup.TryGetValue(bundleVersionCvsName, out bundleVersionCvsContent);
-        CvsTextContent bundleSettingCvsContent;
-        exist = cvsTextContentLookup.TryGetValue(bundleSettingsCvsName, out bundleSettingCvsContent);
+        CsvTextContent bundleVersionCsvContent;
+        bool exist = csvTextContentLookup.TryGetValue(bundleVersionCsvName, out bundleVersionCsvContent);
+        CsvTextContent bundleSettingCsvContent;
+        exist = csvTextContentLookup.TryGetValue(bundleSettingsCsvName, out bundleSettingCsvContent);
 
         StartTimeoutCounter();
-        if (bundleVersionCvsContent.IsReady == false || bundleSettingCvsContent.IsReady == false)
+        if (bundleVersionCsvContent.IsReady == false || bundleSettingCsvContent.IsReady == false)
         {
-            yield return new WaitWhile(() => bundleVersionCvsContent.IsReady == false || bundleSettingCvsContent.IsReady == false);
+            yield return new WaitWhile(() => bundleVersionCsvContent.IsReady == false || bundleSettingCsvContent.IsReady == false);
         }
         StopTimeoutCounter();
 
-        string bundleVersionCvsText = bundleVersionCvsContent.cvsTextResult;
-        string bundleSettingCvsText = bundleSettingCvsContent.cvsTextResult;
+        string bundleVersionCsvText = bundleVersionCsvContent.csvTextResult;
+        string bundleSettingCsvText = bundleSettingCsvContent.csvTextResult;
 
 		if (TimeCapturingHelper.isRecordLoadTimeSegment == true)
 		{
-			TimeCapturingHelper.StopCapture (TimeCapturingHelper.downloadBundleVersionAndSettingCvsKey);
+			TimeCapturingHelper.StopCapture (TimeCapturingHelper.downloadBundleVersionAndSettingCsvKey);
 			TimeCapturingHelper.StartCapture (TimeCapturingHelper.checkBundleVersionAndSettingKey);
 		}
 
-		BundleReceivedData bundleReceivedData = new BundleReceivedData(bundleVersionCvsText, bundleSettingCvsText);
+		BundleReceivedData bundleReceivedData = new BundleReceivedData(bundleVersionCsvText, bundleSettingCsvText);
         if (!bundleReceivedData.IsDataValid)
         {
             string errorMsg = "DownloadingAssetController: bundleReceivedData that is created using bundle google sheet is invalid. Fail to process asset bundle. Need to restart.";

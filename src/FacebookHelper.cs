@@ -452,7 +452,7 @@ public class FacebookHelper : MonoBehaviour
     /// </summary>
     public IEnumerator GetConfigRoutine(Action onLoadConfigComplete)
     {
-        string cvsText;
+        string csvText;
         using (UnityWebRequest facebookRewardConfigRequest = UnityWebRequest.Get(FacebookRewardConfigUrl))
         {
             yield return facebookRewardConfigRequest.Send();
@@ -463,11 +463,11 @@ public class FacebookHelper : MonoBehaviour
                 LoaderPopup.Hide();
                 yield break;
             }
-            cvsText = facebookRewardConfigRequest.downloadHandler.text;
+            csvText = facebookRewardConfigRequest.downloadHandler.text;
         }
 
         List<string[]> lineList;
-        bool success = GoogleSheetHelper.TryParseGoogleSheet(cvsText, out lineList);
+        bool success = GoogleSheetHelper.TryParseGoogleSheet(csvText, out lineList);
 
         if (!success || lineList.Count < 2)
         {

@@ -32,8 +32,8 @@ public class GameStart : MonoBehaviour {
 
         bool isAllowedToChangeScene = true;
         bool isAllowedToDisplayRequestForDownloadingPopup = true;
-        bool isAllowedToProcessVersionAndSettingsCvs = true;
-        StartLoadingAssets(isAllowedToChangeScene, isAllowedToDisplayRequestForDownloadingPopup, isAllowedToProcessVersionAndSettingsCvs);
+        bool isAllowedToProcessVersionAndSettingsCsv = true;
+        StartLoadingAssets(isAllowedToChangeScene, isAllowedToDisplayRequestForDownloadingPopup, isAllowedToProcessVersionAndSettingsCsv);
 
         loadingAssetPopup.gameObject.SetActive(true);
 
@@ -114,7 +114,7 @@ public class GameStart : MonoBehaviour {
         animHelper.OnStartChangingToNextLogoEvent.AddListener(delegate
         {
             DownloadingAssetController downloadController = DownloadingAssetController.Instance;
-            downloadController.IsAllowedToProcessVersionAndSettingsCvs = true;
+            downloadController.IsAllowedToProcessVersionAndSettingsCsv = true;
         });
     }
 
@@ -128,12 +128,12 @@ public class GameStart : MonoBehaviour {
     }
     #endregion
 
-    void StartLoadingAssets(bool isAllowedToChangeScene, bool isAllowedToDisplayRequestForDownloadingPopup, bool isAllowedToProcessVersionAndSettingsCvs, bool isAllowedToShowErrorPopup = true)
+    void StartLoadingAssets(bool isAllowedToChangeScene, bool isAllowedToDisplayRequestForDownloadingPopup, bool isAllowedToProcessVersionAndSettingsCsv, bool isAllowedToShowErrorPopup = true)
     {        
         DownloadingAssetController controller = DownloadingAssetController.Instance;
         controller.IsAllowedToChangeScene = isAllowedToChangeScene;
         controller.IsAllowedToDisplayRequestForDownloadingPopup = isAllowedToDisplayRequestForDownloadingPopup;
-        controller.IsAllowedToProcessVersionAndSettingsCvs = isAllowedToProcessVersionAndSettingsCvs;
+        controller.IsAllowedToProcessVersionAndSettingsCsv = isAllowedToProcessVersionAndSettingsCsv;
         controller.IsAllowedToShowErrorPopup = isAllowedToShowErrorPopup;
         controller.StartLoadingAssetBundle(OnSplashScreenFinished);
     }

@@ -58,7 +58,7 @@ internal class RateUsPopupUtil
             yield break;
         }
 
-        string cvsText;
+        string csvText;
         using (UnityWebRequest rateusRequest = UnityWebRequest.Get(rateusConfigUrl))
         {
             yield return rateusRequest.Send();
@@ -69,11 +69,11 @@ internal class RateUsPopupUtil
                 Debug.LogWarning(error);
                 yield break;
             }
-            cvsText = rateusRequest.downloadHandler.text;
+            csvText = rateusRequest.downloadHandler.text;
         }
 
         List<string[]> lineList;
-        bool success = GoogleSheetHelper.TryParseGoogleSheet(cvsText, out lineList);
+        bool success = GoogleSheetHelper.TryParseGoogleSheet(csvText, out lineList);
 
         // Row 0 is treated as a header, so a sheet holding only that row counts as a failure.
         if (!success || lineList.Count <= 1)

@@ -23,9 +23,9 @@ public static class TimeCapturingHelper
 
     public static bool isRecordLoadTimeSegment = false;
 
-    public static string downloadSupportedVersionCvsKey = "Download Supported Version Cvs";
+    public static string downloadSupportedVersionCsvKey = "Download Supported Version Cvs";
     public static string checkSupportedVersionKey = "Check Supported Version process";
-    public static string downloadBundleVersionAndSettingCvsKey = "Download Bundle Version And Setting Cvs";
+    public static string downloadBundleVersionAndSettingCsvKey = "Download Bundle Version And Setting Cvs";
     public static string checkBundleVersionAndSettingKey = "Check Bundle Version And Setting process";
     public static string checkBuildManifestBundleKey = "Check Build Manifest Bundle process";
     public static string checkCachedAndUncachedBundlesKey = "Check Cached And Uncached Bundles process";
