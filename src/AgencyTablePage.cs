@@ -308,7 +308,7 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
         // Fraction of the promotion elapsed. For example, a 60 minute promotion with 15 minutes
         // left gives (60 - 15) / 60 = 0.75. A zero-length span divides by zero, and a future start
         // gives a negative value.
-        float dur = (float) ((totalTime.TotalMinutes - timeLeft.TotalMinutes) / totalTime.TotalMinutes);
+        float elapsedFraction = (float) ((totalTime.TotalMinutes - timeLeft.TotalMinutes) / totalTime.TotalMinutes);
 
         // Once the end time passes, isWorking is cleared right away so that FixedUpdate does not
         // call this again and send a second server request while the first is pending.
@@ -412,7 +412,7 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
         }
         else
         {
-            promotePlayerTable.SetPromotingData(dur, timeLeft);
+            promotePlayerTable.SetPromotingData(elapsedFraction, timeLeft);
         }
     }
 
@@ -558,10 +558,10 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
         else
         {
             List<Guid> playerIDList = new List<Guid>();
-            foreach (PromoteSlot promoteSlots in promotePlayerTable.PromoteSlots)
+            foreach (PromoteSlot promoteSlot in promotePlayerTable.PromoteSlots)
             {
-                if (promoteSlots.HasPlayer())
-                    playerIDList.Add(promoteSlots.Player.ID);
+                if (promoteSlot.HasPlayer())
+                    playerIDList.Add(promoteSlot.Player.ID);
             }
 
             LoaderPopup.Show();
@@ -579,11 +579,11 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
                     }
 
                     foreach
- (PromoteSlot promoteSlots in promotePlayerTable.PromoteSlots)
+ (PromoteSlot promoteSlot in promotePlayerTable.PromoteSlots)
                     {
-                        if (promoteSlots.HasPlayer())
-                            promoteSlots.PromotingPlayer(promoteSlots.Player,
-                                result.GetFameDiff(promoteSlots.Player.ID));
+                        if (promoteSlot.HasPlayer())
+                            promoteSlot.PromotingPlayer(promoteSlot.Player,
+                                result.GetFameDiff(promoteSlot.Player.ID));
                     }
 
                     isWorking = result.Working;
@@ -720,11 +720,11 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
             if (i > playerRowList.Count - 1)
             {
                 entity.SetEnableGlow(false);
-                AgencyPlayerNode temp = Instantiate(agencyPlayerNode, tableContent);
+                AgencyPlayerNode rowNode = Instantiate(agencyPlayerNode, tableContent);
 
                 // Every row shares the single entity instance created in InitData. InitData must
                 // therefore run before rows are first built.
-                PlayerRow playerRow = new PlayerRow(i, player, temp, entity);
+                PlayerRow playerRow = new PlayerRow(i, player, rowNode, entity);
 
                 var playerRowIndex = i;
                 UnityAction playerRowOnClickCallback = () =>
@@ -908,46 +908,46 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
     /// </summary>
     public void ChangeSorting(SortButtonType type, bool isDescending = false)
     {
-        List<PlayerRow> temp =
+        List<PlayerRow> sortedRows =
             playerRowList.GetRange(0, Singleton<UserManager>.Instance.SquadData.Players.Count);
 
         switch (type)
         {
             case SortButtonType.Position:
-                temp.Sort(PositionCompare);
+                sortedRows.Sort(PositionCompare);
                 break;
             case SortButtonType.Number:
-                temp.Sort(ShirtNumberCompare);
+                sortedRows.Sort(ShirtNumberCompare);
                 break;
             case SortButtonType.Name:
-                temp.Sort(NameCompare);
+                sortedRows.Sort(NameCompare);
                 break;
             case SortButtonType.Role:
-                temp.Sort(RolesCompare);
+                sortedRows.Sort(RolesCompare);
                 break;
             case SortButtonType.Speciality:
-                temp.Sort(SpecialityCompare);
+                sortedRows.Sort(SpecialityCompare);
                 break;
             case SortButtonType.Condition:
-                temp.Sort(ConditionCompare);
+                sortedRows.Sort(ConditionCompare);
                 break;
             case SortButtonType.Age:
-                temp.Sort(AgeCompare);
+                sortedRows.Sort(AgeCompare);
                 break;
             case SortButtonType.Morale:
-                temp.Sort(MoraleCompare);
+                sortedRows.Sort(MoraleCompare);
                 break;
             case SortButtonType.Quality:
-                temp.Sort(QualityCompare);
+                sortedRows.Sort(QualityCompare);
                 break;
             case SortButtonType.MatchPlayed:
-                temp.Sort(MatchPlayedCompare);
+                sortedRows.Sort(MatchPlayedCompare);
                 break;
             case SortButtonType.Runs:
-                temp.Sort(RunsCompare);
+                sortedRows.Sort(RunsCompare);
                 break;
             case SortButtonType.WicketKeeper:
-                temp.Sort(WicketCompare);
+                sortedRows.Sort(WicketCompare);
                 break;
             case SortButtonType.Batting:
                 break;
@@ -956,16 +956,16 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
             case SortButtonType.Physic:
                 break;
             case SortButtonType.Years:
-                temp.Sort(YearCompare);
+                sortedRows.Sort(YearCompare);
                 break;
             case SortButtonType.Wage:
-                temp.Sort(WageCompare);
+                sortedRows.Sort(WageCompare);
                 break;
             case SortButtonType.Value:
-                temp.Sort(MarketValueCompare);
+                sortedRows.Sort(MarketValueCompare);
                 break;
             case SortButtonType.PlayerFame:
-                temp.Sort(PlayerFameCompare);
+                sortedRows.Sort(PlayerFameCompare);
                 break;
             default:
                 break;
@@ -973,12 +973,12 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
 
         if (isDescending)
         {
-            temp.Reverse();
+            sortedRows.Reverse();
         }
 
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < sortedRows.Count; i++)
         {
-            SetPlayerRowOrder(temp[i], i);
+            SetPlayerRowOrder(sortedRows[i], i);
         }
 
         // The position view places a separator after the first 11 rows, or before the last 11 when
@@ -1206,7 +1206,7 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
             return;
         }
 
-        bool drag90deg = false;
+        bool isDragRight = false;
 
         Vector3 currentPointerPos = Input.mousePosition;
 
@@ -1225,11 +1225,11 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
             // moves.
             if (dirAngleToRight <= angleThreadholdForDragRight)
             {
-                drag90deg = true;
+                isDragRight = true;
             }
         }
 
-        if (drag90deg)
+        if (isDragRight)
         {
             // Promotability is checked again here, since a promotion may have started or the row
             // may have been selected after the press began.
