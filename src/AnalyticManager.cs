@@ -877,13 +877,13 @@ public class AnalyticManager : MonoBehaviour
             // seconds are truncated, not rounded.
             TimeSpan totalTimeSpent = DateTime.Now - sessionTimeStamp;
             TimeSpan timeSpent = DateTime.Now - MainMenuButton.OnPageSelectTimestamp;
-            string lastTime = MainMenuButton.LastSelectedPage;
+            string lastPage = MainMenuButton.LastSelectedPage;
 
             Dictionary<string, object> parameters = new Dictionary<string, object>( )
             {
                 {"totalTimeSpend", (int)totalTimeSpent.TotalSeconds},
                 {"timeSpend", (int)timeSpent.TotalSeconds},
-                {"finalPage", lastTime},
+                {"finalPage", lastPage},
             };
             // This pause summary goes only to the debug log and is not sent through TriggerEvent.
             Debug.Log( "MinimizeGame: " + SerializeParameters( parameters ) );

@@ -41,14 +41,14 @@ public class AnimBlockScreen : FsmStateAction
 		
 		// Waits for the full time even when the TutorialManager is missing, so the state machine
 		// still moves on.
-		StartCoroutine( waitGroundAnime( time ) );
+		StartCoroutine( WaitThenFinish( time ) );
 	}
 	
 	/// <summary>
 	/// Finish is called only after the wait, so the next state starts after the fade has had its
 	/// time.
 	/// </summary>
-	IEnumerator waitGroundAnime( float second )
+	IEnumerator WaitThenFinish( float second )
     {
         yield return new WaitForSeconds( second );
         Finish();

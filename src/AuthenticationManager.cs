@@ -322,11 +322,11 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
         // FIREBASE
         AnalyticManager.Instance.LogIn();
 
-        var inGameDate = GetLogInCount();
+        var logInCount = GetLogInCount();
         // GetLogInCount returns 0 on a repeat login the same day, so only the first login of a day
         // is logged.
-        if (inGameDate > 0) {
-            AnalyticManager.Instance.LogInCount(inGameDate);
+        if (logInCount > 0) {
+            AnalyticManager.Instance.LogInCount(logInCount);
         }
 
         //VIDEO ADS
