@@ -250,10 +250,10 @@ namespace App02
             print("alpha PlayAnimation " + alpha);
             if (alpha >= 0.6f)
             {
-                float a = (1 - alpha) * 2.5f;
-                if (a < 0)
-                    a = 0;
-                sprite_currentbuilding.color = new Color(1, 1, 1, a);
+                float oldSpriteAlpha = (1 - alpha) * 2.5f;
+                if (oldSpriteAlpha < 0)
+                    oldSpriteAlpha = 0;
+                sprite_currentbuilding.color = new Color(1, 1, 1, oldSpriteAlpha);
             }
 
 

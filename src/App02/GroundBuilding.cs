@@ -50,15 +50,15 @@ namespace App02
             {
                 // The index is copied so each closure keeps its own building. Capturing i directly
                 // would make every handler see the final value.
-                int irun = i;
-                buildings[i].OnClick += () => OnBuildingClick(irun);
+                int buildingIndex = i;
+                buildings[i].OnClick += () => OnBuildingClick(buildingIndex);
                 buildings[i].Init();
             }
 
             for(int j = 0; j< this.ObjectinStadiam.Length; j++)
             {
-                int irun = j;
-                this.ObjectinStadiam[j].OnClick += () => OnObjectInStadiamClick(irun);
+                int objectIndex = j;
+                this.ObjectinStadiam[j].OnClick += () => OnObjectInStadiamClick(objectIndex);
                 this.ObjectinStadiam[j].Init();
             }
 
@@ -378,16 +378,16 @@ namespace App02
             this.fullViewButton.gameObject.SetActive(false);
             this.zoomOutButton.gameObject.SetActive(false);
             // Zoom factor 1 returns the ground to its reference scale.
-            var f = 1;
-            this.AnimToTarget(new Vector3(this.ground_offset.x, this.ground_offset.y, this.sprite_landscape.position.z), f * scale_sprite_ref, "EndAnim_ToHome", time);
+            var zoom = 1;
+            this.AnimToTarget(new Vector3(this.ground_offset.x, this.ground_offset.y, this.sprite_landscape.position.z), zoom * scale_sprite_ref, "EndAnim_ToHome", time);
         }
 
         public void GoToStadiam(BuildingArea2D building, float time = 1)
         {
             print("Go to Stadiam");
             this.fullViewButton.gameObject.SetActive(false);
-            var f = 3;
-            this.AnimToTarget(new Vector3(building.offset.x, building.offset.y, this.sprite_landscape.position.z), f * scale_sprite_ref, "EndAnim_ToStadiam", time);
+            var zoom = 3;
+            this.AnimToTarget(new Vector3(building.offset.x, building.offset.y, this.sprite_landscape.position.z), zoom * scale_sprite_ref, "EndAnim_ToStadiam", time);
         }
 
         public void SeeObjectInStadiam(BuildingArea2D building, float time = 1)
@@ -404,10 +404,10 @@ namespace App02
                 this.currentBuildingArea = building;
             }
 
-            var f = 3;
+            var zoom = 3;
             // The view is shifted left by a sixth of the scaled screen width, so the object sits
             // left of centre beside the popup.
-            this.AnimToTarget(new Vector3(building.offset.x - this.width * scale_sprite_ref / 6, building.offset.y, this.sprite_landscape.position.z), f * scale_sprite_ref, "EndAnim_SeeInsideStadiam", time);
+            this.AnimToTarget(new Vector3(building.offset.x - this.width * scale_sprite_ref / 6, building.offset.y, this.sprite_landscape.position.z), zoom * scale_sprite_ref, "EndAnim_SeeInsideStadiam", time);
         }
 
         public void SeeBuilding(BuildingArea2D building, float time = 1)
@@ -415,11 +415,11 @@ namespace App02
             print("See building -> " + building.GetFacilityType());
             this.currentFacility = building.GetFacilityType();
             this.currentBuildingArea = building;
-            var f = 3;
+            var zoom = 3;
             // The offset is multiplied by the zoom factor 3, because the ground is scaled
             // threefold around its origin. For example, an offset of (1, 0.5) moves the ground to
             // (3, 1.5) before the leftward shift.
-            this.AnimToTarget(new Vector3(building.offset.x * f - this.width * scale_sprite_ref / 6, building.offset.y * f , this.sprite_landscape.position.z), f * scale_sprite_ref, "EndAnim_SeeBuilding", time);
+            this.AnimToTarget(new Vector3(building.offset.x * zoom - this.width * scale_sprite_ref / 6, building.offset.y * zoom , this.sprite_landscape.position.z), zoom * scale_sprite_ref, "EndAnim_SeeBuilding", time);
         }
 
         /// <summary>
