@@ -108,8 +108,8 @@ public class BatmanCustomAnimation : MonoBehaviour
         // and later loops over the emitters fail.
         for (int i = 0; i < emittersParent.childCount; i++)
         {
-            Transform transform = emittersParent.GetChild(i);
-            BallEmitter ballEmitter = transform.GetComponent<BallEmitter>();
+            Transform emitterTransform = emittersParent.GetChild(i);
+            BallEmitter ballEmitter = emitterTransform.GetComponent<BallEmitter>();
             ballEmitters.Add(ballEmitter);
         }
     }
@@ -539,12 +539,12 @@ public class BatmanCustomAnimation : MonoBehaviour
 
         #endregion wait for time countdown to complete
         //Wink Effect
-        float moveDuration = 0.2f;
+        float blinkDuration = 0.2f;
         // Squashes the wink's scale from 1 to 0 as a closing blink, then waits the same 0.2 s
         // before moving on.
-        winkParent.StartScaleLerp(new Vector2(1.0f, 0.0f), moveDuration);
+        winkParent.StartScaleLerp(new Vector2(1.0f, 0.0f), blinkDuration);
 
-        yield return new WaitForSeconds(moveDuration);
+        yield return new WaitForSeconds(blinkDuration);
         ChangePhase();
     }
 
@@ -566,8 +566,8 @@ public class BatmanCustomAnimation : MonoBehaviour
     private IEnumerator UpdateHitBallHard()
     {
         #region Slow Down phase
-        float slowDownDuration = 0.15f;
-        timeCountDown = slowDownDuration;
+        float speedUpDuration = 0.15f;
+        timeCountDown = speedUpDuration;
         yield return null;
 
         // Here the range runs from 1.0 down to 0.05, so as the remaining fraction drops the factor
@@ -588,7 +588,7 @@ public class BatmanCustomAnimation : MonoBehaviour
             //If the countdown is not zero yet, Time factor should be adjusted, and continue
             if (!isZero)
             {
-                float amount = timeCountDown.Value / slowDownDuration;
+                float amount = timeCountDown.Value / speedUpDuration;
                 float timeFactor = Mathf.Lerp(timeFactorRange.x, timeFactorRange.y, amount);
                 float rotation = Mathf.Lerp(batsmanRotationRange.x, batsmanRotationRange.y, amount);
 

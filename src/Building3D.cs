@@ -30,12 +30,12 @@ public class Building3D : BuildingArea3D
 
                 // Builds a new entry that points at the clone, so the manager's shared list entry
                 // keeps its template.
-                var _building = new Ground3DBuildingManager.Building3DLevelList();
-                _building.level = bl.level;
-                _building.nextLevel = bl.nextLevel;
-                _building.buildingIconSprite = bl.buildingIconSprite;
-                _building.building3D = building3D;
-                building.buildingLevel.Add(_building);
+                var levelEntry = new Ground3DBuildingManager.Building3DLevelList();
+                levelEntry.level = bl.level;
+                levelEntry.nextLevel = bl.nextLevel;
+                levelEntry.buildingIconSprite = bl.buildingIconSprite;
+                levelEntry.building3D = building3D;
+                building.buildingLevel.Add(levelEntry);
             }
         }
     }
@@ -52,11 +52,11 @@ public class Building3D : BuildingArea3D
 
     }
 
-    public int FindNextLevel(int LV)
+    public int FindNextLevel(int level)
     {
         foreach (Ground3DBuildingManager.Building3DLevelList bl in building.buildingLevel)
         {
-            if(bl.level == LV)
+            if(bl.level == level)
             {
                 return bl.nextLevel;
             }

@@ -20,7 +20,7 @@ namespace AssemblyCSharp
 		/// </summary>
 		public static string generateName(int length)
 		{
-			string[] consts = {"b","c","d","f","g","h","j","k","l","m","n","p","q","r","s","sh","z","zh","t","v","w","x","y"};
+			string[] consonants = {"b","c","d","f","g","h","j","k","l","m","n","p","q","r","s","sh","z","zh","t","v","w","x","y"};
 			string[] vowels = {"a","e","i","o","u"};
 
 			string name;
@@ -45,7 +45,7 @@ namespace AssemblyCSharp
 			{
 				if(consonant)
 				{
-					buffer[i] = consts[Random.Range(0, consts.Length)];
+					buffer[i] = consonants[Random.Range(0, consonants.Length)];
 					consonant = false;
 
 				}
