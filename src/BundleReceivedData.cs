@@ -24,11 +24,11 @@ public class BundleReceivedData {
         bundleVersionData = new BundleVersionData();
         bundleSettingData = new BundleSettingData();
 
-        bool b = TryParseBundleSetting(settingCsvText);
-        if (!b) return;
+        bool success = TryParseBundleSetting(settingCsvText);
+        if (!success) return;
 
-        b = TryParseBundleVersion(tierBundleCsvText);
-        if (!b) return;
+        success = TryParseBundleVersion(tierBundleCsvText);
+        if (!success) return;
 
         isDataValid = true;
     }
@@ -348,8 +348,8 @@ public class BundleReceivedData {
         PlatformBundleType platformType = GetCurrentPlatformType();
         // Unsupported platforms fail quietly here, because GetCurrentPlatformType has already
         // logged the error.
-        bool isDummy = (platformType == PlatformBundleType.None);
-        if (isDummy) {
+        bool isUnsupportedPlatform = (platformType == PlatformBundleType.None);
+        if (isUnsupportedPlatform) {
             return false;
         }
 

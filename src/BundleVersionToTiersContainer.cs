@@ -21,13 +21,13 @@ public class BundleVersionToTiersContainer {
     /// container.
     /// </summary>
     public BundleTierToPlatformsContainer GetOrCreateBundleTierToPlatforms(BundleTierType tierType) {
-        var success = bundleTierToPlatformsLookup.TryGetValue(tierType, out BundleTierToPlatformsContainer visionTierToBundleNames);
+        var success = bundleTierToPlatformsLookup.TryGetValue(tierType, out BundleTierToPlatformsContainer tierToPlatforms);
         if (!success) {
-            visionTierToBundleNames = new BundleTierToPlatformsContainer(version, tierType);
-            bundleTierToPlatformsLookup.Add(tierType, visionTierToBundleNames);
+            tierToPlatforms = new BundleTierToPlatformsContainer(version, tierType);
+            bundleTierToPlatformsLookup.Add(tierType, tierToPlatforms);
         }
 
-        return visionTierToBundleNames;
+        return tierToPlatforms;
     }
 
     /// <summary>

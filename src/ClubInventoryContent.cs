@@ -179,8 +179,8 @@ public class ClubInventoryContent : MonoBehaviour
 
         if (haveGift)
         {
-            int jerseyCountItem = itemJerseyGiftNodes.Count;
-            int emblemCountItem = itemEmblemGiftNodes.Count;
+            int jerseyNodeCount = itemJerseyGiftNodes.Count;
+            int emblemNodeCount = itemEmblemGiftNodes.Count;
 
             var jerseyItemCount = 0;
             foreach (var data in jerseyDataList)
@@ -190,7 +190,7 @@ public class ClubInventoryContent : MonoBehaviour
 
                 for (int i = 0; i < tJerseyData.Owned; i++)
                 {
-                    if (jerseyItemCount >= jerseyCountItem)
+                    if (jerseyItemCount >= jerseyNodeCount)
                     {
                         AddJerseyGiftNewItem();
                     }
@@ -210,7 +210,7 @@ public class ClubInventoryContent : MonoBehaviour
 
                 for (int i = 0; i < tEmblemData.Owned; i++)
                 {
-                    if (itemCount >= emblemCountItem)
+                    if (itemCount >= emblemNodeCount)
                     {
                         AddEmblemGiftNewItem();
                     }
@@ -225,19 +225,19 @@ public class ClubInventoryContent : MonoBehaviour
 
 
             // The count is re-read because nodes may have been added during the loops above.
-            jerseyCountItem = itemJerseyGiftNodes.Count;
-            if (jerseyItemCount < jerseyCountItem)
+            jerseyNodeCount = itemJerseyGiftNodes.Count;
+            if (jerseyItemCount < jerseyNodeCount)
             {
-                for (var i = jerseyItemCount; i < jerseyCountItem; i++)
+                for (var i = jerseyItemCount; i < jerseyNodeCount; i++)
                 {
                     itemJerseyGiftNodes[jerseyItemCount].gameObject.SetActive(false);
                 }
             }
 
-            emblemCountItem = itemEmblemGiftNodes.Count;
-            if (itemCount < emblemCountItem)
+            emblemNodeCount = itemEmblemGiftNodes.Count;
+            if (itemCount < emblemNodeCount)
             {
-                for (var i = itemCount; i < emblemCountItem; i++)
+                for (var i = itemCount; i < emblemNodeCount; i++)
                 {
                     itemEmblemGiftNodes[itemCount].gameObject.SetActive(false);
                 }
