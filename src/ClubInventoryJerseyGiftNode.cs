@@ -34,9 +34,9 @@ public class ClubInventoryJerseyGiftNode : ClubInventoryGiftNode
                 // The club data is replaced with the server's copy before the popup opens and the
                 // inventory refreshes, so both read the post-claim state.
                 UserManager.Instance.ClubData = clubData;
-                var cmd = UIManager.inst.SpawnPopup("JerseyGetPopup") as JerseyGetPopup;
-                cmd.SetJerseyData(data);
-                cmd.SetBackDropText(string.Format(LocalizationManager.Instance.GetText(LocalizationKeys.Club.fame_gift_claimed), data.Name));
+                var popup = UIManager.inst.SpawnPopup("JerseyGetPopup") as JerseyGetPopup;
+                popup.SetJerseyData(data);
+                popup.SetBackDropText(string.Format(LocalizationManager.Instance.GetText(LocalizationKeys.Club.fame_gift_claimed), data.Name));
                 // Rebuilds the inventory lists so the claimed gift drops out of the gift view.
                 inventory.UpdateToggleContent();
             });

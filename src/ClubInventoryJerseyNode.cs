@@ -95,11 +95,11 @@ public class ClubInventoryJerseyNode : MonoBehaviour
         nodeButton.onClick.RemoveAllListeners();
         nodeButton.onClick.AddListener(() =>
         {
-            var cmd = UIManager.inst.SpawnPopup("SelectJerseyPopup") as SelectJerseyPopup;
+            var popup = UIManager.inst.SpawnPopup("SelectJerseyPopup") as SelectJerseyPopup;
             // Club-fame jerseys open the select popup as free too, even when isFree is false.
-            cmd.SetFree(isFree || itemClass == ShopItemClass.CLUBFAME);
-            cmd.SetUsed(isUsed);
-            cmd.SetJerseySelectPopupData(data, itemClass, inventory);
+            popup.SetFree(isFree || itemClass == ShopItemClass.CLUBFAME);
+            popup.SetUsed(isUsed);
+            popup.SetJerseySelectPopupData(data, itemClass, inventory);
         });
         this.data = data;
     }

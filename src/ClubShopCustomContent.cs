@@ -40,16 +40,16 @@ public class ClubShopRegularItemContent : MonoBehaviour
         // on each reopen.
         jerseyCustomiseButton.onClick.AddListener(() =>
         {
-            var cmd = UIManager.inst.SpawnPopup("JerseyEditorPopup") as JerseyEditorPopup;
+            var editorPopup = UIManager.inst.SpawnPopup("JerseyEditorPopup") as JerseyEditorPopup;
             // After an editor finishes, the free badges are refreshed because claiming a custom
             // design can clear them.
-            cmd.SetCompletedCallback(updateFreeTag);
+            editorPopup.SetCompletedCallback(updateFreeTag);
         });
 
         emblemCustomiseButton.onClick.AddListener(() =>
         {
-            var cmd = UIManager.inst.SpawnPopup("EmblemEditorPopup") as EmblemEditorPopup;
-            cmd.SetCompletedCallback(updateFreeTag);
+            var editorPopup = UIManager.inst.SpawnPopup("EmblemEditorPopup") as EmblemEditorPopup;
+            editorPopup.SetCompletedCallback(updateFreeTag);
         });
 
         SetupShopContent();

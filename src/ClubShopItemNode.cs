@@ -83,10 +83,10 @@ public class ClubShopItemNode : MonoBehaviour
         BuyButton.onClick.RemoveAllListeners();
         BuyButton.onClick.AddListener(() => {
 
-            var cmd = UIManager.inst.SpawnPopup("BuyJerseyPopup") as BuyJerseyPopup;
+            var popup = UIManager.inst.SpawnPopup("BuyJerseyPopup") as BuyJerseyPopup;
             // The popup is handed the refresh method so the owned count updates after a buy
             // without rebuilding the list.
-            cmd.SetJerseyBuyPopupData(data, UpdateJerseyOwnedValue);
+            popup.SetJerseyBuyPopupData(data, UpdateJerseyOwnedValue);
         });
 
         itemClass = JerseyManager.GetTagByData(data);
@@ -130,8 +130,8 @@ public class ClubShopItemNode : MonoBehaviour
         BuyButton.onClick.RemoveAllListeners();
         BuyButton.onClick.AddListener(() =>
         {
-            var cmd = UIManager.inst.SpawnPopup("BuyEmblemPopup") as BuyEmblemPopup;
-            cmd.SetEmblemBuyPopupData(data, UpdateEmblemOwnedValue);
+            var popup = UIManager.inst.SpawnPopup("BuyEmblemPopup") as BuyEmblemPopup;
+            popup.SetEmblemBuyPopupData(data, UpdateEmblemOwnedValue);
         });
 
         itemClass = EmblemManager.GetTagByData(data);
