@@ -65,17 +65,17 @@ public class ClubTierPopup : BasePopup
     /// The money row shows only when an amount is passed. Gift text is looked up only when at least
     /// one reward row is visible, so a null key is not used.
     /// </summary>
-    private void SetDataReward(bool showShirtReward, bool showEmblemReward, string giftDisplayText, decimal? showMoneyReward = null)
+    private void SetDataReward(bool showShirtReward, bool showEmblemReward, string giftDisplayText, decimal? moneyRewardAmount = null)
     {
         shirtReward.SetActive(showShirtReward);
         emblemReward.SetActive(showEmblemReward);
 
-        bool showMoney = showMoneyReward.HasValue;
+        bool showMoney = moneyRewardAmount.HasValue;
         moneyReward.SetActive(showMoney);
 
         if (showMoney)
         {
-            moneyText.text = IntegerExtension.FormatNumberToMillions(showMoneyReward.Value, false);
+            moneyText.text = IntegerExtension.FormatNumberToMillions(moneyRewardAmount.Value, false);
         }
 
         if (!showShirtReward && !showEmblemReward && !showMoney)

@@ -283,7 +283,7 @@ public class ClubTierRecorder
             if (needToCalibrate)
             {
                 Debug.Log("ClubTierRecorder: need to calibrate after checking server DateTime.");
-                ClubFameBadgeManager.Instance.StartCoroutine(CheckForWeeklyCalibration(waitTimeBearingCheckWeeklyCalibration: 1f));
+                ClubFameBadgeManager.Instance.StartCoroutine(CheckForWeeklyCalibration(initialDelay: 1f));
             }
         }
 
@@ -434,11 +434,11 @@ public class ClubTierRecorder
     /// The first delay is the argument passed in, 1 second when started from a tier check. Later
     /// polls use the field's 5 seconds.
     /// </summary>
-    private IEnumerator CheckForWeeklyCalibration(float waitTimeBearingCheckWeeklyCalibration)
+    private IEnumerator CheckForWeeklyCalibration(float initialDelay)
     {
         this.isBusyCheckingCalibration = true;
 
-        yield return new WaitForSeconds(waitTimeBearingCheckWeeklyCalibration);
+        yield return new WaitForSeconds(initialDelay);
         NetworkController.Instance.CheckWorldRankWeeklyCalibration(delegate (bool success, JObject data) {
 
             Debug.Log("ClubTierRecorder: get weelky calibration result from backend");

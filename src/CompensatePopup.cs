@@ -40,16 +40,16 @@ public class CompensatePopup : BasePopup
 	/// <summary>
 	/// Contains a line break so the sentence wraps at a fixed point in the label.
 	/// </summary>
-	string _strStrCompensation = "Your compensation has already been sent to \nthe club's savings.";
-	string _strStrDone = "accept";
+	string defaultCompensationText = "Your compensation has already been sent to \nthe club's savings.";
+	string defaultDoneText = "accept";
 
 	/// <summary>
 	/// Callers read these defaults to pass into SetTitle; nothing in this class applies them
 	/// itself.
 	/// </summary>
 	public string DefaultTitle { get { return str_title; } }
-	public string DefaultStrCompensation { get { return _strStrCompensation; } }
-	public string DefaultStrDoneButton { get { return _strStrDone; } }
+	public string DefaultStrCompensation { get { return defaultCompensationText; } }
+	public string DefaultStrDoneButton { get { return defaultDoneText; } }
 
 	private void Start()
 	{
