@@ -552,15 +552,15 @@ public class CompensationManager : MonoBehaviour
 
     bool ReduceNullableFloat (ref float? nf, float elapsedTime)
     {
-        float currentTime = nf.Value - elapsedTime;
-        if (currentTime <= 0)
+        float remaining = nf.Value - elapsedTime;
+        if (remaining <= 0)
         {
             nf = null;
             return true;
         }
         else
         {
-            nf = currentTime;
+            nf = remaining;
             return false;
         }
     }

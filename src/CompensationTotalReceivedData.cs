@@ -140,18 +140,18 @@ public class CompensationTotalReceivedData
                 ParseIntNumber(line[index], out singleData.restPack);
                 break;
             default:
-                var localizationMgr = CompensationManager.Instance;
-                if (header == localizationMgr.KeyTitleLocalization)
+                var manager = CompensationManager.Instance;
+                if (header == manager.KeyTitleLocalization)
                 {
                     singleData.title = line[index];
                     break;
                 }
-                else if (header == localizationMgr.KeyMessageLocalization)
+                else if (header == manager.KeyMessageLocalization)
                 {
                     singleData.message = line[index];
                     break;
                 }
-                else if (header == localizationMgr.KeyItemMessageLocalization)
+                else if (header == manager.KeyItemMessageLocalization)
                 {
                     singleData.itemMessage = line[index];
                     break;

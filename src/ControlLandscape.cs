@@ -246,12 +246,12 @@ public class ControlLandscape : OverviewGround {
 
 		// Sub-buildings of the stadium group are not in building3D and have to be loaded
 		// separately. Only Building3D entries have per-level models.
-		BuildingArea3D[] tmpBuilding = stadiamAreaGroup.GetSubBuilding();
-		for (int i = 0; i < tmpBuilding.Length; i++)
+		BuildingArea3D[] subBuildings = stadiamAreaGroup.GetSubBuilding();
+		for (int i = 0; i < subBuildings.Length; i++)
 		{
-			if (tmpBuilding[i] is Building3D)
+			if (subBuildings[i] is Building3D)
 			{
-				(tmpBuilding[i] as Building3D).LoadAllLV();
+				(subBuildings[i] as Building3D).LoadAllLV();
 			}
 		}
 	}
@@ -267,17 +267,17 @@ public class ControlLandscape : OverviewGround {
 			}
 		}
 
-		BuildingArea3D[] tmpBuilding = stadiamAreaGroup.GetSubBuilding();
+		BuildingArea3D[] subBuildings = stadiamAreaGroup.GetSubBuilding();
 		// The group is reset to its outside view so its own tab and collider can be clicked from
 		// HOME.
 		stadiamAreaGroup.ToOutSide();
 		stadiamAreaGroup.SetActiveDetailTab(true);
 		stadiamAreaGroup.SetEnableCollider(true);
-		for (int i = 0; i < tmpBuilding.Length; i++)
+		for (int i = 0; i < subBuildings.Length; i++)
 		{
-			if (tmpBuilding[i] is Building3D)
+			if (subBuildings[i] is Building3D)
 			{
-				(tmpBuilding[i] as Building3D).ShowModelCurrentLevel();
+				(subBuildings[i] as Building3D).ShowModelCurrentLevel();
 			}
 		}
 	}
@@ -606,29 +606,29 @@ public class ControlLandscape : OverviewGround {
 	{
 		if (Input.touchCount == 2)
 		{
-			Touch touchZero = Input.GetTouch(1);
-			if (touchZero.phase == TouchPhase.Began)
+			Touch secondTouch = Input.GetTouch(1);
+			if (secondTouch.phase == TouchPhase.Began)
 			{
 				distanceCameraBegin =  groundCamera.transform.position - currentBuildingArea3D.transform.position;
-				distanceTouchBegin = (touchZero.position - Input.GetTouch(0).position).magnitude;
+				distanceTouchBegin = (secondTouch.position - Input.GetTouch(0).position).magnitude;
 			}
 			// Distance resets only when the second touch ends. If the first touch lifts first, the
 			// stale start distance stays in use.
-			if (touchZero.phase == TouchPhase.Ended)
+			if (secondTouch.phase == TouchPhase.Ended)
 			{
 				distanceTouchBegin = 0;
 			}
 			
-			if (touchZero.phase == TouchPhase.Moved || Input.GetTouch(0).phase == TouchPhase.Moved)
+			if (secondTouch.phase == TouchPhase.Moved || Input.GetTouch(0).phase == TouchPhase.Moved)
 			{
-				float distanceTouch =  (touchZero.position - Input.GetTouch(0).position).magnitude - distanceTouchBegin;
+				float distanceTouch =  (secondTouch.position - Input.GetTouch(0).position).magnitude - distanceTouchBegin;
 				
-				Vector3 tmpDistanceCamera = groundCamera.transform.position + distanceCameraBegin.normalized * 0.001f *  distanceTouch;
-				if ((tmpDistanceCamera - currentBuildingArea3D.transform.position).magnitude > maxDistance)
+				Vector3 candidateCameraPosition = groundCamera.transform.position + distanceCameraBegin.normalized * 0.001f *  distanceTouch;
+				if ((candidateCameraPosition - currentBuildingArea3D.transform.position).magnitude > maxDistance)
 				{
 					return;
 				}
-				if ((tmpDistanceCamera - currentBuildingArea3D.transform.position).magnitude < minDistance)
+				if ((candidateCameraPosition - currentBuildingArea3D.transform.position).magnitude < minDistance)
 				{
 					return;
 				}
@@ -743,11 +743,11 @@ public class ControlLandscape : OverviewGround {
 	/// applies, and arriving from any state other than HOME or AT_INSIDE_STADIAM leaves the state
 	/// unchanged.
 	/// </summary>
-	void ControlCamera(BuildingArea3D building3D)
+	void ControlCamera(BuildingArea3D building)
 	{
-		currentFacility = building3D.GetFacilityType();
+		currentFacility = building.GetFacilityType();
 		
-		if (building3D is BuildingAreaGroup3D)
+		if (building is BuildingAreaGroup3D)
 		{
 			state = STATE.AT_INSIDE_STADIAM;
 			ResetStadiamAreaTabUI();
@@ -766,14 +766,14 @@ public class ControlLandscape : OverviewGround {
 				state = STATE.SEE_BUILDING;
 				SetTabUIWhenSeeAnyBuilding();
 			}
-			building3D.SetActiveDetailTab(false);
+			building.SetActiveDetailTab(false);
 			SetSeeBuildingUI();
 		}
 		
 		// Both tweens last 1 second. Clicks are still taken during the move while the state allows
 		// them.
-		iTween.MoveTo(groundCamera.gameObject, building3D.GetBuildingCamera().transform.position, 1);
-		iTween.RotateTo(groundCamera.gameObject, building3D.GetBuildingCamera().transform.rotation.eulerAngles, 1);
+		iTween.MoveTo(groundCamera.gameObject, building.GetBuildingCamera().transform.position, 1);
+		iTween.RotateTo(groundCamera.gameObject, building.GetBuildingCamera().transform.rotation.eulerAngles, 1);
 
 	}
 
