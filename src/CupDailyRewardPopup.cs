@@ -203,30 +203,30 @@ public class CupDailyRewardPopup : BasePopup
         // Lets the top menu update its counts while the rewards fly in.
         TopMenu.Instance.StartUpdatingItemsAmount();
 
-        var button = this.GetComponent<RectTransform>();
+        var popupRect = this.GetComponent<RectTransform>();
         var uiManager = UIManager.inst;
 
         if (token > 0)
         {
-            uiManager.SetFlyObject(UIManager.IconType.Token, button, token, 3);
+            uiManager.SetFlyObject(UIManager.IconType.Token, popupRect, token, 3);
         }
         if (cash > 0)
         {
             // Casting to int drops the decimal part of cash, and large cash values can overflow
             // int.
-            uiManager.SetFlyObject(UIManager.IconType.Money, button, (int)cash, 3);
+            uiManager.SetFlyObject(UIManager.IconType.Money, popupRect, (int)cash, 3);
         }
         if (healthPack > 0)
         {
-            uiManager.SetFlyObject(UIManager.IconType.Health, button, (int)healthPack, 3);
+            uiManager.SetFlyObject(UIManager.IconType.Health, popupRect, (int)healthPack, 3);
         }
         if (morale > 0)
         {
-            uiManager.SetFlyObject(UIManager.IconType.Morale, button, (int)morale, 3);
+            uiManager.SetFlyObject(UIManager.IconType.Morale, popupRect, (int)morale, 3);
         }
         if (restPack > 0)
         {
-            uiManager.SetFlyObject(UIManager.IconType.Rest, button, (int)restPack, 3);
+            uiManager.SetFlyObject(UIManager.IconType.Rest, popupRect, (int)restPack, 3);
         }
     }
 

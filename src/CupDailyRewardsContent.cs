@@ -149,16 +149,16 @@ public class CupDailyRewardsContent : MonoBehaviour
             fields.GetRewardNode(i).button.onClick.AddListener(() =>
             {
                 Debug.Log("OnClick " + iNode);
-                var rewardNode = fields.GetRewardNode(iNode);
-                if (rewardNode.RewardType == CupRewardNode.TYPE.REWARD_NOTHING)
+                var clickedNode = fields.GetRewardNode(iNode);
+                if (clickedNode.RewardType == CupRewardNode.TYPE.REWARD_NOTHING)
                     return;
 
                 tooltip.SetReward(GetNodePos(iNode),
-                               rewardNode.token,
-                               rewardNode.money,
-                               rewardNode.health,
-                               rewardNode.morale,
-                               rewardNode.rest);
+                               clickedNode.token,
+                               clickedNode.money,
+                               clickedNode.health,
+                               clickedNode.morale,
+                               clickedNode.rest);
 
                 OnShowRewardInNode();
             });

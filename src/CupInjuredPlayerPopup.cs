@@ -191,9 +191,9 @@ public class CupInjuredPlayerPopup : BasePopup, IPlayerOverviewCaller
     {
         playerList.Clear();
 
-        foreach (var player in playerNodes)
+        foreach (var node in playerNodes)
         {
-            playerList.Add(player.Player);
+            playerList.Add(node.Player);
         }
 
         // The last argument is true only for descending order.
@@ -201,16 +201,16 @@ public class CupInjuredPlayerPopup : BasePopup, IPlayerOverviewCaller
 
         for (int i = 0; i < playerList.Count; i++)
         {
-            foreach (var player in playerNodes)
+            foreach (var node in playerNodes)
             {
-                if (player.Player.ID != playerList[i].ID)
+                if (node.Player.ID != playerList[i].ID)
                 {
                     continue;
                 }
 
                 // The order is applied through sibling indices so the layout group shows the new
                 // order; the nodes are matched by ID.
-                player.transform.SetSiblingIndex(i);
+                node.transform.SetSiblingIndex(i);
                 break;
             }
         }

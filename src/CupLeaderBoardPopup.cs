@@ -233,10 +233,10 @@ public class CupLeaderBoardPopup : BasePopup
 				isBusy = false;
 				return;
 			}
-			CupLeaderboard data2 = NetworkResponseHelper.GetData<CupLeaderboard>(NetworkKeys.leaderboard, data);
+			CupLeaderboard leaderboard = NetworkResponseHelper.GetData<CupLeaderboard>(NetworkKeys.leaderboard, data);
 			// Reuses the current title and cupId, so the popup must have been populated before a
 			// refresh.
-			PopulateData(titleText.text, cupId, data2, triggerLoaderPopupShow: false);
+			PopulateData(titleText.text, cupId, leaderboard, triggerLoaderPopupShow: false);
 			isBusy = false;
 		});
 	}
@@ -268,10 +268,10 @@ public class CupLeaderBoardPopup : BasePopup
 			SetGameobjectActive(cupLeaderBoardDownNode.gameObject, isActive: false);
 			return;
 		}
-		bool isActive = userNode.transform.position.y >= cupLeaderBoardUpNode.transform.position.y;
-		SetGameobjectActive(cupLeaderBoardUpNode.gameObject, isActive);
-		bool isActive2 = userNode.transform.position.y <= cupLeaderBoardDownNode.transform.position.y;
-		SetGameobjectActive(cupLeaderBoardDownNode.gameObject, isActive2);
+		bool showUpNode = userNode.transform.position.y >= cupLeaderBoardUpNode.transform.position.y;
+		SetGameobjectActive(cupLeaderBoardUpNode.gameObject, showUpNode);
+		bool showDownNode = userNode.transform.position.y <= cupLeaderBoardDownNode.transform.position.y;
+		SetGameobjectActive(cupLeaderBoardDownNode.gameObject, showDownNode);
 	}
 
 	/// <summary>
