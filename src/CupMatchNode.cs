@@ -71,9 +71,9 @@ public class CupMatchNode : MonoBehaviour
     private System.DateTime startTime;
     private System.DateTime endTime;
 
-    private static Color headerBgColor2 = new Color(232f / 255f, 200f / 255f, 51f / 255f);
-    private static Color headerBgColor4 = new Color(232f / 255f, 154f / 255f, 51f / 255f);
-    private static Color headerBgColor8 = new Color(232f / 255f, 118f / 255f, 52f / 255f);
+    private static Color headerBgColorOneHour = new Color(232f / 255f, 200f / 255f, 51f / 255f);
+    private static Color headerBgColorTwoHours = new Color(232f / 255f, 154f / 255f, 51f / 255f);
+    private static Color headerBgColorFourHours = new Color(232f / 255f, 118f / 255f, 52f / 255f);
 
     [SerializeField] private bool isOpenClub = true; // false to show activation text
 
@@ -272,13 +272,13 @@ public class CupMatchNode : MonoBehaviour
         switch (type)
         {
             case CupMatchType.OneHour:
-                headerBg.color = headerBgColor2;
+                headerBg.color = headerBgColorOneHour;
                 break;
             case CupMatchType.TwoHours:
-                headerBg.color = headerBgColor4;
+                headerBg.color = headerBgColorTwoHours;
                 break;
             case CupMatchType.FourHours:
-                headerBg.color = headerBgColor8;
+                headerBg.color = headerBgColorFourHours;
                 break;
         }
     }

@@ -504,8 +504,8 @@ public class CupMatchesUI : MonoBehaviour
         else
         {
             mainMessage = string.Format(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_main_message_place_2_to_10), cupName);
-            string placeCount = GetOrdinalNumber(place);
-            placeMessage = string.Format(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_message_PLACE_2_TO_10), placeCount);
+            string ordinalPlace = GetOrdinalNumber(place);
+            placeMessage = string.Format(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_message_PLACE_2_TO_10), ordinalPlace);
         }
 
         button = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_claim);
@@ -520,8 +520,8 @@ public class CupMatchesUI : MonoBehaviour
         title = string.Format(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_title), cupName.ToUpper());
 
         mainMessage = string.Format(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_main_message_place_2_to_10), cupName);
-        string placeCount = GetOrdinalNumber(place);
-        placeMessage = string.Format(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_message_PLACE_2_TO_10), placeCount);
+        string ordinalPlace = GetOrdinalNumber(place);
+        placeMessage = string.Format(Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_message_PLACE_2_TO_10), ordinalPlace);
 
         button = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_done);
         noReward = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.cup_result_message_no_rewards);
@@ -559,34 +559,34 @@ public class CupMatchesUI : MonoBehaviour
         });
     }
 
-    private static void AddRewards(UnclaimedCupReward rewards)
+    private static void AddRewards(UnclaimedCupReward reward)
     {
-        if (rewards.Cash > 0)
+        if (reward.Cash > 0)
         {
-            Singleton<UserManager>.Instance.ClaimReward("Cash", rewards.Cash);
+            Singleton<UserManager>.Instance.ClaimReward("Cash", reward.Cash);
         }
-        if (rewards.Tokens > 0)
+        if (reward.Tokens > 0)
         {
-            Singleton<UserManager>.Instance.ClaimReward("Token", rewards.Tokens);
+            Singleton<UserManager>.Instance.ClaimReward("Token", reward.Tokens);
         }
-        if (rewards.HealthCards > 0)
+        if (reward.HealthCards > 0)
         {
-            Singleton<UserManager>.Instance.ClaimReward("HealthPack", rewards.HealthCards);
+            Singleton<UserManager>.Instance.ClaimReward("HealthPack", reward.HealthCards);
         }
-        if (rewards.MoraleCards > 0)
+        if (reward.MoraleCards > 0)
         {
-            Singleton<UserManager>.Instance.ClaimReward("MoralePack", rewards.MoraleCards);
+            Singleton<UserManager>.Instance.ClaimReward("MoralePack", reward.MoraleCards);
         }
-        if (rewards.EnergyCards > 0)
+        if (reward.EnergyCards > 0)
         {
-            Singleton<UserManager>.Instance.ClaimReward("RestPack", rewards.EnergyCards);
+            Singleton<UserManager>.Instance.ClaimReward("RestPack", reward.EnergyCards);
         }
 
         TopMenu.Instance.StartUpdatingItemsAmount();
 
         // Reward icons fly out from this screen's RectTransform.
         RectTransform source = inst.GetComponent<RectTransform>();
-        UIManager.inst.SetFlyObjects(source, rewards.Tokens, rewards.Cash, rewards.HealthCards, rewards.MoraleCards, rewards.EnergyCards);
+        UIManager.inst.SetFlyObjects(source, reward.Tokens, reward.Cash, reward.HealthCards, reward.MoraleCards, reward.EnergyCards);
     }
 
     private static IEnumerator DoGetNextRewards()

@@ -152,7 +152,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 		// Speed is negative, so items move down; subtracting the negative decrease raises it
 		// toward zero, and it is clamped at SPIN_SPEED_MIN. From -13.33 it reaches -2.22 after
 		// about 5 seconds.
-		float num = dt * spinSpeed;
+		float deltaY = dt * spinSpeed;
 		spinSpeed -= -2.222222f * dt;
 		if (spinSpeed > -2.222222f)
 		{
@@ -161,19 +161,19 @@ internal class CupMatchingSpinner : MonoBehaviour
 		for (int i = 0; i < items.Length; i++)
 		{
 			Vector3 position = items[i].position;
-			items[i].position = new Vector3(position.x, position.y + num, position.z);
+			items[i].position = new Vector3(position.x, position.y + deltaY, position.z);
 		}
 		// Once the bottom slot passes -350 it wraps to the top: the array rotates so the last item
 		// becomes index 0, placed 250 above the new centre item.
 		if (items[items.Length - 1].transform.localPosition.y < -350f)
 		{
-			RectTransform[] array = new RectTransform[items.Length];
-			for (int num2 = items.Length - 1; num2 > 0; num2--)
+			RectTransform[] rotatedItems = new RectTransform[items.Length];
+			for (int i = items.Length - 1; i > 0; i--)
 			{
-				array[num2] = items[num2 - 1];
+				rotatedItems[i] = items[i - 1];
 			}
-			array[0] = items[items.Length - 1];
-			items = array;
+			rotatedItems[0] = items[items.Length - 1];
+			items = rotatedItems;
 			Vector3 localPosition = items[1].transform.localPosition;
 			items[0].transform.localPosition = new Vector3(localPosition.x, localPosition.y + 250f, localPosition.z);
 			// After timeout the first wrapped slot gets the opponent emblem; the next wrap gets
@@ -201,9 +201,9 @@ internal class CupMatchingSpinner : MonoBehaviour
 		spinningTime -= dt;
 		// Display is rounded up and floored at zero, so 0.4 seconds left shows 1 and a negative
 		// remainder shows 0.
-		int num3 = Mathf.CeilToInt(spinningTime);
-		num3 = Mathf.Max(0, num3);
-		secondText.text = num3.ToString();
+		int secondsLeft = Mathf.CeilToInt(spinningTime);
+		secondsLeft = Mathf.Max(0, secondsLeft);
+		secondText.text = secondsLeft.ToString();
 		// The first pass past the deadline only flags the timeout; stopping waits until the
 		// opponent emblem is placed and the centre slot has moved below -12.5.
 		if (spinningTime <= 10f - matchingTime)
@@ -240,9 +240,9 @@ internal class CupMatchingSpinner : MonoBehaviour
 		// Step 2 tweens all slots by the distance that brings the centre slot to y = 0; the
 		// duration scales with that distance over the current speed, e.g. 30 / 2.22 * 0.05 ≈ 0.68
 		// s.
-		float num = 0f - items[1].transform.localPosition.y;
-		float num2 = num / spinSpeed * 0.05f;
-		num2 = Mathf.Abs(num2);
+		float distanceToCentre = 0f - items[1].transform.localPosition.y;
+		float tweenTime = distanceToCentre / spinSpeed * 0.05f;
+		tweenTime = Mathf.Abs(tweenTime);
 		for (int i = 0; i < items.Length; i++)
 		{
 			float y = items[i].transform.localPosition.y;
@@ -250,7 +250,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 		}
 		// iTween calls UpdateSpinningStep2 and UpdateSpinningStep2Completed by name, so renaming
 		// either method breaks the animation.
-		iTween.ValueTo(base.gameObject, iTween.Hash("from", 0f, "to", num, "time", num2, "easetype", iTween.EaseType.easeOutBack, "onUpdate", "UpdateSpinningStep2", "oncomplete", "UpdateSpinningStep2Completed"));
+		iTween.ValueTo(base.gameObject, iTween.Hash("from", 0f, "to", distanceToCentre, "time", tweenTime, "easetype", iTween.EaseType.easeOutBack, "onUpdate", "UpdateSpinningStep2", "oncomplete", "UpdateSpinningStep2Completed"));
 		spinningStep1 = false;
 		spinningStep2 = true;
 	}
