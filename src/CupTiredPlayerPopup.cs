@@ -102,9 +102,9 @@ public class CupTiredPlayerPopup : BasePopup, IPlayerOverviewCaller {
             }
         }
 
-        foreach (var trainingPlayer in this.playerNodes)
+        foreach (var node in this.playerNodes)
         {
-            Destroy(trainingPlayer.gameObject);
+            Destroy(node.gameObject);
         }
         this.playerNodes.Clear();
 
@@ -117,8 +117,8 @@ public class CupTiredPlayerPopup : BasePopup, IPlayerOverviewCaller {
             if (player.ConditionInt >= Singleton<TrainingManager>.Instance.ConditionNeededToTrain)
                 continue;
 
-            var playerNode = AddNewPlayer(player);
-            this.playerNodes.Add(playerNode);
+            var node = AddNewPlayer(player);
+            this.playerNodes.Add(node);
             tiredPlayers.Add(player);
         }
 
@@ -155,12 +155,12 @@ public class CupTiredPlayerPopup : BasePopup, IPlayerOverviewCaller {
             return;
         }
 
-        foreach (var playerNode in this.playerNodes)
+        foreach (var node in this.playerNodes)
         {
-            if (playerNode.Player.ID != playerToUpdate.ID)
+            if (node.Player.ID != playerToUpdate.ID)
                 continue;
 
-            if (!playerNode.Player.IsDetailDataChanged(playerToUpdate))
+            if (!node.Player.IsDetailDataChanged(playerToUpdate))
                 return;
 
             this.PopulatePlayerTable();
@@ -223,23 +223,23 @@ public class CupTiredPlayerPopup : BasePopup, IPlayerOverviewCaller {
     private void SortPlayer(SortingButton sortButton)
     {
         this.playerList.Clear();
-        foreach (var trainingPlayer in this.playerNodes)
+        foreach (var node in this.playerNodes)
         {
-            this.playerList.Add(trainingPlayer.Player);
+            this.playerList.Add(node.Player);
         }
 
         PlayerData.SortUserPlayers(this.playerList, sortButton.buttontype, sortButton.sortType == SortType.Descending);
 
         for (int i = 0; i < this.playerList.Count; i++)
         {
-            foreach (var trainingPlayer in this.playerNodes)
+            foreach (var node in this.playerNodes)
             {
-                if (trainingPlayer.Player.ID != this.playerList[i].ID)
+                if (node.Player.ID != this.playerList[i].ID)
                 {
                     continue;
                 }
 
-                trainingPlayer.transform.SetSiblingIndex(i);
+                node.transform.SetSiblingIndex(i);
                 break;
             }
         }

@@ -129,8 +129,8 @@ public class CupWinLosePopup : BasePopup
     {
         BasePopup popupMatch = UIManager.inst.SpawnPopup("MatchReportNewPopup");
         TopMenu.Instance.Menu.EnableLiveButton(false);
-        var mtr = popupMatch.GetComponent<MatchReportNewPopup>();
-        mtr.PopulateData(matchData, matchReportData, matchReward, isCupMatch,viewLiveMatch);
+        var matchReportPopup = popupMatch.GetComponent<MatchReportNewPopup>();
+        matchReportPopup.PopulateData(matchData, matchReportData, matchReward, isCupMatch,viewLiveMatch);
 
     }
     /// <summary>
@@ -191,8 +191,8 @@ public class CupWinLosePopup : BasePopup
         var y = maxHeightpopup / 2;
         var t = delta * value;
         var current = minHeightpopup + t;
-        var height = current / 2;
-        SetPopup(current, y - height + 263.38f);
+        var halfHeight = current / 2;
+        SetPopup(current, y - halfHeight + 263.38f);
     }
 
     /// <summary>

@@ -40,11 +40,11 @@ public class DailyRewardNode : MonoBehaviour
         rewardAmountText.text = rewardName != "Cash" ? rewardAmount.ToString() : ((decimal)rewardAmount).FormatNumberToMillions();
     }
 
-    public void SetCardInfo(DailyRewardNode reward)
+    public void SetCardInfo(DailyRewardNode sourceNode)
     {
-        rewardAmountText.text = reward.rewardAmountText.text;
-        rewardIcon.sprite = reward.rewardIcon.sprite;
-        rewardReflect.sprite = reward.rewardReflect.sprite;
+        rewardAmountText.text = sourceNode.rewardAmountText.text;
+        rewardIcon.sprite = sourceNode.rewardIcon.sprite;
+        rewardReflect.sprite = sourceNode.rewardReflect.sprite;
     }
 
     public void SetGrayScale()

@@ -48,14 +48,14 @@ public class DataManager : Singleton<DataManager> {
         }
     }
 
-    private List<NewTacticData> tempNewTacticData;
+    private List<NewTacticData> newTacticData;
 
     public List<NewTacticData> NewTacticData {
         get {
-            return tempNewTacticData;
+            return newTacticData;
         }
         set {
-            tempNewTacticData = value;
+            newTacticData = value;
         }
     }
 
