@@ -1244,10 +1244,9 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
             return;
         }
 
-        float timeDelt = Time.deltaTime;
         // The counter counts down from timeDurationForDragRight (0.25 s). For example, at 60 fps
         // about 15 frames pass before tracking lapses without a drag.
-        float remain = dragRightToSetManipulateTimeCounter.Value - timeDelt;
+        float remain = dragRightToSetManipulateTimeCounter.Value - Time.deltaTime;
         if (remain <= 0)
         {
             StopDetectDragRightToSelectForPromote();

@@ -88,8 +88,7 @@ public class AutoScrollArea : MonoBehaviour  {
     }
     private bool CheckInputPos(Vector2 pos)
     {
-        bool _contain = RectTransformUtility.RectangleContainsScreenPoint(thisT, pos, cam);
-        return _contain;
+        return RectTransformUtility.RectangleContainsScreenPoint(thisT, pos, cam);
     }
     public void Cancel()
     {

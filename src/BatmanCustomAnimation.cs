@@ -175,10 +175,7 @@ public class BatmanCustomAnimation : MonoBehaviour
 
     private BallController CreateBall()
     {
-        GameObject ball = Instantiate(ballParent, ballsPool);
-        BallController ballController = ball.GetComponent<BallController>();
-
-        return ballController;
+        return Instantiate(ballParent, ballsPool).GetComponent<BallController>();
     }
 
     /// <summary>

@@ -80,9 +80,7 @@ public class BundleCompleteInfo
 
     public bool Contains (string bundleName)
     {
-        BundleNameCompleteInfo bundleInfo;
-        bool hasBundle = TryGetInfo (bundleName, out bundleInfo);
-        return hasBundle;
+        return TryGetInfo (bundleName, out _);
     }
 
     /// <summary>

@@ -23,8 +23,6 @@ namespace AssemblyCSharp
 			string[] consonants = {"b","c","d","f","g","h","j","k","l","m","n","p","q","r","s","sh","z","zh","t","v","w","x","y"};
 			string[] vowels = {"a","e","i","o","u"};
 
-			string name;
-
 			string[] buffer = new string[length];
 
 			bool consonant;
@@ -58,8 +56,7 @@ namespace AssemblyCSharp
 			// Slot 0 is never filled, so the name starts at slot 1.
 			buffer[1] = buffer[1].ToUpper();
 
-			name = string.Join(string.Empty, buffer);
-			return name;
+			return string.Join(string.Empty, buffer);
 		}
 	}
 }
