@@ -221,12 +221,11 @@ public class ClubData
         // If ActiveEmblemID is not found, emblemData is null and the result is still built; a null
         // ActiveEmblemID throws in TryGetValue.
         var result = Emblems.TryGetValue(ActiveEmblemID, out emblemData);
-        var data = new ClubInfoData
+        return new ClubInfoData
         {
             Name = Name,
             ID = ID,
             EmblemData = emblemData
         };
-        return data;
     }
 }

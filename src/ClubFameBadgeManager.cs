@@ -65,9 +65,7 @@ public class ClubFameBadgeManager : MonoBehaviour {
     /// Returns null for an unknown id, and callers reading its sprites then throw.
     /// </summary>
     public ClubFameBadgeLevelList GetClubFameBadge(string id) {
-        var clubFameBadge = clubFameLevelList.FirstOrDefault(b => b.id == id);
-
-        return clubFameBadge;
+        return clubFameLevelList.FirstOrDefault(b => b.id == id);
     }
 
     public ClubFameBadgeLevelList GetClubFameBadge(int id) {

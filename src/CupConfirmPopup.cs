@@ -81,14 +81,10 @@ internal class CupConfirmPopup : BasePopup
             LocalNotificationManager.Instance.InformPlayCupToday();
         }
         // Analytics are sent whether or not the match started.
-        CupMatchType cup = CupMatchesUI.selectedCupType;
-        bool skipLiveMatch = false;
-        bool isSkipTiredPlayer = CupTiredPlayerPopup.skipTiredPlayer;
-
         AnalyticManager.Instance.PlayCup(
-            cupType: cup,
-            liveSkip: skipLiveMatch,
-            skipTiredPlayer: isSkipTiredPlayer
+            cupType: CupMatchesUI.selectedCupType,
+            liveSkip: false,
+            skipTiredPlayer: CupTiredPlayerPopup.skipTiredPlayer
             );
     }
 
@@ -110,13 +106,10 @@ internal class CupConfirmPopup : BasePopup
             CupMatchesUI.ShowPopup("CupMatchingAnimationPopup");
             
         }
-        CupMatchType cup = CupMatchesUI.selectedCupType;
-        bool skipLiveMatch = true;
-        bool isSkipTiredPlayer = CupTiredPlayerPopup.skipTiredPlayer;
         AnalyticManager.Instance.PlayCup(
-            cupType: cup,
-            liveSkip: skipLiveMatch,
-            skipTiredPlayer: isSkipTiredPlayer
+            cupType: CupMatchesUI.selectedCupType,
+            liveSkip: true,
+            skipTiredPlayer: CupTiredPlayerPopup.skipTiredPlayer
             ) ;
     }
     #endregion

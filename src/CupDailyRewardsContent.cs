@@ -418,15 +418,7 @@ public class CupDailyRewardsContent : MonoBehaviour
                 }
 
                 // Analytics report the claimed reward, not the replacement from the response.
-                int currentWin = reward.CurrentWin;
-                bool isBig = reward.RewardType == CupRewardType.BigDailyReward;
-                int healthCards = reward.HealthCards;
-                int energyCards = reward.EnergyCards;
-                int moraleCards = reward.MoraleCards;
-                int money = reward.Cash;
-                int tokens = reward.Tokens;
-
-                AnalyticManager.Instance.ClaimDailyRewards(currentWin, isBig, healthCards, energyCards, moraleCards, money, tokens);
+                AnalyticManager.Instance.ClaimDailyRewards(reward.CurrentWin, reward.RewardType == CupRewardType.BigDailyReward, reward.HealthCards, reward.EnergyCards, reward.MoraleCards, reward.Cash, reward.Tokens);
                 TopMenu.Instance.Menu.UpdateNotifications();
             }
         );
