@@ -85,8 +85,7 @@ public class CupLeaderBoardPopup : BasePopup
 	private void PopulateRow(int rankNumber, string clubName, int? reward, Participant participant)
 	{
 		UserManager instance = Singleton<UserManager>.Instance;
-		CupLeaderBoardNode cupLeaderBoardNode = UnityEngine.Object.Instantiate(this.cupLeaderBoardNode, scrollRectContent.transform);
-		CupLeaderBoardNode component = cupLeaderBoardNode.GetComponent<CupLeaderBoardNode>();
+		CupLeaderBoardNode component = UnityEngine.Object.Instantiate(this.cupLeaderBoardNode, scrollRectContent.transform);
 		cupLeaderBoardNodes.Add(component);
 		ClubPoints clubPoints = participant.ClubPoints;
 		if (participant.ClubId == instance.ClubData.ID)
@@ -112,9 +111,7 @@ public class CupLeaderBoardPopup : BasePopup
 		{
 			return null;
 		}
-		int index = ranking - 1;
-		PayoutRule payoutRule = payout.PayoutRules[index];
-		return payoutRule.Reward;
+		return payout.PayoutRules[ranking - 1].Reward;
 	}
 
 	/// <summary>
@@ -148,8 +145,7 @@ public class CupLeaderBoardPopup : BasePopup
 		int rank = startFromRank;
 		while (TryGetReward(cupLeaderboard.PayoutSpecificationPerCup, rank, out var reward))
 		{
-			CupLeaderBoardNode cupLeaderBoardNode = UnityEngine.Object.Instantiate(this.cupLeaderBoardNode, scrollRectContent.transform);
-			CupLeaderBoardNode component = cupLeaderBoardNode.GetComponent<CupLeaderBoardNode>();
+			CupLeaderBoardNode component = UnityEngine.Object.Instantiate(this.cupLeaderBoardNode, scrollRectContent.transform);
 			cupLeaderBoardNodes.Add(component);
 			component.SetBlankData(rank, reward);
 			rank++;

@@ -101,8 +101,7 @@ public class CupMatchNode : MonoBehaviour
         this.cupId = data.id;
         this.endTime = data.EndTime;
         this.startTime = data.StartTime;
-        CupMatchType type = GetCupMatchType(data);
-        SetType(type);
+        SetType(GetCupMatchType(data));
 
         int yourScore = data.MyPoints;
         int opponentScore = data.LeaderPoints;
@@ -113,8 +112,7 @@ public class CupMatchNode : MonoBehaviour
 
         SetScore(yourScore, opponentScore, yourPlace, opponentPlace, yourRewardNum, opponentRewardNum);
 
-        CupMatchState state = GetCurrentState();
-        SetState(state);
+        SetState(GetCurrentState());
         SetLocalizedText();
         SetOpenPlayClub(data.isOpenClub);
     }

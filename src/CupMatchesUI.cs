@@ -370,11 +370,7 @@ public class CupMatchesUI : MonoBehaviour
 
         for (int i = rewards.Count - 1; i > -1; i--)
         {
-            UnclaimedCupReward r = rewards[i];
-
-            DateTime claimTime = r.ClaimTime;
-
-            if(now < claimTime)
+            if(now < rewards[i].ClaimTime)
             {
                 rewards.RemoveAt(i);
             }

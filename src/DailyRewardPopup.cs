@@ -32,8 +32,7 @@ public class DailyRewardPopup : BasePopup
 
     private void Start()
     {
-        string rewardTitle = Singleton<LocalizationManager>.Instance.GetText( LocalizationKeys.Reward.daily_reward_title);
-        ribbonCenterText.text = rewardTitle;
+        ribbonCenterText.text = Singleton<LocalizationManager>.Instance.GetText( LocalizationKeys.Reward.daily_reward_title);
     }
 
     public void ShowDailyReward(DailyRewardData data, JObject claimedResultJObject)

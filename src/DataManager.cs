@@ -440,8 +440,7 @@ public class DataManager : Singleton<DataManager> {
         get {
             // Server time is device UTC shifted by the offset measured at the last sync, so it
             // keeps advancing between syncs.
-            DateTime serverTime = DateTime.UtcNow + serverTimeDiff;
-            return serverTime;
+            return DateTime.UtcNow + serverTimeDiff;
         }
     }
 
