@@ -34,7 +34,7 @@ public class BasePopup : MonoBehaviour, IPointerDownHandler
             if (show)
             {
                 // The colour is set only when showing; hiding only disables the image.
-                BlackOverlay.GetComponent<Image>().color = (show) ? new Color(0, 0, 0, 0.6f) : Color.clear;
+                BlackOverlay.color = (show) ? new Color(0, 0, 0, 0.6f) : Color.clear;
             }
             BlackOverlay.enabled = show;
         }

@@ -18,7 +18,7 @@ public class CloseAllButThis : MonoBehaviour {
             // exceptionRect when one is set.
             if(!RectTransformUtility.RectangleContainsScreenPoint(GetComponent<RectTransform>(), (Vector2)Input.mousePosition, Camera.main))
             {
-                if(exceptionRect != null && !RectTransformUtility.RectangleContainsScreenPoint(exceptionRect.GetComponent<RectTransform>(), (Vector2)Input.mousePosition, Camera.main) || exceptionRect == null)
+                if(exceptionRect != null && !RectTransformUtility.RectangleContainsScreenPoint(exceptionRect, (Vector2)Input.mousePosition, Camera.main) || exceptionRect == null)
                     this.gameObject.SetActive(false);
             }           
         }

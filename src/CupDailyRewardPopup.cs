@@ -218,15 +218,15 @@ public class CupDailyRewardPopup : BasePopup
         }
         if (healthPack > 0)
         {
-            uiManager.SetFlyObject(UIManager.IconType.Health, popupRect, (int)healthPack, 3);
+            uiManager.SetFlyObject(UIManager.IconType.Health, popupRect, healthPack, 3);
         }
         if (morale > 0)
         {
-            uiManager.SetFlyObject(UIManager.IconType.Morale, popupRect, (int)morale, 3);
+            uiManager.SetFlyObject(UIManager.IconType.Morale, popupRect, morale, 3);
         }
         if (restPack > 0)
         {
-            uiManager.SetFlyObject(UIManager.IconType.Rest, popupRect, (int)restPack, 3);
+            uiManager.SetFlyObject(UIManager.IconType.Rest, popupRect, restPack, 3);
         }
     }
 

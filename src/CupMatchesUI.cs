@@ -270,7 +270,7 @@ public class CupMatchesUI : MonoBehaviour
         // create new instances of node
         for (int i = 0; i < lobbyData.Count; i++)
         {
-            CupMatchNode newNode = Instantiate(cupMatchNode, content) as CupMatchNode;
+            CupMatchNode newNode = Instantiate(cupMatchNode, content);
 
             newNode.SetData(lobbyData[i]);
 
