@@ -1142,7 +1142,7 @@ public class AgencyTablePage : MonoBehaviour, IPlayerOverviewCaller
 
     private void EnableTableScroll(bool enable)
     {
-        AutoScrollArea.SetEnable(0, enable);
+        AutoScrollArea.SetEnable(AutoScrollID.TablePage, enable);
     }
 
     public void SetNormalState()

@@ -664,7 +664,7 @@ public class BatmanCustomAnimation : MonoBehaviour
     {
         //Start scaling down star and aura.
         float scaleDownDuration = 0.3f;
-        timeCountDown = 0.3f;
+        timeCountDown = scaleDownDuration;
         Vector2 effectScaleRange = new Vector2(1.0f, 0.0f);
         Vector2 shakeIntensityRange = new Vector2(5.0f, 8.0f);
         Vector2 shakeSpeedRange = new Vector2(3.0f, 5.0f);

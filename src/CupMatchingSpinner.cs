@@ -64,16 +64,16 @@ internal class CupMatchingSpinner : MonoBehaviour
 
 	private float spinSpeed = SPIN_SPEED;
 
-	private float[] spinningStep2StartPosY = new float[3];
+	private float[] spinningStep2StartPosY = new float[NUM_ITEM];
 
-	private RectTransform[] items = new RectTransform[3];
+	private RectTransform[] items = new RectTransform[NUM_ITEM];
 
 	private Transform tempEmblemRoot;
 
 	/// <summary>
 	/// Local Y of the three slots, spaced SPIN_ITEM_OFFSET apart: top, centre, bottom.
 	/// </summary>
-	private static float[] defaultItemPos = new float[3] { 250f, 0f, -250f };
+	private static float[] defaultItemPos = new float[NUM_ITEM] { 250f, 0f, -250f };
 
 	private void Start()
 	{
@@ -109,7 +109,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 		if (!intialized)
 		{
 			tempEmblemRoot = base.transform.Find("mask/Temp").GetComponent<Transform>();
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < NUM_ITEM; i++)
 			{
 				items[i] = base.transform.Find("mask/Root/Emblem" + i).GetComponent<RectTransform>();
 			}
@@ -119,7 +119,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 
 	private void InitItemsPos()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < NUM_ITEM; i++)
 		{
 			items[i].localPosition = new Vector3(0f, defaultItemPos[i], items[i].position.z);
 		}
@@ -127,7 +127,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 
 	private void SetActivatedItems(bool activated)
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < NUM_ITEM; i++)
 		{
 			items[i].gameObject.SetActive(activated);
 		}
@@ -143,7 +143,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 		SetActivatedItems(activated: true);
 		spinningStep1 = true;
 		spinningStep2 = false;
-		spinningTime = 10f;
+		spinningTime = MAX_INTERVAL;
 		secondText.text = spinningTime.ToString();
 	}
 
@@ -153,10 +153,10 @@ internal class CupMatchingSpinner : MonoBehaviour
 		// toward zero, and it is clamped at SPIN_SPEED_MIN. From -13.33 it reaches -2.22 after
 		// about 5 seconds.
 		float deltaY = dt * spinSpeed;
-		spinSpeed -= -2.222222f * dt;
-		if (spinSpeed > -2.222222f)
+		spinSpeed -= SPIN_SPEED_DECREASE * dt;
+		if (spinSpeed > SPIN_SPEED_MIN)
 		{
-			spinSpeed = -2.222222f;
+			spinSpeed = SPIN_SPEED_MIN;
 		}
 		for (int i = 0; i < items.Length; i++)
 		{
@@ -165,7 +165,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 		}
 		// Once the bottom slot passes -350 it wraps to the top: the array rotates so the last item
 		// becomes index 0, placed 250 above the new centre item.
-		if (items[items.Length - 1].transform.localPosition.y < -350f)
+		if (items[items.Length - 1].transform.localPosition.y < SPIN_DISTANCE_Y)
 		{
 			RectTransform[] rotatedItems = new RectTransform[items.Length];
 			for (int i = items.Length - 1; i > 0; i--)
@@ -175,7 +175,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 			rotatedItems[0] = items[items.Length - 1];
 			items = rotatedItems;
 			Vector3 localPosition = items[1].transform.localPosition;
-			items[0].transform.localPosition = new Vector3(localPosition.x, localPosition.y + 250f, localPosition.z);
+			items[0].transform.localPosition = new Vector3(localPosition.x, localPosition.y + SPIN_ITEM_OFFSET, localPosition.z);
 			// After timeout the first wrapped slot gets the opponent emblem; the next wrap gets
 			// one more random emblem and clears isWaitResultEmblem, which is what allows the spin
 			// to stop with the opponent in the centre slot.
@@ -206,7 +206,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 		secondText.text = secondsLeft.ToString();
 		// The first pass past the deadline only flags the timeout; stopping waits until the
 		// opponent emblem is placed and the centre slot has moved below -12.5.
-		if (spinningTime <= 10f - matchingTime)
+		if (spinningTime <= MAX_INTERVAL - matchingTime)
 		{
 			if (!isSpinnigTimeout)
 			{
@@ -241,7 +241,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 		// duration scales with that distance over the current speed, e.g. 30 / 2.22 * 0.05 ≈ 0.68
 		// s.
 		float distanceToCentre = 0f - items[1].transform.localPosition.y;
-		float tweenTime = distanceToCentre / spinSpeed * 0.05f;
+		float tweenTime = distanceToCentre / spinSpeed * SPINNING_STEP2_TIME_FACTOR;
 		tweenTime = Mathf.Abs(tweenTime);
 		for (int i = 0; i < items.Length; i++)
 		{
@@ -257,7 +257,7 @@ internal class CupMatchingSpinner : MonoBehaviour
 
 	private void UpdateSpinningStep2(float value)
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < NUM_ITEM; i++)
 		{
 			Vector3 localPosition = items[i].transform.localPosition;
 			items[i].transform.localPosition = new Vector3(localPosition.x, spinningStep2StartPosY[i] + value, localPosition.z);
