@@ -216,9 +216,7 @@ public class DownloadingAssetController : MonoBehaviour
 
     public bool TryGetAssetBundle(string bundleName, out AssetBundle assetBundle)
     {
-        bool result = loadedAssetBundleLookup.TryGetValue(bundleName, out assetBundle);
-
-        return result;
+        return loadedAssetBundleLookup.TryGetValue(bundleName, out assetBundle);
     }
 
     private void LogApplicationVersionDetail()

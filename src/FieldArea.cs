@@ -358,7 +358,6 @@ public class FieldArea : MonoBehaviour
         if (Input.touchCount == 0)
             return false;
         Vector2 TouchPosition = Input.GetTouch(0).position;
-        bool IsContain = RectTransformUtility.RectangleContainsScreenPoint(this.transform as RectTransform, TouchPosition, Camera.main);
-        return IsContain;
+        return RectTransformUtility.RectangleContainsScreenPoint(this.transform as RectTransform, TouchPosition, Camera.main);
     }
 }

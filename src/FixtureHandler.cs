@@ -372,8 +372,7 @@ public class FixtureHandler
             return false;
         }
 
-        bool isBehind = matchData.EndTime <= lastGetFixtureMatchDataCurrentTime.Value;
-        return isBehind;
+        return matchData.EndTime <= lastGetFixtureMatchDataCurrentTime.Value;
     }
     /// <summary>
     /// Only the first matching element is used, so this is the nearest time only when the list is

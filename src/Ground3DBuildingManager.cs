@@ -30,8 +30,7 @@ public class Ground3DBuildingManager : MonoBehaviour {
 	/// </summary>
 	public Building3DList GetBuilding3DLevelList(FacilityType facilityType)
 	{
-		Building3DList bnd = building.FirstOrDefault(b=>b.facilityType == facilityType);
-		return bnd;
+		return building.FirstOrDefault(b=>b.facilityType == facilityType);
 	}
 	
 	/// <summary>

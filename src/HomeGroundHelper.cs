@@ -125,9 +125,7 @@ public class HomeGroundHelper
         if (remainingDays > timeToUpgrade)
             remainingDays = timeToUpgrade;
 
-        int ceiledDays = Mathf.CeilToInt(remainingDays);
-
-        return ceiledDays;
+        return Mathf.CeilToInt(remainingDays);
     }
 
 
