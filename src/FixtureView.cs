@@ -155,8 +155,7 @@ public class FixtureView : MonoBehaviour
         }
         else
         {
-            float n = GetNormalizedPosition(targetItem);
-            _targetMatchPosition = n;
+            _targetMatchPosition = GetNormalizedPosition(targetItem);
             _targetMatchRect = targetItem.GetComponent<RectTransform>();
         }
 
@@ -302,8 +301,7 @@ public class FixtureView : MonoBehaviour
         }
         else
         {
-            float n = GetNormalizedPosition(targetItem);
-            _targetMatchPosition = n;
+            _targetMatchPosition = GetNormalizedPosition(targetItem);
             _targetMatchRect = targetItem.GetComponent<RectTransform>();
         }
 

@@ -425,9 +425,7 @@ public class LeagueMatchContent : MonoBehaviour
             return;
         }
 
-        float normalizedPosition = GetNormalizedPosition(targetItem);
-
-        _targetMatchPosition = normalizedPosition;
+        _targetMatchPosition = GetNormalizedPosition(targetItem);
         _targetMatchRect = targetItem.GetComponent<RectTransform>();
 
         scrollView.verticalNormalizedPosition = _targetMatchPosition;
