@@ -145,9 +145,7 @@ public class GameStart : MonoBehaviour {
 
     void ShowInstallingDataText(int percent)
     {
-        string s;
-        s = "Installing Data (" + percent + "%)";
-        loadingAssetPopup.ShowStatusText(s);
+        loadingAssetPopup.ShowStatusText("Installing Data (" + percent + "%)");
     }
 
 

@@ -30,10 +30,9 @@ public class GotoGroundBuilding : FsmStateAction
         {
             // True here asks for the inside view, unlike GotoStadiamArea.
             StartCoroutine(ground.GotoBuilding( facilityType, true, startAnimDelay, animationTime ) );
-            float _time = startAnimDelay + animationTime;
             // A timer, e.g. 0 delay and 1 second gives 1 second; a longer real animation would
             // still be running when the state ends.
-            StartCoroutine( waitGroundAnime( _time ) );
+            StartCoroutine( waitGroundAnime( startAnimDelay + animationTime ) );
         }
         else
         {

@@ -27,8 +27,7 @@ public class GotoHomeGround : FsmStateAction
         {
             // The second argument is fixed at 1 and does not add to the wait.
             StartCoroutine(ground.GotoHome( animationTime, 1f ));
-            float _time = animationTime;
-            StartCoroutine( waitGroundAnime( _time ) );
+            StartCoroutine( waitGroundAnime( animationTime ) );
         }
         else
         {

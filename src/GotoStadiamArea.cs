@@ -31,10 +31,9 @@ public class GotoStadiamArea : FsmStateAction
             // Runs on the action's coroutine host with false for the inside flag, unlike
             // GotoGroundBuilding.
             StartCoroutine(ground.GotoBuilding( FacilityType.Stadium, false, startAnimDelay, animationTime ) );
-            float _time = startAnimDelay + animationTime;
             // Finishes on a timer, e.g. 0.5 delay and 1 second animation give 1.5 seconds, not on
             // the animation's end.
-            StartCoroutine( waitGroundAnime( _time ) );
+            StartCoroutine( waitGroundAnime( startAnimDelay + animationTime ) );
         }
         else
         {
