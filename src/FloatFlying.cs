@@ -101,8 +101,7 @@ public class FloatFlying : MonoBehaviour
                 float t = animoffsetCurve.Evaluate(timer / time);
                 // All icons share one random offset, scaled by the offset curve, so the whole
                 // swarm bends the same way along the path.
-                Vector3 randomOffs = randomOffset * t;
-                flyingObjectList[i].position += randomOffs;
+                flyingObjectList[i].position += randomOffset * t;
             }
 
             // Time grows by the frame delta, so the last frame may stop short of t = 1. The icons

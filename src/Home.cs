@@ -480,9 +480,7 @@ public class Home : BaseContentCanvas
 
     static void ClaimDailyReward(DailyRewardData data)
     {
-        int showRewardIndex = data.rewardIndex;
-
-        DailyRewardsHelper.ClaimDailyRewardWithoutAutoAdd(showRewardIndex, data.RewardConfig[data.rewardIndex],
+        DailyRewardsHelper.ClaimDailyRewardWithoutAutoAdd(data.rewardIndex, data.RewardConfig[data.rewardIndex],
             (claimedSuccess, claimedResultJObject) =>
             {
                 if (!claimedSuccess)
@@ -502,11 +500,7 @@ public class Home : BaseContentCanvas
 
     static IEnumerator WaitToShowDailyRewardPopup(DailyRewardData data, JObject claimedResultJObject)
     {
-        yield return new WaitUntil(() =>
-        {
-            bool isSafeToSpawnDailyRewardPopup = UIManager.inst.IsSafeToSpawnDailyRewardPopup();
-            return isSafeToSpawnDailyRewardPopup;
-        });
+        yield return new WaitUntil(() => UIManager.inst.IsSafeToSpawnDailyRewardPopup());
         
         DailyRewardPopup dailyPopup =
             (DailyRewardPopup) UIManager.inst.SpawnPopup("DailyRewardPopup");

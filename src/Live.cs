@@ -860,12 +860,10 @@ public class Live : BaseContentCanvas
                     bowler = Singleton<MatchDataManager>.Instance.GetPlayerFromID(action.GetIDParam("{actor}"), currentLiveMatchData);
                     break;
                 case MatchRecordEvent.Event.ASSIGN_BATSMAN_A:
-                    PlayerData player1 = Singleton<MatchDataManager>.Instance.GetPlayerFromID(action.GetIDParam("{actor}"), currentLiveMatchData);
-                    batter1 = player1;
+                    batter1 = Singleton<MatchDataManager>.Instance.GetPlayerFromID(action.GetIDParam("{actor}"), currentLiveMatchData);
                     break;
                 case MatchRecordEvent.Event.ASSIGN_BATSMAN_B:
-                    PlayerData player2 = Singleton<MatchDataManager>.Instance.GetPlayerFromID(action.GetIDParam("{actor}"), currentLiveMatchData);
-                    batter2 = player2;
+                    batter2 = Singleton<MatchDataManager>.Instance.GetPlayerFromID(action.GetIDParam("{actor}"), currentLiveMatchData);
                     break;
                 default:
                     continue;
