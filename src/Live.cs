@@ -466,7 +466,7 @@ public class Live : BaseContentCanvas
                     // When every action on a shown ball is a system event, actionsToComment is 0
                     // and this gives infinity, but no wait is reached because those actions are
                     // all skipped.
-                    float secondsPerAction = (float)secondsPerBall / actionsToComment;
+                    float secondsPerAction = secondsPerBall / actionsToComment;
 
                     int actionCount = 0;
                     foreach (LiveActionData action in ballData.Actions)
@@ -750,7 +750,7 @@ public class Live : BaseContentCanvas
                         }
                     }
 
-                    float secondsPerAction = (float)secondsPerBall / actionsToComment;
+                    float secondsPerAction = secondsPerBall / actionsToComment;
 
                     int actionCount = 0;
                     foreach (LiveActionData action in ballData.Actions)
