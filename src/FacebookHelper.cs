@@ -435,7 +435,7 @@ public class FacebookHelper : MonoBehaviour
     {
         // The rectangle is fixed at 128 by 128, which matches PROFILE_PIC_SIZE. The texture must
         // exist in the cache.
-        return Sprite.Create(GetProfilePicture(facebookId), new Rect(0, 0, 128, 128), new Vector2());
+        return Sprite.Create(GetProfilePicture(facebookId), new Rect(0, 0, PROFILE_PIC_SIZE, PROFILE_PIC_SIZE), new Vector2());
     }
 
 

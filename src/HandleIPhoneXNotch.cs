@@ -161,7 +161,7 @@ public class HandleIPhoneXNotch : MonoBehaviour
         ratio = (float)Screen.width / (float)Screen.height;
         // Screens at 2.11:1 or wider are treated as likely to have a notch; for example 2436 /
         // 1125 is about 2.17.
-        if (ratio >= 2.11f)
+        if (ratio >= LayoutRatio.Ratio_IPhoneX)
         {
             return true;
         }

@@ -112,7 +112,7 @@ public class LayoutHome : MonoBehaviour
 
             // The badge Y is interpolated between the max and min values as the ratio moves from
             // 2.01 to 2.436. Taller phones push it toward clubFameBadge_height_min.
-            float logoPosY = LayoutRatio.GetBetweenValue(clubFameBadge_height_max, clubFameBadge_height_min, 2.01f, 2.436f, ratio);
+            float logoPosY = LayoutRatio.GetBetweenValue(clubFameBadge_height_max, clubFameBadge_height_min, LayoutRatio.RatioContent_16x9, LayoutRatio.RatioContent_18_5x9, ratio);
             // Clamp so ratios beyond 2.436 cannot push the badges past the min value.
             if(logoPosY < clubFameBadge_height_min)
             {
