@@ -302,20 +302,20 @@ public class HomeMatchPreviewContent : MonoBehaviour
         // Each button's label is taken as the first TextMeshProUGUI found under it, so the button
         // hierarchy must keep the label as that first text.
         ordersText.text = localization.GetText(LocalizationKeys.Menu.orders).ToUpper();
-        TextMeshProUGUI restText = restButton.GetComponentInChildren<TextMeshProUGUI>();
-        restText.text = localization.GetText(LocalizationKeys.Menu.fully_rest).ToUpper();
+        TextMeshProUGUI restButtonLabel = restButton.GetComponentInChildren<TextMeshProUGUI>();
+        restButtonLabel.text = localization.GetText(LocalizationKeys.Menu.fully_rest).ToUpper();
         TextMeshProUGUI moraleButtonGroupText = moraleButton.GetComponentInChildren<TextMeshProUGUI>();
         moraleButtonGroupText.text = localization.GetText(LocalizationKeys.Menu.fully_boost).ToUpper();
-        TextMeshProUGUI healthText = healthButton.GetComponentInChildren<TextMeshProUGUI>();
-        healthText.text = localization.GetText(LocalizationKeys.Menu.fully_recover).ToUpper();
+        TextMeshProUGUI healthButtonLabel = healthButton.GetComponentInChildren<TextMeshProUGUI>();
+        healthButtonLabel.text = localization.GetText(LocalizationKeys.Menu.fully_recover).ToUpper();
 
         string confirmText = localization.GetText(LocalizationKeys.Menu.confirm).ToUpper();
-        TextMeshProUGUI restConfirmText = restConfirmButton.GetComponentInChildren<TextMeshProUGUI>();
-        restConfirmText.text = confirmText;
-        TextMeshProUGUI moraleConfirmText = moraleConfirmButton.GetComponentInChildren<TextMeshProUGUI>();
-        moraleConfirmText.text = confirmText;
-        TextMeshProUGUI healthConfirmText = healthConfirmButton.GetComponentInChildren<TextMeshProUGUI>();
-        healthConfirmText.text = confirmText;
+        TextMeshProUGUI restConfirmLabel = restConfirmButton.GetComponentInChildren<TextMeshProUGUI>();
+        restConfirmLabel.text = confirmText;
+        TextMeshProUGUI moraleConfirmLabel = moraleConfirmButton.GetComponentInChildren<TextMeshProUGUI>();
+        moraleConfirmLabel.text = confirmText;
+        TextMeshProUGUI healthConfirmLabel = healthConfirmButton.GetComponentInChildren<TextMeshProUGUI>();
+        healthConfirmLabel.text = confirmText;
 
         string cancelText = localization.GetText(LocalizationKeys.Menu.cancel).ToUpper();
         TextMeshProUGUI restCancelText = restCancelButton.GetComponentInChildren<TextMeshProUGUI>();
@@ -347,18 +347,18 @@ public class HomeMatchPreviewContent : MonoBehaviour
 
     void SetSquadPageStartingMode()
     {
-        int moraleAmount, restBowlerAmount, restBatmanAmount, healthAmount;
-        bool restificBowler, restificBatman;
+        int moralePacksNeeded, restPacksNeeded, injuredInLineup, healthPacksNeeded;
+        bool bowlersNotSet, battersNotSet;
         TrainingManager.Instance.CalculatePreparationLevel(UserManager.Instance.SquadData,
-            out restBowlerAmount, out restificBowler, out restificBatman, out moraleAmount, out restBatmanAmount, out healthAmount);
+            out restPacksNeeded, out bowlersNotSet, out battersNotSet, out moralePacksNeeded, out injuredInLineup, out healthPacksNeeded);
 
         // The squad page opens at the first problem found, with bowlers taking priority over
         // batsmen.
-        if (restificBowler)
+        if (bowlersNotSet)
         {
             SquadFieldContent.StartingMode = SquadFieldContent.StartMode.SetBowlers;
         }
-        else if (restificBatman)
+        else if (battersNotSet)
         {
             SquadFieldContent.StartingMode = SquadFieldContent.StartMode.SetBatmen;
         }
@@ -415,22 +415,22 @@ public class HomeMatchPreviewContent : MonoBehaviour
 
     public void UpdatePreparationLevel()
     {
-        int moraleAmount, restBowlerAmount, restBatmanAmount, healthAmount;
-        bool restificBowler, restificBatman;
+        int moralePacksNeeded, restPacksNeeded, injuredInLineup, healthPacksNeeded;
+        bool bowlersNotSet, battersNotSet;
         // The rounding below turns, for example, 90.5 into 90 (Good), because Mathf.RoundToInt
         // rounds halves to even, while 91.5 becomes 92 (Excellent).
         float preparationPercent = TrainingManager.Instance.CalculatePreparationLevel(UserManager.Instance.SquadData,
-            out restBowlerAmount, out restificBowler, out restificBatman, out moraleAmount, out restBatmanAmount, out healthAmount);
+            out restPacksNeeded, out bowlersNotSet, out battersNotSet, out moralePacksNeeded, out injuredInLineup, out healthPacksNeeded);
 
-        SetRestGroup(restBowlerAmount > 0, restBowlerAmount);
-        // The health row is shown or hidden by restBatmanAmount, but the number it displays is
-        // healthAmount.
-        SetHealthGroup(restBatmanAmount > 0, healthAmount);
-        SetSquadGroup(restificBowler || restificBatman);
+        SetRestGroup(restPacksNeeded > 0, restPacksNeeded);
+        // The health row is shown or hidden by injuredInLineup, but the number it displays is
+        // healthPacksNeeded.
+        SetHealthGroup(injuredInLineup > 0, healthPacksNeeded);
+        SetSquadGroup(bowlersNotSet || battersNotSet);
 
-        // The title is centred only when there is no rest, batting rest or squad item. Health and
-        // morale rows do not change the alignment.
-        if (restBowlerAmount <= 0 && restBatmanAmount <= 0 && !restificBowler && !restificBatman)
+        // The title is centred only when there is no rest, injury or squad item. The morale row
+        // does not change the alignment.
+        if (restPacksNeeded <= 0 && injuredInLineup <= 0 && !bowlersNotSet && !battersNotSet)
         {
             preparationTitleText.alignment = TextAlignmentOptions.Center;
         }
@@ -440,17 +440,17 @@ public class HomeMatchPreviewContent : MonoBehaviour
         }
 
         int numOfElementsInBothWidgets = 0;
-        if (restBowlerAmount > 0) numOfElementsInBothWidgets++;
-        if (restBatmanAmount > 0) numOfElementsInBothWidgets++;
-        if (restificBowler || restificBatman) numOfElementsInBothWidgets++;
+        if (restPacksNeeded > 0) numOfElementsInBothWidgets++;
+        if (injuredInLineup > 0) numOfElementsInBothWidgets++;
+        if (bowlersNotSet || battersNotSet) numOfElementsInBothWidgets++;
         // Morale is counted last, so its row shows only when the other three rows leave room. With
-        // rest, batting rest and squad all present the count reaches 4 and morale stays hidden.
+        // rest, injury and squad all present the count reaches 4 and morale stays hidden.
         // With any two of them present it reaches 3 and morale shows.
-        if (moraleAmount > 0) numOfElementsInBothWidgets++;
+        if (moralePacksNeeded > 0) numOfElementsInBothWidgets++;
 
         // Morale is the only row limited by the space check. The other groups are shown whenever
         // their own amount is above zero.
-        SetMoraleGroup(moraleAmount > 0 && numOfElementsInBothWidgets <= 3, moraleAmount);
+        SetMoraleGroup(moralePacksNeeded > 0 && numOfElementsInBothWidgets <= 3, moralePacksNeeded);
 
         SetPreparationLevel(Mathf.RoundToInt(preparationPercent));
     }
@@ -617,7 +617,7 @@ public class HomeMatchPreviewContent : MonoBehaviour
         {
             MatchResult result = history[historyIndex--];
             int groupIndex = formGroup.childCount - i - 1;
-            Transform transform = formGroup.GetChild(groupIndex);
+            Transform slot = formGroup.GetChild(groupIndex);
             // A MatchResult not listed in this switch leaves the slot with whatever text and
             // colour it had before.
             switch (result)
@@ -625,16 +625,16 @@ public class HomeMatchPreviewContent : MonoBehaviour
                 case MatchResult.WinNormal:
                 case MatchResult.WinTie:
                 case MatchResult.WinBye:
-                    transform.GetComponentInChildren<TextMeshProUGUI>().text = historyText[0];
-                    transform.GetComponent<Image>().color = historyColor[0];
+                    slot.GetComponentInChildren<TextMeshProUGUI>().text = historyText[0];
+                    slot.GetComponent<Image>().color = historyColor[0];
                     break;
                 case MatchResult.Draw:
-                    transform.GetComponentInChildren<TextMeshProUGUI>().text = historyText[1];
-                    transform.GetComponent<Image>().color = historyColor[1];
+                    slot.GetComponentInChildren<TextMeshProUGUI>().text = historyText[1];
+                    slot.GetComponent<Image>().color = historyColor[1];
                     break;
                 case MatchResult.Lose:
-                    transform.GetComponentInChildren<TextMeshProUGUI>().text = historyText[2];
-                    transform.GetComponent<Image>().color = historyColor[2];
+                    slot.GetComponentInChildren<TextMeshProUGUI>().text = historyText[2];
+                    slot.GetComponent<Image>().color = historyColor[2];
                     break;
             }
         }
@@ -644,9 +644,9 @@ public class HomeMatchPreviewContent : MonoBehaviour
         for (int i = numberOfHistory; i < formGroup.childCount; i++)
         {
             int groupIndex = formGroup.childCount - i - 1;
-            Transform transform = formGroup.GetChild(groupIndex);
-            transform.GetComponent<Image>().color = historyColor[3];
-            transform.GetComponentInChildren<TextMeshProUGUI>().text = historyText[3];
+            Transform slot = formGroup.GetChild(groupIndex);
+            slot.GetComponent<Image>().color = historyColor[3];
+            slot.GetComponentInChildren<TextMeshProUGUI>().text = historyText[3];
         }
     }
 
