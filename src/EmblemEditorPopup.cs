@@ -259,9 +259,8 @@ public class EmblemEditorPopup : BasePopup
     /// </summary>
     public void PopulateEmblemItemList()
     {
-        // Despite the name, this is true while the free crest is still unclaimed; all part prices
-        // then display as 0.
-        bool claimedFreeEmblem = !Singleton<UserManager>.Instance.ClubData.ClaimedCustomEmblem;
+        // True while the free crest is still unclaimed; all part prices then display as 0.
+        bool hasUnclaimedCustomEmblem = !Singleton<UserManager>.Instance.ClubData.ClaimedCustomEmblem;
 
 
         int nodeCount = 0;
@@ -285,7 +284,7 @@ public class EmblemEditorPopup : BasePopup
             // firing SetShape, which would call refreshData and recurse back into this method.
             typeNodes[nodeCount].NodeToggle.onValueChanged.RemoveAllListeners();
             typeNodes[nodeCount].NodeToggle.isOn = shape.ID == previewEmblemData.Shape;
-            typeNodes[nodeCount].SetNodeData(shapePreviewData, claimedFreeEmblem ? 0 : shape.TokenPrice);
+            typeNodes[nodeCount].SetNodeData(shapePreviewData, hasUnclaimedCustomEmblem ? 0 : shape.TokenPrice);
             typeNodes[nodeCount].NodeToggle.onValueChanged.AddListener((bool isOn) =>
             {
                 if (isOn)
@@ -313,7 +312,7 @@ public class EmblemEditorPopup : BasePopup
 
             patternNodes[nodeCount].NodeToggle.onValueChanged.RemoveAllListeners();
             patternNodes[nodeCount].NodeToggle.isOn = pattern.ID == previewEmblemData.Pattern;
-            patternNodes[nodeCount].SetNodeData(patternPreviewData, claimedFreeEmblem ? 0 : pattern.TokenPrice);
+            patternNodes[nodeCount].SetNodeData(patternPreviewData, hasUnclaimedCustomEmblem ? 0 : pattern.TokenPrice);
             patternNodes[nodeCount].NodeToggle.onValueChanged.AddListener((bool isOn) =>
             {
                 if (isOn)
@@ -341,7 +340,7 @@ public class EmblemEditorPopup : BasePopup
 
             symbolNodes[nodeCount].NodeToggle.onValueChanged.RemoveAllListeners();
             symbolNodes[nodeCount].NodeToggle.isOn = symbol.ID == previewEmblemData.Symbol;
-            symbolNodes[nodeCount].SetNodeData(symbolPreviewData, claimedFreeEmblem ? 0 : symbol.TokenPrice);
+            symbolNodes[nodeCount].SetNodeData(symbolPreviewData, hasUnclaimedCustomEmblem ? 0 : symbol.TokenPrice);
             symbolNodes[nodeCount].NodeToggle.onValueChanged.AddListener((bool isOn) =>
             {
                 if (isOn)
@@ -369,7 +368,7 @@ public class EmblemEditorPopup : BasePopup
                 
             symbolColourNodes[nodeCount].NodeToggle.onValueChanged.RemoveAllListeners();
             symbolColourNodes[nodeCount].NodeToggle.isOn = symbolColor.ID == previewEmblemData.SymbolColour;
-            symbolColourNodes[nodeCount].SetNodeData(symbolColorPreviewData, claimedFreeEmblem ? 0 : symbolColor.TokenPrice);
+            symbolColourNodes[nodeCount].SetNodeData(symbolColorPreviewData, hasUnclaimedCustomEmblem ? 0 : symbolColor.TokenPrice);
             symbolColourNodes[nodeCount].NodeToggle.onValueChanged.AddListener((bool isOn) =>
             {
                 if (isOn)

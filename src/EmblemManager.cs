@@ -110,10 +110,10 @@ public class EmblemManager : MonoBehaviour {
         // NonSymbolId.
         emblemImage["symbol"] = null;
         if (emblemData.Symbol != NonSymbolId) {
-            var tempSymbol = Symbol.FirstOrDefault(s => s.SymbolId == emblemData.Symbol);
+            var symbolEntry = Symbol.FirstOrDefault(s => s.SymbolId == emblemData.Symbol);
             // An unknown symbol or colour id gives null here and the next dereference throws.
-            var tempSymbolColor = tempSymbol.SymbolColor.FirstOrDefault(s => s.PartId == emblemData.SymbolColour);
-            emblemImage["symbol"] = tempSymbolColor.SymbolSprite;
+            var symbolVariant = symbolEntry.SymbolColor.FirstOrDefault(s => s.PartId == emblemData.SymbolColour);
+            emblemImage["symbol"] = symbolVariant.SymbolSprite;
         }
 
         emblemImage.Add("highlight", shapeData.Shape.ShapeHighlight);

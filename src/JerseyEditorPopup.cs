@@ -245,61 +245,61 @@ public class JerseyEditorPopup : BasePopup
 
             if (nodeCheck >= count)
             {
-                ColorToggleNode primaryNode = AddNewColor(PrimaryColourGroup);
-                primaryNode.NodeToggle.group = PrimaryColourContentToggleGroup;
-                ColorToggleNode secondaryNode = AddNewColor(SecondaryColourGroup);
-                secondaryNode.NodeToggle.group = SecondaryColourContentToggleGroup;
+                ColorToggleNode newPrimaryNode = AddNewColor(PrimaryColourGroup);
+                newPrimaryNode.NodeToggle.group = PrimaryColourContentToggleGroup;
+                ColorToggleNode newSecondaryNode = AddNewColor(SecondaryColourGroup);
+                newSecondaryNode.NodeToggle.group = SecondaryColourContentToggleGroup;
 
-                primaryColourNodes.Add(primaryNode);
-                secondaryColourNodes.Add(secondaryNode);
+                primaryColourNodes.Add(newPrimaryNode);
+                secondaryColourNodes.Add(newSecondaryNode);
             }
 
-            ColorToggleNode toggleNode = primaryColourNodes[nodeCheck];
-            ColorToggleNode colorNode = secondaryColourNodes[nodeCheck];
-            toggleNode.SetNodeColor(color);
-            colorNode.SetNodeColor(color);
+            ColorToggleNode primaryNode = primaryColourNodes[nodeCheck];
+            ColorToggleNode secondaryNode = secondaryColourNodes[nodeCheck];
+            primaryNode.SetNodeColor(color);
+            secondaryNode.SetNodeColor(color);
 
-            toggleNode.NodeToggle.onValueChanged.RemoveAllListeners();
-            colorNode.NodeToggle.onValueChanged.RemoveAllListeners();
+            primaryNode.NodeToggle.onValueChanged.RemoveAllListeners();
+            secondaryNode.NodeToggle.onValueChanged.RemoveAllListeners();
 
             // A colour chosen on one side is disabled on the other, so primary and secondary can
             // never be the same node.
             if (colorCode == previewJerseyData.PrimaryColor)
             {
-                toggleNode.NodeToggle.isOn = true;
-                colorNode.DisableColor();
+                primaryNode.NodeToggle.isOn = true;
+                secondaryNode.DisableColor();
             }
             else if (colorCode == previewJerseyData.SecondaryColor)
             {
-                toggleNode.DisableColor();
-                colorNode.NodeToggle.isOn = true;
+                primaryNode.DisableColor();
+                secondaryNode.NodeToggle.isOn = true;
             }
 
 
             // Turning one side off re-enables the same colour on the opposite side.
-            toggleNode.NodeToggle.onValueChanged.AddListener(delegate (bool isOn)
+            primaryNode.NodeToggle.onValueChanged.AddListener(delegate (bool isOn)
             {
                 if (isOn == true)
                 {
                     SetPrimaryColor(colorCode);
-                    colorNode.DisableColor();
+                    secondaryNode.DisableColor();
                 }
                 else 
                 {
-                     colorNode.EnableColor();
+                     secondaryNode.EnableColor();
                 }
             });
 
-            colorNode.NodeToggle.onValueChanged.AddListener(delegate (bool isOn)
+            secondaryNode.NodeToggle.onValueChanged.AddListener(delegate (bool isOn)
             {
                 if (isOn == true)
                 {
                     SetSecondaryColor(colorCode);
-                    toggleNode.DisableColor();
+                    primaryNode.DisableColor();
                 }
                 else 
                 {
-                    toggleNode.EnableColor();
+                    primaryNode.EnableColor();
                 }
             });
             nodeCheck++;

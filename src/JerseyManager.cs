@@ -314,13 +314,13 @@ public class JerseyManager : MonoBehaviour
         // cleared afterwards.
         RenderTexture.active = rt;
 
-        Texture2D Image = new Texture2D(resolutionTextureWidth, resolutionTextureWidth, TextureFormat.RGBA32, false);
-        Image.ReadPixels(new Rect(0, 0, resolutionTextureWidth, resolutionTextureWidth), 0, 0);
+        Texture2D capturedTexture = new Texture2D(resolutionTextureWidth, resolutionTextureWidth, TextureFormat.RGBA32, false);
+        capturedTexture.ReadPixels(new Rect(0, 0, resolutionTextureWidth, resolutionTextureWidth), 0, 0);
 
         RenderTexture.active = null;
         jerseyCaptureCamera.targetTexture = null;
 
-        byte[] bytes = Image.EncodeToPNG();
+        byte[] bytes = capturedTexture.EncodeToPNG();
         SaveHelper.TryCheckOrCreateFolder(CacheLocation());
         System.IO.File.WriteAllBytes(CacheLocation() + textureName, bytes);
     }
