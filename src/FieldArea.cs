@@ -154,33 +154,33 @@ public class FieldArea : MonoBehaviour
             this.innerFieldList.Sort(sorting);
             this.outerFieldList.Sort(sorting);
 
-            foreach (var id in innerFieldList)
+            foreach (var fieldPos in innerFieldList)
             {
-                DataManager.PositionData posData = id.Position;
+                DataManager.PositionData posData = fieldPos.Position;
                 // Dictionary.Add throws if two slots resolve to the same position name, including
                 // across the three lists.
-                this.positionMapping.Add(posData.Name, id);
-                Text text = id.GetComponentInChildren<Text>();
+                this.positionMapping.Add(posData.Name, fieldPos);
+                Text text = fieldPos.GetComponentInChildren<Text>();
                 if (text != null)
                 {
                     text.text = posData.PositionKey;
                 }
             }
-            foreach (var id in outerFieldList)
+            foreach (var fieldPos in outerFieldList)
             {
-                DataManager.PositionData posData = id.Position;
-                this.positionMapping.Add(posData.Name, id);
-                Text text = id.GetComponentInChildren<Text>();
+                DataManager.PositionData posData = fieldPos.Position;
+                this.positionMapping.Add(posData.Name, fieldPos);
+                Text text = fieldPos.GetComponentInChildren<Text>();
                 if (text != null)
                 {
                     text.text = posData.PositionKey;
                 }
             }
-            foreach (var id in specialPositionList)
+            foreach (var fieldPos in specialPositionList)
             {
-                DataManager.PositionData posData = id.Position;
-                this.positionMapping.Add(posData.Name, id);
-                Text text = id.GetComponentInChildren<Text>();
+                DataManager.PositionData posData = fieldPos.Position;
+                this.positionMapping.Add(posData.Name, fieldPos);
+                Text text = fieldPos.GetComponentInChildren<Text>();
                 if (text != null)
                 {
                     // Special slots show only the first two characters of the key; a key shorter

@@ -58,11 +58,11 @@ public class FinanceSponsorContent : MonoBehaviour
         cardToggleGroup.SetAllTogglesOff();
     }
 
-    private void OnSigned(FinanceContentNode signedOption)
+    private void OnSigned(FinanceContentNode signedCard)
     {
         LoaderPopup.Show();
 
-        SponsorContentNode signedNode = (SponsorContentNode)signedOption;
+        SponsorContentNode signedNode = (SponsorContentNode)signedCard;
 
         // The callback has no success flag, so the nodes are always updated as signed once it
         // runs.
@@ -81,7 +81,7 @@ public class FinanceSponsorContent : MonoBehaviour
 
             // Flying coin value is daily money times lead days for the option; the coin count is
             // 12 divided by the option's integer value, so an option whose value is 0 would throw.
-            UIManager.inst.SetFlyObject(UIManager.IconType.Money, signedOption.GetComponent<RectTransform>(),
+            UIManager.inst.SetFlyObject(UIManager.IconType.Money, signedCard.GetComponent<RectTransform>(),
                 (int)Singleton<DataManager>.Instance.SponsorshipDetails.Money[(int)signedNode.Option] * Singleton<DataManager>.Instance.SponsorshipDetails.LeadDay[(int)signedNode.Option], 12 / (int)signedNode.Option);
 
             TopMenu.Instance.Menu.UpdateNotifications(System.TimeSpan.Zero);

@@ -47,11 +47,11 @@ public class FinanceTVRightContent : MonoBehaviour
         cardToggleGroup.SetAllTogglesOff();
     }
 
-    private void OnSigned(FinanceContentNode signedOption)
+    private void OnSigned(FinanceContentNode signedCard)
     {
         LoaderPopup.Show();
 
-        TVRightContentNode signedNode = (TVRightContentNode)signedOption;
+        TVRightContentNode signedNode = (TVRightContentNode)signedCard;
 
         // A refused register leaves the nodes as they were.
         TVRightsHelper.Register(signedNode.Option, (bool success) =>
@@ -71,22 +71,22 @@ public class FinanceTVRightContent : MonoBehaviour
             {
                 case TVRightOption.Dedication:
                     requiredToken = Singleton<DataManager>.Instance.TVRightsSettings.Dedication[defaultToken];
-                    UIManager.inst.SetFlyObject(UIManager.IconType.Token, signedOption.GetComponent<RectTransform>(), requiredToken, UIManager.inst.GetProperFlyingObjectAmount(requiredToken));
+                    UIManager.inst.SetFlyObject(UIManager.IconType.Token, signedCard.GetComponent<RectTransform>(), requiredToken, UIManager.inst.GetProperFlyingObjectAmount(requiredToken));
                     break;
 
                 case TVRightOption.Quick:
                     requiredToken = Singleton<DataManager>.Instance.TVRightsSettings.Quick[defaultToken];
-                    UIManager.inst.SetFlyObject(UIManager.IconType.Token, signedOption.GetComponent<RectTransform>(), requiredToken, UIManager.inst.GetProperFlyingObjectAmount(requiredToken));
+                    UIManager.inst.SetFlyObject(UIManager.IconType.Token, signedCard.GetComponent<RectTransform>(), requiredToken, UIManager.inst.GetProperFlyingObjectAmount(requiredToken));
                     break;
 
                 case TVRightOption.Stability:
                     requiredToken = Singleton<DataManager>.Instance.TVRightsSettings.Stability[defaultToken];
-                    UIManager.inst.SetFlyObject(UIManager.IconType.Token, signedOption.GetComponent<RectTransform>(), requiredToken, UIManager.inst.GetProperFlyingObjectAmount(requiredToken));
+                    UIManager.inst.SetFlyObject(UIManager.IconType.Token, signedCard.GetComponent<RectTransform>(), requiredToken, UIManager.inst.GetProperFlyingObjectAmount(requiredToken));
                     break;
 
                 case TVRightOption.Gamble:
                     requiredToken = Singleton<DataManager>.Instance.TVRightsSettings.Gamble[defaultToken];
-                    UIManager.inst.SetFlyObject(UIManager.IconType.Token, signedOption.GetComponent<RectTransform>(), requiredToken, UIManager.inst.GetProperFlyingObjectAmount(requiredToken));
+                    UIManager.inst.SetFlyObject(UIManager.IconType.Token, signedCard.GetComponent<RectTransform>(), requiredToken, UIManager.inst.GetProperFlyingObjectAmount(requiredToken));
                     break;
 
                 // No token animation for other options, so the top menu is told to finish updating
@@ -100,7 +100,7 @@ public class FinanceTVRightContent : MonoBehaviour
         });
     }
 
-    public void OnUnsigned(FinanceContentNode signedOption)
+    public void OnUnsigned(FinanceContentNode card)
     {
         // Checks the token cost before calling the backend; with too few tokens only a popup is
         // shown and nothing is sent.

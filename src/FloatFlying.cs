@@ -57,7 +57,7 @@ public class FloatFlying : MonoBehaviour
         return r;
     }
 
-    System.Collections.IEnumerator Move(Vector3 pos1, Vector3 pos2, float time, float amount)
+    System.Collections.IEnumerator Move(Vector3 fromPos, Vector3 toPos, float time, float amount)
     {
         isPlay = true;
 
@@ -69,17 +69,17 @@ public class FloatFlying : MonoBehaviour
         randomOffset.x = Random.Range(minOffset.x, maxoffset.x);
         randomOffset.y = Random.Range(minOffset.y, maxoffset.y);
 
-        Vector2 spawnPosV2 = new Vector2(pos1.x, pos1.y);
+        Vector2 spawnPosV2 = new Vector2(fromPos.x, fromPos.y);
         // The end point sits 0.5 to the left of the target's position, so icons land slightly left
         // of its pivot.
-        Vector3 pos2Target = pos2 + new Vector3(-0.5f, 0, 0);
+        Vector3 pos2Target = toPos + new Vector3(-0.5f, 0, 0);
 
         for (int i = 0; i < amount; i++)
         {
             // Each icon starts at a random point inside the radius around the source. That is why
             // spawning one icon gives no scatter.
             Vector2 spawnPos = spawnPosV2 + Random.insideUnitCircle * radius;
-            startPositions.Add(new Vector3(spawnPos.x, spawnPos.y, pos1.z));
+            startPositions.Add(new Vector3(spawnPos.x, spawnPos.y, fromPos.z));
 
             var flyingObject = Instantiate(flyingPrefab, TopMenu.Instance.transform);
             UIManager.inst.SetImageIcon(iconType,flyingObject);
