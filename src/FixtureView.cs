@@ -174,10 +174,10 @@ public class FixtureView : MonoBehaviour
 
         // Row offsets below the content top are negative in local space, so Abs gives the distance
         // from the top.
-        float normalizedContentPos = Mathf.Abs(Container.InverseTransformPoint(targetItem.transform.position).y);
-        normalizedContentPos += targetItem.GetComponent<RectTransform>().rect.size.y * 0.5f;
+        float rowCentreFromTop = Mathf.Abs(Container.InverseTransformPoint(targetItem.transform.position).y);
+        rowCentreFromTop += targetItem.GetComponent<RectTransform>().rect.size.y * 0.5f;
 
-        float n = 1f - Mathf.Clamp01(normalizedContentPos / (contentSizeY - viewportHalfHeight));
+        float n = 1f - Mathf.Clamp01(rowCentreFromTop / (contentSizeY - viewportHalfHeight));
         float checkpointOffset = viewportHalfHeight / contentSizeY;
         // Scales n up by the viewport-to-content ratio, which pulls the target toward the top.
         n += n * checkpointOffset;
@@ -405,7 +405,7 @@ public class FixtureView : MonoBehaviour
         yield return null;
         if (matchRows.Count < MatchList.Count)
         {
-            var hasInstantiatedThisFrame = 0;
+            var instantiatedThisFrame = 0;
             // Creates at most one row per frame, which spreads instantiation cost over a long
             // season.
             var maxInstantiatedPerFrame = 1;
@@ -513,11 +513,11 @@ public class FixtureView : MonoBehaviour
                 }
                 );
 
-                hasInstantiatedThisFrame++;
-                if (hasInstantiatedThisFrame == maxInstantiatedPerFrame)
+                instantiatedThisFrame++;
+                if (instantiatedThisFrame == maxInstantiatedPerFrame)
                 {
                     yield return null;
-                    hasInstantiatedThisFrame = 0;
+                    instantiatedThisFrame = 0;
                 }
             }
         }

@@ -436,13 +436,13 @@ public class LeagueMatchContent : MonoBehaviour
         // Half the viewport height. Example: viewport 800 and content 4000 give 400; a row centre
         // 2000 down gives 1 - 2000/3600 ≈ 0.444, and adding 0.444 × 400/4000 gives ≈ 0.489,
         // clamped to 0..1.
-        float scrollViewHeight = scrollView.GetComponent<RectTransform>().rect.size.y * .5f;
+        float viewportHalfHeight = scrollView.GetComponent<RectTransform>().rect.size.y * .5f;
         float contentHeight = tableGroup.rect.size.y;
 
         float y = Mathf.Abs(tableGroup.InverseTransformPoint(targetItem.transform.position).y);
         y += targetItem.GetComponent<RectTransform>().rect.size.y * .5f;
-        float normalizedPosition = 1f - Mathf.Clamp01(y / (contentHeight - scrollViewHeight));
-        float error = scrollViewHeight / contentHeight;
+        float normalizedPosition = 1f - Mathf.Clamp01(y / (contentHeight - viewportHalfHeight));
+        float error = viewportHalfHeight / contentHeight;
         normalizedPosition += normalizedPosition * error;
         normalizedPosition = Mathf.Clamp01(normalizedPosition);
         return normalizedPosition;

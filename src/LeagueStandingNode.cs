@@ -110,12 +110,12 @@ public class LeagueStandingNode : MonoBehaviour
 	{
 		int historyMatchSize = Mathf.Min(history.Count, formGroup.childCount);
 
-        int currentSibling = history.Count - 1;
+        int historyIndex = history.Count - 1;
 
 		for (var i = 0; i < historyMatchSize; i++)
 		{
             
-			var match = history[currentSibling--];
+			var match = history[historyIndex--];
             
             int currentListElement = formGroup.childCount - i - 1;
             var entry = formGroup.GetChild(currentListElement);
