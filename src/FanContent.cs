@@ -15,9 +15,9 @@ public class FanContent : MonoBehaviour
 
     private void Start()
     {
-        var text = Singleton<LocalizationManager>.Instance;
-        venueTitle.text = text.GetText(LocalizationKeys.Match.venue);
-        attendenceTitle.text = text.GetText(LocalizationKeys.Match.attendance);
+        var localization = Singleton<LocalizationManager>.Instance;
+        venueTitle.text = localization.GetText(LocalizationKeys.Match.venue);
+        attendenceTitle.text = localization.GetText(LocalizationKeys.Match.attendance);
         noticeText.text = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Match.parking_cap);
     }
 

@@ -59,26 +59,26 @@ public class HilightObject : FsmStateAction
         }
 
         GameObject go;
-        string s;
+        string lookupKind;
         if (findByTag.Value)
         {
             // The highlight is asked for before the lookup, so a missing object still reaches the
             // TutorialManager.
             TutorialManager.Instance.HilightObjectByTag(nameOrTag.Value, pointerAngle, delayShowArrow, alphaCut.Value);
             go = GameObject.FindWithTag(nameOrTag.Value);
-            s = "tag";
+            lookupKind = "tag";
         }
         else
         {
             TutorialManager.Instance.HilightObjectByName(nameOrTag.Value, pointerAngle, delayShowArrow, alphaCut.Value);
             go = GameObject.Find(nameOrTag.Value);
-            s = "name";
+            lookupKind = "name";
         }
 
         // A missing object only logs; input is not blocked around it.
         if (go == null)
         {
-            Debug.LogWarning( "HilightObject: unable to hilight object(because it is null) using " + s + ": " + nameOrTag.Value );
+            Debug.LogWarning( "HilightObject: unable to hilight object(because it is null) using " + lookupKind + ": " + nameOrTag.Value );
             return;
         }
 

@@ -94,9 +94,9 @@ public class Home : BaseContentCanvas
 
     private void DisableVersionNumber()
     {
-        var loadingScreen = GameObject.Find(LoadingSceneController.versionCanvasName);
-        if (loadingScreen == null) return;
-        loadingScreen.SetActive(false);
+        var versionCanvas = GameObject.Find(LoadingSceneController.versionCanvasName);
+        if (versionCanvas == null) return;
+        versionCanvas.SetActive(false);
     }
 
     static Home instance;

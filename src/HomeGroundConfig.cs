@@ -162,12 +162,12 @@ public class HomeGroundConfig
 	{
 		for (int i = 0; i < list.Count; i++)
 		{
-			FacilityModel facilityModel2 = list[i] as FacilityModel;
+			FacilityModel candidate = list[i] as FacilityModel;
 			// A null level matches the first entry in list order, whatever its Level, so the
 			// list's order decides which model is returned. An empty list returns false.
-			if (!level.HasValue || facilityModel2.Level == level.Value)
+			if (!level.HasValue || candidate.Level == level.Value)
 			{
-				facilityModel = facilityModel2;
+				facilityModel = candidate;
 				return true;
 			}
 		}

@@ -33,14 +33,14 @@ public class HomeGroundHelper
     // Get the max level of a faciilty
     public static int GetMaxLevel(FacilityType facilityType)
     {
-        var facilityDict = Singleton<DataManager>.Instance.GroundConfig;
+        var groundConfig = Singleton<DataManager>.Instance.GroundConfig;
         int currentLevel = 1;     // Start with level 1
 
         // Loop until the next level is the same as the level => reach max level
         while (true)
         {
             HomeGroundConfig.FacilityModel configModel =
-                facilityDict.GetFacilityConfig(facilityType, currentLevel);
+                groundConfig.GetFacilityConfig(facilityType, currentLevel);
 
             if (configModel.Level == configModel.NextLevel)
                 return currentLevel;
@@ -56,9 +56,9 @@ public class HomeGroundHelper
         var ground = Singleton<UserManager>.Instance.ClubData.Ground;
         var lv = ground[facilityType];
 
-        var dict = Singleton<DataManager>.Instance.GroundConfig;
+        var groundConfig = Singleton<DataManager>.Instance.GroundConfig;
         HomeGroundConfig.FacilityModel model =
-            dict.GetFacilityConfig(facilityType, lv);
+            groundConfig.GetFacilityConfig(facilityType, lv);
 
         return model.NextUpgradeCost;
     }
