@@ -20,12 +20,12 @@ public class NetworkSerializer : ProtoBuf.Meta.TypeModel
     {
     }
 
-    protected override object Deserialize(int num1, object obj1, ProtoBuf.ProtoReader reader1)
+    protected override object Deserialize(int key, object value, ProtoBuf.ProtoReader source)
     {
-        switch (num1)
+        switch (key)
         {
             case 0:
-                return Read((NetworkCommunicationModel)obj1, reader1);
+                return Read((NetworkCommunicationModel)value, source);
         }
         return null;
     }
@@ -49,86 +49,86 @@ public class NetworkSerializer : ProtoBuf.Meta.TypeModel
     /// Creates the model on first use and registers it with the reader. A message with no fields
     /// therefore still yields a model.
     /// </summary>
-    static NetworkCommunicationModel CreateIfNull(NetworkCommunicationModel model1, ProtoBuf.ProtoReader reader1)
+    static NetworkCommunicationModel CreateIfNull(NetworkCommunicationModel model, ProtoBuf.ProtoReader reader)
     {
-        if (model1 == null)
+        if (model == null)
         {
-            model1 = new NetworkCommunicationModel();
-            ProtoBuf.ProtoReader.NoteObject(model1, reader1);
+            model = new NetworkCommunicationModel();
+            ProtoBuf.ProtoReader.NoteObject(model, reader);
         }
-        return model1;
+        return model;
     }
 
-    static NetworkCommunicationModel Read(NetworkCommunicationModel model1, ProtoBuf.ProtoReader reader1)
+    static NetworkCommunicationModel Read(NetworkCommunicationModel model, ProtoBuf.ProtoReader reader)
     {
-        int num2;
+        int fieldNumber;
         // A field header of 0 marks the end of the message.
-        while ((num2 = reader1.ReadFieldHeader()) > 0)
+        while ((fieldNumber = reader.ReadFieldHeader()) > 0)
         {
-            switch (num2)
+            switch (fieldNumber)
             {
                 case 1: // ActionName
                     {
-                        model1 = CreateIfNull(model1, reader1);
-                        var actionName = reader1.ReadString();
+                        model = CreateIfNull(model, reader);
+                        var actionName = reader.ReadString();
                         if (actionName != null)
-                            model1.SetActionName(actionName);
+                            model.SetActionName(actionName);
                         break;
                     }
                 case 2: // Values
                     {
-                        model1 = CreateIfNull(model1, reader1);
+                        model = CreateIfNull(model, reader);
                         // Values travel as a JSON string. JObject.Parse throws if the text is not
                         // a JSON object.
-                        var jsonString = reader1.ReadString();
+                        var jsonString = reader.ReadString();
                         var jObject = JObject.Parse(jsonString);
                         if (jObject != null)
-                            model1.Values = jObject;
+                            model.Values = jObject;
                         break;
                     }
                 // Unknown fields are skipped, so messages carrying extra fields still read.
                 default:
-                    model1 = CreateIfNull(model1, reader1);
-                    reader1.SkipField();
+                    model = CreateIfNull(model, reader);
+                    reader.SkipField();
                     break;
             }
         }
-        return CreateIfNull(model1, reader1);
+        return CreateIfNull(model, reader);
     }
 
-    protected override void Serialize(int num1, object obj1, ProtoBuf.ProtoWriter writer1)
+    protected override void Serialize(int key, object value, ProtoBuf.ProtoWriter dest)
     {
-        switch (num1)
+        switch (key)
         {
             case 0:
-                Write((NetworkCommunicationModel)obj1, writer1);
+                Write((NetworkCommunicationModel)value, dest);
                 break;
         }
     }
 
-    static void Write(NetworkCommunicationModel model1, ProtoBuf.ProtoWriter writer1)
+    static void Write(NetworkCommunicationModel model, ProtoBuf.ProtoWriter writer)
     {
         // Only the exact type is written. A subclass throws, because any extra members it has
         // would not be written.
-        if (!object.ReferenceEquals(model1.GetType(), typeof(NetworkCommunicationModel)))
+        if (!object.ReferenceEquals(model.GetType(), typeof(NetworkCommunicationModel)))
         {
-            ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(NetworkCommunicationModel), model1.GetType());
+            ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(NetworkCommunicationModel), model.GetType());
         }
-        string valueActionName = model1.ActionName;
+        string valueActionName = model.ActionName;
         if (valueActionName != null)
         {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.String, writer1);
-            ProtoBuf.ProtoWriter.WriteString(valueActionName, writer1);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.String, writer);
+            ProtoBuf.ProtoWriter.WriteString(valueActionName, writer);
         }
 
         // Null fields are omitted. On read, the default constructor then leaves ActionName as
         // Unknown and Values empty.
-        if (model1.Values != null)
+        if (model.Values != null)
         {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.String, writer1);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.String, writer);
             // JToken.ToString produces indented JSON by default.
-            var valueString = model1.Values.ToString();
-            ProtoBuf.ProtoWriter.WriteString(valueString, writer1);
+            var valueString = model.Values.ToString();
+            ProtoBuf.ProtoWriter.WriteString(valueString, writer);
         }
     }
 }
