@@ -37,13 +37,13 @@ public class MatchEndedPopup : BasePopup
 		SetTabContentStatus();
 		SetSwitchContent();
 		matchEndedTitle.text = LocalizationManager.Instance.GetText(LocalizationKeys.Match.match_ended).ToUpper();
-		Text spaced;
-		spaced = overviewToggle.GetComponentInChildren<Text>();
-		spaced.text = LocalizationManager.Instance.GetText(LocalizationKeys.Menu.overview).ToUpper();
-		spaced = rewardsToggle.GetComponentInChildren<Text>();
-		spaced.text = LocalizationManager.Instance.GetText(LocalizationKeys.Match.rewards).ToUpper();
-		spaced = ratingsToggle.GetComponentInChildren<Text>();
-		spaced.text = LocalizationManager.Instance.GetText(LocalizationKeys.Match.ratings).ToUpper();
+		Text tabLabel;
+		tabLabel = overviewToggle.GetComponentInChildren<Text>();
+		tabLabel.text = LocalizationManager.Instance.GetText(LocalizationKeys.Menu.overview).ToUpper();
+		tabLabel = rewardsToggle.GetComponentInChildren<Text>();
+		tabLabel.text = LocalizationManager.Instance.GetText(LocalizationKeys.Match.rewards).ToUpper();
+		tabLabel = ratingsToggle.GetComponentInChildren<Text>();
+		tabLabel.text = LocalizationManager.Instance.GetText(LocalizationKeys.Match.ratings).ToUpper();
 	}
 
 	/// <summary>

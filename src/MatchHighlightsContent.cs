@@ -693,8 +693,8 @@ public class MatchHighlightsContent : MonoBehaviour
             {
                 // A 1 to 3 run action is shown only when it completes a milestone, meaning
                 // "{achieved}" has a non-empty value.
-                string isAchieved = liveAction.GetTextParam("{achieved}");
-                if (!string.IsNullOrEmpty(isAchieved))
+                string achievedValue = liveAction.GetTextParam("{achieved}");
+                if (!string.IsNullOrEmpty(achievedValue))
                 {
                     this.AddGetScoreHighlight(highlightProvider, liveBall, liveAction);
                 }

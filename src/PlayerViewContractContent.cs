@@ -212,12 +212,12 @@ public class PlayerViewContractContent : MonoBehaviour {
 	        	{
 					string title = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_title_sell_player);
 					string message = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_message_sell_player);
-					string yesButton = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_yes_sell_player);
-					string noButton = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_no_sell_player);
+					string yesLabel = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_yes_sell_player);
+					string noLabel = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_no_sell_player);
 					ConfirmPopup confirmPopup = UIManager.inst.SpawnPopup("ConfirmPopup") as ConfirmPopup;
 			            // The no label goes in the first argument and the yes label in the second,
 			            // matching the popup's own SetPopup order.
-			            confirmPopup.SetPopup(noButton, yesButton);
+			            confirmPopup.SetPopup(noLabel, yesLabel);
 			            // Result Ok saves the pending squad changes and Cancel discards them; both
 			            // then go on with the sale. Only Close aborts, leaving the sell-now group
 			            // open and the player unsold.

@@ -174,9 +174,9 @@ public class PlayerViewTrainerContent : MonoBehaviour
         bowlingCompareTextList[3].text = bowlCreativityPercent.FormatPercent1Point();
         bowlingCompareTextList[4].text = bowlingReactionPercent.FormatPercent1Point();
 
-        foreach (Text battingText in bowlingCompareTextList)
+        foreach (Text bowlingText in bowlingCompareTextList)
         {
-            battingText.color = isCompare ? enabledColor : disableColor;
+            bowlingText.color = isCompare ? enabledColor : disableColor;
         }
     }
     
@@ -188,9 +188,9 @@ public class PlayerViewTrainerContent : MonoBehaviour
         physicalCompareTextList[3].text = physicReactionPercent.FormatPercent1Point();
         physicalCompareTextList[4].text = communicationPercent.FormatPercent1Point();
         
-        foreach (Text battingText in physicalCompareTextList)
+        foreach (Text physicalText in physicalCompareTextList)
         {
-            battingText.color = isCompare ? enabledColor : disableColor;
+            physicalText.color = isCompare ? enabledColor : disableColor;
         }
     }
     #endregion

@@ -94,10 +94,10 @@ public class RegisterLocationPanel : MonoBehaviour
                 this.ignoreRemoveSpecialCharacters = true;
                 // For example, a typed character that the helper removes is stripped, and the
                 // rewrite triggers the second pass, which runs Validate.
-                string tempText = StringUtilHelper.RemoveSpecialCharacters(this.clubCityInputfield.text);
-                if (this.clubCityInputfield.text != tempText)
+                string cleanedText = StringUtilHelper.RemoveSpecialCharacters(this.clubCityInputfield.text);
+                if (this.clubCityInputfield.text != cleanedText)
                 {
-                    this.clubCityInputfield.text = tempText;
+                    this.clubCityInputfield.text = cleanedText;
                     return;
                 }
             }
@@ -111,10 +111,10 @@ public class RegisterLocationPanel : MonoBehaviour
             if (!this.ignoreRemoveSpecialCharacters)
             {
                 this.ignoreRemoveSpecialCharacters = true;
-                string tempText = StringUtilHelper.RemoveSpecialCharacters(this.nameInputField.text);
-                if (this.nameInputField.text != tempText)
+                string cleanedText = StringUtilHelper.RemoveSpecialCharacters(this.nameInputField.text);
+                if (this.nameInputField.text != cleanedText)
                 {
-                    this.nameInputField.text = tempText;
+                    this.nameInputField.text = cleanedText;
                     return;
                 }
             }
