@@ -399,18 +399,18 @@ public class MatchReportData : IMatchReportDataProvider
     /// Builds rating notes; bowler rules take precedence over batter rules for dual-role players,
     /// and the injury note is added for every role.
     /// </summary>
-    List<ReportComment> GetComment(Guid playerID, LiveStats.PlayerStats player, PlayerData playerData, LiveStats.TeamStats teamStats, bool isHome)
+    List<ReportComment> GetComment(Guid playerID, LiveStats.PlayerStats playerStats, PlayerData playerData, LiveStats.TeamStats teamStats, bool isHome)
     {
         List<ReportComment> comments = new List<ReportComment>();
 
         if (IsBowler(playerID, isHome))
         {
-            if (player.WicketsTaken >= 2)
+            if (playerStats.WicketsTaken >= 2)
             {
                 ReportComment c = new ReportComment
                 {
                     direction = CommentDirection.Positive,
-                    comment = string.Format(LocalizationManager.Instance.GetText(LocalizationKeys.MatchReport.steal_wickets), player.WicketsTaken),
+                    comment = string.Format(LocalizationManager.Instance.GetText(LocalizationKeys.MatchReport.steal_wickets), playerStats.WicketsTaken),
                 };
                 comments.Add(c);
             }
@@ -418,7 +418,7 @@ public class MatchReportData : IMatchReportDataProvider
             // A career rate of exactly 0 is treated as unknown and the team average is used
             // instead; a margin of 0.5 either side gives no economy note.
             float economyRate = (playerData.Stats.EconomyRate != 0) ? playerData.Stats.EconomyRate : teamStats.AvgEconomyRate;
-            if (player.Economy < economyRate - 0.5f)
+            if (playerStats.Economy < economyRate - 0.5f)
             {
                 ReportComment c = new ReportComment
                 {
@@ -428,7 +428,7 @@ public class MatchReportData : IMatchReportDataProvider
                 comments.Add(c);
             }
 
-            if (player.CatchBallMidAir > 2)
+            if (playerStats.CatchBallMidAir > 2)
             {
                 ReportComment c = new ReportComment
                 {
@@ -438,7 +438,7 @@ public class MatchReportData : IMatchReportDataProvider
                 comments.Add(c);
             }
 
-            if (player.Economy > economyRate + 0.5f)
+            if (playerStats.Economy > economyRate + 0.5f)
             {
                 ReportComment c = new ReportComment
                 {
@@ -452,7 +452,7 @@ public class MatchReportData : IMatchReportDataProvider
         {
             // A batter who faced no balls gets only the neutral note and returns early, so the
             // injury note is skipped.
-            if (player.BallBatted == 0)
+            if (playerStats.BallBatted == 0)
             {
                 ReportComment c = new ReportComment
                 {
@@ -464,7 +464,7 @@ public class MatchReportData : IMatchReportDataProvider
                 return comments;
             }
 
-            if (player.RunsScored >= 100)
+            if (playerStats.RunsScored >= 100)
             {
                 ReportComment c = new ReportComment
                 {
@@ -475,7 +475,7 @@ public class MatchReportData : IMatchReportDataProvider
             }
 
             // The survival note needs batting order 0 or 1 with no out event.
-            if (IsFirstOrSecondBatsmen(playerID, isHome) && player.OutReason.OutEvent == MatchRecordEvent.Event.UNDEFIND)
+            if (IsFirstOrSecondBatsmen(playerID, isHome) && playerStats.OutReason.OutEvent == MatchRecordEvent.Event.UNDEFIND)
             {
                 ReportComment c = new ReportComment
                 {
@@ -487,7 +487,7 @@ public class MatchReportData : IMatchReportDataProvider
 
             // Same fallback as economy; the band is 10 strike-rate points either side.
             float strikeRate = (playerData.Stats.StrikeRate != 0) ? playerData.Stats.StrikeRate : teamStats.AvgBattingStrikeRate;
-            if (player.StrikeRate > strikeRate + 10.0f)
+            if (playerStats.StrikeRate > strikeRate + 10.0f)
             {
                 ReportComment c = new ReportComment
                 {
@@ -497,7 +497,7 @@ public class MatchReportData : IMatchReportDataProvider
                 comments.Add(c);
             }
 
-            if (player.CatchBallMidAir > 2)
+            if (playerStats.CatchBallMidAir > 2)
             {
                 ReportComment c = new ReportComment
                 {
@@ -507,7 +507,7 @@ public class MatchReportData : IMatchReportDataProvider
                 comments.Add(c);
             }
 
-            if (player.StrikeRate < strikeRate - 10.0f)
+            if (playerStats.StrikeRate < strikeRate - 10.0f)
             {
                 ReportComment c = new ReportComment
                 {
@@ -518,7 +518,7 @@ public class MatchReportData : IMatchReportDataProvider
             }
         }
 
-        if (player.IsInjured)
+        if (playerStats.IsInjured)
         {
             ReportComment c = new ReportComment
             {

@@ -72,11 +72,11 @@ public class MatchRow : MonoBehaviour
         homeTeamStatus.gameObject.SetActive(false);
     }
 
-    public void SetDataMatchRow(ClubEmblemData homeBadgeID, ClubEmblemData awayBadgeID, string homeName, string awayName, CompetitiveType competitiveType)
+    public void SetDataMatchRow(ClubEmblemData homeEmblem, ClubEmblemData awayEmblem, string homeName, string awayName, CompetitiveType competitiveType)
     {      
 
-        teamBadgeHome.SetEmblemPattern(homeBadgeID);
-        teamBadgeAway.SetEmblemPattern(awayBadgeID);
+        teamBadgeHome.SetEmblemPattern(homeEmblem);
+        teamBadgeAway.SetEmblemPattern(awayEmblem);
 
         teamHomeName.text = homeName;
         teamAwayName.text = awayName;

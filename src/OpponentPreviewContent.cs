@@ -56,10 +56,10 @@ public class OpponentPreviewContent : MonoBehaviour
         economyRateText.text = economyRate.ToString();
     }
     /// <summary>
-    /// Same as the shorter overload, plus the fame badge from a tier string and world range;
+    /// Same as the shorter overload, plus the fame badge from a tier string and world ranking;
     /// clubFameText is left untouched here.
     /// </summary>
-    public void SetData(ClubEmblemData emblemData, string nationality, int managerLevel, string clubName, float NRR, float strikeRate, float economyRate, string clubTier,long worldRange)
+    public void SetData(ClubEmblemData emblemData, string nationality, int managerLevel, string clubName, float NRR, float strikeRate, float economyRate, string clubTier,long worldRanking)
     {
         string nation = Util.NationUtil.Instance.FindNation(nationality);
 
@@ -72,7 +72,7 @@ public class OpponentPreviewContent : MonoBehaviour
         strikeRateText.text = strikeRate.ToString();
         economyRateText.text = economyRate.ToString();
 
-        clubFameBadge.SetClubFameBadge(clubTier,worldRange);
+        clubFameBadge.SetClubFameBadge(clubTier,worldRanking);
 
     }
 
@@ -165,9 +165,9 @@ public class OpponentPreviewContent : MonoBehaviour
     /// The tier is derived from raw fame through DataManager, and the raw number is also shown as
     /// text.
     /// </summary>
-    public void SetClubFame(long clubFame,long worldRange)
+    public void SetClubFame(long clubFame,long worldRanking)
     {
-        clubFameBadge.SetClubFameBadge(DataManager.Instance.GetClubTier(clubFame),worldRange);
+        clubFameBadge.SetClubFameBadge(DataManager.Instance.GetClubTier(clubFame),worldRanking);
         clubFameText.text = clubFame.ToString();
     }
 }

@@ -171,24 +171,24 @@ public class OverviewPreviewContent : MonoBehaviour
         SetTeamData(emblemData, CA, managerFirstName, managerLastName, managerFacebookID, clubName, awayEmblemImage, awayPercentText, awayManagerNameText, awayManagerLastnameText, awayManagerImage, awayClubNameText, awayQuality);
     }
 
-    public void SetHomeClubFameData(string clubTier,long worldRange)
+    public void SetHomeClubFameData(string clubTier,long worldRanking)
     {
-        homeClubFameBadge.SetClubFameBadge(clubTier,worldRange);
+        homeClubFameBadge.SetClubFameBadge(clubTier,worldRanking);
     }
 
-    public void SetAwayClubFameData(string clubTier, long worldRange)
+    public void SetAwayClubFameData(string clubTier, long worldRanking)
     {
-        awayClubFameBadge.SetClubFameBadge(clubTier,worldRange);
+        awayClubFameBadge.SetClubFameBadge(clubTier,worldRanking);
     }
 
-    public void SetHomeClubFameData(long clubFame,long worldRange)
+    public void SetHomeClubFameData(long clubFame,long worldRanking)
     {
-        homeClubFameBadge.SetClubFameBadge(DataManager.Instance.GetClubTier(clubFame),worldRange);
+        homeClubFameBadge.SetClubFameBadge(DataManager.Instance.GetClubTier(clubFame),worldRanking);
     }
 
-    public void SetAwayClubFameData(long clubFame, long worldRange)
+    public void SetAwayClubFameData(long clubFame, long worldRanking)
     {
-        awayClubFameBadge.SetClubFameBadge(DataManager.Instance.GetClubTier(clubFame),worldRange);
+        awayClubFameBadge.SetClubFameBadge(DataManager.Instance.GetClubTier(clubFame),worldRanking);
     }
 
     /// <summary>
@@ -222,14 +222,14 @@ public class OverviewPreviewContent : MonoBehaviour
     /// Manager photo falls back to defaultProfileImage when there is no Facebook ID, so an earlier
     /// picture is not left in place.
     /// </summary>
-    private void SetTeamData(ClubEmblemData emblemData, float CA, string managerFirstName, string managerLastName, string managerFacebookID, string clubName, SetEmblemTemplate emblemImage, Text percent, Text firstName, Text lastName, Image managerImage, Text clubNameTxt, QualityStarGroup starGroup)
+    private void SetTeamData(ClubEmblemData emblemData, float CA, string managerFirstName, string managerLastName, string managerFacebookID, string clubName, SetEmblemTemplate emblemImage, Text percentText, Text firstNameText, Text lastNameText, Image managerImage, Text clubNameTxt, QualityStarGroup starGroup)
     {
         emblemImage.SetEmblemPattern(emblemData);
-        percent.text = QualityUtil.GetQualityPercent(CA).FormatPercent1Point();
+        percentText.text = QualityUtil.GetQualityPercent(CA).FormatPercent1Point();
         starGroup.SetQuality(CA);
 
-        LocalizeUtil.SetText(firstName, managerFirstName);
-        LocalizeUtil.SetText(lastName, managerLastName);
+        LocalizeUtil.SetText(firstNameText, managerFirstName);
+        LocalizeUtil.SetText(lastNameText, managerLastName);
         LocalizeUtil.SetText(clubNameTxt, clubName);
         if (!string.IsNullOrEmpty(managerFacebookID))
         {
@@ -244,14 +244,14 @@ public class OverviewPreviewContent : MonoBehaviour
     /// Overload for a TextMeshPro club name, which is set directly instead of going through
     /// LocalizeUtil.
     /// </summary>
-    private void SetTeamData(ClubEmblemData emblemData, float CA, string managerFirstName, string managerLastName, string managerFacebookID, string clubName, SetEmblemTemplate emblemImage, Text percent, Text firstName, Text lastName, Image managerImage, TextMeshProUGUI clubNameTxt, QualityStarGroup starGroup)
+    private void SetTeamData(ClubEmblemData emblemData, float CA, string managerFirstName, string managerLastName, string managerFacebookID, string clubName, SetEmblemTemplate emblemImage, Text percentText, Text firstNameText, Text lastNameText, Image managerImage, TextMeshProUGUI clubNameTxt, QualityStarGroup starGroup)
     {
         emblemImage.SetEmblemPattern(emblemData);
-        percent.text = QualityUtil.GetQualityPercent(CA).FormatPercent1Point();
+        percentText.text = QualityUtil.GetQualityPercent(CA).FormatPercent1Point();
         starGroup.SetQuality(CA);
 
-        LocalizeUtil.SetText(firstName, managerFirstName);
-        LocalizeUtil.SetText(lastName, managerLastName);
+        LocalizeUtil.SetText(firstNameText, managerFirstName);
+        LocalizeUtil.SetText(lastNameText, managerLastName);
         clubNameTxt.SetText(clubName);
         if (!string.IsNullOrEmpty(managerFacebookID))
         {
