@@ -109,15 +109,15 @@ public class MatchReportOverview : MonoBehaviour {
         // The team batting first can only win by runs, and the chasing team wins by wickets. That
         // means the win is by runs exactly when home batted first and home won, or home batted
         // second and lost.
-        var wonByRunsOrWickets = homeBatFirst == isHomeWon;
-        var key = wonByRunsOrWickets ? LocalizationKeys.Match.won_by_runs : LocalizationKeys.Match.won_by_wickets;
-        var value = wonByRunsOrWickets ? matchReportData.WonByRuns : matchReportData.WonByWickets;
+        var wonByRuns = homeBatFirst == isHomeWon;
+        var key = wonByRuns ? LocalizationKeys.Match.won_by_runs : LocalizationKeys.Match.won_by_wickets;
+        var value = wonByRuns ? matchReportData.WonByRuns : matchReportData.WonByWickets;
         var resultText = string.Format(
               LocalizationManager.Instance.GetText(key),
               matchReportData.WinningTeam.Club.Name,
               value
           );
-        if(!wonByRunsOrWickets) {
+        if(!wonByRuns) {
             var curTimeLine = matchReportData.WinningTeam.Club.ID == matchReportData.homeTeam.Club.ID
                 ? matchReportData.homeStats.playTime
                 : matchReportData.awayStats.playTime;

@@ -37,17 +37,17 @@ public class MatchReportScoreboard : MonoBehaviour
 
         // Whether the home team bats in inning one. Inning two uses the negation, so the report
         // assumes each team bats exactly once.
-        bool playerIsHomeTeam = matchReportData.IsHomeTeamBatting(inning: inning_one);
+        bool homeBatsFirst = matchReportData.IsHomeTeamBatting(inning: inning_one);
 
         // inning one
-        GetTeamDataAndStats(isHome: playerIsHomeTeam, matchReportData,
+        GetTeamDataAndStats(isHome: homeBatsFirst, matchReportData,
             out TeamData playerTeam_innning_one, out TeamData opponentTeam_inning_one, out LiveStats.TeamStats playerTeamStats_innning_one);
 
         PopulateEachInning(inning: inning_one, playerTeam_innning_one, opponentTeam_inning_one, playerTeamStats_innning_one);
 
         // Inning two swaps sides: the team that bowled in inning one is now passed as playerTeam,
         // with its own stats.
-        GetTeamDataAndStats(isHome: !playerIsHomeTeam, matchReportData,
+        GetTeamDataAndStats(isHome: !homeBatsFirst, matchReportData,
             out TeamData playerTeam_innning_two, out TeamData opponentTeam_inning_two, out LiveStats.TeamStats playerTeamStats_innning_two);
 
 
@@ -91,18 +91,18 @@ public class MatchReportScoreboard : MonoBehaviour
         Guid id0 = new Guid(data[0]);
         // new Guid() is Guid.Empty, so any slot left unset for an event type skips its lookup and
         // keeps its out value null.
-        Guid id1 = new Guid();
-        Guid id2 = new Guid();
+        Guid bowlerId = new Guid();
+        Guid outMakerId = new Guid();
 
         if (matchEvent == MatchRecordEvent.Event.BATSMAN_OUT_BOWL || matchEvent == MatchRecordEvent.Event.BATSMAN_OUT_STUMPED || matchEvent == MatchRecordEvent.Event.BATSMAN_OUT_LBW)
         {
-            id1 = new Guid(data[1]);
-            id2 = new Guid(data[2]);
+            bowlerId = new Guid(data[1]);
+            outMakerId = new Guid(data[2]);
         }
         else if (matchEvent == MatchRecordEvent.Event.BATSMAN_OUT_CAUGHT || matchEvent == MatchRecordEvent.Event.BATSMAN_OUT_RUN)
         {
-            id2 = new Guid(data[1]);
-            id1 = new Guid(data[2]);
+            outMakerId = new Guid(data[1]);
+            bowlerId = new Guid(data[2]);
         }
         else
         {
@@ -111,14 +111,14 @@ public class MatchReportScoreboard : MonoBehaviour
 
         // Both players are looked up in the fielding side's squad, because the bowler and the
         // fielder both come from the opponent.
-        if (id1 != Guid.Empty)
+        if (bowlerId != Guid.Empty)
         {
-            bowler = opponentTeam.Squad.GetPlayerData(id1);
+            bowler = opponentTeam.Squad.GetPlayerData(bowlerId);
         }
 
-        if (id2 != Guid.Empty)
+        if (outMakerId != Guid.Empty)
         {
-            outMaker = opponentTeam.Squad.GetPlayerData(id2);
+            outMaker = opponentTeam.Squad.GetPlayerData(outMakerId);
         }
     }
 
@@ -252,10 +252,10 @@ public class MatchReportScoreboard : MonoBehaviour
             Guid pid = batterIds[i];
             PlayerData playerData = playerTeam.Squad.GetPlayerData(pid);
 
-            // The lookup result is overwritten and not checked. If pid is missing from
+            // The lookup result is not checked. If pid is missing from
             // PlayersStats, playerStats is the type's default value, and if that type is a class,
             // the next line throws.
-            foundEmblemData = stats.PlayersStats.TryGetValue(pid, out LiveStats.PlayerStats playerStats);
+            bool foundPlayerStats = stats.PlayersStats.TryGetValue(pid, out LiveStats.PlayerStats playerStats);
 
             // Zero balls faced counts as did not bat only when no out reason is recorded; a run out
             // without facing a ball still shows its dismissal.

@@ -230,10 +230,10 @@ public class MatchVisualizer : MonoBehaviour
         {
             // Instant events fire only when their start falls in [fromTime, toTime), so each fires
             // once per replay.
-            bool before = visualizationData.StartTime < fromTime || visualizationData.StartTime >= toTime;
+            bool startsOutsideWindow = visualizationData.StartTime < fromTime || visualizationData.StartTime >= toTime;
             // Ranged events stay active while their span overlaps the window, so moves update on
             // every step.
-            bool after = visualizationData.StartTime >= toTime || visualizationData.EndTime < fromTime;
+            bool outsideWindow = visualizationData.StartTime >= toTime || visualizationData.EndTime < fromTime;
 
             Debug.Log(string.Format
             (
@@ -246,7 +246,7 @@ public class MatchVisualizer : MonoBehaviour
             switch (visualizationData.VisualEvent)
             {
                 case VisualizationEvent.PlayerEnterField:
-                    if (before) break;
+                    if (startsOutsideWindow) break;
 
                     {
                         var playerData = Singleton<MatchDataManager>.Instance.GetPlayerFromID(visualizationData.ObjectID, matchData);
@@ -255,7 +255,7 @@ public class MatchVisualizer : MonoBehaviour
                     break;
 
                 case VisualizationEvent.PlayerExitField:
-                    if (before) break;
+                    if (startsOutsideWindow) break;
 
                     {
                         var playerData = Singleton<MatchDataManager>.Instance.GetPlayerFromID(visualizationData.ObjectID, matchData);
@@ -264,7 +264,7 @@ public class MatchVisualizer : MonoBehaviour
                     break;
 
                 case VisualizationEvent.PlayerMove:
-                    if (after) break;
+                    if (outsideWindow) break;
 
                     {
                         RectTransform player = GetPlayer(visualizationData.ObjectID);
@@ -277,14 +277,14 @@ public class MatchVisualizer : MonoBehaviour
                     break;
 
                 case VisualizationEvent.BallStart:
-                    if (before) break;
+                    if (startsOutsideWindow) break;
 
                     Ball.gameObject.SetActive(true);
                     Ball.localPosition = visualizationData.ObjectLocationVector;
                     break;
 
                 case VisualizationEvent.BallEnd:
-                    if (before) break;
+                    if (startsOutsideWindow) break;
 
                     Ball.gameObject.SetActive(false);
                     Ball.localPosition = Vector3.zero;
@@ -292,7 +292,7 @@ public class MatchVisualizer : MonoBehaviour
 
                 case VisualizationEvent.BallMoveAir:
                 case VisualizationEvent.BallMoveGround:
-                    if (after) break;
+                    if (outsideWindow) break;
 
                     {
                         float ratioTime = (toTime - visualizationData.StartTime) / visualizationData.Duration;
@@ -301,27 +301,27 @@ public class MatchVisualizer : MonoBehaviour
                     break;
 
                 case VisualizationEvent.BallDropLocation:
-                    if (after) break;
+                    if (outsideWindow) break;
 
                     BallDropLocation.gameObject.SetActive(true);
                     BallDropLocation.localPosition = visualizationData.ObjectLocationVector;
                     break;
 
                 case VisualizationEvent.WicketsReset:
-                    if (before) break;
+                    if (startsOutsideWindow) break;
 
                     TopWicket.gameObject.SetActive(true);
                     BottomWicket.gameObject.SetActive(true);
                     break;
 
                 case VisualizationEvent.TopWicketDown:
-                    if (before) break;
+                    if (startsOutsideWindow) break;
 
                     TopWicket.gameObject.SetActive(false);
                     break;
 
                 case VisualizationEvent.BottomWicketDown:
-                    if (before) break;
+                    if (startsOutsideWindow) break;
 
                     BottomWicket.gameObject.SetActive(false);
                     break;

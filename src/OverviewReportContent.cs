@@ -201,10 +201,10 @@ public class OverviewReportContent : MonoBehaviour
         // state for any later callers.
         UnityEngine.Random.InitState(matchData.Time.ToString().GetHashCode());
         // Each pass removes one remark until four are left. With 5 positive and 3 negative
-        // remarks, max is 4 and the loop leaves 2 of each. When there are four or fewer, max is
+        // remarks, excess is 4 and the loop leaves 2 of each. When there are four or fewer, excess is
         // zero or negative and nothing is removed.
-        int max = output.Count + negativeComments.Count - 4;
-        for (int index = 0; index < max; index++)
+        int excess = output.Count + negativeComments.Count - 4;
+        for (int index = 0; index < excess; index++)
         {
             // This removes from whichever side is larger, with ties going to the negative side, so
             // the four kept remarks stay as balanced as the counts allow.
