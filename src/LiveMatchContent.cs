@@ -138,8 +138,8 @@ public class LiveMatchContent : MonoBehaviour {
 	/// </summary>
 	private void AssignTextFromOneToAnother(RectTransform from, RectTransform to, string componentPath)
     {
-        Text fromText = GetNameTextComponentFromBowlerOrBatterGroup(from, componentPath);
-        Text toText = GetNameTextComponentFromBowlerOrBatterGroup(to, componentPath);
+        Text fromText = GetTextComponent(from, componentPath);
+        Text toText = GetTextComponent(to, componentPath);
         
         // Keeps the target's text when the source is empty.
         if (string.IsNullOrEmpty(fromText.text))
@@ -476,7 +476,7 @@ public class LiveMatchContent : MonoBehaviour {
 		return currentBatter2 != null && (playerData.ID == currentBatter2.ID);
 	}
 
-	private Text GetNameTextComponentFromBowlerOrBatterGroup(RectTransform playerContent, string textComponentPath)
+	private Text GetTextComponent(RectTransform playerContent, string textComponentPath)
 	{
 	    Text nameObject = playerContent.Find(textComponentPath).GetComponent<Text>();
 	    return nameObject;

@@ -47,7 +47,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
     /// Counts finished update replies. The callback fires once all languages in LanguageList have
     /// answered.
     /// </summary>
-    private int check = 0;
+    private int languageRepliesReceived = 0;
     private Action callBack;
 
     #endregion
@@ -129,9 +129,9 @@ public class LocalizationManager : Singleton<LocalizationManager>
     {
         // Each reply, whether success or failure, counts toward the total. For example, with 2
         // languages the callback runs on the 2nd reply, then the counter resets to 0.
-        if (++check >= LanguageList.Count)
+        if (++languageRepliesReceived >= LanguageList.Count)
         {
-            check = 0;
+            languageRepliesReceived = 0;
             // Invoked without a null check, so CheckUpdateFromServer must always be given a
             // callback.
             callBack();

@@ -367,12 +367,12 @@ public class OverviewClubCompareContent : MonoBehaviour
         homeChampion.gameObject.SetActive(false);
         homeOther.gameObject.SetActive(true);
         homePlacementText.text = homeClub.CurrentPosition.ToString();
-        homeOrdinalText.text = setOrdinalNumberText(homeClub.CurrentPosition);
+        homeOrdinalText.text = GetOrdinalSuffix(homeClub.CurrentPosition);
 
         awayChampion.gameObject.SetActive(false);
         awayOther.gameObject.SetActive(true);
         awayPlacementText.text = awayClub.CurrentPosition.ToString();
-        awayOrdinalText.text = setOrdinalNumberText(awayClub.CurrentPosition);
+        awayOrdinalText.text = GetOrdinalSuffix(awayClub.CurrentPosition);
     }
 
     /// <summary>
@@ -426,7 +426,7 @@ public class OverviewClubCompareContent : MonoBehaviour
     /// <summary>
     /// Returns only the English suffix, which goes next to the number label.
     /// </summary>
-    private string setOrdinalNumberText(int placementNumber)
+    private string GetOrdinalSuffix(int placementNumber)
     {
         // 11, 12 and 13 take "th" even though they end in 1, 2 or 3. For example, 112 gives "th"
         // while 122 gives "nd".

@@ -42,17 +42,17 @@ public class OverviewGroundContent : MonoBehaviour
     [SerializeField] private Image hideButtonImage;
 
     private Vector3 defaultPosition;
-    private Vector3 stadiumPosTmp;
-    private Vector3 parkingLotPosTmp;
-    private Vector3 clubUtilitiesPosTmp;
-    private Vector3 healthCarePosTmp;
-    private Vector3 youthPosTmp;
-    private Vector3 theraphyPosTmp;
-    private Vector3 trainingCentrePosTmp;
-    private Vector3 administrationOfficePosTmp;
-    private Vector3 fieldPosTmp;
-    private Vector3 broadcastingPosTmp;
-    private Vector3 insideStadiamPosTmp;
+    private Vector3 stadiumHomePos;
+    private Vector3 parkingLotHomePos;
+    private Vector3 clubUtilitiesHomePos;
+    private Vector3 healthCareHomePos;
+    private Vector3 youthHomePos;
+    private Vector3 theraphyHomePos;
+    private Vector3 trainingCentreHomePos;
+    private Vector3 administrationOfficeHomePos;
+    private Vector3 fieldHomePos;
+    private Vector3 broadcastingHomePos;
+    private Vector3 insideStadiumHomePos;
 
     private Vector3 LeftOffset;
     private Vector3 newPos;
@@ -69,17 +69,17 @@ public class OverviewGroundContent : MonoBehaviour
         // leaving room for the popup.
         LeftOffset = leftPosScreen.transform.position - overViewContent.transform.position;
 
-        stadiumPosTmp = stadiumNode.transform.position;
-        parkingLotPosTmp = parkingLotNode.transform.position;
-        clubUtilitiesPosTmp = clubUtilitiesNode.transform.position;
-        healthCarePosTmp = healthCareNode.transform.position;
-        youthPosTmp = youthNode.transform.position;
-        theraphyPosTmp = theraphyNode.transform.position;
-        trainingCentrePosTmp = trainingCentre.transform.position;
-        administrationOfficePosTmp = administrationOfficeNode.transform.position;
-        fieldPosTmp = fieldNode.transform.position;
-        broadcastingPosTmp = broadcastingNode.transform.position;
-        insideStadiamPosTmp = insideStadiamDetail.transform.position;
+        stadiumHomePos = stadiumNode.transform.position;
+        parkingLotHomePos = parkingLotNode.transform.position;
+        clubUtilitiesHomePos = clubUtilitiesNode.transform.position;
+        healthCareHomePos = healthCareNode.transform.position;
+        youthHomePos = youthNode.transform.position;
+        theraphyHomePos = theraphyNode.transform.position;
+        trainingCentreHomePos = trainingCentre.transform.position;
+        administrationOfficeHomePos = administrationOfficeNode.transform.position;
+        fieldHomePos = fieldNode.transform.position;
+        broadcastingHomePos = broadcastingNode.transform.position;
+        insideStadiumHomePos = insideStadiamDetail.transform.position;
 
         // Open flags must be set before setToStarter, which shows or hides nodes by them.
         openBuilding();
@@ -320,17 +320,17 @@ public class OverviewGroundContent : MonoBehaviour
     /// </summary>
     private void AnimBuildingSelectComplete()
     {
-        stadiumNode.gameObject.transform.position = stadiumPosTmp * 2 + newPos;
-        parkingLotNode.gameObject.transform.position = parkingLotPosTmp * 2 + newPos;
-        clubUtilitiesNode.gameObject.transform.position = clubUtilitiesPosTmp * 2 + newPos;
-        healthCareNode.gameObject.transform.position = healthCarePosTmp * 2 + newPos;
-        youthNode.gameObject.transform.position = youthPosTmp * 2 + newPos;
-        theraphyNode.gameObject.transform.position = theraphyPosTmp * 2 + newPos;
-        trainingCentre.gameObject.transform.position = trainingCentrePosTmp * 2 + newPos;
-        administrationOfficeNode.gameObject.transform.position = administrationOfficePosTmp * 2 + newPos;
-        fieldNode.gameObject.transform.position = fieldPosTmp * 2 + newPos;
-        broadcastingNode.gameObject.transform.position = broadcastingPosTmp * 2 + newPos;
-        insideStadiamDetail.gameObject.transform.position = insideStadiamPosTmp * 2 + newPos;
+        stadiumNode.gameObject.transform.position = stadiumHomePos * 2 + newPos;
+        parkingLotNode.gameObject.transform.position = parkingLotHomePos * 2 + newPos;
+        clubUtilitiesNode.gameObject.transform.position = clubUtilitiesHomePos * 2 + newPos;
+        healthCareNode.gameObject.transform.position = healthCareHomePos * 2 + newPos;
+        youthNode.gameObject.transform.position = youthHomePos * 2 + newPos;
+        theraphyNode.gameObject.transform.position = theraphyHomePos * 2 + newPos;
+        trainingCentre.gameObject.transform.position = trainingCentreHomePos * 2 + newPos;
+        administrationOfficeNode.gameObject.transform.position = administrationOfficeHomePos * 2 + newPos;
+        fieldNode.gameObject.transform.position = fieldHomePos * 2 + newPos;
+        broadcastingNode.gameObject.transform.position = broadcastingHomePos * 2 + newPos;
+        insideStadiamDetail.gameObject.transform.position = insideStadiumHomePos * 2 + newPos;
 
         if (insideStadium.isOn)
         {
@@ -350,17 +350,17 @@ public class OverviewGroundContent : MonoBehaviour
     /// </summary>
     private void AnimResetToNormalComplete()
     {
-        stadiumNode.gameObject.transform.position = stadiumPosTmp;
-        parkingLotNode.gameObject.transform.position = parkingLotPosTmp;
-        clubUtilitiesNode.gameObject.transform.position = clubUtilitiesPosTmp;
-        healthCareNode.gameObject.transform.position = healthCarePosTmp;
-        youthNode.gameObject.transform.position = youthPosTmp;
-        theraphyNode.gameObject.transform.position = theraphyPosTmp;
-        trainingCentre.gameObject.transform.position = trainingCentrePosTmp;
-        administrationOfficeNode.gameObject.transform.position = administrationOfficePosTmp;
-        fieldNode.gameObject.transform.position = fieldPosTmp;
-        broadcastingNode.gameObject.transform.position = broadcastingPosTmp;
-        insideStadiamDetail.gameObject.transform.position = insideStadiamPosTmp;
+        stadiumNode.gameObject.transform.position = stadiumHomePos;
+        parkingLotNode.gameObject.transform.position = parkingLotHomePos;
+        clubUtilitiesNode.gameObject.transform.position = clubUtilitiesHomePos;
+        healthCareNode.gameObject.transform.position = healthCareHomePos;
+        youthNode.gameObject.transform.position = youthHomePos;
+        theraphyNode.gameObject.transform.position = theraphyHomePos;
+        trainingCentre.gameObject.transform.position = trainingCentreHomePos;
+        administrationOfficeNode.gameObject.transform.position = administrationOfficeHomePos;
+        fieldNode.gameObject.transform.position = fieldHomePos;
+        broadcastingNode.gameObject.transform.position = broadcastingHomePos;
+        insideStadiamDetail.gameObject.transform.position = insideStadiumHomePos;
 
         if (insideStadium.isOn)
         {

@@ -87,7 +87,7 @@ public class PlayerViewPopup : BasePopup
     private PlayerViewOverviewDefault overviewDefault;
     private PlayerViewOverviewContractContent overviewContract;
     private PlayerViewContractContent playerViewContract;
-    private PlayerViewSkillContent playerContract;
+    private PlayerViewSkillContent playerViewSkill;
     private PlayerViewStatContent playerViewStat;
     private PlayerViewOverviewOfferContent playerViewOffer;
     [SerializeField] private RectTransform contentGroup;
@@ -206,7 +206,7 @@ public class PlayerViewPopup : BasePopup
         overviewContract.playerViewPopup = this;
         playerViewContract = GetComponentInChildren<PlayerViewContractContent>(true);
         playerViewContract.playerViewPopup = this;
-        playerContract = GetComponentInChildren<PlayerViewSkillContent>(true);
+        playerViewSkill = GetComponentInChildren<PlayerViewSkillContent>(true);
         playerViewStat = GetComponentInChildren<PlayerViewStatContent>(true);
         playerViewOffer = GetComponentInChildren<PlayerViewOverviewOfferContent>(true);
 
@@ -630,9 +630,9 @@ public class PlayerViewPopup : BasePopup
         contractToggle.gameObject.SetActive(IsUserOwner());
 
         playerViewDescription.SetTooltipText(player.FirstName + " " + player.LastName, Mathf.RoundToInt(playerData.CAScore), CalculatePercentToNextStar(), Mathf.RoundToInt(playerData.CARating));
-        playerContract.SetBattingTooltipText(player.FirstName + " " + player.LastName, Mathf.RoundToInt(playerData.AttackCAScore), Mathf.RoundToInt(playerData.AttackCARating));
-        playerContract.SetFieldingTooltipText(player.FirstName + " " + player.LastName, Mathf.RoundToInt(playerData.DefenseCAScore), Mathf.RoundToInt(playerData.DefenseCARating));
-        playerContract.SetPhyMentalTooltipText(player.FirstName + " " + player.LastName, Mathf.RoundToInt(playerData.PhysicalCAScore), Mathf.RoundToInt(playerData.PhysicalCARating));
+        playerViewSkill.SetBattingTooltipText(player.FirstName + " " + player.LastName, Mathf.RoundToInt(playerData.AttackCAScore), Mathf.RoundToInt(playerData.AttackCARating));
+        playerViewSkill.SetFieldingTooltipText(player.FirstName + " " + player.LastName, Mathf.RoundToInt(playerData.DefenseCAScore), Mathf.RoundToInt(playerData.DefenseCARating));
+        playerViewSkill.SetPhyMentalTooltipText(player.FirstName + " " + player.LastName, Mathf.RoundToInt(playerData.PhysicalCAScore), Mathf.RoundToInt(playerData.PhysicalCARating));
 
         PlayerStatistics stats = this.playerData.Stats;
         playerViewStat.SetLeagueStatValue(stats.MVPs, stats.MatchesPlayed, stats.Runs, stats.Centuries, stats.WicketsDowned, stats.Form, stats.TotalRuns, stats.TotalMatchesPlayed);
