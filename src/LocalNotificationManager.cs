@@ -300,8 +300,8 @@ public class LocalNotificationManager : MonoBehaviour
 			return;
 		}
 
-		bool successfullyLoad = SaveHelper.TryLoad(fullFilePath, out object loadedObj);
-		if (successfullyLoad)
+		bool success = SaveHelper.TryLoad(fullFilePath, out object loadedObj);
+		if (success)
 		{
 			saveData = loadedObj as LocalNotificationMainSaveData;
 			// A save file that belongs to a different user ID is treated the same as a corrupt
@@ -313,7 +313,7 @@ public class LocalNotificationManager : MonoBehaviour
 		}
 
 		Debug.LogWarning("LocalNotificationManager: fail to load saveData. Save file is corrupted or the file structure has been changed or userID might be changed. The save file will be deleted.");
-		successfullyLoad = SaveHelper.TryDelete(fullFilePath);
+		success = SaveHelper.TryDelete(fullFilePath);
 		saveData = new LocalNotificationMainSaveData();
 		_CancelAllLocalNotificationsNative();
 		SaveFile();
@@ -321,7 +321,7 @@ public class LocalNotificationManager : MonoBehaviour
 
 	private void SaveFile()
 	{
-		bool successfulCheckOrCreateFolderPath = SaveHelper.TryCheckOrCreateFolder(folderPath);
+		bool success = SaveHelper.TryCheckOrCreateFolder(folderPath);
 
 		// An empty schedule is stored as no file at all. LoadFile then takes the missing-file
 		// path, which cancels everything natively.
@@ -330,12 +330,12 @@ public class LocalNotificationManager : MonoBehaviour
 			bool isFileExist = SaveHelper.IsFileExist(fullFilePath);
 			if (isFileExist)
 			{
-				successfulCheckOrCreateFolderPath = SaveHelper.TryDelete(fullFilePath);
+				success = SaveHelper.TryDelete(fullFilePath);
 			}
 			return;
 		}
 
-		successfulCheckOrCreateFolderPath = SaveHelper.TrySave(folderPath, fullFilePath, saveData);
+		success = SaveHelper.TrySave(folderPath, fullFilePath, saveData);
 	}
 
 	#region Schedule local notification.
@@ -1073,9 +1073,9 @@ public class LocalNotificationManager : MonoBehaviour
 		DateTime now = DateTime.Now;
 		// This is one second after the start of today. Adding a day gives 00:00:01 tomorrow.
 		// Example: at 23:00 the wait is 3601 seconds.
-		DateTime nextDate = new DateTime(now.Year, now.Month, now.Day, 0, 0, 1);
-		DateTime nextNextDate = nextDate.AddDays(1);
-		TimeSpan timeToWait = nextNextDate - now;
+		DateTime todayStart = new DateTime(now.Year, now.Month, now.Day, 0, 0, 1);
+		DateTime tomorrowStart = todayStart.AddDays(1);
+		TimeSpan timeToWait = tomorrowStart - now;
 		StartCoroutine(WaitUntilEndOfDayLocalTime((float)timeToWait.TotalSeconds));
 	}
 

@@ -491,11 +491,11 @@ public class MainMenu : MonoBehaviour, IEndDragHandler, IBeginDragHandler
             }
             else {
                 string groundStringEndTimeFromPlayerPref = PlayerPrefs.GetString(playerPerfGroundBuildingEndTimeKey);
-                DateTime groundEndTime = Singleton<DataManager>.Instance.ServerTime;
+                DateTime serverNow = Singleton<DataManager>.Instance.ServerTime;
                 DateTime groundDateTimeEndTimeFromPlayerPref;
                 if (DateTime.TryParse(groundStringEndTimeFromPlayerPref, out groundDateTimeEndTimeFromPlayerPref))
                 {
-                    if (groundEndTime > groundDateTimeEndTimeFromPlayerPref)
+                    if (serverNow > groundDateTimeEndTimeFromPlayerPref)
                     {
                         SetWarningNotification(groundPageName);
                         hasFinishedBuilding = true;

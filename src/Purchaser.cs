@@ -323,28 +323,28 @@ public class Purchaser : MonoBehaviour, IStoreListener
 	
 	private void LogPurchaseEventArgs(PurchaseEventArgs args)
 	{
-		var p = args.purchasedProduct;
-		var d = p.definition;
-		var m = p.metadata;
+		var product = args.purchasedProduct;
+		var definition = product.definition;
+		var metadata = product.metadata;
 		
 		var definitionStr = "[definition(ProductDefinition)]:\n{" + 
-			"\n[id(string)]: " + d.id + ",\n" +
-			"[enabled(bool)]: " + d.enabled + ",\n" +
-			"[storeSpecificId(string)]: " + d.storeSpecificId + ",\n" +
-			"[type(ProductType)]: " + d.type + "\n}\n";
+			"\n[id(string)]: " + definition.id + ",\n" +
+			"[enabled(bool)]: " + definition.enabled + ",\n" +
+			"[storeSpecificId(string)]: " + definition.storeSpecificId + ",\n" +
+			"[type(ProductType)]: " + definition.type + "\n}\n";
 		
 		var metadataStr = "[metadata(ProductMetadata)]:\n{" + 
-			"\n[isoCurrencyCode(string)]: " + m.isoCurrencyCode + ",\n" +
-			"[localizedDescription(string)]: " + m.localizedDescription+ ",\n" +
-			"[localizedPrice(decimal)]: " + m.localizedPrice + ",\n" + 
-			"[localizedPriceString(string)]: " + m.localizedPriceString + ",\n" +
-			"[localizedTitle(string)]" + m.localizedTitle + "\n}\n";
+			"\n[isoCurrencyCode(string)]: " + metadata.isoCurrencyCode + ",\n" +
+			"[localizedDescription(string)]: " + metadata.localizedDescription+ ",\n" +
+			"[localizedPrice(decimal)]: " + metadata.localizedPrice + ",\n" + 
+			"[localizedPriceString(string)]: " + metadata.localizedPriceString + ",\n" +
+			"[localizedTitle(string)]" + metadata.localizedTitle + "\n}\n";
 		
 		var contentsString = "[purchasedProduct(Product)]:\n{" 
-			+ "\n[availableToPurchase(bool)]: " + p.availableToPurchase + ",\n"
-			+ "[hasReceipt(bool)]: " + p.hasReceipt + ",\n"
-			+ "[transactionID(string)]: " + p.transactionID + ",\n"
-			+ "[receipt(string)]: " + p.receipt + ",\n"
+			+ "\n[availableToPurchase(bool)]: " + product.availableToPurchase + ",\n"
+			+ "[hasReceipt(bool)]: " + product.hasReceipt + ",\n"
+			+ "[transactionID(string)]: " + product.transactionID + ",\n"
+			+ "[receipt(string)]: " + product.receipt + ",\n"
 			+ definitionStr + ",\n"
 			+ metadataStr
 			+ "\n}";
