@@ -478,8 +478,7 @@ public class LiveMatchContent : MonoBehaviour {
 
 	private Text GetTextComponent(RectTransform playerContent, string textComponentPath)
 	{
-	    Text nameObject = playerContent.Find(textComponentPath).GetComponent<Text>();
-	    return nameObject;
+	    return playerContent.Find(textComponentPath).GetComponent<Text>();
 	}
 	
 	private void SetBatterName(RectTransform playerContent, string firstname, string lastname) {

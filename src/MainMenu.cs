@@ -214,8 +214,7 @@ public class MainMenu : MonoBehaviour, IEndDragHandler, IBeginDragHandler
             {
                 if(mainMenuButton.GetComponent<Toggle>().isOn)
                 {
-                    CupContent cupContent = (mainMenuButton.Content as CupContent);
-                    return cupContent;
+                    return mainMenuButton.Content as CupContent;
                 }
                 else
                 {
@@ -234,8 +233,7 @@ public class MainMenu : MonoBehaviour, IEndDragHandler, IBeginDragHandler
             {
                 if (mainMenuButton.GetComponent<Toggle>().isOn)
                 {
-                    Ground ground = (mainMenuButton.Content as Ground);
-                    return ground;
+                    return mainMenuButton.Content as Ground;
                 }
                 else
                 {

@@ -411,9 +411,7 @@ public class MatchHighlightsContent : MonoBehaviour
         // under inning 2.
         int highlightNodeIndex = this.CreateHighlightsNodeGetAndIndex((highlightData.inning == firstInning),
             highlightData.over, highlightData.ball);
-        ReportHighlightsNode reportNode = this.GetReportHighlightNode(highlightData.inning, highlightNodeIndex);
-
-        return reportNode;
+        return this.GetReportHighlightNode(highlightData.inning, highlightNodeIndex);
     }
 
     private ReportHighlightsNode CreateHighlightAndGetReportNode(MatchTimeLine timeline, LiveActionData liveAction)
@@ -421,9 +419,7 @@ public class MatchHighlightsContent : MonoBehaviour
         int highlightNodeIndex = this.CreateHighlightsNodeGetAndIndex((timeline.Inning == firstInning),
             timeline.Over, timeline.Ball);
 
-        ReportHighlightsNode reportNode = this.GetReportHighlightNode(timeline.Inning, highlightNodeIndex);
-
-        return reportNode;
+        return this.GetReportHighlightNode(timeline.Inning, highlightNodeIndex);
     }
 
     private ReportHighlightsNode GetReportHighlightNode(int inning, int highlightNodeIndex)

@@ -126,8 +126,7 @@ public class MatchReportData : IMatchReportDataProvider
 
     public SquadData GetPlayerSquad()
     {
-        var playerTeam = GetPlayerTeam();
-        return playerTeam.Squad;
+        return GetPlayerTeam().Squad;
     }
 
     public bool GetIsHomeTeam()

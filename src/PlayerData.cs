@@ -349,9 +349,7 @@ public class PlayerData
             return null;
         }
 
-        SpecialityData speciality = DataManager.Instance.GetSpecialityByID(SpecialityID);
-
-        return speciality;
+        return DataManager.Instance.GetSpecialityByID(SpecialityID);
     }
 
     public static bool TryFindButtonType(SortButtonType buttonType, List<SortingButton> list, out SortingButton sortingButton)
