@@ -165,9 +165,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
         else
             jsonStr = Resources.Load<TextAsset>(string.Format("Languages/{0}", langID)).text;
 
-        LocalizationData data = JsonConvert.DeserializeObject<LocalizationData>(jsonStr);
-
-        return data;
+        return JsonConvert.DeserializeObject<LocalizationData>(jsonStr);
     }
 
     private void UpdateLanguageFile(LocalizationData data)

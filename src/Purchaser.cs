@@ -106,9 +106,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
 	public bool IsValid(string sku)
 	{
-		var valid = !string.IsNullOrEmpty(sku) && SKUs.Contains(sku) && m_StoreController.products.WithID(sku) != null;
-
-		return valid;
+		return !string.IsNullOrEmpty(sku) && SKUs.Contains(sku) && m_StoreController.products.WithID(sku) != null;
 	}
 
 	public void MakePurchase(string sku, Action<bool, JObject> onComplete)

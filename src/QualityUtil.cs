@@ -73,10 +73,8 @@ public static class QualityUtil
     {
         // Inverse of GetCAPercentValue: the level offset is added back before scaling. Example:
         // level 1, 50 percent, base 300 -> 300. There is no null guard here.
-        var caValue = ((UserManager.Instance.ClubData.ClubLevel - 1) * DataManager.Instance.QualityStarPercentIncreasePerLevel + percent) *
+        return ((UserManager.Instance.ClubData.ClubLevel - 1) * DataManager.Instance.QualityStarPercentIncreasePerLevel + percent) *
                (DataManager.Instance.BaseCAValue) / 50;
-
-        return caValue;
     }
     
     public static int GetStarFromCA(float CA)

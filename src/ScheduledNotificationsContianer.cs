@@ -53,8 +53,7 @@ public class ScheduledNotificationsContianer
 
     public bool TryGetScheduledNotification(int id, out ScheduledNotification result)
     {
-        bool success = scheduledNotificationsLookup.TryGetValue(id, out result);
-        return success;
+        return scheduledNotificationsLookup.TryGetValue(id, out result);
     }
 
     /// <summary>
