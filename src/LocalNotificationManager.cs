@@ -346,8 +346,7 @@ public class LocalNotificationManager : MonoBehaviour
 		LocalizationManager locMgr = Singleton<LocalizationManager>.Instance;
 		string notificationMsg = locMgr.GetText(messageLocalizationKey);
 
-		ScheduledNotification scheduledNotification = ScheduleLocalNotification(type, delay, defaultNotificationTitle, notificationMsg, isSaveFile);
-		return scheduledNotification;
+		return ScheduleLocalNotification(type, delay, defaultNotificationTitle, notificationMsg, isSaveFile);
 	}
 
 	public ScheduledNotification ScheduleLocalNotificationWithLocalizationKeys(LocalNotificationType type, TimeSpan delay, string titleLocalizationKey, string messageLocalizationKey, bool isSaveFile = false)
@@ -359,8 +358,7 @@ public class LocalNotificationManager : MonoBehaviour
 		string notificationTitle = locMgr.GetText(titleLocalizationKey);
 		string notificationMsg = locMgr.GetText(messageLocalizationKey);
 
-		ScheduledNotification scheduledNotification = ScheduleLocalNotification(type, delay, notificationTitle, notificationMsg, isSaveFile);
-		return scheduledNotification;
+		return ScheduleLocalNotification(type, delay, notificationTitle, notificationMsg, isSaveFile);
 	}
 
 	public ScheduledNotification ScheduleLocalNotification(LocalNotificationType type, TimeSpan delay, string title, string message, bool isSaveFile = false)
@@ -425,8 +423,7 @@ public class LocalNotificationManager : MonoBehaviour
 		string title = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Notification.next_match_title);
 		string message = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Notification.next_match_message);
 
-		int id = PrivateScheduleLeagueNextMatch(delay, LocalNotificationType.LeagueNextMatch5Min, matchData.ID, title, message, isSaveFile);
-		return id;
+		return PrivateScheduleLeagueNextMatch(delay, LocalNotificationType.LeagueNextMatch5Min, matchData.ID, title, message, isSaveFile);
 	}
 
 	private int PrivateScheduleLeagueNextMatch15MinBefore(TimeSpan delay, MatchData matchData, bool isSaveFile = false)
@@ -453,8 +450,7 @@ public class LocalNotificationManager : MonoBehaviour
 
 		// The localized message is expected to hold a {0} placeholder for the opponent club name.
 		string formattedMessage = string.Format(message, opponentClubName);
-		int id = PrivateScheduleLeagueNextMatch(delay, LocalNotificationType.LeagueNextMatch15Min, matchData.ID, title, formattedMessage, isSaveFile);
-		return id;
+		return PrivateScheduleLeagueNextMatch(delay, LocalNotificationType.LeagueNextMatch15Min, matchData.ID, title, formattedMessage, isSaveFile);
 	}
 
 	private int PrivateScheduleLeagueNextMatch1HourBefore(TimeSpan delay, MatchData matchData, bool isSaveFile = false)
@@ -462,8 +458,7 @@ public class LocalNotificationManager : MonoBehaviour
 		string title = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Notification.next_match_title_1h);
 		string message = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Notification.next_match_message_1h);
 
-		int id = PrivateScheduleLeagueNextMatch(delay, LocalNotificationType.LeagueNextMatch1Hour, matchData.ID, title, message, isSaveFile);
-		return id;
+		return PrivateScheduleLeagueNextMatch(delay, LocalNotificationType.LeagueNextMatch1Hour, matchData.ID, title, message, isSaveFile);
 	}
 	#endregion 
 
@@ -714,8 +709,7 @@ public class LocalNotificationManager : MonoBehaviour
 
 	private int _CreateLocalNotificationNative(LocalNotificationType type, TimeSpan delay, string titleText, string messageText, Color color, string customInfo = null)
 	{
-		int id = _CreateLocalNotificationAndroid(type, delay, titleText, messageText, color);
-		return id;
+		return _CreateLocalNotificationAndroid(type, delay, titleText, messageText, color);
 	}
 
 	private void _GetCallbackDataFromString(string idStr, string typeStr, string fireDateStr, out int notificationId, out LocalNotificationType notificationType, out DateTime fireDate)
@@ -740,8 +734,7 @@ public class LocalNotificationManager : MonoBehaviour
 		string separator = callbackDataSeparator.ToString();
 		// fireDate is written with the current culture's default ToString, and
 		// _GetCallbackDataFromString parses it back with DateTime.Parse.
-		string sumStr = id + separator + typeStr + separator + fireDate;
-		return sumStr;
+		return id + separator + typeStr + separator + fireDate;
 	}
 	#endregion
 
@@ -780,7 +773,7 @@ public class LocalNotificationManager : MonoBehaviour
 			netificationParams.Title = titleText;
 		}
 
-		int tmpId = NotificationManager.SendCustom(netificationParams);
+		NotificationManager.SendCustom(netificationParams);
 		return id;
 	}
 
