@@ -35,28 +35,23 @@ public class NewsFeedNode : MonoBehaviour
 		emblem.SetEmblemPattern(data.ClubEmblem);
 		if (data.DailyCupReward.Tokens > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI = rewardText;
-			textMeshProUGUI.text = textMeshProUGUI.text + " <sprite=0> " + data.DailyCupReward.Tokens;
+			rewardText.text += " <sprite=0> " + data.DailyCupReward.Tokens;
 		}
 		if (data.DailyCupReward.Cash > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI2 = rewardText;
-			textMeshProUGUI2.text = textMeshProUGUI2.text + " <sprite=2> " + data.DailyCupReward.Cash;
+			rewardText.text += " <sprite=2> " + data.DailyCupReward.Cash;
 		}
 		if (data.DailyCupReward.HealthCards > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI3 = rewardText;
-			textMeshProUGUI3.text = textMeshProUGUI3.text + " <sprite=1> " + data.DailyCupReward.HealthCards;
+			rewardText.text += " <sprite=1> " + data.DailyCupReward.HealthCards;
 		}
 		if (data.DailyCupReward.MoraleCards > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI4 = rewardText;
-			textMeshProUGUI4.text = textMeshProUGUI4.text + " <sprite=3> " + data.DailyCupReward.MoraleCards;
+			rewardText.text += " <sprite=3> " + data.DailyCupReward.MoraleCards;
 		}
 		if (data.DailyCupReward.EnergyCards > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI5 = rewardText;
-			textMeshProUGUI5.text = textMeshProUGUI5.text + " <sprite=4> " + data.DailyCupReward.EnergyCards;
+			rewardText.text += " <sprite=4> " + data.DailyCupReward.EnergyCards;
 		}
 	}
 
@@ -71,28 +66,23 @@ public class NewsFeedNode : MonoBehaviour
 		rewardText.text = string.Empty;
 		if (token > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI = rewardText;
-			textMeshProUGUI.text = textMeshProUGUI.text + " <sprite=0> " + token;
+			rewardText.text += " <sprite=0> " + token;
 		}
 		if (cash > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI2 = rewardText;
-			textMeshProUGUI2.text = textMeshProUGUI2.text + " <sprite=2> " + cash;
+			rewardText.text += " <sprite=2> " + cash;
 		}
 		if (healthPack > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI3 = rewardText;
-			textMeshProUGUI3.text = textMeshProUGUI3.text + " <sprite=1> " + healthPack;
+			rewardText.text += " <sprite=1> " + healthPack;
 		}
 		if (moralePack > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI4 = rewardText;
-			textMeshProUGUI4.text = textMeshProUGUI4.text + " <sprite=3> " + moralePack;
+			rewardText.text += " <sprite=3> " + moralePack;
 		}
 		if (restPack > 0)
 		{
-			TextMeshProUGUI textMeshProUGUI5 = rewardText;
-			textMeshProUGUI5.text = textMeshProUGUI5.text + " <sprite=4> " + restPack;
+			rewardText.text += " <sprite=4> " + restPack;
 		}
 	}
 }
