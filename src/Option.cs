@@ -250,10 +250,8 @@ public class Option : BaseContentCanvas
         // player and device.
         string body = MyEscapeURL (supportEmailMessage + string.Format("\n\nuser: {0}\nversion: {1}\ndevice ID: {2}\nhardware:\n{3}", UserManager.Instance.UserData.ID, Application.version, SystemInfo.deviceUniqueIdentifier, DeviceDetails()));
 		
-		var targetEmailAddress = supportEmailAddress;
-
 		// Subject and body are escaped above; the address is inserted unescaped.
-		Application.OpenURL ("mailto:"+targetEmailAddress+"?subject=" + subject + "&body=" + body);
+		Application.OpenURL ("mailto:"+supportEmailAddress+"?subject=" + subject + "&body=" + body);
     }
 
     string MyEscapeURL (string url)

@@ -815,8 +815,7 @@ public class PlayerViewPopup : BasePopup
 
     public void UpdatePlayerData()
     {
-        PlayerData player = UserManager.Instance.SquadData.GetPlayerData(this.player.ID);
-        UpdatePlayerData(player);
+        UpdatePlayerData(UserManager.Instance.SquadData.GetPlayerData(player.ID));
     }
 
     public void UpdatePlayerData(PlayerData player)

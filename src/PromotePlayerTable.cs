@@ -378,8 +378,7 @@ public class PromotePlayerTable : MonoBehaviour
     {
         backdropPopup.gameObject.SetActive(true);
         // Realtime wait, so the message still hides when Time.timeScale is zero.
-        var newWait = new WaitForSecondsRealtime(1.5f);
-        yield return newWait;
+        yield return new WaitForSecondsRealtime(1.5f);
 
         backdropPopup.gameObject.SetActive(false);
     }

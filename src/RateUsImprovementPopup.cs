@@ -97,9 +97,6 @@ class RateUsImprovementPopup : BasePopup
     /// </summary>
     private void OnToggleValueChanged(bool selected)
     {
-        // Get the selected toggle's name
-        var selectedToggleName = GetSelectedChoice();
-        
         // Enable send button if there is choice selected or comment
         SetEnabledSendButton(!string.IsNullOrEmpty(commentText.text) || GetSelectedChoice() != null);
     }
@@ -146,8 +143,7 @@ class RateUsImprovementPopup : BasePopup
     private void SetMaxCharacterText(int len)
     {
         // Displays the current length against 500; for example 42 characters give "(max 42/500)".
-        var maxText = $"(max {len}/500)";
-        this.maxText.text = maxText;
+        maxText.text = $"(max {len}/500)";
     }
 
     /// <summary>
