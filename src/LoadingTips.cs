@@ -112,7 +112,7 @@ public class LoadingTips : MonoBehaviour
 	    }
 
 		// Create a new tip.
-	    RectTransform newTip = Instantiate(GetNextTip(), tipsParent, false) as RectTransform;
+	    RectTransform newTip = Instantiate(GetNextTip(), tipsParent, false);
 
         if (newTip.GetComponentInChildren<Animator>() != null) {
             newTip.GetComponentInChildren<Animator>().SetTrigger("show");

@@ -902,7 +902,7 @@ public class PlayerData
                 if (TutorialManager.Instance.ShowTutorialTransferList)
                 {
                     var newTutorialPlayerID = data[NetworkKeys.buyPlayerTutorialID].ToString();
-                    PlayerPrefs.SetString(NetworkKeys.buyPlayerTutorialID, newTutorialPlayerID.ToString());
+                    PlayerPrefs.SetString(NetworkKeys.buyPlayerTutorialID, newTutorialPlayerID);
                     OnComplete(true);
                     TutorialManager.Instance.BroadcastFSMEvent("player_signed");
                     TopMenu.Instance.Menu.UpdateNotifications();
