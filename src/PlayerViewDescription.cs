@@ -690,7 +690,7 @@ public class PlayerViewDescription : MonoBehaviour
     }
 
     /*
-      For new UIDesign (O3-369) --------------------------------
+      For new UIDesign --------------------------------
     */
     public void SetPlayerRole(string role)
     {
@@ -769,7 +769,7 @@ public class PlayerViewDescription : MonoBehaviour
     }
 
     /*
-      For new UIDesign (O3-369) --------------------------------
+      For new UIDesign --------------------------------
     */
     public void SetPlayerSpecialAbility(SPEC abilityName)
     {
@@ -825,7 +825,7 @@ public class PlayerViewDescription : MonoBehaviour
     }
 
     /*
-      For new UIDesign (O3-369) --------------------------------
+      For new UIDesign --------------------------------
     */
     public void SetSpecialtyProgressBar(SPEC spec, int progress, int fullProgress, string name = "", bool isShowPause = true)
     {
