@@ -20,7 +20,7 @@ public class SellPopup : BasePopup
 
     void Start()
     {
-        confirmButton.onClick.AddListener(updateCurrent);
+        confirmButton.onClick.AddListener(OnConfirm);
         cancelButton.onClick.AddListener(Deactivate);
     }
 
@@ -36,7 +36,7 @@ public class SellPopup : BasePopup
     /// <summary>
     /// The callback runs before the popup closes.
     /// </summary>
-    void updateCurrent()
+    void OnConfirm()
     {
         if (callback != null)
             callback();

@@ -16,14 +16,14 @@ public class SetSequence : FsmStateAction {
     }
 
     public override void OnEnter() {
-        GameObject testObject;
+        GameObject target;
         if (findByTag.Value) {
-            testObject = GameObject.FindWithTag(nameOrTag.Value);
+            target = GameObject.FindWithTag(nameOrTag.Value);
         } else {
-            testObject = GameObject.Find(nameOrTag.Value);
+            target = GameObject.Find(nameOrTag.Value);
         }
         // Throws if no object matches the name or tag.
-        testObject.transform.SetSiblingIndex(index.Value);
+        target.transform.SetSiblingIndex(index.Value);
         Finish();
     }
 }

@@ -157,13 +157,13 @@ public class TrainingPhysioCenterNode : MonoBehaviour
 	{
 		// Projected condition after the packs, capped at 100. For example, 70 + 10 × 2 = 90. Plus
 		// is disabled once the projection reaches 100.
-		int num = Player.ConditionInt + Singleton<TrainingManager>.Instance.ConditionIncreasePerRestPack * restAmount;
-		num = Mathf.Clamp(num, 0, 100);
-		SetConditionBar(num);
+		int projectedCondition = Player.ConditionInt + Singleton<TrainingManager>.Instance.ConditionIncreasePerRestPack * restAmount;
+		projectedCondition = Mathf.Clamp(projectedCondition, 0, 100);
+		SetConditionBar(projectedCondition);
 		restAmountText.text = restAmount.ToString();
 		restAmountText.enabled = restAmount > 0;
 		restTextGroup.gameObject.SetActive(restAmount > 0);
-		plusButton.interactable = num < 100;
+		plusButton.interactable = projectedCondition < 100;
 		minusButton.interactable = restAmount > 0;
 	}
 
@@ -182,15 +182,15 @@ public class TrainingPhysioCenterNode : MonoBehaviour
 
 	private void SetupOnSelectPlayer()
 	{
-		Button component = GetComponent<Button>();
+		Button button = GetComponent<Button>();
 		// Listeners are cleared first, so repeated SetPlayerData calls do not stack popup
 		// handlers.
-		component.onClick.RemoveAllListeners();
-		component.onClick.AddListener(delegate
+		button.onClick.RemoveAllListeners();
+		button.onClick.AddListener(delegate
 		{
-			PlayerViewPopup component2 = UIManager.inst.SpawnPopup("PlayerViewPopup").GetComponent<PlayerViewPopup>();
-			component2.LoadPlayerData(Player, Singleton<UserManager>.Instance.ClubData.ID, false, false, false, true, null);
-			component2.SetOnClosedCallback(delegate
+			PlayerViewPopup playerViewPopup = UIManager.inst.SpawnPopup("PlayerViewPopup").GetComponent<PlayerViewPopup>();
+			playerViewPopup.LoadPlayerData(Player, Singleton<UserManager>.Instance.ClubData.ID, false, false, false, true, null);
+			playerViewPopup.SetOnClosedCallback(delegate
 			{
 				TrainingPhysioCenterContent.Instance.OnPlayerOverviewClosed(Player);
 			});

@@ -96,13 +96,13 @@ public class TrainingReportNode : MonoBehaviour
 
 	private void SetupOnSelectPlayer()
 	{
-		Button component = GetComponent<Button>();
-		component.onClick.RemoveAllListeners();
-		component.onClick.AddListener(delegate
+		Button button = GetComponent<Button>();
+		button.onClick.RemoveAllListeners();
+		button.onClick.AddListener(delegate
 		{
-			PlayerViewPopup component2 = UIManager.inst.SpawnPopup("PlayerViewPopup").GetComponent<PlayerViewPopup>();
-			component2.LoadPlayerData(Player, Singleton<UserManager>.Instance.ClubData.ID, false, false, false, true, null);
-			component2.SetOnClosedCallback(delegate
+			PlayerViewPopup playerViewPopup = UIManager.inst.SpawnPopup("PlayerViewPopup").GetComponent<PlayerViewPopup>();
+			playerViewPopup.LoadPlayerData(Player, Singleton<UserManager>.Instance.ClubData.ID, false, false, false, true, null);
+			playerViewPopup.SetOnClosedCallback(delegate
 			{
 				// The caller may be null, in which case closing the popup notifies nobody.
 				if (caller != null)
