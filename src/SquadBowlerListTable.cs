@@ -70,16 +70,16 @@ public class SquadBowlerListTable : MonoBehaviour
 
 	private void Reset()
 	{
-		int value = 0;
+		int i = 0;
 		while (true)
 		{
-			if (value >= players.Length)
+			if (i >= players.Length)
 			{
 				return;
 			}
 			// Every slot is hidden first so that a shorter list leaves no stale bowlers visible.
-			players[value].gameObject.SetActive(false);
-			value++;
+			players[i].gameObject.SetActive(false);
+			i++;
 		}
 	}
 

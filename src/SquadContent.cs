@@ -191,8 +191,8 @@ public class SquadContent : MonoBehaviour
 	}
     public void PopulateFieldData()
     {
-        System.Collections.Generic.IEnumerable<PlayerData> linePup = SquadManager.ManipulateSquadData.LineUpPlayers();
-        squadLineUpField.PopulateData(new System.Collections.Generic.List<PlayerData>(linePup));
+        System.Collections.Generic.IEnumerable<PlayerData> lineUpPlayers = SquadManager.ManipulateSquadData.LineUpPlayers();
+        squadLineUpField.PopulateData(new System.Collections.Generic.List<PlayerData>(lineUpPlayers));
     }
     public void PopulateBatsmenTable()
 	{
@@ -387,16 +387,16 @@ public class SquadContent : MonoBehaviour
 		{
 			return false;
 		}
-		string text = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_title);
-		string text2 = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_message);
-		string text3 = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_yes);
-		string text4 = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_no);
+		string titleText = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_title);
+		string messageText = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_message);
+		string yesText = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_yes);
+		string noText = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Menu.squad_change_no);
 		ConfirmPopup confirmPopup = UIManager.inst.SpawnPopup("ConfirmPopup") as ConfirmPopup;
 		// The no text goes first and the yes text second, in the order SetPopup takes them.
-		confirmPopup.SetPopup(text4, text3);
-		confirmPopup.ShowMessage(text, text2, delegate(ConfirmPopup.Result result)
+		confirmPopup.SetPopup(noText, yesText);
+		confirmPopup.ShowMessage(titleText, messageText, delegate(ConfirmPopup.Result result)
 		{
-			bool flag = false;
+			bool isClosed = false;
 			switch (result)
 			{
 			case ConfirmPopup.Result.Confirm:
@@ -410,11 +410,11 @@ public class SquadContent : MonoBehaviour
 			case ConfirmPopup.Result.Close:
 				TopMenu.Instance.Menu.GetMainMenuButton("squad").GetComponent<Toggle>().isOn = true;
 				TopMenu.Instance.Menu.GetMainMenuButton(nextPage).GetComponent<Toggle>().isOn = false;
-				flag = true;
+				isClosed = true;
 				break;
 			}
 			// After save or discard the requested page opens.
-			if (!flag)
+			if (!isClosed)
 			{
 				MainMenuButton mainMenuButton = TopMenu.Instance.Menu.GetMainMenuButton(nextPage);
 				mainMenuButton.OnPageSelected();

@@ -425,22 +425,22 @@ public static class SquadEventController
             return;
         }
 
-        PlayerData srcPos = GetPlayerData(srcFieldPosition);
-        PlayerData desPos = GetPlayerData(desFieldPosition);
+        PlayerData srcPlayer = GetPlayerData(srcFieldPosition);
+        PlayerData desPlayer = GetPlayerData(desFieldPosition);
         bool isPowerPlayModeEnabling = SquadContent.inst.SquadLineUpField.IsPowerPlay;
 
         // An occupied target swaps the two players; an empty target moves the player there, named
         // by the position object.
-        if (desPos != null)
+        if (desPlayer != null)
         {
-            srcFieldPosition.JerseyPlayer.SetData(desPos);
-            desFieldPosition.JerseyPlayer.SetData(srcPos);
-            SquadManager.SwapRegularFieldPosition(isPowerPlayModeEnabling, srcPos.ID, desPos.ID);
+            srcFieldPosition.JerseyPlayer.SetData(desPlayer);
+            desFieldPosition.JerseyPlayer.SetData(srcPlayer);
+            SquadManager.SwapRegularFieldPosition(isPowerPlayModeEnabling, srcPlayer.ID, desPlayer.ID);
         }
         else
         {
             SquadContent.inst.SquadLineUpField.MoveToEmptyPos(srcFieldPosition, desFieldPosition);
-            SquadManager.MoveRegularFieldPosition(isPowerPlayModeEnabling, srcPos.ID, desFieldPosition.name);
+            SquadManager.MoveRegularFieldPosition(isPowerPlayModeEnabling, srcPlayer.ID, desFieldPosition.name);
         }
     }
 

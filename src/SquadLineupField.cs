@@ -63,8 +63,8 @@ public class SquadLineupField : MonoBehaviour
     public System.Action OnShowRoleMode;
     public System.Action OnShowConditionMode;
     private bool isDragingPlayer;
-    private Vector2 tmpPosFieldView;
-    private float tmpScaleFieldView;
+    private Vector2 resetStartPosition;
+    private float resetStartScale;
 
     void Start()
     {
@@ -396,8 +396,8 @@ public class SquadLineupField : MonoBehaviour
     {
         // Snapshot the start position and scale so each tween step interpolates from fixed values
         // rather than from the already-moved field.
-        tmpPosFieldView = fieldAreaRect.anchoredPosition;
-        tmpScaleFieldView = scale;
+        resetStartPosition = fieldAreaRect.anchoredPosition;
+        resetStartScale = scale;
         // The tween drives a 0 to 1 factor that is used to lerp from the snapshot to scale 1 at
         // the origin. The callbacks are looked up by method name, so renaming PlayAnimToResetView
         // or EndAnimToResetView breaks the animation without any error.
@@ -412,8 +412,8 @@ public class SquadLineupField : MonoBehaviour
     }
     private void PlayAnimToResetView(float value)
     {
-        fieldArea.Scale(Mathf.Lerp(tmpScaleFieldView, 1f, value));
-        fieldAreaRect.anchoredPosition = new Vector2(Mathf.Lerp(tmpPosFieldView.x, 0, value), Mathf.Lerp(tmpPosFieldView.y, 0, value));
+        fieldArea.Scale(Mathf.Lerp(resetStartScale, 1f, value));
+        fieldAreaRect.anchoredPosition = new Vector2(Mathf.Lerp(resetStartPosition.x, 0, value), Mathf.Lerp(resetStartPosition.y, 0, value));
     }
     private void EndAnimToResetView()
     {
@@ -458,8 +458,8 @@ public class SquadLineupField : MonoBehaviour
     /// </summary>
     private void SetSwitchPowerPlay()
     {
-        IEnumerable<PlayerData> players2 = SquadManager.ManipulateSquadData.LineUpPlayers();
-        SetAllPlayerDataAndPutOnField(new List<PlayerData>(players2));
+        IEnumerable<PlayerData> lineUpPlayers = SquadManager.ManipulateSquadData.LineUpPlayers();
+        SetAllPlayerDataAndPutOnField(new List<PlayerData>(lineUpPlayers));
 
         iTween.ValueTo(gameObject, iTween.Hash(
             "from", 0,

@@ -99,10 +99,10 @@ public class SquadSubsTable : MonoBehaviour {
 
     /// </summary>
     public void UpdatePlayerDetail(PlayerData newplayerdata) {
-        foreach(var formation in substitutePlayers) {
-            var pui = formation.GetJerseyUI();
+        foreach(var slot in substitutePlayers) {
+            var pui = slot.GetJerseyUI();
             if(pui.GetData() != null && pui.GetData().ID == newplayerdata.ID) {
-                formation.SetData(newplayerdata);
+                slot.SetData(newplayerdata);
                 break;
             }
         }
