@@ -271,15 +271,15 @@ public class SquadData
 
 		// A player with no current position gets the default PositionData, which is only used in
 		// the bowler and keeper checks below.
-		var keeperA = string.IsNullOrEmpty(playerA.CurrentLineupPosition) ? default(DataManager.PositionData) : Singleton<DataManager>.Instance.GetPositionDataByName(playerA.CurrentLineupPosition);
-		var keeperB = string.IsNullOrEmpty(playerB.CurrentLineupPosition) ? default(DataManager.PositionData) : Singleton<DataManager>.Instance.GetPositionDataByName(playerB.CurrentLineupPosition);
+		var positionA = string.IsNullOrEmpty(playerA.CurrentLineupPosition) ? default(DataManager.PositionData) : Singleton<DataManager>.Instance.GetPositionDataByName(playerA.CurrentLineupPosition);
+		var positionB = string.IsNullOrEmpty(playerB.CurrentLineupPosition) ? default(DataManager.PositionData) : Singleton<DataManager>.Instance.GetPositionDataByName(playerB.CurrentLineupPosition);
 		
 		// Only the current positions are exchanged when both players hold regular and powerplay
 		// slots and neither is a bowler or keeper. Otherwise both lineup slots are exchanged
 		// together.
 		if (!string.IsNullOrEmpty(lineupA.PowerPlayLineUp) && !string.IsNullOrEmpty(lineupA.RegularLineUp)
 		    && !string.IsNullOrEmpty(lineupB.PowerPlayLineUp) && !string.IsNullOrEmpty(lineupB.RegularLineUp)
-			&& !keeperA.IsBowler() && !keeperB.IsBowler() && !keeperA.IsWicketKeeper() && !keeperB.IsWicketKeeper())
+			&& !positionA.IsBowler() && !positionB.IsBowler() && !positionA.IsWicketKeeper() && !positionB.IsWicketKeeper())
 		{
 			// If swap won't raise regular-power play position missing
 			// Then just swap playerdata position
@@ -291,15 +291,15 @@ public class SquadData
 		{
 			// System might get reserved data missing
 			// Just swap completely
-			var tmp_1 = lineupA.RegularLineUp;
-			var tmp_2 = lineupA.PowerPlayLineUp;
+			var regularA = lineupA.RegularLineUp;
+			var powerPlayA = lineupA.PowerPlayLineUp;
 			
 			lineupA.RegularLineUp = lineupB.RegularLineUp;
 			lineupA.PowerPlayLineUp = lineupB.PowerPlayLineUp;
 			
 
-			lineupB.RegularLineUp = tmp_1;
-			lineupB.PowerPlayLineUp = tmp_2;
+			lineupB.RegularLineUp = regularA;
+			lineupB.PowerPlayLineUp = powerPlayA;
 		}
 
 	}
@@ -545,11 +545,11 @@ public class SquadManager
 	public static void SwapBattingOrder(Guid playerA, Guid playerB)
 	{
 		// Throws if either player is not in Batters, since FindIndex returns -1.
-		int battingManager = ManipulateSquadData.Batters.FindIndex(item => item == playerA);
-		int battingManagerData = ManipulateSquadData.Batters.FindIndex(item => item == playerB);
+		int indexA = ManipulateSquadData.Batters.FindIndex(item => item == playerA);
+		int indexB = ManipulateSquadData.Batters.FindIndex(item => item == playerB);
 
-		ManipulateSquadData.Batters[battingManager] = playerB;
-		ManipulateSquadData.Batters[battingManagerData] = playerA;
+		ManipulateSquadData.Batters[indexA] = playerB;
+		ManipulateSquadData.Batters[indexB] = playerA;
 		
 		//	OH save these attention seeking please
 		CheckOpenSavePanel();
@@ -600,20 +600,20 @@ public class SquadManager
 		if( playerA == playerB )
 			return;
 			
-		int battingManager			= ManipulateSquadData.Bolwers.FindIndex(item => item == playerA);
-		int battingManagerData		= ManipulateSquadData.Bolwers.FindIndex(item => item == playerB);
+		int bowlerIndexA			= ManipulateSquadData.Bolwers.FindIndex(item => item == playerA);
+		int bowlerIndexB		= ManipulateSquadData.Bolwers.FindIndex(item => item == playerB);
 		
 		// If playerA already bowls, the two players exchange order. If not, playerA replaces
 		// playerB in the list. playerB must be in the list either way, or the index is -1.
-		if (battingManager >= 0)
+		if (bowlerIndexA >= 0)
 		{
 			//	playerA is already bowler, just swap their bowling order
-			ManipulateSquadData.Bolwers[battingManager]		= playerB;
-			ManipulateSquadData.Bolwers[battingManagerData]	= playerA;	
+			ManipulateSquadData.Bolwers[bowlerIndexA]		= playerB;
+			ManipulateSquadData.Bolwers[bowlerIndexB]	= playerA;	
 		}
 		else
 		{
-			ManipulateSquadData.Bolwers[battingManagerData] = playerA;
+			ManipulateSquadData.Bolwers[bowlerIndexB] = playerA;
 		}
 		
 		SquadContent.inst.PopulateBowlersTable();
