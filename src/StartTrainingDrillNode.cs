@@ -83,40 +83,40 @@ public class StartTrainingDrillNode : MonoBehaviour
         Debug.Log("attributes NOT null");
         // Groups identical attribute strings, most frequent first. The count becomes the shown
         // gain; for example, three "Passing" entries become "+3% Passing".
-        var dict = attributes.GroupBy(x => x)
+        var attributeCounts = attributes.GroupBy(x => x)
             .Select(attribute => new { attribute, count = attribute.Count() })
             .OrderByDescending(a => a.count)
             .Select(a => new { Value = a.attribute.Key, Count = a.count });
-        for (int i = 0; i < dict.Count(); i++)
+        for (int i = 0; i < attributeCounts.Count(); i++)
         {
-            if (dict.ElementAt(i).Value.Contains("Speciality"))
+            if (attributeCounts.ElementAt(i).Value.Contains("Speciality"))
             {
                 // "Speciality:<guid>:Done" gives a Guid string. An invalid one makes new Guid
                 // throw.
-                string specName = dict.ElementAt(i).Value.Replace("Speciality:",string.Empty);
-                specName = specName.Replace(":Done", string.Empty);
+                string specIdText = attributeCounts.ElementAt(i).Value.Replace("Speciality:",string.Empty);
+                specIdText = specIdText.Replace(":Done", string.Empty);
                 UnityEngine.RectTransform t = Instantiate(attributeNode, Content);
-                SetOneSpecialityData(t, dict.ElementAt(i).Count.ToString(), specName);
+                SetOneSpecialityData(t, attributeCounts.ElementAt(i).Count.ToString(), specIdText);
                 t.gameObject.SetActive(false);
             }
-            else if (dict.ElementAt(i).Value.Contains("Role"))
+            else if (attributeCounts.ElementAt(i).Value.Contains("Role"))
             {
-                string roleName = dict.ElementAt(i).Value.Replace("Role:", string.Empty);
+                string roleName = attributeCounts.ElementAt(i).Value.Replace("Role:", string.Empty);
                 roleName = roleName.Replace(":Done", string.Empty);
                 UnityEngine.RectTransform roleElementT = Instantiate(attributeNode, Content);
-                SetOneRoleData(roleElementT, dict.ElementAt(i).Count.ToString(), roleName);
+                SetOneRoleData(roleElementT, attributeCounts.ElementAt(i).Count.ToString(), roleName);
                 roleElementT.gameObject.SetActive(false);
             }
             else
             {
                 UnityEngine.RectTransform t = Instantiate(attributeNode, Content);
-                SetOneSkillData(t, "+" + dict.ElementAt(i).Count + "% " + dict.ElementAt(i).Value.ConvertCamelCase());
+                SetOneSkillData(t, "+" + attributeCounts.ElementAt(i).Count + "% " + attributeCounts.ElementAt(i).Value.ConvertCamelCase());
                 t.gameObject.SetActive(false);
             }
         }
         // Assumes the new rows are the first children of Content; old rows still there would make
         // the indices point at them.
-        attributeCount = dict.Count();
+        attributeCount = attributeCounts.Count();
     }
 
     public void SetAllSkillData(string drillTitle, Image image)
@@ -176,7 +176,7 @@ public class StartTrainingDrillNode : MonoBehaviour
         skill.Find("Role").gameObject.SetActive(false);
     }
 
-    private void SetOneSpecialityData(RectTransform skill, string percentText, string specName)
+    private void SetOneSpecialityData(RectTransform skill, string percentText, string specIdText)
     {
         skill.Find("Text").gameObject.SetActive(true);
         skill.Find("Text").GetComponent<TextMeshProUGUI>().text = "+" + percentText;
@@ -185,7 +185,7 @@ public class StartTrainingDrillNode : MonoBehaviour
         skill.Find("Role").gameObject.SetActive(false);
         specImage.gameObject.SetActive(false);
         specText.gameObject.SetActive(false);
-        Guid specID = new Guid(specName);
+        Guid specID = new Guid(specIdText);
         // An empty Guid leaves only the "+count" text, with no icon.
         if (specID == Guid.Empty)
         {

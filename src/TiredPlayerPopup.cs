@@ -142,17 +142,17 @@ public class TiredPlayerPopup : BasePopup, IPlayerOverviewCaller {
 
         // Training can start only if at least one selected player needs no rest pack. Otherwise,
         // removing the tired players would leave nobody to train.
-        bool noNeedToTrainPlayers = true;
+        bool allPlayersNeedRest = true;
         foreach (var playerdata in squadSelectedPlayerList)
         {
             if (Singleton<TrainingManager>.Instance.RestPackRequiredToTrainFromCondition(playerdata.ConditionInt) > 0)
             {
                 continue;
             }
-            noNeedToTrainPlayers = false;
+            allPlayersNeedRest = false;
             break;
         }
-        startTrainingButton.interactable = !noNeedToTrainPlayers;
+        startTrainingButton.interactable = !allPlayersNeedRest;
     }
 
     private TrainingTiredPlayerNode AddNewPlayer(PlayerData playerData)

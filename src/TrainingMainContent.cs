@@ -291,8 +291,8 @@ public class TrainingMainContent : MonoBehaviour {
         // When players are too tired, nothing is started. The popup gets this panel so it can
         // continue through RestAndTrain or StartTrain.
         if (TrainingManager.Instance.TooTiredToTrain) {
-            var tp = UIManager.inst.SpawnPopup("TiredPlayerPopup").GetComponent<TiredPlayerPopup>();
-            tp.mainContent = this;
+            var tiredPlayerPopup = UIManager.inst.SpawnPopup("TiredPlayerPopup").GetComponent<TiredPlayerPopup>();
+            tiredPlayerPopup.mainContent = this;
         }
         else {
             gameObject.SetActive(true);
@@ -356,8 +356,8 @@ public class TrainingMainContent : MonoBehaviour {
     }
 
     public void ShowTrainingReward() {
-        TrainingRewardPopup rtnContent = (TrainingRewardPopup)UIManager.inst.SpawnPopup("TrainingRewardPopup");
-        rtnContent.SetMainContent(this);
+        TrainingRewardPopup rewardPopup = (TrainingRewardPopup)UIManager.inst.SpawnPopup("TrainingRewardPopup");
+        rewardPopup.SetMainContent(this);
     }
 
     public void ToggleToolTip(RectTransform tooltip) {

@@ -159,12 +159,12 @@ public class TrainingReportPopup : BasePopup, IPlayerOverviewCaller
 		// The before and after lists are read by index for every drill group, so each must hold at
 		// least drillNodeGroups.Count entries.
 		Anim_PercentDrillNode_Start( beforeValues, afterValues );
-		float active_cond = (Singleton<TrainingManager>.Instance.TrainingExpGained);
+		float expGained = (Singleton<TrainingManager>.Instance.TrainingExpGained);
 		// The positive verdict needs both some experience gained and a condition cost of at most
 		// 9.
-		SetStatusBar(active_cond > 0 && mainContent.ConditionUsed <= 9);
+		SetStatusBar(expGained > 0 && mainContent.ConditionUsed <= 9);
 		
-		experiencePointText.text = "+" + Mathf.RoundToInt(active_cond).ToString();
+		experiencePointText.text = "+" + Mathf.RoundToInt(expGained).ToString();
 		
 		
 		SortingButton[] allSortingButton = GetComponentsInChildren<SortingButton>(true);

@@ -158,14 +158,14 @@ public class UINodePerformance : MonoBehaviour
         specialityPercentText.text = "+" + specialityGained.ToString();
     }
 
-    public void SetDataWithRoleTraining(string roleName, int attributeGained, int attributeAll)
+    public void SetDataWithRoleTraining(string roleName, int roleGained, int roleProgress)
     {
         performanceSpecialtyGroup.gameObject.SetActive(false);
         performanceAttributeGroup.gameObject.SetActive(false);
         performanceRolesGroup.gameObject.SetActive(true);
         noneGroup.gameObject.SetActive(false);
 
-        rolePercentText.text = "+" + attributeGained.ToString() + " ";
+        rolePercentText.text = "+" + roleGained.ToString() + " ";
         oldRoleGroup.SetActive(false);
         newRoleGroup.SetActive(true);
 
@@ -174,8 +174,8 @@ public class UINodePerformance : MonoBehaviour
         // The role bar uses the same ratio as the specialty bar, but with MaximumRole. For
         // example, 4 with a maximum of 8 gives "4/8" and a half-full bar.
         int maximumRole = Singleton<DataManager>.Instance.TrainingSettings.MaximumRole;
-        roleProgressText.text = attributeAll.ToString() + "/" + maximumRole;
-        roleBarProgress.fillAmount = (float)attributeAll / (float)maximumRole;
+        roleProgressText.text = roleProgress.ToString() + "/" + maximumRole;
+        roleBarProgress.fillAmount = (float)roleProgress / (float)maximumRole;
     }
 
     public void SetRoleNew(string roleName)
