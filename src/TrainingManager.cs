@@ -297,8 +297,8 @@ public class TrainingManager : Singleton<TrainingManager>
     {
         // This is a lazy iterator over the live list. Changing the selection while it is
         // enumerated throws.
-        foreach (PlayerData drill in selectedPlayers) 
-            yield return drill;
+        foreach (PlayerData player in selectedPlayers) 
+            yield return player;
         yield break;
     }
 
@@ -847,30 +847,30 @@ public class TrainingManager : Singleton<TrainingManager>
                 // Each item is a comma-separated list of intensity names. Surrounding spaces are
                 // trimmed. Names that match no case are skipped without warning, so an item can
                 // produce an empty list.
-                string[] s = item.Split(new char[] { ',' });
-                List<TrainingDrillCardContent.Intensity> drills = new List<TrainingDrillCardContent.Intensity>();
-                foreach(string intensity in s)
+                string[] intensityNames = item.Split(new char[] { ',' });
+                List<TrainingDrillCardContent.Intensity> intensities = new List<TrainingDrillCardContent.Intensity>();
+                foreach(string intensity in intensityNames)
                 {
                     switch(intensity.Trim())
                     {
                         case "Very Light":
-                            drills.Add(TrainingDrillCardContent.Intensity.VeryLight);
+                            intensities.Add(TrainingDrillCardContent.Intensity.VeryLight);
                             break;
                         case "Light":
-                            drills.Add(TrainingDrillCardContent.Intensity.Light);
+                            intensities.Add(TrainingDrillCardContent.Intensity.Light);
                             break;
                         case "Medium":
-                            drills.Add(TrainingDrillCardContent.Intensity.Medium);
+                            intensities.Add(TrainingDrillCardContent.Intensity.Medium);
                             break;
                         case "Heavy":
-                            drills.Add(TrainingDrillCardContent.Intensity.Heavy);
+                            intensities.Add(TrainingDrillCardContent.Intensity.Heavy);
                             break;
                         case "Very Heavy":
-                            drills.Add(TrainingDrillCardContent.Intensity.VeryHeavy);
+                            intensities.Add(TrainingDrillCardContent.Intensity.VeryHeavy);
                             break;
                     }
                 }
-                items.Add(drills);
+                items.Add(intensities);
             }
             // Program names must be unique, since Add throws on a duplicate key.
             QuickTrainData.Add(qt.Name, items);
@@ -1087,17 +1087,17 @@ public class TrainingManager : Singleton<TrainingManager>
         }
 
         //squad condition
-        float avgCondition = 0;
+        float conditionSum = 0;
 
         foreach (PlayerData player in squad.LineUpPlayers())
         {
-            avgCondition += player.ConditionInt;
+            conditionSum += player.ConditionInt;
         }
         
-        // avgCondition holds the sum of condition over the lineup players, and it is divided by a
+        // conditionSum holds the sum of condition over the lineup players, and it is divided by a
         // fixed 11. A lineup summing to 880 averages 80, which costs (100 - 80) / 2 = 10 points. A
         // lineup of fewer than 11 players lowers the average and raises the penalty.
-        preparation -= ((100 - avgCondition/11) / 2);
+        preparation -= ((100 - conditionSum/11) / 2);
 
         //bowlers and batters setting
         if (bowlersNotSet)

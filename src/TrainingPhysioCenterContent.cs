@@ -139,8 +139,8 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 	{
 		// Looks the player up again by ID, because the popup may have changed or removed the
 		// player. The passed object may be stale.
-		PlayerData playerData2 = Singleton<UserManager>.Instance.SquadData.GetPlayerData(playerData.ID);
-		if (playerData2 == null)
+		PlayerData updatedPlayerData = Singleton<UserManager>.Instance.SquadData.GetPlayerData(playerData.ID);
+		if (updatedPlayerData == null)
 		{
 			Debug.LogWarning("TrainingPhysioCenterContent: cannot refresh TrainingPhysioCenterNode display after playerViewPopup is closed because player id: " + playerData.ID + " might have been sold already.");
 			// The player is gone, probably sold, so the whole table is rebuilt instead of one
@@ -151,13 +151,13 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 		for (int i = 0; i < playerNodes.Count; i++)
 		{
 			TrainingPhysioCenterNode trainingPhysioCenterNode = playerNodes[i];
-			if (trainingPhysioCenterNode.Player.ID == playerData2.ID)
+			if (trainingPhysioCenterNode.Player.ID == updatedPlayerData.ID)
 			{
-				trainingPhysioCenterNode.SetPlayerData(playerData2);
+				trainingPhysioCenterNode.SetPlayerData(updatedPlayerData);
 				return;
 			}
 		}
-		Debug.LogWarning("TrainingPhysioCenterContent: cannot find node for playerId: " + playerData2.ID + " to refresh data that might be changed from playerViewPopup operation.");
+		Debug.LogWarning("TrainingPhysioCenterContent: cannot find node for playerId: " + updatedPlayerData.ID + " to refresh data that might be changed from playerViewPopup operation.");
 		StartCoroutine(WaitAndRefreshPlayerList());
 	}
 
@@ -242,9 +242,9 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 			hireDescriptionText.text = "Help speed up your players' rest period to reach perfect condition.";
 			// The video is offered only when the total selected across all nodes is exactly 1. For
 			// example, two players with one pack each gives 2, so the button is hidden.
-			int num = TotalRestpackSelected();
-			VdoButton.gameObject.SetActive(num == 1);
-			SetHireButtonValue(num);
+			int totalSelected = TotalRestpackSelected();
+			VdoButton.gameObject.SetActive(totalSelected == 1);
+			SetHireButtonValue(totalSelected);
 			break;
 		}
 		case HireContentStatus.FullyRest:
@@ -278,12 +278,12 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 
 	private int TotalRestpackSelected()
 	{
-		int num = 0;
+		int total = 0;
 		foreach (TrainingPhysioCenterNode playerNode in playerNodes)
 		{
-			num += playerNode.RestPackUsage;
+			total += playerNode.RestPackUsage;
 		}
-		return num;
+		return total;
 	}
 
 	public void SetHireButtonValue(int restValue)
@@ -303,10 +303,10 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 		}
 		playerNodes.Clear();
 		List<PlayerData> players = Singleton<UserManager>.Instance.SquadData.Players;
-		foreach (PlayerData item in players)
+		foreach (PlayerData player in players)
 		{
-			TrainingPhysioCenterNode item2 = AddNewPlayer(item);
-			playerNodes.Add(item2);
+			TrainingPhysioCenterNode node = AddNewPlayer(player);
+			playerNodes.Add(node);
 		}
 		SetCurrentTeamCondition();
 	}
@@ -323,16 +323,16 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 
 	private void SetCurrentTeamCondition()
 	{
-		float num = 0f;
+		float conditionSum = 0f;
 		foreach (TrainingPhysioCenterNode playerNode in playerNodes)
 		{
-			num += (float)playerNode.Player.ConditionInt;
+			conditionSum += (float)playerNode.Player.ConditionInt;
 		}
 		// Average condition as a fraction from 0 to 1. For example, conditions 80 and 60 give 140
 		// / 200 = 0.7, shown as 70%. With no nodes this divides by zero and gives NaN.
-		float num2 = num / (float)(100 * playerNodes.Count);
-		currentTeamConditionBar.fillAmount = num2;
-		currentTeamConditionText.text = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Train.overall_team_cond) + string.Format(" {0}%", Mathf.FloorToInt(num2 * 100f));
+		float averageCondition = conditionSum / (float)(100 * playerNodes.Count);
+		currentTeamConditionBar.fillAmount = averageCondition;
+		currentTeamConditionText.text = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Train.overall_team_cond) + string.Format(" {0}%", Mathf.FloorToInt(averageCondition * 100f));
 		currentTeamConditionButton.interactable = Singleton<TrainingManager>.Instance.RestPacksNeededToFullyRecoverSquad(Singleton<UserManager>.Instance.SquadData) > 0;
 		// The speed-up button follows the fully-rest button, so both are disabled once no packs
 		// are needed.
@@ -496,9 +496,9 @@ public class TrainingPhysioCenterContent : MonoBehaviour, IPlayerOverviewCaller
 	private void SetupSorting()
 	{
 		SortingButton[] componentsInChildren = GetComponentsInChildren<SortingButton>();
-		foreach (SortingButton obj in componentsInChildren)
+		foreach (SortingButton button in componentsInChildren)
 		{
-			obj.OnSorting += SortPlayer;
+			button.OnSorting += SortPlayer;
 		}
 	}
 

@@ -351,17 +351,17 @@ public class TrainingSelectDrillsContent : MonoBehaviour
 		// The int overload excludes the upper bound, picking one of the matching cards with equal
 		// chance. With no matching card, null is returned and the caller's drillName access
 		// throws.
-		int _nD = Random.Range(0, drillCount);
-		int _tempD = 0;
+		int targetIndex = Random.Range(0, drillCount);
+		int matchIndex = 0;
 		foreach (TrainingDrillCardContent _drill in drills) {
 			if(_drill.intensity != intensity){
 				continue;
 			}
 
-			if(_tempD == _nD){
+			if(matchIndex == targetIndex){
 				return _drill;
 			}
-			_tempD++;
+			matchIndex++;
 		}
 
 		return null;
