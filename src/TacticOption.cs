@@ -162,9 +162,9 @@ public class TacticOption : MonoBehaviour {
     /// </summary>
     public void OnValueChange(int selectedItem) {
         // Only the four tactics in TacticMapping have a key; any other tacticName throws here.
-        var tacticFakeLocalizationKey = TacticMapping[tacticName];
+        var tacticDataName = TacticMapping[tacticName];
         Guid tactic;
-        var result = TacticPage.TryGetNewTacticGuid(tacticFakeLocalizationKey, out tactic);
+        var result = TacticPage.TryGetNewTacticGuid(tacticDataName, out tactic);
 
         var optionType = optionsList[selectedItem];
         var optionName = OptionKeyMapping[optionType];
@@ -196,10 +196,10 @@ public class TacticOption : MonoBehaviour {
         // the same option back through OnValueChange.
         dropdown.value = optionIndex;
 
-        var tacticFakeLocalizationKey = TacticMapping[tacticName];
+        var tacticDataName = TacticMapping[tacticName];
         Guid tactic;
 
-        var result = TacticPage.TryGetNewTacticGuid(tacticFakeLocalizationKey, out tactic);
+        var result = TacticPage.TryGetNewTacticGuid(tacticDataName, out tactic);
 
         UpdateText();
     }

@@ -107,30 +107,30 @@ public static class TimeCapturingHelper
 
     public static string GetLogString()
     {
-        string returnindex = "%0D%0A";
-        string logString = @"========= This is a log from TimeCapturingHelper ========" + returnindex;
+        string lineBreak = "%0D%0A";
+        string logString = @"========= This is a log from TimeCapturingHelper ========" + lineBreak;
 
         // Title
         string titleMessageString = string.Empty;
         if (!string.IsNullOrEmpty(titleMessage))
         {
-            titleMessageString = "*** " + titleMessage + " ***" + returnindex;
+            titleMessageString = "*** " + titleMessage + " ***" + lineBreak;
         }
 
         // Device info
-        string deviceNameString = string.Format("Device Name: {0}" + returnindex, SystemInfo.deviceName);
-        string deviceModelString = string.Format("Device Model: {0}" + returnindex, SystemInfo.deviceModel);
-        string systemMemorySizeString = string.Format("System Memory Size: {0}" + returnindex, SystemInfo.systemMemorySize);
-        string platformString = string.Format("Platform: {0}" + returnindex, Application.platform);
-        string versionString = string.Format("Version: {0}" + returnindex, Application.version);
+        string deviceNameString = string.Format("Device Name: {0}" + lineBreak, SystemInfo.deviceName);
+        string deviceModelString = string.Format("Device Model: {0}" + lineBreak, SystemInfo.deviceModel);
+        string systemMemorySizeString = string.Format("System Memory Size: {0}" + lineBreak, SystemInfo.systemMemorySize);
+        string platformString = string.Format("Platform: {0}" + lineBreak, Application.platform);
+        string versionString = string.Format("Version: {0}" + lineBreak, Application.version);
         string applicationModeString = null;
 #if IS_DEBUG
-        applicationModeString = string.Format("Application Mode: DEBUG" + returnindex);
+        applicationModeString = string.Format("Application Mode: DEBUG" + lineBreak);
 #else
-        applicationModeString = string.Format("Application Mode: RELEASE" + returnindex);
+        applicationModeString = string.Format("Application Mode: RELEASE" + lineBreak);
 #endif
 
-        string dashString = string.Format("==========================================================" + returnindex);
+        string dashString = string.Format("==========================================================" + lineBreak);
 
         string completeMessageWithoutSegments = string.Empty;
 
@@ -138,43 +138,43 @@ public static class TimeCapturingHelper
             logString, titleMessageString, deviceNameString, deviceModelString, systemMemorySizeString, platformString, versionString, applicationModeString, dashString);
 
         // Segments
-        string segmentsString = "NO CAPTURED SEGMENT FOUND." + returnindex;
+        string segmentsString = "NO CAPTURED SEGMENT FOUND." + lineBreak;
         if (segments.Count > 0)
         {
-            segmentsString = string.Format("Total Segments Count: {0}" + returnindex + "Total Duration: {1}" + returnindex + dashString, segments.Count, totalDuration);
+            segmentsString = string.Format("Total Segments Count: {0}" + lineBreak + "Total Duration: {1}" + lineBreak + dashString, segments.Count, totalDuration);
         }
 
         for (int i = 0; i < segments.Count; i++)
         {
             CaptureSegment aSegment = segments[i];
 
-            string segmentInfo = string.Format("------ Segment Index: {0} [{1}] ------" + returnindex, i, aSegment.name);
+            string segmentInfo = string.Format("------ Segment Index: {0} [{1}] ------" + lineBreak, i, aSegment.name);
 
-            string durationString = string.Format("Duration: {0}" + returnindex, aSegment.duration);
+            string durationString = string.Format("Duration: {0}" + lineBreak, aSegment.duration);
 
             float percent = (float)(aSegment.duration.TotalSeconds / totalDuration.TotalSeconds);
 
             // to persentage 
-            float percentInt = percent * 100;
+            float percentValue = percent * 100;
 
             // We need to replace the "%" to %25 because Unity email cannot handle "%" correctly....further, "%" won't be able
             // to show correctly in the body if we just use String.Format here.
-            string percentString = "Percent: " + percentInt + "%25" + returnindex;
+            string percentString = "Percent: " + percentValue + "%25" + lineBreak;
 
             string startMessageString = string.Empty;
             string stopMessageString = string.Empty;
 
             if (!string.IsNullOrEmpty(aSegment.startExtraMessage))
             {
-                startMessageString = "Start Message: " + aSegment.startExtraMessage + returnindex;
+                startMessageString = "Start Message: " + aSegment.startExtraMessage + lineBreak;
             }
 
             if (!string.IsNullOrEmpty(aSegment.stopExtraMessage))
             {
-                stopMessageString = "Stop Message: " + aSegment.stopExtraMessage + returnindex;
+                stopMessageString = "Stop Message: " + aSegment.stopExtraMessage + lineBreak;
             }
 
-            string dashSeparator = "-----------------------------------------------------------------------------------" + returnindex;
+            string dashSeparator = "-----------------------------------------------------------------------------------" + lineBreak;
 
             string segmentResult = segmentInfo + durationString + percentString + startMessageString + stopMessageString + dashSeparator;
 

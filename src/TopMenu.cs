@@ -213,9 +213,9 @@ public class TopMenu : MonoBehaviour
     public void SetMenuIconNotificationNumber (int number)
     {
         // Zero or negative counts hide the badge and leave the old text unchanged.
-        bool flag = number > 0;
-        menuIconNotificationGroup.SetActive(flag);
-        if (!flag) return;
+        bool hasNotifications = number > 0;
+        menuIconNotificationGroup.SetActive(hasNotifications);
+        if (!hasNotifications) return;
 
         menuIconNotificationText.text = number.ToString();
     }

@@ -113,7 +113,7 @@ public class TransferScoutContent : MonoBehaviour
     /// </summary>
     private void PreSortAfterGetTransferPlayers()
     {
-        var button = PlayerData.TryFindButtonType(this.currentSortButtonType, this.sortButtonList, out var sortButton);
+        var found = PlayerData.TryFindButtonType(this.currentSortButtonType, this.sortButtonList, out var sortButton);
         if (isDecending)
         {
             sortButton.sortType = SortType.Descending;
@@ -363,10 +363,10 @@ public class TransferScoutContent : MonoBehaviour
 
         for (int i = 0; i < playerList.Count; ++i)
         {
-            var players = playerList[i];
+            var player = playerList[i];
             foreach (TransferScoutNode trans in this.playerNodes)
             {
-                if (trans.Player.ID != players.ID)
+                if (trans.Player.ID != player.ID)
                     continue;
                 trans.transform.SetSiblingIndex(i);
                 break;
@@ -409,16 +409,16 @@ public class TransferScoutContent : MonoBehaviour
     public int CustomTokenPriceComparer(PlayerData playerA, PlayerData playerB)
     {
         // Compare prices first.
-        int myMar = playerA.TokenPrice, otherMar = playerB.TokenPrice;
-        if (myMar != otherMar)
+        int myTokenPrice = playerA.TokenPrice, otherTokenPrice = playerB.TokenPrice;
+        if (myTokenPrice != otherTokenPrice)
         {
-            return myMar.CompareTo(otherMar);
+            return myTokenPrice.CompareTo(otherTokenPrice);
         }
         else
         {
             // Compare market values.
-            decimal myPrice = playerA.MarketValue, otherPrice = playerB.MarketValue;
-            return myPrice.CompareTo(otherPrice);
+            decimal myMarketValue = playerA.MarketValue, otherMarketValue = playerB.MarketValue;
+            return myMarketValue.CompareTo(otherMarketValue);
         }
     }
 
