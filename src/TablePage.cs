@@ -100,7 +100,7 @@ public class TablePage : MonoBehaviour
     private readonly List<SortingButton> qualitySorting = new List<SortingButton>();
 
     private ShirtTemplate _template;
-    private int selectedPlayer;
+    private int selectedPlayerIndex;
     private State currentState;
     private SortingButton _currentSorting;
 
@@ -122,12 +122,12 @@ public class TablePage : MonoBehaviour
     public PlayerData SelectedPlayer
     {
         // A selection of -1 means no player is selected.
-        get { return selectedPlayer >= 0 ? playerRowList[selectedPlayer].PlayerData : null; }
+        get { return selectedPlayerIndex >= 0 ? playerRowList[selectedPlayerIndex].PlayerData : null; }
     }
 
     public void NullifySelectedPlayer()
     {
-        selectedPlayer = -1;
+        selectedPlayerIndex = -1;
     }
 
     public void SetBowler(PlayerData playerData)
@@ -285,11 +285,11 @@ public class TablePage : MonoBehaviour
 
         public void UpdateSubSquadHilight()
         {
-            var bowlerList = Squad.Instance.SubSquad;
+            var subSquad = Squad.Instance.SubSquad;
 
-            if ((bowlerList.IsInBatmenList(playerData) && bowlerList.IsShowingBatmenList())
-                || (bowlerList.IsInBowlerList(playerData) && bowlerList.IsShowingBowlersList())
-                || (IsWicketKeeper() && bowlerList.IsShowingBowlersList())
+            if ((subSquad.IsInBatmenList(playerData) && subSquad.IsShowingBatmenList())
+                || (subSquad.IsInBowlerList(playerData) && subSquad.IsShowingBowlersList())
+                || (IsWicketKeeper() && subSquad.IsShowingBowlersList())
                 )
             {
                 SetDarker();
@@ -701,9 +701,9 @@ public class TablePage : MonoBehaviour
     // Moved from OnLongPressHandler to a seperated function
     void SelectPlayer(PlayerRow player)
     {
-        selectedPlayer = player.ID;
-        if (selectedPlayer > -1)
-            playerRowList[selectedPlayer].playerEntity.SelectPlayerEntity();
+        selectedPlayerIndex = player.ID;
+        if (selectedPlayerIndex > -1)
+            playerRowList[selectedPlayerIndex].playerEntity.SelectPlayerEntity();
         else
             Debug.LogError("SelectPlayer - selectedPlayer <= -1");
         ShowTemplate(player.PlayerData);
@@ -799,7 +799,7 @@ public class TablePage : MonoBehaviour
                     if (CurrentState == State.Normal)
                         return;
 
-                    if (selectedPlayer != index)
+                    if (selectedPlayerIndex != index)
                     {
                         if (!playerEntity.isSpecial)
                             playerEntity.SetEnableGlow(true);
@@ -812,7 +812,7 @@ public class TablePage : MonoBehaviour
                     if (CurrentState == State.Normal)
                         return;
 
-                    if (selectedPlayer != index)
+                    if (selectedPlayerIndex != index)
                     {
                         if (!playerEntity.isSpecial)
                             playerEntity.SetEnableGlow(false);
@@ -835,8 +835,8 @@ public class TablePage : MonoBehaviour
                     if (player.GetRole() == SquadRole.Lineup)
                         playerEntity.gameObject.SetActive(true);
 
-                    if (selectedPlayer > -1)
-                        playerRowList[selectedPlayer].playerEntity.DropPlayerEntity();
+                    if (selectedPlayerIndex > -1)
+                        playerRowList[selectedPlayerIndex].playerEntity.DropPlayerEntity();
                     else
                         Debug.LogError("onReleaseHandler - selectedPlayer <= -1");
 
@@ -847,23 +847,23 @@ public class TablePage : MonoBehaviour
 
                 UnityEngine.Events.UnityAction onDropEvetHandler = () =>
                 {
-                    if (selectedPlayer > -1)
-                        playerRowList[selectedPlayer].playerEntity.DropPlayerEntity();
+                    if (selectedPlayerIndex > -1)
+                        playerRowList[selectedPlayerIndex].playerEntity.DropPlayerEntity();
 
                     if (CurrentState == State.Normal)
                         return;
 
                     // resign the board
-                    if (selectedPlayer != index && selectedPlayer > -1)
+                    if (selectedPlayerIndex != index && selectedPlayerIndex > -1)
                     {
-                        SwapPlayerPosition(selectedPlayer, index);
-                        CheckSpecialPosition(playerRowList[selectedPlayer].PlayerData);
+                        SwapPlayerPosition(selectedPlayerIndex, index);
+                        CheckSpecialPosition(playerRowList[selectedPlayerIndex].PlayerData);
                         CheckSpecialPosition(playerRowList[index].PlayerData);
 
                         // if on drop rearrangement player row, then turn on saveSquadPanel to allow to save squad.
                         SaveSquadPanel.ShowPanel();
                     }
-                    else if (selectedPlayer == -1)
+                    else if (selectedPlayerIndex == -1)
                     {
                         Squad.Instance.SubSquad.SwapCurrentSelectedWithPlayer(player.PlayerData);
                     }
@@ -997,12 +997,12 @@ public class TablePage : MonoBehaviour
                     }
                 }
 
-                if (posID != CurrentLineupPosition(playerRowList[selectedPlayer].PlayerData)
+                if (posID != CurrentLineupPosition(playerRowList[selectedPlayerIndex].PlayerData)
                     && isEmptyPosition
                    )
                 {
-                    CurrentLineupPosition(playerRowList[selectedPlayer].PlayerData, posID);
-                    playerRowList[selectedPlayer].UpdatePlayerPosition();
+                    CurrentLineupPosition(playerRowList[selectedPlayerIndex].PlayerData, posID);
+                    playerRowList[selectedPlayerIndex].UpdatePlayerPosition();
 
                     // if on drop placeholder position, then turn on saveSquadPanel to allow to save squad.
                     SaveSquadPanel.ShowPanel();
@@ -1104,26 +1104,26 @@ public class TablePage : MonoBehaviour
         if (!isEmptyPosition)
             return true;
 
-        int count = 0;
+        int lineupCount = 0;
         for (int i = 0; i < playerRowList.Count; ++i)
         {
             if (playerRowList[i].IsUseInList() && squadData.GetLineUp(playerRowList[i].PlayerData.ID).Role == SquadRole.Lineup)
             {
-                count += 1;
+                lineupCount += 1;
             }
         }
 
 
         // A player who is not in the lineup cannot take an empty slot once 11 rows already hold
         // SquadRole.Lineup. With 10 in the lineup, a reserve may still be placed.
-        if (squadData.GetLineUp(playerRowList[selectedPlayer].PlayerData.ID).Role != SquadRole.Lineup && count == 11)
+        if (squadData.GetLineUp(playerRowList[selectedPlayerIndex].PlayerData.ID).Role != SquadRole.Lineup && lineupCount == 11)
         {
             return false;
         }
 
 
         // Detect OutFielder count
-        string currentPosName = CurrentLineupPosition(playerRowList[selectedPlayer].PlayerData);
+        string currentPosName = CurrentLineupPosition(playerRowList[selectedPlayerIndex].PlayerData);
         DataManager.PositionData currentPos = Singleton<DataManager>.Instance.GetPositionDataByName(currentPosName);
         DataManager.PositionData nextPos = Singleton<DataManager>.Instance.GetPositionDataByName(posID);
 
@@ -1132,10 +1132,10 @@ public class TablePage : MonoBehaviour
         // the powerplay lineup and 5 in the regular one; reaching the cap blocks the drop.
         if (nextPos.IsOutField() && !currentPos.IsOutField())
         {
-            int count2 = squadData.OutFieldersCount(Squad.Instance.ShowPowerplayLineup);
+            int outFieldersCount = squadData.OutFieldersCount(Squad.Instance.ShowPowerplayLineup);
 
-            if ((count2 >= 2 && Squad.Instance.ShowPowerplayLineup)
-            || (count2 >= 5 && !Squad.Instance.ShowPowerplayLineup))
+            if ((outFieldersCount >= 2 && Squad.Instance.ShowPowerplayLineup)
+            || (outFieldersCount >= 5 && !Squad.Instance.ShowPowerplayLineup))
             {
                 return false;
             }
@@ -1810,18 +1810,18 @@ public class TablePage : MonoBehaviour
         if (lastestSortButtonType == null)
             return;
         SortButtonType sortButtonType = lastestSortButtonType.Value;
-        foreach (var buttonSortType in sortingButtonList)
+        foreach (var sortingButton in sortingButtonList)
         {
-            if (buttonSortType.buttontype != sortButtonType)
+            if (sortingButton.buttontype != sortButtonType)
                 continue;
 
             if (lastestSortType == SortType.Ascending)
-                buttonSortType.SetAscending();
+                sortingButton.SetAscending();
             else if (lastestSortType == SortType.Descending)
-                buttonSortType.SetDescending();
+                sortingButton.SetDescending();
             else
-                buttonSortType.ResetToNormal();
-            HandleSort(buttonSortType);
+                sortingButton.ResetToNormal();
+            HandleSort(sortingButton);
 
             return;
         }

@@ -237,8 +237,8 @@ public class TutorialManager : MonoBehaviour
 
         // Centre is the midpoint of the bottom-left and top-right corners in viewport space, e.g.
         // (0.2,0.4) and (0.4,0.6) give (0.3,0.5).
-        Vector2 worldObjPosition_LossDividePoint = new Vector2((objectSizeInHightlightBlockScreen_MinPoint.x + objectSizeInHightlightBlockScreen_MaxPoint.x) / 2, (objectSizeInHightlightBlockScreen_MinPoint.y + objectSizeInHightlightBlockScreen_MaxPoint.y) / 2);
-        Vector2 worldObjPosition = Camera.main.ViewportToWorldPoint(worldObjPosition_LossDividePoint);
+        Vector2 viewportCenter = new Vector2((objectSizeInHightlightBlockScreen_MinPoint.x + objectSizeInHightlightBlockScreen_MaxPoint.x) / 2, (objectSizeInHightlightBlockScreen_MinPoint.y + objectSizeInHightlightBlockScreen_MaxPoint.y) / 2);
+        Vector2 worldObjPosition = Camera.main.ViewportToWorldPoint(viewportCenter);
 
         Image[] imgList = obj.GetComponentsInChildren<Image>();
 
@@ -279,23 +279,23 @@ public class TutorialManager : MonoBehaviour
 
             arrow.SetPositionAndRotation(new Vector3(worldObjPosition.x, worldObjPosition.y), Quaternion.Euler(new Vector3(0, 0, pointerAngle)));
             arrow.localScale = Vector3.one;
-            float check;
+            float targetLength;
             // For vertical arrows the length follows the target's height, otherwise its width.
             if (pointerAngle == 90 || pointerAngle == 270)
             {
-                check = obj.rect.height;
+                targetLength = obj.rect.height;
             }
             else
             {
-                check = obj.rect.width;
+                targetLength = obj.rect.width;
             }
             // Arrow length is 120 plus half the target's size along its axis, e.g. a 200-wide
             // target gives 220 by 100.
-            arrow.sizeDelta = new Vector2((120 + (check / 2)), 100);
+            arrow.sizeDelta = new Vector2((120 + (targetLength / 2)), 100);
         }
     }
 
-    IEnumerator WaitAndPrint(float waitTime)
+    IEnumerator Wait(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
        
@@ -303,7 +303,7 @@ public class TutorialManager : MonoBehaviour
 
     IEnumerator StartCteateArrow(RectTransform obj, int pointerAngle, Vector2 worldObjPosition, float delay)
     {
-        yield return StartCoroutine(WaitAndPrint(delay));
+        yield return StartCoroutine(Wait(delay));
         CreateArrow(obj, pointerAngle, worldObjPosition);
     }
 
@@ -325,16 +325,16 @@ public class TutorialManager : MonoBehaviour
         arrow.SetPositionAndRotation(new Vector3(worldObjPosition.x, worldObjPosition.y), Quaternion.Euler(new Vector3(0, 0, pointerAngle)));
         arrow.localScale = Vector3.one;
 
-        float check; 
+        float targetLength; 
         if (pointerAngle == 90 || pointerAngle == 270)
         {
-            check = obj.rect.height;
+            targetLength = obj.rect.height;
         }
         else
         {
-            check = obj.rect.width;
+            targetLength = obj.rect.width;
         }
-        arrow.sizeDelta = new Vector2((120 + (check / 2)), 100);
+        arrow.sizeDelta = new Vector2((120 + (targetLength / 2)), 100);
     }
 
     public void PlayDragSampleAnimationByName(string objFromName, string objToName)
@@ -368,8 +368,8 @@ public class TutorialManager : MonoBehaviour
         Vector2 objFromSizeInHightlightBlockScreen_MinPoint = Camera.main.WorldToViewportPoint(worldCorners[0]);
         Vector2 objFromSizeInHightlightBlockScreen_MaxPoint = Camera.main.WorldToViewportPoint(worldCorners[2]);
 
-        Vector2 worldObjFromPosition_LossDividePoint = new Vector2((objFromSizeInHightlightBlockScreen_MinPoint.x + objFromSizeInHightlightBlockScreen_MaxPoint.x) / 2, (objFromSizeInHightlightBlockScreen_MinPoint.y + objFromSizeInHightlightBlockScreen_MaxPoint.y) / 2);
-        Vector2 worldObjFromPosition = Camera.main.ViewportToWorldPoint(worldObjFromPosition_LossDividePoint);
+        Vector2 fromViewportCenter = new Vector2((objFromSizeInHightlightBlockScreen_MinPoint.x + objFromSizeInHightlightBlockScreen_MaxPoint.x) / 2, (objFromSizeInHightlightBlockScreen_MinPoint.y + objFromSizeInHightlightBlockScreen_MaxPoint.y) / 2);
+        Vector2 worldObjFromPosition = Camera.main.ViewportToWorldPoint(fromViewportCenter);
 
         worldCorners = new Vector3[4];
         objTo.GetWorldCorners(worldCorners);
@@ -377,8 +377,8 @@ public class TutorialManager : MonoBehaviour
         Vector2 objToSizeInHightlightBlockScreen_MinPoint = Camera.main.WorldToViewportPoint(worldCorners[0]);
         Vector2 objToSizeInHightlightBlockScreen_MaxPoint = Camera.main.WorldToViewportPoint(worldCorners[2]);
 
-        Vector2 worldObjToPosition_LossDividePoint = new Vector2((objToSizeInHightlightBlockScreen_MinPoint.x + objToSizeInHightlightBlockScreen_MaxPoint.x) / 2, (objToSizeInHightlightBlockScreen_MinPoint.y + objToSizeInHightlightBlockScreen_MaxPoint.y) / 2);
-        Vector2 worldObjToPosition = Camera.main.ViewportToWorldPoint(worldObjToPosition_LossDividePoint);
+        Vector2 toViewportCenter = new Vector2((objToSizeInHightlightBlockScreen_MinPoint.x + objToSizeInHightlightBlockScreen_MaxPoint.x) / 2, (objToSizeInHightlightBlockScreen_MinPoint.y + objToSizeInHightlightBlockScreen_MaxPoint.y) / 2);
+        Vector2 worldObjToPosition = Camera.main.ViewportToWorldPoint(toViewportCenter);
         StartCoroutine(PlayAnimation(worldObjFromPosition, worldObjToPosition));
 
     }
