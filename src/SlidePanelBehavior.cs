@@ -322,7 +322,7 @@ public class SlidePanelBehavior : MonoBehaviour {
     /// Distance already travelled from the current resting state, measured on the sliding axis.
     /// </summary>
     void UpdateCurrentDistance() {
-        Vector2 newPos = (Vector2)rect.anchoredPosition;
+        Vector2 newPos = rect.anchoredPosition;
         Vector2 diff = newPos - (Vector2)(isOpen ? localOriginalPos : localHidePos);
         currentDistance = Mathf.Abs(IsHorizontal() ? diff.x : diff.y);
     }
@@ -405,7 +405,7 @@ public class SlidePanelBehavior : MonoBehaviour {
         NotifyDistance();
     }
     private void NotifyDistance() {
-        Vector2 diff = (Vector2)rect.anchoredPosition - (Vector2)(localHidePos + anchorOffset);
+        Vector2 diff = rect.anchoredPosition - (Vector2)(localHidePos + anchorOffset);
         OnMoving.Invoke(Math.Abs(diff.magnitude));
     }
     #endregion

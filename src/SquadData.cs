@@ -81,7 +81,7 @@ public class SquadData
 
 			// Integer condition values are summed as float, so the average keeps its fraction.
 			// With an empty Players list this is 0/0 and gives NaN rather than throwing.
-			return (float)(total / Players.Count);
+			return total / Players.Count;
 		}
 	}
 

@@ -265,7 +265,7 @@ public class SquadFieldContent : MonoBehaviour
     {
         //Glow highlight assigned speciality position
         var selected = TablePage.Instance.SelectedPlayer;
-        var spec = selected != null && selected.HasSpeciality ? Singleton<DataManager>.Instance.GetSpecialityByID(selected.SpecialityID) as SpecialityData : null;
+        var spec = selected != null && selected.HasSpeciality ? Singleton<DataManager>.Instance.GetSpecialityByID(selected.SpecialityID) : null;
 
         foreach (var pos in fieldArea.AllFieldPositions())
         {

@@ -110,7 +110,7 @@ public class SquadTableContent : MonoBehaviour {
         statBar.SetActive(false);
         fameBar.SetActive(false);
 
-        switch ((TablePage.NodeType)nodeType) {
+        switch (nodeType) {
             case TablePage.NodeType.General: generalBar.SetActive(true); break;
             case TablePage.NodeType.Contract: contractBar.SetActive(true); break;
             case TablePage.NodeType.Stats: statBar.SetActive(true); break;
@@ -121,7 +121,7 @@ public class SquadTableContent : MonoBehaviour {
         }
 
         foreach (var node in playerNodes) {
-            node.SetShowCurrentPage((TablePage.NodeType)nodeType);
+            node.SetShowCurrentPage(nodeType);
         }
 
         if (!isIgnoreRecordLastestSelectedDropdown) {

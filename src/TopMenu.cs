@@ -544,7 +544,7 @@ public class TopMenu : MonoBehaviour
             displayMoneyAmount += incrementAmount;
             // The running display value is capped at the real stored amount, so rounding or
             // overlapping coroutines on one currency never show more than the user owns.
-            if (displayMoneyAmount > (decimal)userData.money) displayMoneyAmount = userData.money;
+            if (displayMoneyAmount > userData.money) displayMoneyAmount = userData.money;
             SetMoneyData(displayMoneyAmount);
             // Every step waits flyItemUpdateTime / flyAmount, so the count-up takes about 0.3
             // seconds in total after the 1.1-second delay, whatever the number of items.

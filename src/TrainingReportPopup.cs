@@ -330,7 +330,7 @@ public class TrainingReportPopup : BasePopup, IPlayerOverviewCaller
 				if ( i == 0 )
 				print( "barProgress " + barProgress + " " + percentAfter[i] + " " + percentBefore[i]);
 				barProgress = barProgress > 1f ? barProgress - 1f : barProgress;
-				((RectTransform)DrillNode[i]).Find("PercentGroup/Bar").GetComponent<Image>().fillAmount = barProgress;
+				DrillNode[i].Find("PercentGroup/Bar").GetComponent<Image>().fillAmount = barProgress;
 				elapsedTime += Time.deltaTime;
 				yield return null;
 			}

@@ -155,12 +155,12 @@ public class TrainingSelectDrillsContent : MonoBehaviour
 		Vector3 mousePosition = Input.mousePosition;
 		foreach(RectTransform dropArea in dropAreas) {
 			if (TutorialManager.Instance.IsHilightActive() &&
-					!TutorialManager.Instance.IsObjectHilighted(dropArea.transform as RectTransform)) {
+					!TutorialManager.Instance.IsObjectHilighted(dropArea)) {
 				continue;
 			}
 			// A drop outside every slot adds nothing, and the dragged copy is still destroyed
 			// below.
-			if (RectTransformUtility.RectangleContainsScreenPoint(dropArea.transform as RectTransform, new Vector2(mousePosition.x, mousePosition.y), Camera.main)) {
+			if (RectTransformUtility.RectangleContainsScreenPoint(dropArea, new Vector2(mousePosition.x, mousePosition.y), Camera.main)) {
 				var drillNode = AddDrill(dropArea, draggingDrill);
 				drillNode.transform.SetParent(dropArea, false);
 
