@@ -298,7 +298,7 @@ public class TimePickerPopup : BasePopup
 
     public void SetOnTimeEditCallback(Action methodFunc)
     {
-        confirmButton.GetComponent<Button>().onClick.AddListener (() => { methodFunc (); });
+        confirmButton.onClick.AddListener (() => { methodFunc (); });
     }
     
     public void SetState(bool isFinished)

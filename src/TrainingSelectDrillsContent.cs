@@ -143,9 +143,9 @@ public class TrainingSelectDrillsContent : MonoBehaviour
 		draggingDrillNode.SetDrillData(drill.drillName, drill.drillImage, drill.drillType, null);
 		// Horizontal scrolling is switched off during a drag so that moving a card does not page
 		// the list. StopDrag turns it back on.
-		battingContent.GetComponent<ScrollRect>().horizontal = false;
-		fieldingContent.GetComponent<ScrollRect>().horizontal = false;
-		physicalMentalContent.GetComponent<ScrollRect>().horizontal = false;
+		battingContent.horizontal = false;
+		fieldingContent.horizontal = false;
+		physicalMentalContent.horizontal = false;
 		dragTime = 0f;
 	}
 
@@ -170,9 +170,9 @@ public class TrainingSelectDrillsContent : MonoBehaviour
 
 		draggingDrill = null;
 		Destroy(draggingDrillNode.gameObject);
-		battingContent.GetComponent<ScrollRect>().horizontal = true;
-		fieldingContent.GetComponent<ScrollRect>().horizontal = true;
-		physicalMentalContent.GetComponent<ScrollRect>().horizontal = true;
+		battingContent.horizontal = true;
+		fieldingContent.horizontal = true;
+		physicalMentalContent.horizontal = true;
 	}
 
 	private TrainingSelectDrillsNode AddDrill(RectTransform dropArea, TrainingDrillCardContent drill) {

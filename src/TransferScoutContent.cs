@@ -429,7 +429,7 @@ public class TransferScoutContent : MonoBehaviour
     /// </summary>
     public void ResetScout()
     {
-        tableScroll.GetComponent<ScrollRect>().verticalNormalizedPosition = 1f;
+        tableScroll.verticalNormalizedPosition = 1f;
     }
 
     #endregion Reset Scout Screen

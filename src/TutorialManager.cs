@@ -749,16 +749,16 @@ public class TutorialManager : MonoBehaviour
         // Keeps only the newest blocker in the field; cleanup finds them all through
         // colliderObjectCanvas.
         blockHighlight = Instantiate(blockHighlightObject, colliderObjectCanvas);
-        blockHighlight.GetComponent<RectTransform>().anchorMin = newAnchorMin;
-        blockHighlight.GetComponent<RectTransform>().anchorMax = newAnchorMax;
+        blockHighlight.anchorMin = newAnchorMin;
+        blockHighlight.anchorMax = newAnchorMax;
     }
 
     void CreateBlockHighLight(Vector2 newAnchorMin, Vector2 newAnchorMax, string name)
     {
         blockHighlight = Instantiate(blockHighlightObject, colliderObjectCanvas);
         blockHighlight.name = name;
-        blockHighlight.GetComponent<RectTransform>().anchorMin = newAnchorMin;
-        blockHighlight.GetComponent<RectTransform>().anchorMax = newAnchorMax;
+        blockHighlight.anchorMin = newAnchorMin;
+        blockHighlight.anchorMax = newAnchorMax;
     }
 
     public void ShowFinishMileStone(string descText, string buttonText, bool isConfettiEnable, bool isClickOverlayToClose)
