@@ -93,8 +93,7 @@ public class SetEmblemTemplate : MonoBehaviour
 
     public void UpdateEmblemData()
     {
-        ClubEmblemData emblemData = ClubEmblemHelper.GetCurrentEmblem();
-        SetEmblemPattern(emblemData);
+        SetEmblemPattern(ClubEmblemHelper.GetCurrentEmblem());
 
         // Set after SetEmblemPattern, which clears the flag, so the emblem keeps following the
         // current club emblem on later enables.

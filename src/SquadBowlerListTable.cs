@@ -56,8 +56,7 @@ public class SquadBowlerListTable : MonoBehaviour
 
 	public void UpdatePlayerDetail(PlayerData newplayerdata)
 	{
-		JerserPlayerSlotUI_OrderTag[] array = players;
-		foreach (JerserPlayerSlotUI_OrderTag jerserPlayerSlotUI_OrderTag in array)
+		foreach (JerserPlayerSlotUI_OrderTag jerserPlayerSlotUI_OrderTag in players)
 		{
 			JerseyPlayerUI jerseyUI = jerserPlayerSlotUI_OrderTag.GetJerseyUI();
 			if (jerseyUI.GetData()?.ID == newplayerdata.ID)

@@ -172,8 +172,7 @@ public class SquadContent : MonoBehaviour
 		{
 			allScrollRects = base.GetComponentsInChildren<ScrollRect>(true);
 		}
-		ScrollRect[] array = allScrollRects;
-		foreach (ScrollRect scrollRect in array)
+		foreach (ScrollRect scrollRect in allScrollRects)
 		{
 			scrollRect.content.anchoredPosition = new Vector2(0f, 0f);
 		}

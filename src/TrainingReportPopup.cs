@@ -56,8 +56,7 @@ public class TrainingReportPopup : BasePopup, IPlayerOverviewCaller
 		/// such as 3.0 shows as empty, not full.
 		/// </summary>
 		public void SetUI( float value ){
-			float value1 = value % 1f;
-			bar.fillAmount   = value1;
+			bar.fillAmount   = value % 1f;
 		}
 
 		public void Reset(){
