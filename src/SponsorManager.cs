@@ -36,8 +36,7 @@ public class SponsorManager : MonoBehaviour
 
     //Get Sponsor Name And Logo using ID
     public SponsorList GetSponsor(string id) {
-        SponsorList sponsor = sponsorList.FirstOrDefault(b=> b.id == id);
-        return sponsor;
+        return sponsorList.FirstOrDefault(b=> b.id == id);
     }
 
     public Sprite GetSponsorLogo(string id) {

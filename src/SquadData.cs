@@ -37,8 +37,7 @@ public class SquadData
 			// The UTC instant when condition next updates: LastUpdatedCondition plus
 			// ConditionAddForPeriod hours, e.g. 10:00 plus a period of 4 gives 14:00.
 			// NextUpdatedCondition plays no part in this value.
-			DateTime time = LastUpdatedCondition.Add(TimeSpan.FromHours(Singleton<DataManager>.Instance.SquadSettings.ConditionAddForPeriod)).ToUniversalTime();
-			return time;
+			return LastUpdatedCondition.Add(TimeSpan.FromHours(Singleton<DataManager>.Instance.SquadSettings.ConditionAddForPeriod)).ToUniversalTime();
 		}
 	}
 
@@ -761,13 +760,12 @@ public class SquadManager
 	{
 		// These are the live lists of the working copy, not copies. Changes made through the
 		// dictionary edit the working squad.
-		var	ret	= new Dictionary<string, List<Guid>>
+		return new Dictionary<string, List<Guid>>
 		{
 			{ "BattingList", ManipulateSquadData.Batters },
 			{ "BowlerList", ManipulateSquadData.Bolwers },
 			{ "WicketKeeperList", ManipulateSquadData.WicketKeepers }
 		}; 
-		return (ret);
 	}
 	
 	public	static	void	DebugLineUp()

@@ -23,8 +23,7 @@ public static class StringUtilHelper
     public static int GetTrimStringLength(int trimStringIfExceed, string postfixTrimmedString)
     {
         // The limit must be at least the postfix length. A negative result makes Substring throw.
-        int trimStringLength = trimStringIfExceed - postfixTrimmedString.Length;
-        return trimStringLength;
+        return trimStringIfExceed - postfixTrimmedString.Length;
     }
 
     public static string RemoveSpecialCharacters(string str)

@@ -185,9 +185,7 @@ public static class TimeCapturingHelper
 
         string completeSegmentsString = segmentsString + dashString;
 
-        string logStringResult = completeMessageWithoutSegments + completeSegmentsString;
-
-        return logStringResult;
+        return completeMessageWithoutSegments + completeSegmentsString;
     }
 
     public static void SendLogStringToEmail(string email)

@@ -38,8 +38,7 @@ public static class UIHelper
 	public static Guid GetSpeciltyGuidFromSPEC(SPEC spec)
 	{
 		string specialtyStr = GetSpeciltyFromSPEC(spec);
-		Guid specialtyGuid = GetSpeciltyGuidFromString(specialtyStr);
-		return specialtyGuid;
+		return GetSpeciltyGuidFromString(specialtyStr);
 	}
 
 	public static string GetSpeciltyFromSPEC(SPEC spec)
@@ -68,7 +67,6 @@ public static class UIHelper
 	public static SPEC GetSPECFromSoecialtyGuid(Guid guid)
 	{
 		SpecialityData specialtyData = Singleton<DataManager>.Instance.GetSpecialityByID(guid);
-		SPEC spec = GetSPECFromSpecialtyString(specialtyData.Name);
-		return spec;
+		return GetSPECFromSpecialtyString(specialtyData.Name);
 	}
 }
