@@ -26,7 +26,7 @@ public class SquadBowlerListTable : MonoBehaviour
 	[SerializeField]
 	private ScrollRect scrollView;
 
-	private JerserPlayerSlotUI_OrderTag[] players = new JerserPlayerSlotUI_OrderTag[5];
+	private JerserPlayerSlotUI_OrderTag[] players = new JerserPlayerSlotUI_OrderTag[NUM_PLAYERS_BOWLER_LIST];
 
 	private bool isCreateAllPlayer;
 

@@ -289,7 +289,7 @@ public class SquadFieldContent : MonoBehaviour
         // The scroll rect is turned off while a player is being placed, so dragging moves the
         // player and not the field.
         fieldScrollRect.enabled = false;
-        AutoScrollArea.SetEnable(1, true);
+        AutoScrollArea.SetEnable(AutoScrollID.LineupField, true);
 
         if (fieldArea.IsOnField() && !isZooming)
         {
@@ -326,7 +326,7 @@ public class SquadFieldContent : MonoBehaviour
         // After an auto-zoom is undone this leaves scrolling off. It stays on only while a manual
         // zoom is active.
         fieldScrollRect.enabled = isZooming;
-        AutoScrollArea.SetEnable(1, false);
+        AutoScrollArea.SetEnable(AutoScrollID.LineupField, false);
     }
 
     /// <summary>

@@ -509,7 +509,7 @@ public class TopMenu : MonoBehaviour
     /// The caller chooses how long before the session may end. Update calls this every frame with
     /// ITEM_UPDATE_TIMEOUT while items are flying.
     /// </summary>
-    public void KeepUpdatingItemsAmount(float duration = 3f)
+    public void KeepUpdatingItemsAmount(float duration = ITEM_UPDATE_TIMEOUT)
     {
         currentItemUpdateTimeout = duration;
     }
