@@ -194,16 +194,7 @@ public class TransferScoutContent : MonoBehaviour
 
         if (!success || data == null)
         {
-            if (showLoaderPopup)
-            {
-                LoaderPopup.Hide();
-                isShowingLoaderPopup = false;
-            }
-            isBusy = false;
-            if (onFinished != null)
-            {
-                onFinished.Invoke();
-            }
+            FinishPopulateList(onFinished, showLoaderPopup);
             yield break;
 
         }
@@ -278,19 +269,7 @@ public class TransferScoutContent : MonoBehaviour
             tableContent.GetChild(0).gameObject.tag = "ScoutNodeTutorial";
         }
 
-        if (showLoaderPopup)
-        {
-            LoaderPopup.Hide();
-            isShowingLoaderPopup = false;
-        }
-
-        // isBusy is also cleared by OnDisable when the coroutine is stopped there.
-        isBusy = false;
-
-        if (onFinished != null)
-        {
-            onFinished.Invoke();
-        }
+        FinishPopulateList(onFinished, showLoaderPopup);
 
         // The tutorial keeps the server order plus the price override instead of the saved sort.
         if (TutorialManager.Instance.ShowTutorialTransferList)
@@ -300,6 +279,25 @@ public class TransferScoutContent : MonoBehaviour
 
         yield return null;
         PreSortAfterGetTransferPlayers();
+    }
+
+    /// <summary>
+    /// Ends a list load, loaded or failed: hides the loader it showed, clears isBusy (OnDisable
+    /// also clears it when the coroutine is stopped there) and calls onFinished.
+    /// </summary>
+    private void FinishPopulateList(UnityAction onFinished, bool showLoaderPopup)
+    {
+        if (showLoaderPopup)
+        {
+            LoaderPopup.Hide();
+            isShowingLoaderPopup = false;
+        }
+        isBusy = false;
+
+        if (onFinished != null)
+        {
+            onFinished.Invoke();
+        }
     }
 
     private TransferScoutNode AddNewPlayer(PlayerData playerData, bool isSold, TransferPlayerData transferPlayerData)
