@@ -396,11 +396,11 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
                     continue;
                 }
 
-                // Every bowler-role unit is overwritten as keeper in turn, and the last one found
-                // becomes wicketKeeperID.
+                // The first Lineup-role unit becomes the keeper.
                 unit.PowerPlayLineUp = wicketKeeperKey;
                 unit.RegularLineUp = wicketKeeperKey;
                 wicketKeeperID = unit.PlayerID;
+                break;
             }
 
             if (wicketKeeperID == Guid.Empty) {
@@ -476,10 +476,11 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
             }
         }
 
-        // Fills the batting list up to 11 from Lineup-role units not yet listed. Find returns null
-        // when none are left.
+        // Fills the batting list up to 11 from Lineup-role units not yet listed, or until none are
+        // left.
         while (batterList.Count < 11) {
             var lineup = squadData.LineUp.Find(item => !batterList.Contains(item.PlayerID) && item.Role == SquadRole.Lineup);
+            if (lineup == null) break;
             batterList.Add(lineup.PlayerID);
             isCorrupt = true;
         }
@@ -488,6 +489,7 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
             // Excludes the stored CurrentWicketKeeper, which stays Guid.Empty when the keeper was
             // repaired above.
             var lineup = squadData.LineUp.Find(item => !bowlerList.Contains(item.PlayerID) && item.Role == SquadRole.Lineup && item.PlayerID != squadData.CurrentWicketKeeper);
+            if (lineup == null) break;
             bowlerList.Add(lineup.PlayerID);
             isCorrupt = true;
         }
