@@ -357,7 +357,7 @@ public class LoadingSceneController : MonoBehaviour
     void UpdateLoadingBar()
     {
         loadingAssetPopup.SetStatus(loadingStatus);
-        loadingAssetPopup.SetProgress(loadingProgress);
+        loadingAssetPopup.SetProgress(loadingProgress / 100f);
     }
 
 }
