@@ -119,7 +119,19 @@ namespace Game.Tests
             Start("standin-device");
 
             Assert.True(Until(() => InScene("Loading"), 60), "J1: the splash did not reach Loading");
-            Assert.True(Until(() => InScene("MainScene"), 60), "J2: the log-in did not reach MainScene");
+            // The loading bar starts again from empty, and its first step after that is short of full.
+            var bar = typeof(LoadingAssetPopup).GetField("bar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            bool emptied = false;
+            float? firstStep = null;
+            Assert.True(Until(() =>
+            {
+                var popup = UnityEngine.Object.FindObjectOfType<LoadingAssetPopup>();
+                float fill = popup != null ? ((UnityEngine.UI.Image)bar.GetValue(popup)).fillAmount : 0;
+                if (fill == 0) emptied = true;
+                else if (emptied && firstStep == null) firstStep = fill;
+                return InScene("MainScene");
+            }, 60), "J2: the log-in did not reach MainScene");
+            Assert.InRange(firstStep ?? 1, 0.01f, 0.9f);
             Assert.True(Until(() => Screen().Contains("TopMenu/moneyValueText \"312,000\""), 10), Screen());
             Assert.True(Until(() => Screen().Contains("Home/HomeMatchPreviewContent/matchExistContent/homeTeamName \"Riverside Rovers\""), 10), "J4: " + Screen());
         }
@@ -144,6 +156,26 @@ namespace Game.Tests
             Assert.True(Until(() => InScene("MainScene"), 30), "J3: registering did not reach MainScene");
             Assert.Equal("Test Eleven", UserManager.Instance.ClubData.Name);
             Assert.Equal("Test Manager", UserManager.Instance.ClubData.ManagerName);
+        }
+
+        [Fact]
+        public void SquadWithNoKeeperAndShortListsIsRepairedAtLogIn()
+        {
+            // No keeper, and four players left in the line-up for a batting list of one and a bowling list of one.
+            var changes = new System.Collections.Generic.List<string> { "\"Regular\": \"Wicket Keeper\", \"PowerPlay\": \"Wicket Keeper\"", "\"Regular\": \"Deep Point\", \"PowerPlay\": \"Deep Point\"",
+                "\"Batting\": [ 3, 4, 1, 5, 9, 7, 11, 6, 2, 8, 10 ]", "\"Batting\": [ 3 ]", "\"Bowling\": [ 2, 6, 8, 10, 11 ]", "\"Bowling\": [ 2 ]" };
+            int reserve = 2;
+            foreach (var position in new[] { "Cover", "Mid On", "Third Man", "Long Off", "Long On", "Deep Mid Wicket", "Fine Leg" })
+                changes.AddRange(new[] { "\"Lineup\", \"Regular\": \"" + position + "\"", "\"Reserve" + reserve++ + "\", \"Regular\": \"" + position + "\"" });
+            LogIn("--seed", Seed(changes.ToArray()));
+
+            var squad = UserManager.Instance.SquadData;
+            var lineUp = squad.LineUp.Where(u => u.Role == SquadRole.Lineup).ToList();
+            Assert.Equal(4, lineUp.Count);
+            var keeper = Assert.Single(lineUp, u => u.RegularLineUp == "Wicket Keeper");
+            Assert.Equal(1, squad.GetPlayerData(keeper.PlayerID).ShirtNumber);
+            Assert.Equal(lineUp.Select(u => u.PlayerID).OrderBy(id => id), squad.Batters.OrderBy(id => id));
+            Assert.Equal(lineUp.Where(u => u != keeper).Select(u => u.PlayerID).OrderBy(id => id), squad.Bolwers.OrderBy(id => id));
         }
 
         [Fact]
