@@ -514,13 +514,21 @@ public class PlayerViewPopup : BasePopup
                 Debug.Log("player view data:");
                 Debug.Log(data);
 
-                this.playerData = data["PlayerView"].ToObject<PlayerViewData>();
+                if (success)
+                {
+                    this.playerData = data["PlayerView"].ToObject<PlayerViewData>();
+                }
+                else
+                {
+                    LoaderPopup.Hide();
+                    UIManager.inst.DespawnPopup("PlayerViewPopup");
+                }
                 loading = false;
             });
         }
 
         // Both network callbacks clear `loading`, so the routine resumes only after a response. If
-        // a transfer lookup fails, playerData keeps its previous value and the popup is despawned,
+        // either lookup fails, playerData keeps its previous value and the popup is despawned,
         // so the UI is populated only when the loaded view has a non-empty ID.
         yield return new WaitWhile(() => loading);
         // An empty ID means nothing usable was loaded. In that case the loader and hidden content
@@ -737,7 +745,7 @@ public class PlayerViewPopup : BasePopup
         battingText.text = string.Format("{0}%", Mathf.RoundToInt(playerData.Batting));
         dexterityText.text = string.Format("{0}%", Mathf.RoundToInt(playerData.Dexterity));
         decisionMakingText.text = string.Format("{0}%", Mathf.RoundToInt(playerData.DecisionMaking));
-        anticipationText.text = string.Format("{0}%", Mathf.RoundToInt(playerData.DecisionMaking));
+        anticipationText.text = string.Format("{0}%", Mathf.RoundToInt(playerData.Anticipation));
         battingCreativityText.text = string.Format("{0}%", Mathf.RoundToInt(playerData.BattingCreativity));
         battingAveragePercentText.text = string.Format("{0}%", Mathf.RoundToInt(playerData.AttackCAScore));
         battingAverageRatingText.text = string.Format("({0})", Mathf.RoundToInt(playerData.AttackCARating));
@@ -790,11 +798,11 @@ public class PlayerViewPopup : BasePopup
         // Reset first so a selection from a previous player does not persist when there is no
         // match.
         EditNationalityDropDown.value = 0;
-        // Selects the option whose text equals the displayed nationality. If none matches, the
+        // Selects the option whose country is the player's nationality. If none matches, the
         // dropdown stays at index 0.
         for (int i = 0; i < countryOptions.Count; ++i)
         {
-            if (countryOptions[i].text != this.nationalityText.text)
+            if (Util.NationUtil.Instance.FindISOCode(countryOptions[i].text, false) != playerData.Nationality)
                 continue;
 
             EditNationalityDropDown.value = i;

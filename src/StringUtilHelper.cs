@@ -9,9 +9,9 @@ public static class StringUtilHelper
 
     public static string TrimStringIfTooLong(string inputString, int trimStringIfExceed, string postfixTrimmedString)
     {
-        // Only strings shorter than the limit pass unchanged. One exactly at the limit is still
-        // cut, e.g. 12 chars with limit 12 -> 9 chars + "..." = 12 chars.
-        if(inputString.Length < trimStringIfExceed)
+        // Strings up to the limit pass unchanged. A longer one is cut, e.g. 13 chars with limit
+        // 12 -> 9 chars + "..." = 12 chars.
+        if(inputString.Length <= trimStringIfExceed)
         {
             return inputString;
         }

@@ -33,11 +33,12 @@ namespace Game.Tests
             Assert.Equal("", Touch("click " + Card + "/detailGroup/PlayerViewDescription/editNameButton"));
             Touch("type " + Edit + "EditLastNameInputField");
             Assert.StartsWith("error", Touch("click " + Edit + "ConfirmEditNameButton"));
-            Touch("type " + Edit + "EditLastNameInputField Redd");
+            // A surname of the rows' full 12 letters is shown whole.
+            Touch("type " + Edit + "EditLastNameInputField Wolstenholme");
             Assert.Equal("", Touch("click " + Edit + "ConfirmEditNameButton"));
-            Assert.True(Until(() => Screen().Contains(Card + "/nameText \"" + renamed.FirstName + " Redd\""), 10), Screen());
+            Assert.True(Until(() => Screen().Contains(Card + "/nameText \"" + renamed.FirstName + " Wolstenholme\""), 10), Screen());
             Assert.Equal("", Touch("click " + Card + "/closeButton"));
-            Assert.True(Until(() => Screen().Contains(Rows + "#3/textName_Fix \"" + renamed.FirstName[0] + " REDD\""), 5), Screen());
+            Assert.True(Until(() => Screen().Contains(Rows + "#3/textName_Fix \"" + renamed.FirstName[0] + " WOLSTENHOLME\""), 5), Screen());
 
             var sold = OpenCard(15);
             var cash = UserManager.Instance.UserData.money;
@@ -55,11 +56,21 @@ namespace Game.Tests
         [Fact]
         public void J6ShirtNumbersAreSwappedForNoTokens()
         {
-            LogIn();
+            // The first row's player comes from a country whose name the card shortens.
+            LogIn("--seed", Seed("\"First\": \"Tom\", \"Last\": \"Hale\", \"Nat\": \"GBR\"", "\"First\": \"Tom\", \"Last\": \"Hale\", \"Nat\": \"TTO\""));
             // The welcome (compensation) popup's tokens come in when it is closed.
             if (Until(() => Screen().Contains("CompensatePopup/doneButton"), 10)) Touch("click UIManager/canvas/CompensatePopup/doneButton");
             Until(() => false, 3);
             var first = OpenCard(1);
+            Assert.Equal("TTO", first.Nationality);
+
+            // The skills tab shows each skill the server holds for the player.
+            PlayerViewData view = null;
+            NetworkController.Instance.GetPlayerViewData(first.ID, UserManager.Instance.ClubData.ID, UserManager.Instance.ClubData.ClubLevel, (ok, data) => view = data["PlayerView"].ToObject<PlayerViewData>());
+            Assert.True(Until(() => view != null, 10), "the server sent no player view");
+            Assert.Equal("", Touch("click " + Card + "/skillsToggle"));
+            Assert.Contains(Card + "/skillsContent/decisionMakingText \"" + UnityEngine.Mathf.RoundToInt(view.DecisionMaking) + "%\"", Screen());
+            Assert.Contains(Card + "/skillsContent/anticipationText \"" + UnityEngine.Mathf.RoundToInt(view.Anticipation) + "%\"", Screen());
             var second = UserManager.Instance.SquadData.Players.First(p => p.ShirtNumber == first.ShirtNumber + 1);
             int tokens = UserManager.Instance.UserData.goldCoin;
             Assert.Equal("", Touch("click " + Card + "/detailGroup/PlayerViewDescription/editNameButton"));
