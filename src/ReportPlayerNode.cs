@@ -41,6 +41,7 @@ public class ReportPlayerNode : MonoBehaviour
         // A player still recovering (RecoveryRemain above zero) is shown as injured. The name is
         // passed to FormatName with 12.
         SetPlayerData(playerData.GetPositionText(squad), PlayerUtils.FormatName(playerData.FirstName, playerData.LastName, 12), playerData.CA, playerData.RecoveryRemain > 0);
+        playerNumber.text = playerData.ShirtNumber.ToString();
         var specialtyAttr = playerData.HasSpeciality;
         // The specialty badge is hidden for players without one, so a reused row never keeps a
         // stale badge.

@@ -58,6 +58,10 @@ namespace Game.Tests
             Assert.Equal("", Touch("click " + tabbed + "hilightsReportContent/inningTabs/secondInningToggle"));
             Assert.Contains(tabbed + "hilightsReportContent/hilightsTableContent/hilightsReportNode(Clone)", Screen());
             Assert.Equal("", Touch("click " + tabbed + "tacticsToggle"));
+            // Each line-up row shows its player's shirt number.
+            var rows = UnityEngine.Object.FindObjectsOfType<ReportPlayerNode>().Where(n => n.isActiveAndEnabled).ToList();
+            Assert.NotEmpty(rows);
+            Assert.All(rows, n => Assert.Matches("^\\d+$", n.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "playerNumber").text));
             Assert.Equal("", Touch("click " + tabbed + "tacticsReportContent/powerPlayButton"));
             Assert.True(Until(() => Screen().Contains(tabbed + "tacticsReportContent/StatusPopup/Text \"You're currently in REGULAR mode\""), 2), Screen());
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PlayerPositionPawn>(), pawn => pawn.transform.parent == null);
