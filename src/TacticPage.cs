@@ -53,8 +53,7 @@ public class TacticPage : MonoBehaviour {
     }
 
     /// <summary>
-    /// If the name or saved value is missing, option stays null and SetSelectedOption throws, as no
-    /// row key is null.
+    /// If the name or saved value is missing, the dropdown is left as it is.
     /// </summary>
     private void SetDisplayNewTacticOption(string tacticName, TacticOption tacticOption) {
         Guid tacticGuid;
@@ -63,6 +62,7 @@ public class TacticPage : MonoBehaviour {
         string option;
 
         result = SquadManager.ManipulateSquadData.NewTactics.TryGetValue(tacticGuid, out option);
+        if (!result) return;
         tacticOption.SetSelectedOption(option);
     }
 

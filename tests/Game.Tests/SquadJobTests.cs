@@ -64,7 +64,8 @@ namespace Game.Tests
         [Fact]
         public void LeavingWithoutSavingPutsTheSavedTacticBack()
         {
-            LogIn();
+            // The server's tactics lack the toss decision, which the page still names.
+            LogIn("--seed", Seed("\"Name\": \"Toss Decision\"", "\"Name\": \"Toss Call\""));
             Touch("click MainMenu/squad");
             Assert.True(Until(() => Screen().Contains(Rows + "/textName_Fix"), 10), Screen());
             var batting = DataManager.Instance.NewTacticData.First(t => t.Name == "Batting Mentalilty").id;
@@ -77,6 +78,8 @@ namespace Game.Tests
 
             Assert.True(Until(() => Screen().Contains("TopMenu/titleText \"HOME\""), 5), Screen());
             Assert.Equal(before, SquadManager.ManipulateSquadData.NewTactics[batting]);
+            Touch("click MainMenu/squad");
+            Assert.Matches(Page + "/TacticPage/Batting_Mentality/dropdown \\[dropdown [^\\]]*\\*\\d+ \"" + before + "\"", Screen());
             Assert.False(SquadManager.IsDataChanged);
         }
     }
