@@ -377,8 +377,8 @@ public class SquadManager
 
 	public static void ApplyChange()
 	{
-		// The working copy itself becomes the saved squad, with no copy made. Later edits through
-		// ManipulateSquadData therefore change the saved data too, until the next clone.
+		// The working copy becomes the saved squad. UserManager's setter then calls UpdateSquadData,
+		// which clones a fresh working copy, so later edits don't reach the saved data.
 		// The Squad layout saves its line-up and sub-squad into the live squad, which takes the copy's tactics and stays.
 		if (Squad.Instance != null) { Squad.ApplyChanges(); SquadData.NewTactics = ManipulateSquadData.NewTactics; manipulateSquadData = SquadData; }
 		SquadData				= ManipulateSquadData;
