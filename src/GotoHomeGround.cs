@@ -25,8 +25,8 @@ public class GotoHomeGround : FsmStateAction
 
         if ( ground != null)
         {
-            // The second argument is fixed at 1 and does not add to the wait.
-            StartCoroutine(ground.GotoHome( animationTime, 1f ));
+            // The camera move starts at once and takes animationTime, so the state finishes as it ends.
+            StartCoroutine(ground.GotoHome( 0f, animationTime ));
             StartCoroutine( waitGroundAnime( animationTime ) );
         }
         else
