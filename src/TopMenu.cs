@@ -112,6 +112,8 @@ public class TopMenu : MonoBehaviour
     void Awake()
     {
         instance = this;
+        // Looked up here so SetMenuIconNotificationNumber also works from other Start methods.
+        menuIconNotificationText = menuIconNotificationGroup.GetComponentInChildren<Text>();
     }
 
     /// <summary>
@@ -186,9 +188,6 @@ public class TopMenu : MonoBehaviour
         SetMoraleData(Singleton<UserManager>.Instance.UserData.moralePacks);
         UpdateClubFame();
         liveTitle.text = Singleton<LocalizationManager>.Instance.GetText(LocalizationKeys.Match.liveTitle);
-        // Looked up here rather than in Awake; SetMenuIconNotificationNumber called before Start
-        // would dereference a null text whenever number is above zero.
-        menuIconNotificationText = menuIconNotificationGroup.GetComponentInChildren<Text>();
 
         InitAndReportTransactionsForIAPSaveHelper();
     }
