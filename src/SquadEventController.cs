@@ -372,10 +372,11 @@ public static class SquadEventController
                 else if (isSrcInField && isDesInTable)
                 {
                     // The wicket keeper cannot swap into the bowler list; other field players
-                    // change bowler order without any change to the slot visuals.
+                    // change bowler order, and the list is redrawn from it.
                     if(srcObj.name != WICKET_KEEPER_POS_NAME)
                     {
                         SquadManager.SwapBowlerOrder(srcPlayer.ID, desPlayer.ID);
+                        SquadContent.inst.PopulateBowlersTable();
                     }
                 }
                 break;
