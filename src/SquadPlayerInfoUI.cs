@@ -110,7 +110,7 @@ public class SquadPlayerInfoUI : MonoBehaviour
 
         //Setting all data
         cptTag.gameObject.SetActive(isCapton);
-        wktTag.gameObject.SetActive(isWicketKeeper);
+        wktTag.gameObject.SetActive(playerData.IsWicketKeeper());
         if (playerData.IsPlayerInjured)
         {
             bgGroundImage.color = bgInjeriesColor;
