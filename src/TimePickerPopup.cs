@@ -330,6 +330,10 @@ public class TimePickerPopup : BasePopup
             last = matchData.Time.Date.AddHours(21);
         }
 
+        // The wheels show local hours and minutes, so the window is counted in local time too.
+        first = first.ToLocalTime();
+        last = last.ToLocalTime();
+
         currentSelectedTime = matchData.Time;
         Debug.Log(currentSelectedTime);
         SetDateText(currentSelectedTime);
@@ -433,18 +437,18 @@ public class TimePickerPopup : BasePopup
             // the window start.
             if (currentIndex == 0)
             {
-                if (currentSelectedTime.Minute < first.Minute)
+                if (currentSelectedTime.ToLocalTime().Minute < first.Minute)
                 {
                     minuteSnap._currentPage = 0;
                 }
                 else
                 {
-                    minuteSnap._currentPage = currentSelectedTime.Minute - first.Minute;
+                    minuteSnap._currentPage = currentSelectedTime.ToLocalTime().Minute - first.Minute;
                 }
             }
             else
             {
-                minuteSnap._currentPage = currentSelectedTime.Minute;
+                minuteSnap._currentPage = currentSelectedTime.ToLocalTime().Minute;
             }
             UpdateMinute(currentIndex);
             UpdateRectSnap();
@@ -475,9 +479,9 @@ public class TimePickerPopup : BasePopup
             newM = mAdd;
         }
         
-        // Built from first's date plus an hour and minute offset. An hour offset of 24 or more
-        // rolls over into the next day through TimeSpan.
-        currentSelectedTime = first.Date + new TimeSpan(0, first.Hour + hAdd, newM, first.Second);
+        // Built from first's local date plus an hour and minute offset, then kept in UTC. An hour
+        // offset of 24 or more rolls over into the next day through TimeSpan.
+        currentSelectedTime = (first.Date + new TimeSpan(0, first.Hour + hAdd, newM, first.Second)).ToUniversalTime();
     }
 
     private void UpdateRectSnap()
