@@ -435,20 +435,21 @@ public class TimePickerPopup : BasePopup
             // Keeps the minute the player had chosen when switching hours. In the first hour, the
             // page is the minute minus first's minute, clamped to 0 when that minute falls before
             // the window start.
+            int selectedMinute = currentSelectedTime.ToLocalTime().Minute;
             if (currentIndex == 0)
             {
-                if (currentSelectedTime.ToLocalTime().Minute < first.Minute)
+                if (selectedMinute < first.Minute)
                 {
                     minuteSnap._currentPage = 0;
                 }
                 else
                 {
-                    minuteSnap._currentPage = currentSelectedTime.ToLocalTime().Minute - first.Minute;
+                    minuteSnap._currentPage = selectedMinute - first.Minute;
                 }
             }
             else
             {
-                minuteSnap._currentPage = currentSelectedTime.ToLocalTime().Minute;
+                minuteSnap._currentPage = selectedMinute;
             }
             UpdateMinute(currentIndex);
             UpdateRectSnap();
