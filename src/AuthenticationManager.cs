@@ -126,14 +126,15 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
             int code = int.Parse(data["Code"].ToString());
             string detail = data["Detail"].ToString();
             Debug.Log("Code:" + code + " | detail: " + detail);
-            // Data is mapped only on success with code 1. A success with any other code still
-            // reports loginSuccess true.
+            // Data is mapped only on success with code 1. A success with any other code maps
+            // nothing, so it is reported as a failed login.
             if (this.loginSuccess) {
                 if (code == 1) {
                     DataMapping(data);
                     DispatchCallback();
                 } else {
                     Debug.Log("Server send login succeed but code is not 1 (which indicate succeed)");
+                    this.loginSuccess = false;
                 }
             }
 
