@@ -861,12 +861,15 @@ public class PlayerViewPopup : BasePopup
     {
         LoaderPopup.Show();
         // Squad changes are checked first. When they are blocked, the popup closes without
-        // contacting the sell endpoint.
+        // contacting the sell endpoint; the squad page, if it was ever opened, shows why.
         MatchDataManager.Instance.CanModifySquadData(canModify =>
         {
             if (!canModify)
             {
-                Squad.Instance.ShowSaveUnavailablePopup();
+                if (Squad.Instance != null)
+                {
+                    Squad.Instance.ShowSaveUnavailablePopup();
+                }
                 UIManager.inst.DespawnPopup("PlayerViewPopup");
                 LoaderPopup.Hide();
                 return;

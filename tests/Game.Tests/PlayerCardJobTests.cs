@@ -81,5 +81,33 @@ namespace Game.Tests
                 && UserManager.Instance.SquadData.GetPlayerData(second.ID).ShirtNumber == first.ShirtNumber, 10), Screen());
             Assert.Equal(tokens, UserManager.Instance.UserData.goldCoin);
         }
+
+        [Fact]
+        public void J6NoPlayerIsSoldFromTheTrainingPageWhileTheNextMatchIsLocked()
+        {
+            // The next league match starts in five minutes: squad changes are locked, and the squad page was never opened.
+            LogIn("--next-match-minutes", "5");
+            // The start's popups come in turn: the welcome, the Facebook offer, and the club tier with its weekly calibration.
+            foreach (var popup in new[] { "CompensatePopup/doneButton", "ConnectToFacebookPopup/closeButton", "ClubTierPopup/closeButton", "ClubTierPopup/closeButton" })
+            {
+                Assert.True(Until(() => Touch("click UIManager/canvas/" + popup) == "", 20), Screen());
+                Until(() => false, 1);
+            }
+            Assert.Equal("", Touch("click MainMenu/training"));
+            Assert.Equal("", Touch("click MainMenu/contentGroup/Training/mainPage/selectPlayersButton"));
+            var row = "MainMenu/contentGroup/Training/subPageGroup/selectPlayersContent/tableScroll/playerTableContent/playerNode(Clone)#15";
+            Assert.True(Until(() => Screen().Contains(row + " [button]"), 10), Screen());
+            Until(() => false, 1);   // the rows' taps are wired in their Start
+            int players = UserManager.Instance.SquadData.Players.Count;
+            Assert.Equal("", Touch("click " + row));
+            Assert.True(Until(() => Screen().Contains(Card + "/contractToggle"), 10), Screen());
+            Until(() => false, 1);
+            Assert.Equal("", Touch("click " + Card + "/contractToggle"));
+            Assert.Equal("", Touch("click " + Card + "/contractContent/PlayerViewContractContent/sellNowButton"));
+            Assert.Equal("", Touch("click " + Card + "/contractContent/PlayerViewContractContent/sellNowGroup/sellNowConfirmButton"));
+            // The card closes unsold, and the loader goes with it.
+            Assert.True(Until(() => !UIManager.inst.IsPopupActive("PlayerViewPopup") && !UIManager.inst.IsPopupActive("LoaderPopup"), 10), Screen());
+            Assert.Equal(players, UserManager.Instance.SquadData.Players.Count);
+        }
     }
 }
