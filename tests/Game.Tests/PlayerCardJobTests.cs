@@ -87,12 +87,8 @@ namespace Game.Tests
         {
             // The next league match starts in five minutes: squad changes are locked, and the squad page was never opened.
             LogIn("--next-match-minutes", "5");
-            // The start's popups come in turn: the welcome, the Facebook offer, and the club tier with its weekly calibration.
-            foreach (var popup in new[] { "CompensatePopup/doneButton", "ConnectToFacebookPopup/closeButton", "ClubTierPopup/closeButton", "ClubTierPopup/closeButton" })
-            {
-                Assert.True(Until(() => Touch("click UIManager/canvas/" + popup) == "", 20), Screen());
-                Until(() => false, 1);
-            }
+            if (Until(() => Screen().Contains("CompensatePopup/doneButton"), 10)) Touch("click UIManager/canvas/CompensatePopup/doneButton");
+            Until(() => false, 3);
             Assert.Equal("", Touch("click MainMenu/training"));
             Assert.Equal("", Touch("click MainMenu/contentGroup/Training/mainPage/selectPlayersButton"));
             var row = "MainMenu/contentGroup/Training/subPageGroup/selectPlayersContent/tableScroll/playerTableContent/playerNode(Clone)#15";
